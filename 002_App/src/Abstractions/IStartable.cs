@@ -1,0 +1,9 @@
+namespace Abstractions;
+
+/// <summary>
+/// Initialisation hook with no arguments.
+/// </summary>
+internal interface IStartable
+{
+    void Initialize();
+}

@@ -1,0 +1,19 @@
+#nullable enable
+using Abstractions;
+using Codegen.Angular;
+
+namespace App.Contracts
+{
+    /// <summary>
+    /// Registers the generator's services in the container; the shown code adds only the file
+    /// writer binding itself.
+    /// </summary>
+    internal static class Initializer
+    {
+        public static void Initialize(ServiceContainer container)
+        {
+            ProjectCompiler.dvg(container);
+            container.Register<IFileWriter, ModelGenerator>();
+        }
+    }
+}

@@ -1,0 +1,32 @@
+namespace App.Contracts
+{
+    /// <summary>
+    /// Immutable batch of type mappings with a timeout value. The enumerable is stored as given, so
+    /// a lazy sequence is re-evaluated on each enumeration.
+    /// </summary>
+    internal class TypeMappingSet
+    {
+        private readonly System.Collections.Generic.IEnumerable<TypeMapping3> mappings;
+        private readonly long timeout;
+
+        public System.Collections.Generic.IEnumerable<TypeMapping3> Mappings()
+        {
+            return mappings;
+        }
+
+        public long Timeout()
+        {
+            return timeout;
+        }
+
+        internal TypeMappingSet(
+            System.Collections.Generic.IEnumerable<TypeMapping3>
+                mappings,
+            long
+                timeout)
+        {
+            this.mappings = mappings;
+            this.timeout = timeout;
+        }
+    }
+}

@@ -1,0 +1,202 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+#pragma warning disable
+
+namespace App.Documents
+{
+	/// <summary>
+	/// Sections, Keys and Aliases start as empty collections, while Notes starts null, so only
+	/// Notes needs a null check before use.
+	/// </summary>
+	internal class Document
+	{
+		#region Document实现
+
+		/// <summary>
+		/// Nothing keeps Sections and Keys in step; adding to one does not update the other, and a
+		/// setter may replace either with null.
+		/// </summary>
+		private Dictionary<string, Section> sections = new Dictionary<string, Section>();
+
+		/// <summary>
+		/// Dictionary enumeration order is not guaranteed, so a separate list is the only place an
+		/// order can be kept.
+		/// </summary>
+		private List<string> keys = new List<string>();
+
+		/// <summary>
+		/// Nullable so an unstated flag stays distinct from an explicit false.
+		/// </summary>
+		private bool? isActive;
+
+		private string label;
+
+		private int? version;
+
+		private int? priority;
+
+		private object payload;
+
+		private bool isLocked;
+
+		private DiscriminatorDefinition binding;
+
+		private List<string> aliases = new List<string>();
+
+		private string description;
+
+		public Dictionary<string, Section> Sections
+		{
+			get
+			{
+				return sections;
+			}
+			set
+			{
+				sections = value;
+			}
+		}
+
+		public List<string> Keys
+		{
+			get
+			{
+				return keys;
+			}
+			set
+			{
+				keys = value;
+			}
+		}
+
+		public bool? IsActive
+		{
+			get
+			{
+				return isActive;
+			}
+			set
+			{
+				isActive = value;
+			}
+		}
+
+		public string Label
+		{
+			get
+			{
+				return label;
+			}
+			set
+			{
+				label = value;
+			}
+		}
+
+		public int? Version
+		{
+			get
+			{
+				return version;
+			}
+			set
+			{
+				version = value;
+			}
+		}
+
+		public int? Priority
+		{
+			get
+			{
+				return priority;
+			}
+			set
+			{
+				priority = value;
+			}
+		}
+
+		public object Payload
+		{
+			get
+			{
+				return payload;
+			}
+			set
+			{
+				payload = value;
+			}
+		}
+
+		public bool IsLocked
+		{
+			get
+			{
+				return isLocked;
+			}
+			set
+			{
+				isLocked = value;
+			}
+		}
+
+		public DiscriminatorDefinition Binding
+		{
+			get
+			{
+				return binding;
+			}
+			set
+			{
+				binding = value;
+			}
+		}
+
+		public List<string> Aliases
+		{
+			get
+			{
+				return aliases;
+			}
+			set
+			{
+				aliases = value;
+			}
+		}
+
+		public string Description
+		{
+			get
+			{
+				return description;
+			}
+			set
+			{
+				description = value;
+			}
+		}
+
+		/// <summary>
+		/// Unlike the other lists here this one has no initializer and is null until assigned.
+		/// </summary>
+		private List<string> notes;
+
+		public List<string> Notes
+		{
+			get
+			{
+				return notes;
+			}
+			set
+			{
+				notes = value;
+			}
+		}
+		#endregion
+	}
+}

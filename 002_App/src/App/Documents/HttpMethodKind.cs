@@ -1,0 +1,12 @@
+namespace App.Documents;
+
+/// <summary>
+/// Covers only four verbs; PropertyKind also has Patch, Head, Options and Trace.
+/// </summary>
+internal enum HttpMethodKind
+{
+    Get = 0,
+    Post = 1,
+    Put = 2,
+    Delete = 3,
+}

@@ -1,0 +1,11 @@
+namespace App.Documents;
+
+/// <summary>
+/// Has no Cookie or Body member, unlike Abstractions.ParamKind.
+/// </summary>
+internal enum ParameterLocation2
+{
+    Path = 0,
+    Query = 1,
+    Header = 2,
+}

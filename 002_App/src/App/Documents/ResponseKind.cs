@@ -1,0 +1,16 @@
+namespace App.Documents;
+
+/// <summary>
+/// Members are ordinal codes, not HTTP status numbers.
+/// </summary>
+internal enum ResponseKind
+{
+    Ok = 0,
+    Created = 1,
+    NoContent = 2,
+    BadRequest = 3,
+    Unauthorized = 4,
+    Forbidden = 5,
+    NotFound = 6,
+    ServerError = 7,
+}

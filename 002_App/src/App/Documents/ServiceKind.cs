@@ -1,0 +1,11 @@
+namespace App.Documents;
+
+/// <summary>
+/// Http is zero, so an unset ServiceKind defaults to Http.
+/// </summary>
+internal enum ServiceKind
+{
+    Http = 0,
+    Rest = 1,
+    Grpc = 2,
+}

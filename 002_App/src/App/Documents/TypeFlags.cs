@@ -1,0 +1,18 @@
+namespace App.Documents;
+
+/// <summary>
+/// Values are sequential, not powers of two, so combining them with | mixes meanings; Readonly
+/// equals Required | Nullable.
+/// </summary>
+internal enum TypeFlags
+{
+    None = 0,
+    Required = 1,
+    Nullable = 2,
+    Readonly = 3,
+    Deprecated = 4,
+    Array = 5,
+    Optional = 6,
+    Default = 7,
+    Extended = 8,
+}

@@ -1,0 +1,993 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using App.Documents;
+using Codegen.Core;
+using Microsoft.OpenApi.Models;
+
+namespace App.OpenApi
+{
+    internal class PrioritizedKindDeterminer : ISchemaTypeMapper
+    {
+        private readonly List<IEnumStrategy> _strategies;
+
+        public PrioritizedKindDeterminer(IEnumerable<IEnumStrategy> strategies)
+        {
+            // Strategies are tried from highest Priority down. OrderByDescending is a stable sort,
+            // so strategies with equal Priority keep the order they were supplied in, and that
+            // order decides which one wins a tie.
+            _strategies = strategies.OrderByDescending(strategy => strategy.Priority).ToList();
+        }
+
+        /// <summary>
+        /// The first strategy whose Matches returns true decides the kind, and later strategies are
+        /// never consulted. A schema no strategy matches gets Unknown, which the dispatcher rejects
+        /// with an exception.
+        /// </summary>
+        public SchemaKind DetermineKind(OpenApiSchema schema)
+        {
+            foreach (IEnumStrategy strategy in _strategies)
+            {
+                if (strategy.Matches(schema))
+                {
+                    return strategy.GetKind(schema);
+                }
+            }
+            return SchemaKind.Unknown;
+        }
+    }
+
+    /// <summary>
+    /// Second pass over the registry. It links each registered type to the types it names, copies
+    /// inherited properties into derived objects, then flags leaf types and assigns each type a
+    /// scope.
+    /// </summary>
+    internal class SchemaHydrator : IStartable
+    {
+        private readonly ISchemaRegistry _typeRegistry;
+        private readonly ISchemaTypeMapper _typeKindDetermination;
+        private readonly Dictionary<string, PathEntry> _primitiveCache;
+
+        public SchemaHydrator(ISchemaRegistry typeRegistry, ISchemaTypeMapper typeKindDetermination)
+        {
+            _typeRegistry = typeRegistry ?? throw new ArgumentNullException(nameof(typeRegistry));
+            _typeKindDetermination = typeKindDetermination ?? throw new ArgumentNullException(nameof(typeKindDetermination));
+            _primitiveCache = new Dictionary<string, PathEntry>();
+        }
+
+        /// <summary>
+        /// The order matters. Leaf marking and scope assignment read names that hydration has
+        /// already rewritten to their registry form, so both must run after every type is hydrated.
+        /// </summary>
+        public void Hydrate()
+        {
+            Dictionary<string, PathEntry> types = _typeRegistry.All();
+            foreach (KeyValuePair<string, PathEntry> entry in types)
+            {
+                HydrateType(entry.Value, types);
+            }
+            MarkLeafTypes(types);
+            AssignScopes(types);
+        }
+
+        private void HydrateType(PathEntry type, Dictionary<string, PathEntry> types)
+        {
+            switch (type.Info)
+            {
+                case SchemaKind.Primitive:
+                    HydratePrimitive(type);
+                    break;
+                case SchemaKind.Literal:
+                    HydrateLiteral(type);
+                    break;
+                case SchemaKind.Object:
+                    HydrateObject(type, types);
+                    break;
+                case SchemaKind.Array:
+                    HydrateArray(type, types);
+                    break;
+                case SchemaKind.Enum:
+                    HydrateEnum(type);
+                    break;
+                case SchemaKind.Reference:
+                    HydrateReference(type, types);
+                    break;
+                case SchemaKind.Union:
+                    HydrateUnion(type, types);
+                    break;
+                case SchemaKind.External:
+                    HydrateExternal(type);
+                    break;
+                case SchemaKind.Dictionary:
+                    HydrateDictionary(type, types);
+                    break;
+                default:
+                    throw new NotSupportedException("Type kind '" + type.Info + "' is not supported for hydration");
+            }
+        }
+
+        private void HydratePrimitive(PathEntry type)
+        {
+        }
+
+        /// <summary>
+        /// Inherited properties are merged in before the property loop, so inherited sections are
+        /// resolved along with the type's own.
+        /// </summary>
+        private void HydrateObject(PathEntry type, Dictionary<string, PathEntry> types)
+        {
+            if (type.Example == null)
+            {
+                throw new InvalidOperationException("Object type '" + type.Name + "' has null ObjectInfo");
+            }
+            // An array-item object registered with no sections gets its properties filled from the
+            // source schema stored under its Description key. This only happens when that source
+            // actually has properties.
+            if (type.Example.Sections.Count == 0 && type.Description.StartsWith("ArrayItemObject_"))
+            {
+                OpenApiSchema source = _typeRegistry.Lookup(type.Description);
+                if (source != null && source.Properties != null && source.Properties.Count > 0)
+                {
+                    PopulateProperties(type, source);
+                }
+            }
+            if (type.Example.Aliases != null && type.Example.Aliases.Count > 0)
+            {
+                MergeBaseProperties(type, types);
+            }
+            foreach (KeyValuePair<string, Section> entry in type.Example.Sections)
+            {
+                string propertyName = entry.Key;
+                Section property = entry.Value;
+                // A Section is read three ways. IsReadOnly marks an array whose item type is held
+                // in Prefix. IsVisible marks a dictionary whose value type is held in Description.
+                // Otherwise Name holds the property's own type.
+                if (property.IsReadOnly)
+                {
+                    // An array property with no recorded item type is treated as an array of
+                    // "object".
+                    if (string.IsNullOrEmpty(property.Prefix))
+                    {
+                        property.Prefix = "object";
+                    }
+                    property.OnExit = ResolveType(property.Prefix);
+                    if (!IsPrimitive(property.Prefix))
+                    {
+                        // When the registry does not know the name, the KeyNotFoundException is
+                        // swallowed and the name stays as written. This applies to every Resolve
+                        // call in this class.
+                        try
+                        {
+                            string resolvedName = _typeRegistry.Resolve(property.Prefix);
+                            if (resolvedName != property.Prefix)
+                            {
+                                property.Prefix = resolvedName;
+                            }
+                        }
+                        catch (KeyNotFoundException)
+                        {
+                        }
+                    }
+                }
+                else if (property.IsVisible)
+                {
+                    if (string.IsNullOrEmpty(property.Description))
+                    {
+                        throw new InvalidOperationException("Dictionary property in object type '" + type.Name + "' has null or empty DictionaryValueTypeName");
+                    }
+                    property.Validator = ResolveType(property.Description);
+                    if (!IsPrimitive(property.Description))
+                    {
+                        try
+                        {
+                            string resolvedName = _typeRegistry.Resolve(property.Description);
+                            if (resolvedName != property.Description)
+                            {
+                                property.Description = resolvedName;
+                            }
+                        }
+                        catch (KeyNotFoundException)
+                        {
+                        }
+                    }
+                }
+                else
+                {
+                    if (string.IsNullOrEmpty(property.Name))
+                    {
+                        throw new InvalidOperationException("Property '" + propertyName + "' in object type '" + type.Name + "' has null or empty TypeName");
+                    }
+                    property.OnEnter = ResolveType(property.Name);
+                    // OnEnter is null for the "array" and "dictionary" placeholders, and those
+                    // names are not rewritten.
+                    if (property.OnEnter != null && !IsPrimitive(property.Name))
+                    {
+                        try
+                        {
+                            string resolvedName = _typeRegistry.Resolve(property.Name);
+                            if (resolvedName != property.Name)
+                            {
+                                property.Name = resolvedName;
+                            }
+                        }
+                        catch (KeyNotFoundException)
+                        {
+                        }
+                    }
+                }
+            }
+        }
+
+        private void HydrateArray(PathEntry type, Dictionary<string, PathEntry> types)
+        {
+            if (type.Schema == null)
+            {
+                throw new InvalidOperationException("Array type '" + type.Name + "' has null ArrayInfo");
+            }
+            if (string.IsNullOrEmpty(type.Schema.Name))
+            {
+                throw new InvalidOperationException("Array type '" + type.Name + "' has null or empty ItemTypeName");
+            }
+            type.Schema.Condition = ResolveType(type.Schema.Name);
+            if (!IsPrimitive(type.Schema.Name))
+            {
+                try
+                {
+                    string resolvedName = _typeRegistry.Resolve(type.Schema.Name);
+                    if (resolvedName != type.Schema.Name)
+                    {
+                        type.Schema.Name = resolvedName;
+                    }
+                }
+                catch (KeyNotFoundException)
+                {
+                }
+            }
+        }
+
+        private void HydrateEnum(PathEntry type)
+        {
+        }
+
+        private void HydrateReference(PathEntry type, Dictionary<string, PathEntry> types)
+        {
+            if (type.Content == null)
+            {
+                throw new InvalidOperationException("Reference type '" + type.Name + "' has null ReferenceInfo");
+            }
+            if (string.IsNullOrEmpty(type.Content.ReferenceString))
+            {
+                throw new InvalidOperationException("Reference type '" + type.Name + "' has null or empty ReferenceString");
+            }
+            type.Content.ReferencedType = ResolveType(type.Content.ReferenceString);
+            if (!IsPrimitive(type.Content.ReferenceString))
+            {
+                try
+                {
+                    string resolvedName = _typeRegistry.Resolve(type.Content.ReferenceString);
+                    if (resolvedName != type.Content.ReferenceString)
+                    {
+                        type.Content.ReferenceString = resolvedName;
+                    }
+                }
+                catch (KeyNotFoundException)
+                {
+                }
+            }
+        }
+
+        /// <summary>
+        /// A union with no member names is left as it is, and NamedTypes stays unset.
+        /// </summary>
+        private void HydrateUnion(PathEntry type, Dictionary<string, PathEntry> types)
+        {
+            if (type.Extensions == null)
+            {
+                return;
+            }
+            if (type.Extensions.TypeNames == null || type.Extensions.TypeNames.Count == 0)
+            {
+                return;
+            }
+            List<string> resolvedNames = new List<string>();
+            type.Extensions.NamedTypes = new List<NamedTypeInfo>();
+            // TypeNames and ResolvedTypes stay index-aligned, with one entry each per member,
+            // including empty ones. NamedTypes skips empty names, so it can be shorter.
+            // ResolvedTypes must already exist, since entries are appended to it rather than
+            // replacing it.
+            for (int index = 0; index < type.Extensions.TypeNames.Count; index++)
+            {
+                string typeName = type.Extensions.TypeNames[index];
+                if (string.IsNullOrEmpty(typeName))
+                {
+                    resolvedNames.Add(typeName);
+                    type.Extensions.ResolvedTypes.Add(null);
+                }
+                else
+                {
+                    try
+                    {
+                        string resolvedName = typeName;
+                        if (!IsPrimitive(typeName))
+                        {
+                            try
+                            {
+                                string registryName = _typeRegistry.Resolve(typeName);
+                                if (registryName != typeName)
+                                {
+                                    resolvedName = registryName;
+                                }
+                            }
+                            catch (KeyNotFoundException)
+                            {
+                            }
+                        }
+                        // Inside the outer try, a member that ResolveType cannot find is still
+                        // kept. Its written name is recorded with a null type instead of failing
+                        // the whole union.
+                        PathEntry resolvedType = ResolveType(resolvedName);
+                        resolvedNames.Add(resolvedName);
+                        type.Extensions.ResolvedTypes.Add(resolvedType);
+                        type.Extensions.NamedTypes.Add(new NamedTypeInfo
+                        {
+                            Name = resolvedName,
+                            Description = resolvedType?.Name ?? StripSchemaPrefix(resolvedName),
+                            Type = resolvedType
+                        });
+                    }
+                    catch (KeyNotFoundException)
+                    {
+                        resolvedNames.Add(typeName);
+                        type.Extensions.ResolvedTypes.Add(null);
+                        type.Extensions.NamedTypes.Add(new NamedTypeInfo
+                        {
+                            Name = typeName,
+                            Description = StripSchemaPrefix(typeName),
+                            Type = null
+                        });
+                    }
+                }
+            }
+            type.Extensions.TypeNames = resolvedNames;
+        }
+
+        /// <summary>
+        /// Removes only the local components prefix. For example, "#/components/schemas/Pet"
+        /// becomes "Pet", and any other string is returned unchanged.
+        /// </summary>
+        private string StripSchemaPrefix(string reference)
+        {
+            if (string.IsNullOrEmpty(reference))
+            {
+                return reference;
+            }
+            if (reference.StartsWith("#/components/schemas/"))
+            {
+                return reference.Substring("#/components/schemas/".Length);
+            }
+            return reference;
+        }
+
+        private void HydrateExternal(PathEntry type)
+        {
+        }
+
+        private void HydrateLiteral(PathEntry type)
+        {
+        }
+
+        /// <summary>
+        /// Key and value types are both optional. Only the value type name is rewritten to its
+        /// registry form.
+        /// </summary>
+        private void HydrateDictionary(PathEntry type, Dictionary<string, PathEntry> types)
+        {
+            if (type.Items == null)
+            {
+                throw new InvalidOperationException("Dictionary type '" + type.Name + "' has null DictionaryInfo");
+            }
+            if (!string.IsNullOrEmpty(type.Items.KeyTypeName))
+            {
+                type.Items.ResolvedKeyType = ResolveType(type.Items.KeyTypeName);
+            }
+            if (!string.IsNullOrEmpty(type.Items.ValueTypeName))
+            {
+                type.Items.ResolvedValueType = ResolveType(type.Items.ValueTypeName);
+                if (!IsPrimitive(type.Items.ValueTypeName))
+                {
+                    try
+                    {
+                        string resolvedName = _typeRegistry.Resolve(type.Items.ValueTypeName);
+                        if (resolvedName != type.Items.ValueTypeName)
+                        {
+                            type.Items.ValueTypeName = resolvedName;
+                        }
+                    }
+                    catch (KeyNotFoundException)
+                    {
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Maps a type name to its registry entry. "array" and "dictionary" are placeholder names
+        /// from GetTypeName with no entry of their own, so they yield null. A missing primitive
+        /// fails with InvalidOperationException. A missing non-primitive becomes a registered
+        /// External type if it points into another file; otherwise the KeyNotFoundException is
+        /// rethrown to the caller.
+        /// </summary>
+        private PathEntry ResolveType(string typeName)
+        {
+            if (typeName == "array" || typeName == "dictionary")
+            {
+                return null;
+            }
+            if (IsPrimitive(typeName))
+            {
+                try
+                {
+                    PathEntry registered = _typeRegistry.Find(typeName);
+                    if (registered != null)
+                    {
+                        _primitiveCache[typeName] = registered;
+                        return registered;
+                    }
+                }
+                catch (KeyNotFoundException)
+                {
+                }
+                return GetPrimitiveType(typeName);
+            }
+            try
+            {
+                return _typeRegistry.Find(typeName);
+            }
+            catch (KeyNotFoundException)
+            {
+                if (IsExternalReference(typeName))
+                {
+                    PathEntry external = CreateExternalType(typeName);
+                    // The new external type is added to the registry's full map, so later lookups
+                    // of the same reference find it instead of building another one.
+                    _typeRegistry.All()[typeName] = external;
+                    return external;
+                }
+                // Callers in the object, array, reference and dictionary paths do not catch this,
+                // so an unresolvable local name stops hydration. Only the union path recovers from
+                // it.
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// These are literal schema type names. "object" counts as primitive, so an untyped or
+        /// generic object is never looked up as a registered type.
+        /// </summary>
+        private bool IsPrimitive(string typeName)
+        {
+            return typeName == "string" || typeName == "integer" || typeName == "number" || typeName == "boolean" || typeName == "object" || typeName == "null";
+        }
+
+        /// <summary>
+        /// True only for references into another file. For example,
+        /// "common.yaml#/components/schemas/Pet" counts, while "#/components/schemas/Pet" and
+        /// "common.yaml" without a '#' do not.
+        /// </summary>
+        private bool IsExternalReference(string reference)
+        {
+            if (string.IsNullOrEmpty(reference))
+            {
+                return false;
+            }
+            return !reference.StartsWith("#/") && (reference.Contains(".json#") || reference.Contains(".yaml#") || reference.Contains(".yml#"));
+        }
+
+        private PathEntry CreateExternalType(string reference)
+        {
+            return new PathEntry
+            {
+                Name = GetExternalTypeName(reference),
+                Description = reference,
+                Info = SchemaKind.External,
+                Links = new TreeNode
+                {
+                    Parent = ServiceKind.Unknown,
+                    Text = "External type from '" + reference + "' (file not available)",
+                    IsExpanded = true,
+                    IsSelected = false
+                },
+                Security = HttpMethodKind.Inline,
+                AllowReserved = true
+            };
+        }
+
+        /// <summary>
+        /// Takes the last non-empty path segment after '#'. For example,
+        /// "common.yaml#/components/schemas/Pet/" gives "Pet". When nothing follows '#', as in
+        /// "models.json#", the file name is used instead, giving "modelsExternalType".
+        /// </summary>
+        private string GetExternalTypeName(string reference)
+        {
+            int hashIndex = reference.IndexOf('#');
+            if (hashIndex >= 0 && hashIndex < reference.Length - 1)
+            {
+                string[] segments = reference.Substring(hashIndex + 1).Split('/');
+                for (int index = segments.Length - 1; index >= 0; index--)
+                {
+                    if (!string.IsNullOrEmpty(segments[index]))
+                    {
+                        return segments[index];
+                    }
+                }
+            }
+            string fileName = Path.GetFileNameWithoutExtension(reference);
+            if (!string.IsNullOrEmpty(fileName))
+            {
+                return fileName + "ExternalType";
+            }
+            return "UnknownExternalType";
+        }
+
+        /// <summary>
+        /// Primitives are cached after the first lookup, so repeated properties of the same
+        /// primitive type do not query the registry again.
+        /// </summary>
+        private PathEntry GetPrimitiveType(string typeName)
+        {
+            if (_primitiveCache.TryGetValue(typeName, out PathEntry cached))
+            {
+                return cached;
+            }
+            try
+            {
+                PathEntry registered = _typeRegistry.Find(typeName);
+                _primitiveCache[typeName] = registered;
+                return registered;
+            }
+            catch (KeyNotFoundException)
+            {
+                throw new InvalidOperationException("Primitive type '" + typeName + "' not found in registry. All primitive types should be registered during Phase 1 discovery.");
+            }
+        }
+
+        private void MarkLeafTypes(Dictionary<string, PathEntry> types)
+        {
+            HashSet<string> registeredNames = new HashSet<string>(types.Keys);
+            foreach (KeyValuePair<string, PathEntry> entry in types)
+            {
+                PathEntry type = entry.Value;
+                type.AllowEmptyValue = IsLeafType(type, registeredNames);
+            }
+        }
+
+        /// <summary>
+        /// A type is a leaf when it names no other registered non-primitive type. Primitive names
+        /// never count as registered, so an object made only of primitives is a leaf. Dictionary
+        /// and any unlisted kind are never leaves.
+        /// </summary>
+        private bool IsLeafType(PathEntry type, HashSet<string> registeredNames)
+        {
+            switch (type.Info)
+            {
+                case SchemaKind.Primitive:
+                case SchemaKind.Enum:
+                case SchemaKind.External:
+                    return true;
+                case SchemaKind.Literal:
+                    return true;
+                case SchemaKind.Object:
+                    if (type.Example?.Sections == null)
+                    {
+                        return true;
+                    }
+                    foreach (Section property in type.Example.Sections.Values)
+                    {
+                        // Only Name is checked here. An array item type in Prefix or a dictionary
+                        // value type in Description does not stop an object from being a leaf.
+                        if (IsRegisteredType(property.Name, registeredNames))
+                        {
+                            return false;
+                        }
+                    }
+                    return true;
+                case SchemaKind.Array:
+                    return !IsRegisteredType(type.Schema?.Name, registeredNames);
+                case SchemaKind.Reference:
+                    return !IsRegisteredType(type.Content?.ReferenceString, registeredNames);
+                case SchemaKind.Union:
+                    if (type.Extensions?.TypeNames == null)
+                    {
+                        return true;
+                    }
+                    foreach (string memberName in type.Extensions.TypeNames)
+                    {
+                        if (IsRegisteredType(memberName, registeredNames))
+                        {
+                            return false;
+                        }
+                    }
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        private bool IsRegisteredType(string typeName, HashSet<string> registeredNames)
+        {
+            if (string.IsNullOrEmpty(typeName))
+            {
+                return false;
+            }
+            if (IsPrimitive(typeName))
+            {
+                return false;
+            }
+            return registeredNames.Contains(typeName);
+        }
+
+        private void AssignScopes(Dictionary<string, PathEntry> types)
+        {
+            foreach (KeyValuePair<string, PathEntry> entry in types)
+            {
+                PathEntry type = entry.Value;
+                type.Security = DetermineScope(type, entry.Key);
+            }
+        }
+
+        /// <summary>
+        /// Sections a type already has are never overwritten. Among several bases, the first one
+        /// listed in Aliases supplies a shared property name. Each inherited Section is a new
+        /// object, so later hydration of the derived type does not change the base's Section.
+        /// </summary>
+        private void MergeBaseProperties(PathEntry type, Dictionary<string, PathEntry> types)
+        {
+            if (type.Example == null || type.Example.Aliases == null)
+            {
+                return;
+            }
+            foreach (string baseName in type.Example.Aliases)
+            {
+                if (types.TryGetValue(baseName, out PathEntry baseType) && baseType.Info == SchemaKind.Object && baseType.Example != null)
+                {
+                    foreach (KeyValuePair<string, Section> inherited in baseType.Example.Sections)
+                    {
+                        if (!type.Example.Sections.ContainsKey(inherited.Key))
+                        {
+                            type.Example.Sections[inherited.Key] = new Section
+                            {
+                                Name = inherited.Value.Name,
+                                IsExpanded = inherited.Value.IsExpanded,
+                                IsCollapsed = inherited.Value.IsCollapsed,
+                                IsReadOnly = inherited.Value.IsReadOnly,
+                                Prefix = inherited.Value.Prefix,
+                                IsVisible = inherited.Value.IsVisible,
+                                Description = inherited.Value.Description,
+                                Value = inherited.Value.Value,
+                                Header = inherited.Value.Header,
+                                Footer = inherited.Value.Footer,
+                                IsHighlighted = inherited.Value.IsHighlighted
+                            };
+                        }
+                    }
+                    if (baseType.Example.Keys != null)
+                    {
+                        foreach (string requiredName in baseType.Example.Keys)
+                        {
+                            // Keys must already be a list on the derived type, since required
+                            // names are added to it.
+                            if (!type.Example.Keys.Contains(requiredName))
+                            {
+                                type.Example.Keys.Add(requiredName);
+                            }
+                        }
+                    }
+                    // The base is merged with its own bases before its sections are copied again,
+                    // so properties from deeper ancestors also reach this type.
+                    if (baseType.Example.Aliases != null && baseType.Example.Aliases.Count > 0)
+                    {
+                        MergeBaseProperties(baseType, types);
+                        foreach (KeyValuePair<string, Section> inherited in baseType.Example.Sections)
+                        {
+                            if (!type.Example.Sections.ContainsKey(inherited.Key))
+                            {
+                                type.Example.Sections[inherited.Key] = new Section
+                                {
+                                    Name = inherited.Value.Name,
+                                    IsExpanded = inherited.Value.IsExpanded,
+                                    IsCollapsed = inherited.Value.IsCollapsed,
+                                    IsReadOnly = inherited.Value.IsReadOnly,
+                                    Prefix = inherited.Value.Prefix,
+                                    IsVisible = inherited.Value.IsVisible,
+                                    Description = inherited.Value.Description,
+                                    Value = inherited.Value.Value,
+                                    Header = inherited.Value.Header,
+                                    Footer = inherited.Value.Footer,
+                                    IsHighlighted = inherited.Value.IsHighlighted
+                                };
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Scope is checked in this order: built-in primitives first, then a registry key in
+        /// components form, then a Description in components form. Both "#/components/schemas/" and
+        /// "components/schemas/" qualify. Anything else is inline.
+        /// </summary>
+        private HttpMethodKind DetermineScope(PathEntry type, string key)
+        {
+            if (type.Info == SchemaKind.Primitive || IsPrimitive(key))
+            {
+                return HttpMethodKind.BuiltIn;
+            }
+            if (key != null)
+            {
+                if (key.StartsWith("#/components/schemas/") || key.StartsWith("components/schemas/"))
+                {
+                    return HttpMethodKind.Component;
+                }
+            }
+            if (!string.IsNullOrEmpty(type.Description))
+            {
+                if (type.Description.StartsWith("#/components/schemas/") || type.Description.StartsWith("components/schemas/"))
+                {
+                    return HttpMethodKind.Component;
+                }
+            }
+            return HttpMethodKind.Inline;
+        }
+
+        /// <summary>
+        /// Builds Sections from the schema's properties. Keys is replaced with the schema's
+        /// required list, or an empty list when there is none.
+        /// </summary>
+        private void PopulateProperties(PathEntry type, OpenApiSchema schema)
+        {
+            if (schema.Properties == null || schema.Properties.Count == 0)
+            {
+                return;
+            }
+            foreach (KeyValuePair<string, OpenApiSchema> entry in schema.Properties)
+            {
+                Section property = new Section
+                {
+                    Name = GetTypeName(entry.Value),
+                    IsExpanded = schema.Required?.Contains(entry.Key) ?? false,
+                    IsCollapsed = entry.Value.Nullable,
+                    Header = entry.Value.Description,
+                    IsReadOnly = entry.Value.Type == "array",
+                    IsVisible = entry.Value.Type == "object" && entry.Value.AdditionalProperties != null
+                };
+                if (property.IsReadOnly && entry.Value.Items != null)
+                {
+                    if (entry.Value.Items.Type == "array")
+                    {
+                        // A nested array gets a registered name built from the owning type and
+                        // property. For example, type "Order" with property "grid" gives
+                        // "Order_grid_NestedArray".
+                        string nestedName = type.Name + "_" + entry.Key + "_NestedArray";
+                        PathEntry nestedArray = CreateArrayType(nestedName, entry.Value.Items);
+                        // Find before Register keeps the first registration when the same name
+                        // comes up again.
+                        try
+                        {
+                            _typeRegistry.Find(nestedName);
+                        }
+                        catch (KeyNotFoundException)
+                        {
+                            _typeRegistry.Register(nestedName, nestedArray, entry.Value.Items);
+                        }
+                        property.Prefix = nestedName;
+                    }
+                    else
+                    {
+                        property.Prefix = GetTypeName(entry.Value.Items);
+                    }
+                }
+                if (property.IsVisible && entry.Value.AdditionalProperties != null)
+                {
+                    property.Description = GetTypeName(entry.Value.AdditionalProperties);
+                }
+                type.Example.Sections[entry.Key] = property;
+            }
+            type.Example.Keys = schema.Required?.ToList() ?? new List<string>();
+        }
+
+        /// <summary>
+        /// Each further level of nesting adds "_Inner" to the name and registers that inner array,
+        /// so an item type always names a registry entry or a primitive.
+        /// </summary>
+        private PathEntry CreateArrayType(string name, OpenApiSchema schema)
+        {
+            string itemTypeName;
+            if (schema.Items?.Type == "array")
+            {
+                string innerName = name + "_Inner";
+                PathEntry innerArray = CreateArrayType(innerName, schema.Items);
+                try
+                {
+                    _typeRegistry.Find(innerName);
+                }
+                catch (KeyNotFoundException)
+                {
+                    _typeRegistry.Register(innerName, innerArray, schema.Items);
+                }
+                itemTypeName = innerName;
+            }
+            else
+            {
+                itemTypeName = GetTypeName(schema.Items);
+            }
+            return new PathEntry
+            {
+                Name = NameHelper.ToTypeName(name),
+                Description = name,
+                Info = SchemaKind.Array,
+                Schema = new ValidationRule
+                {
+                    Name = itemTypeName,
+                    IsVisible = schema.Nullable,
+                    MinLength = schema.MinItems,
+                    MaxLength = schema.MaxItems,
+                    IsOptional = schema.UniqueItems
+                }
+            };
+        }
+
+        /// <summary>
+        /// A reference returns its full path, built from Id when ReferenceV3 is absent. A schema
+        /// with no type returns "object". An unrecognised type string is returned unchanged.
+        /// </summary>
+        private string GetTypeName(OpenApiSchema schema)
+        {
+            if (schema.Reference != null)
+            {
+                return schema.Reference.ReferenceV3 ?? "#/components/schemas/" + schema.Reference.Id;
+            }
+            if (!string.IsNullOrEmpty(schema.Type))
+            {
+                switch (schema.Type)
+                {
+                    case "string":
+                        return "string";
+                    case "integer":
+                        return "integer";
+                    case "number":
+                        return "number";
+                    case "boolean":
+                        return "boolean";
+                    case "array":
+                        return "array";
+                    case "object":
+                        // An object with additionalProperties is reported as "dictionary", and its
+                        // value type is read separately by the caller.
+                        if (schema.AdditionalProperties != null)
+                        {
+                            return "dictionary";
+                        }
+                        break;
+                    default:
+                        return schema.Type;
+                }
+                if (schema.Properties != null && schema.Properties.Count > 0)
+                {
+                    // Each call registers a new inline object under a fresh GUID-based name, so
+                    // the same inline schema seen twice yields two distinct types.
+                    string inlineName = "InlinePropertyObject_" + Guid.NewGuid().ToString("N");
+                    RegisterInlineObject(inlineName, schema);
+                    return inlineName;
+                }
+                // An object schema with neither properties nor additionalProperties cannot be
+                // named and stops the pass.
+                throw new InvalidOperationException("Object schema has no properties or additionalProperties. Cannot determine object structure.");
+            }
+            return "object";
+        }
+
+        /// <summary>
+        /// The inline object is registered with empty sections. Its properties come from the schema
+        /// passed to Register, not from this method.
+        /// </summary>
+        private void RegisterInlineObject(string name, OpenApiSchema schema)
+        {
+            PathEntry inlineObject = new PathEntry
+            {
+                Name = NameHelper.ToTypeName(name),
+                Description = name,
+                Info = SchemaKind.Object,
+                Example = new Document
+                {
+                    Sections = new Dictionary<string, Section>(),
+                    Keys = new List<string>(),
+                    IsActive = false
+                }
+            };
+            _typeRegistry.Register(name, inlineObject, schema);
+        }
+    }
+
+    /// <summary>
+    /// Sends each named schema to the extractor for its kind, then checks that the extractor
+    /// registered the schema under exactly that name.
+    /// </summary>
+    internal class SchemaExtractionDispatcher : ISchemaWriter
+    {
+        private readonly ISchemaTypeMapper _typeMapper;
+        private readonly ISchemaAdder _adder;
+        private readonly ISchemaAttributor _attributor;
+        private readonly ISchemaAliasWriter _aliasWriter;
+        private readonly ISchemaCollector _collector;
+        private readonly SimpleExtractor _simpleExtractor;
+        private readonly IReferenceHandler _referenceHandler;
+        private readonly ISchemaValidator _validator;
+        private readonly ISchemaExporter _exporter;
+        private readonly ISchemaRegistry _registry;
+
+        public SchemaExtractionDispatcher(ISchemaTypeMapper typeMapper, ISchemaAdder adder, ISchemaAttributor attributor, ISchemaAliasWriter aliasWriter, ISchemaCollector collector, SimpleExtractor simpleExtractor, IReferenceHandler referenceHandler, ISchemaValidator validator, ISchemaExporter exporter, ISchemaRegistry registry)
+        {
+            _typeMapper = typeMapper;
+            _adder = adder;
+            _attributor = attributor;
+            _aliasWriter = aliasWriter;
+            _collector = collector;
+            _simpleExtractor = simpleExtractor;
+            _referenceHandler = referenceHandler;
+            _validator = validator;
+            _exporter = exporter;
+            _registry = registry;
+        }
+
+        public void DispatchExtraction(string name, OpenApiSchema schema)
+        {
+            SchemaKind kind = _typeMapper.DetermineKind(schema);
+            switch (kind)
+            {
+                case SchemaKind.Reference:
+                    _referenceHandler.Handle(name, schema);
+                    break;
+                case SchemaKind.Array:
+                    _aliasWriter.Write(name, schema);
+                    break;
+                case SchemaKind.Union:
+                    _collector.EmitSchema(name, schema);
+                    break;
+                case SchemaKind.Enum:
+                    _simpleExtractor.Extract(name, schema);
+                    break;
+                case SchemaKind.Primitive:
+                case SchemaKind.Literal:
+                    _adder.Map(name, schema);
+                    break;
+                case SchemaKind.Dictionary:
+                    _exporter.Handle(name, schema);
+                    break;
+                case SchemaKind.Object:
+                    _attributor.ProcessSchema(name, schema);
+                    break;
+                case SchemaKind.External:
+                    _validator.Handle(name, schema);
+                    break;
+                case SchemaKind.Unknown:
+                    // Unknown is rejected by name here so the message can tell "no strategy
+                    // matched" apart from a kind this switch does not handle.
+                    throw new InvalidOperationException("Schema '" + name + "' has unknown type kind - cannot determine extractor");
+                default:
+                    throw new InvalidOperationException("Schema '" + name + "' has unsupported type kind: " + kind.ToString());
+            }
+            // Every extractor must register the schema under the same name it was given. A missing
+            // entry is reported as an extraction failure, not as a lookup error.
+            try
+            {
+                _registry.Find(name);
+            }
+            catch (KeyNotFoundException)
+            {
+                throw new InvalidOperationException("Schema '" + name + "' with type kind '" + kind.ToString() + "' was not properly extracted");
+            }
+        }
+    }
+}

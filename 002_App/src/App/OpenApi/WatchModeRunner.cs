@@ -1,0 +1,126 @@
+using System;
+using System.Threading;
+using App.Contracts;
+using App.Reflection.Proxies;
+
+namespace App.OpenApi
+{
+    /// <summary>
+    /// Waits until the file at OutputPath can be loaded, runs generation once, then runs it again
+    /// after each change until the process exits.
+    /// </summary>
+    internal class WatchModeRunner : ISequenceCounter
+    {
+        private readonly IEventSource _applicationLifecycle;
+        private readonly IOutputWriter _notifier;
+        private readonly IFileStore _fileSystem;
+        private readonly INotifier _fileWatcher;
+        private readonly IEngineOptions _options;
+        private readonly IStartable _generationExecutor;
+        private readonly IAssemblyLoader _configurationParser;
+
+        public WatchModeRunner(IEventSource applicationLifecycle,
+                  IOutputWriter notifier,
+                  IFileStore fileSystem,
+                  INotifier fileWatcher,
+                  IEngineOptions options,
+                  IStartable generationExecutor,
+                  IAssemblyLoader configurationParser)
+        {
+            _applicationLifecycle = applicationLifecycle;
+            _notifier = notifier;
+            _fileSystem = fileSystem;
+            _fileWatcher = fileWatcher;
+            _options = options;
+            _generationExecutor = generationExecutor;
+            _configurationParser = configurationParser;
+        }
+
+        public void Run(int millisecondsDelay)
+        {
+            _notifier.LogInfo("Watch mode enabled.", false);
+
+            bool configLoaded = false;
+            // Both messages are built once up front; with a delay of 500 the text reads "Retry in
+            // 500 ms."
+            string loadErrorMessage = $"Could not load file. Retry in {millisecondsDelay} ms.";
+            string notFoundMessage = $"File not found. Retry in {millisecondsDelay} ms.";
+
+            // This loop only ends on a successful load, so a file that never appears or never
+            // loads blocks here forever.
+            while (!configLoaded)
+            {
+                try
+                {
+                    if (_fileSystem.FileExists(_options.OutputPath()))
+                    {
+                        byte[] data = _fileSystem.ReadBytes(_options.OutputPath());
+                        // The bytes are loaded as an assembly and added to the options before any
+                        // generation, because the generator needs that input.
+                        _options.Assemblies().Add(_configurationParser.LoadAssembly(data));
+
+                        configLoaded = true;
+                    }
+                    else
+                    {
+                        _notifier.LogWarning(notFoundMessage, false);
+                        Thread.Sleep(millisecondsDelay);
+                    }
+                }
+                catch (Exception)
+                {
+                    _notifier.LogInfo(loadErrorMessage, false);
+                    Thread.Sleep(millisecondsDelay);
+                }
+            }
+
+            bool isWatching = true;
+            bool changePending = false;
+
+            // The handlers only set flags; the polling loop does the actual work, so several
+            // change events before the next check lead to a single regeneration.
+            EventHandler onChangeDetected = (sender, e) => changePending = true;
+            EventHandler onWatchStopped = (sender, e) => isWatching = false;
+
+            // Watching starts only after a successful load, so changes made while waiting are not
+            // seen as events.
+            _fileWatcher.Watch(_options.OutputPath());
+            _fileWatcher.AddChanged(onChangeDetected);
+            _applicationLifecycle.AddExitHandler(onWatchStopped);
+
+            // The first generation runs before the loop so there is output without waiting for a
+            // change.
+            _generationExecutor.Run();
+
+            while (isWatching)
+            {
+                if (changePending)
+                {
+                    try
+                    {
+                        if (_fileSystem.FileExists(_options.OutputPath()))
+                        {
+                            _generationExecutor.Run();
+
+                            // The flag is cleared only after a successful run; a missing file or
+                            // an exception keeps it set, so the next pass tries again.
+                            changePending = false;
+                        }
+                        else
+                        {
+                            _notifier.LogWarning(notFoundMessage, false);
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        _notifier.LogInfo(loadErrorMessage, false);
+                    }
+                }
+
+                // Sleeping on every pass caps the polling rate, and an exit is noticed within one
+                // delay.
+                Thread.Sleep(millisecondsDelay);
+            }
+        }
+    }
+}

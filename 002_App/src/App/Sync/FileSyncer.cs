@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using App.Contracts;
+using App.Reflection.Proxies;
+
+namespace App.Sync
+{
+    internal class FileSyncer(
+        ICompletionNotifier generationStatus, IStringSequenceFilter generationCleaner, 
+        IFileStore generationRegistrarService, IOutputWriter generationLogger,
+        IEngineOptions generationParameters) : IMemberConsumer
+    {
+        /// <summary>
+        /// Writes each produced file, logs its outcome, removes stale files when enabled, logs
+        /// totals and marks the run successful.
+        /// </summary>
+        public void SyncFiles(IEnumerable<TypeDescriptor> generationResults)
+        {            
+            generationRegistrarService.CreateDirectory(generationParameters.OutputDirectory.FullName);
+            
+            // Materialized once because the results are enumerated again for cleanup and for the
+            // totals.
+            var results = generationResults.ToList();
+
+            foreach (var generationResult in results)
+            {
+                var generationAction = generationResult.DependencyInfo;
+                var fileName = generationResult.SourceFile;
+
+                // Only entries with Verbose set are written to disk. Recursive then decides
+                // whether the log says Updated or Created.
+                if (generationAction.Verbose)
+                {
+                    generationRegistrarService.WriteAllText(fileName, generationResult.FullName);
+
+                    if (generationAction.Recursive)
+                    {
+                        generationLogger.LogInfo(string.Concat("Updated ", fileName), true);
+                    }
+                    else
+                    {
+                        generationLogger.LogInfo(string.Concat("Created ", fileName), true);
+                    }
+                }
+                else
+                {
+                    generationLogger.LogInfo(string.Concat("Skipped ", fileName), true);
+                }
+            }
+
+            var deletedFilesCount = 0;
+
+            // Cleanup runs when it is switched on or when folder names are given. A non-empty
+            // Names list enables it even with IsEnabled false.
+            var actionDeletedAndClearFoldersEnabled = generationParameters.IsEnabled ||
+                                                      generationParameters.Names.Any();
+
+            if (actionDeletedAndClearFoldersEnabled)
+            {
+                // With no names, the whole output directory is cleaned. Otherwise each name is
+                // resolved under the output directory, e.g. "api" becomes "<out>/api".
+                var foldersToClear = !generationParameters.Names.Any()
+                    ? new List<string> { generationParameters.OutputDirectory.FullName }
+                    : generationParameters.Names.Select(NormalizeOutPutFolderPrefix).ToList();
+                
+                // Paths of every produced file, including skipped ones, are handed to the cleaner
+                // for each folder.
+                var filesForGeneration = results.Select(pair => pair.SourceFile).ToList();
+
+                foreach (var outputFolder in foldersToClear)
+                {
+                    deletedFilesCount += generationCleaner.CleanDirectory(outputFolder, filesForGeneration).Count();
+                }
+            }
+
+            // Created means written and not Recursive, and updated means written and Recursive.
+            // Skipped entries count only toward the total.
+            var creationFilesCount = results.Count(pair => pair.DependencyInfo.Verbose && !pair.DependencyInfo.Recursive);
+            var updateFilesCount = results.Count(pair => pair.DependencyInfo.Verbose && pair.DependencyInfo.Recursive);
+
+            generationLogger.LogInfo($"Files are updated - {DateTime.Now}", false);
+            generationLogger.LogInfo($"Total files: {results.Count}", false);
+            generationLogger.LogInfo($"Created files: {creationFilesCount}", false);
+
+            // In OnlyActualActions format the Updated line is left out.
+            if (generationParameters.Format != OutputCasing.OnlyActualActions)
+            {
+                generationLogger.LogInfo($"Updated files: {updateFilesCount}", false);
+            }
+
+            // The Deleted line appears only when cleanup ran, so a zero here means nothing was
+            // removed.
+            if (actionDeletedAndClearFoldersEnabled)
+            {
+                generationLogger.LogInfo($"Deleted files: {deletedFilesCount}", false);
+            }
+
+            generationStatus.UpdateSuccessStatus();
+        }
+
+        /// <summary>
+        /// Path.Combine returns the name itself when it is rooted, so an absolute name escapes the
+        /// output directory.
+        /// </summary>
+        private string NormalizeOutPutFolderPrefix(string outputFolderPrefix)
+        {
+            return Path.Combine(generationParameters.OutputDirectory.FullName, outputFolderPrefix);
+        }
+    }
+}

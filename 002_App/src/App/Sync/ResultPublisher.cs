@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using App.Contracts;
+using App.Reflection.Proxies;
+
+namespace App.Sync
+{
+    /// <summary>
+    /// Consumer that records results in memory and reports them through the options' Logger.
+    /// </summary>
+    internal class ResultPublisher(
+        IEngineOptions generationParameters, ICounterState generationHistory, 
+        ICompletionNotifier generationStatus) : IMemberConsumer
+    {
+        public void SyncFiles(IEnumerable<TypeDescriptor> generationResults)
+        {
+            // Cleared so mappings from an earlier run do not carry over.
+            generationHistory.TypeMappings.Clear();
+
+            foreach (var result in generationResults)
+            {
+                generationHistory.TypeMappings.Add(
+                    new TypeMapping3(result.ClrType, result.OutputName, result.Name, result.FullName));
+            }
+
+            generationStatus.UpdateSuccessStatus();
+
+            // Read after the success update, so the timestamp reflects the completed run.
+            generationHistory.Timestamp = generationStatus.GetTimestamp();
+
+            var resultSummary = new TypeMappingSet(generationHistory.TypeMappings, generationHistory.Timestamp);
+
+            // Logger is optional, and a null Logger means no summary is published.
+            generationParameters.Logger?.Invoke(resultSummary);
+        }
+    }
+}

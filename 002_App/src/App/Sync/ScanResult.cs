@@ -1,0 +1,37 @@
+namespace App.Sync
+{
+    /// <summary>
+    /// Counter state holding a timestamp and type mappings. The list starts empty rather than null,
+    /// so callers can add to it without a null check.
+    /// </summary>
+    internal class ScanResult : App.Contracts.ICounterState
+    {
+        public long Timestamp()
+        {
+            return timestamp;
+        }
+
+        public void Timestamp(long value)
+        {
+            timestamp = value;
+        }
+
+        private long timestamp;
+
+
+        public System.Collections.Generic.List<App.Contracts.TypeMapping3> TypeMappings()
+        {
+            return typeMappings;
+        }
+
+        public void TypeMappings(
+            System.Collections.Generic.List<App.Contracts.TypeMapping3> value)
+        {
+            typeMappings = value;
+        }
+
+        private System.Collections.Generic.List<App.Contracts.TypeMapping3> typeMappings =
+            new System.Collections.Generic.List<
+                App.Contracts.TypeMapping3>();
+    }
+}

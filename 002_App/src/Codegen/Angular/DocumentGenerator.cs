@@ -1,0 +1,53 @@
+using App.Documents;
+using Codegen.Core;
+using EvteNia.OpenApi.Models;
+
+namespace Codegen.Angular;
+
+using Microsoft.OpenApi.Models;
+
+/// <summary>
+/// Implementation of TypeScript client document generator.
+/// </summary>
+internal class DocumentGenerator : IClientFactory
+{
+    private readonly IDocumentCleaner _preprocessor;
+    private readonly ISchemaRegistry _schemaManager;
+    private readonly App.Documents.IStartable _schemaCompresser;
+    private readonly ISchemaListSource _schemaCollector;
+    private readonly IClientBuilder _documentBuilder;
+
+    /// <summary>
+    /// Initializes a new instance of the DocumentGenerator class.
+    /// </summary>
+    public DocumentGenerator(IDocumentCleaner preprocessor, ISchemaRegistry schemaManager, App.Documents.IStartable schemaCompresser, ISchemaListSource schemaCollector, IClientBuilder documentBuilder)
+    {
+        _preprocessor = preprocessor;
+        _schemaManager = schemaManager;
+        _schemaCompresser = schemaCompresser;
+        _schemaCollector = schemaCollector;
+        _documentBuilder = documentBuilder;
+    }
+
+    /// <summary>
+    /// Generates a TypeScript client document from OpenAPI document.
+    /// </summary>
+    /// <param name="document">OpenAPI document.</param>
+    /// <returns>Generated client document.</returns>
+    public ApiDescription Generate(OpenApiDocument document)
+    {
+        // Phase 0: Preprocess document before session creation
+        _preprocessor.ExecutePipeline(document);
+
+        // Phase 1: Hydrate registered schemas
+        _schemaCompresser.Hydrate();
+
+        // Phase 2: Collect operations and build document
+        var operations = _schemaCollector.BuildOperations(document);
+        // The registry passed here is the one filled by preprocessing, so schema filtering sees
+        // every registered type.
+        var clientDocument = _documentBuilder.CollectSchemas(_schemaManager, operations);
+
+        return clientDocument;
+    }
+}

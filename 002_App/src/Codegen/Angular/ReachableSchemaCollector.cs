@@ -1,0 +1,234 @@
+using System.Collections.Generic;
+using System.Linq;
+using App.Documents;
+using App.OpenApi;
+using Codegen.Core;
+using EvteNia.OpenApi.Models;
+
+namespace Codegen.Angular;
+
+/// <summary>
+/// Implementation of TypeScript client document builder.
+/// </summary>
+internal class ReachableSchemaCollector : IClientBuilder
+{
+    private readonly FilterOptions _typeScriptOptions;
+
+    /// <summary>
+    /// Initializes a new instance with client generation options.
+    /// </summary>
+    /// <param name="options">TypeScript client generation options.</param>
+    public ReachableSchemaCollector(FilterOptions options)
+    {
+        _typeScriptOptions = options;
+    }
+
+    /// <summary>
+    /// Builds the final client document from collected schemas and operations.
+    /// </summary>
+    /// <param name="schemaManager">Schema manager containing all processed schemas.</param>
+    /// <param name="operations">List of collected operations.</param>
+    /// <returns>Final client document with filtered schemas and operations.</returns>
+    public ApiDescription CollectSchemas(ISchemaRegistry schemaManager, List<OperationContext> operations)
+    {
+        // Get all schemas from schema manager
+        var allSchemas = schemaManager.All();
+
+        // Apply operation filtering
+        var filteredOperations = _typeScriptOptions.OperationFilter() != null
+            ? operations.Where(FilterOperation).ToList()
+            : operations;
+
+        // Filter header parameters if filter is provided
+        if (_typeScriptOptions.HeaderFilter() != null)
+        {
+            foreach (var operation in filteredOperations)
+            {
+                // Only header parameters are offered to the filter. Path, query and other
+                // parameters always stay.
+                var filteredParameters = operation.Parameters()
+                    .Where(parameter =>
+                        parameter.Location() != ParameterLocation3.Header || // Keep non-header parameters
+                        _typeScriptOptions.HeaderFilter().Invoke(new HeaderFilterContext(parameter, operation))) // Filter header parameters
+                    .ToList();
+                operation.Parameters(filteredParameters);
+            }
+        }
+
+        // Filter schemas used in filtered operations
+        List<PathEntry> filteredSchemas;
+        // Without an operation filter, every registered schema is kept, even when the header
+        // filter has removed parameters that used some of them.
+        if (_typeScriptOptions.OperationFilter() != null)
+        {
+            filteredSchemas = CollectUsedSchemas(filteredOperations, allSchemas);
+        }
+        else
+        {
+            filteredSchemas = allSchemas.Values.ToList();
+        }
+
+        var clientDocument = new ApiDescription();
+        // Both the schemas and the operations are passed through the same Operations setter, one
+        // after the other.
+        clientDocument.Operations(filteredSchemas);
+        clientDocument.Operations(filteredOperations);
+
+        return clientDocument;
+    }
+
+    /// <summary>
+    /// Collects the schemas reachable from the given operations.
+    /// </summary>
+    /// <param name="operations">Operations to start from.</param>
+    /// <param name="allSchemas">All registered schemas.</param>
+    /// <returns>Schemas used by the operations.</returns>
+    private List<PathEntry> CollectUsedSchemas(List<OperationContext> operations, Dictionary<string, PathEntry> allSchemas)
+    {
+        // Collect schemas used in filtered operations
+        var usedSchemas = new HashSet<PathEntry>();
+        var paramQueue = new Queue<PathEntry>();
+
+        // Initial collection from operations
+        foreach (var operation in operations)
+        {
+            if (operation.Body()?.Type()?.Schema() != null)
+            {
+                var schema = operation.Body().Type().Schema();
+                // A schema is marked as used at the moment it is queued, so each schema is queued
+                // at most once, and cycles between types still end.
+                if (!usedSchemas.Contains(schema))
+                {
+                    paramQueue.Enqueue(schema);
+                    usedSchemas.Add(schema);
+                }
+            }
+            if (operation.Body()?.Type()?.ElementSchema() != null)
+            {
+                var schema = operation.Body().Type().ElementSchema();
+                if (!usedSchemas.Contains(schema))
+                {
+                    paramQueue.Enqueue(schema);
+                    usedSchemas.Add(schema);
+                }
+            }
+            // Only parameters and the body seed the walk. Types that appear only in responses are
+            // not reached from here.
+            foreach (var param in operation.Parameters())
+            {
+                if (param.Type()?.Schema() != null)
+                {
+                    var schema = param.Type().Schema();
+                    if (!usedSchemas.Contains(schema))
+                    {
+                        paramQueue.Enqueue(schema);
+                        usedSchemas.Add(schema);
+                    }
+                }
+                if (param.Type()?.ElementSchema() != null)
+                {
+                    var schema = param.Type().ElementSchema();
+                    if (!usedSchemas.Contains(schema))
+                    {
+                        paramQueue.Enqueue(schema);
+                        usedSchemas.Add(schema);
+                    }
+                }
+            }
+        }
+
+        // Traverse type dependency graph
+        while (paramQueue.Count > 0)
+        {
+            var current = paramQueue.Dequeue();
+
+            // Union types dependencies
+            if (current.Info() == SchemaKind.Union)
+            {
+                if (current.Example()?.Variants() != null)
+                    foreach (var variant in current.Example().Variants().Values)
+                    {
+                        if (variant.OnEnter() != null && !usedSchemas.Contains(variant.OnEnter()))
+                        {
+                            paramQueue.Enqueue(variant.OnEnter());
+                            usedSchemas.Add(variant.OnEnter());
+                        }
+                        if (variant.OnExit() != null && !usedSchemas.Contains(variant.OnExit()))
+                        {
+                            paramQueue.Enqueue(variant.OnExit());
+                            usedSchemas.Add(variant.OnExit());
+                        }
+                        if (variant.Validator() != null && !usedSchemas.Contains(variant.Validator()))
+                        {
+                            paramQueue.Enqueue(variant.Validator());
+                            usedSchemas.Add(variant.Validator());
+                        }
+                    }
+            }
+
+            // Array types dependencies
+            if (current.Info() == SchemaKind.Array)
+            {
+                // Each kind follows a single edge type. A schema whose kind is not one of the five
+                // listed adds nothing further.
+                if (current.Schema()?.Element() != null && !usedSchemas.Contains(current.Schema().Element()))
+                {
+                    paramQueue.Enqueue(current.Schema().Element());
+                    usedSchemas.Add(current.Schema().Element());
+                }
+            }
+
+            // Object types dependencies
+            if (current.Info() == SchemaKind.Object)
+            {
+                if (current.Extensions()?.Properties() != null)
+                {
+                    foreach (var prop in current.Extensions().Properties())
+                    {
+                        if (prop != null && !usedSchemas.Contains(prop))
+                        {
+                            paramQueue.Enqueue(prop);
+                            usedSchemas.Add(prop);
+                        }
+                    }
+                }
+            }
+
+            // Iterable type dependencies
+            if (current.Info() == SchemaKind.Iterable)
+            {
+                if (current.Items()?.Inner() != null && !usedSchemas.Contains(current.Items().Inner()))
+                {
+                    paramQueue.Enqueue(current.Items().Inner());
+                    usedSchemas.Add(current.Items().Inner());
+                }
+            }
+
+            // Intersection type dependencies
+            if (current.Info() == SchemaKind.Intersection)
+            {
+                if (current.Content()?.Base() != null && !usedSchemas.Contains(current.Content().Base()))
+                {
+                    paramQueue.Enqueue(current.Content().Base());
+                    usedSchemas.Add(current.Content().Base());
+                }
+            }
+        }
+
+        // The order of the result comes from HashSet enumeration, not from the document or the
+        // walk.
+        return usedSchemas.ToList();
+    }
+
+    /// <summary>
+    /// Checks if an operation should be included in the document.
+    /// </summary>
+    /// <param name="operation">Operation to check.</param>
+    /// <returns>True if operation should be kept; otherwise, false.</returns>
+    private bool FilterOperation(OperationContext operation)
+    {
+        // The filter gets the operation through the IOperationContext interface, and an exception
+        // it throws ends the whole build.
+        return _typeScriptOptions.OperationFilter().Invoke((IOperationContext)operation);
+    }
+}

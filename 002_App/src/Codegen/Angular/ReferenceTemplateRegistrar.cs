@@ -1,0 +1,98 @@
+using System;
+using Abstractions;
+using App.Reflection.Proxies;
+using Codegen.Core;
+
+namespace Codegen.Angular;
+
+/// <summary>
+/// Angular-specific type reference service that delegates to new templates.
+/// </summary>
+internal class ReferenceTemplateRegistrar : IPropertyFilter
+{
+	/// <summary>
+	/// Layer types template path.
+	/// </summary>
+	private readonly IResolverSource? layersTypesTemplatePath;
+
+	/// <summary>
+	/// Context token label.
+	/// </summary>
+	private readonly IResolverSource? contextTokenLabel;
+
+	/// <summary>
+	/// Context label.
+	/// </summary>
+	private readonly IResolverSource? contextLabel;
+
+	/// <summary>
+	/// Template reference service instance.
+	/// </summary>
+	private readonly ICommentWriter templateReferenceService;
+
+	/// <summary>
+	/// Schema registration service instance.
+	/// </summary>
+	private readonly SchemaTypeGenerator dictionaryArrayRegistrationService;
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="ReferenceTemplateRegistrar"/> class.
+	/// </summary>
+	public ReferenceTemplateRegistrar( ICommentWriter templateReferenceService, SchemaTypeGenerator dictionaryArrayRegistrationService, IResolverSource? layersTypesTemplatePath = null, IResolverSource? contextTokenLabel = null, IResolverSource? contextLabel = null )
+	{
+		// The two services are required; the three import sources are optional and are skipped
+		// when null.
+		this.templateReferenceService = templateReferenceService ?? throw new ArgumentNullException( nameof( templateReferenceService ) );
+		this.dictionaryArrayRegistrationService = dictionaryArrayRegistrationService ?? throw new ArgumentNullException( nameof( dictionaryArrayRegistrationService ) );
+		this.layersTypesTemplatePath = layersTypesTemplatePath;
+		this.contextTokenLabel = contextTokenLabel;
+		this.contextLabel = contextLabel;
+	}
+
+	/// <summary>
+	/// Registers a file reference for Angular.
+	/// </summary>
+	public void CollectOperationTypes( IOperation node, ExpressionWriter context )
+	{
+		templateReferenceService.CollectOperationTypes( node, context );
+	}
+
+	/// <summary>
+	/// Checks if a component node is global.
+	/// </summary>
+	public bool IsComponentGlobal( IOperation node )
+	{
+		// Always true, so no node is treated as local.
+		return true; // All components are global for Angular
+	}
+
+	/// <summary>
+	/// Checks if a service is global.
+	/// </summary>
+	public bool IsServiceGlobal( IOperation node )
+	{
+		return true; // All services are global for Angular
+	}
+
+	/// <summary>
+	/// Extracts additional reference paths.
+	/// </summary>
+	public void AddReferences( IOperation node, ISourceWriter source )
+	{
+		// Add references to Angular-specific templates
+		if ( layersTypesTemplatePath != null )
+		{
+			source.AddImport( layersTypesTemplatePath );
+		}
+
+		if ( contextTokenLabel != null )
+		{
+			source.AddImport( contextTokenLabel );
+		}
+
+		if ( contextLabel != null )
+		{
+			source.AddImport( contextLabel );
+		}
+	}
+}

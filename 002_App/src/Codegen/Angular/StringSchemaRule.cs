@@ -1,0 +1,75 @@
+using App.Documents;
+using Codegen.Core;
+using Microsoft.OpenApi.Models;
+
+namespace Codegen.Angular
+{
+    /// <summary>
+    /// Rule for extracting named string types from OpenAPI schemas that are classified as NameEnumType.
+    /// </summary>
+    class StringSchemaRule : ISchemaExporter
+    {
+        readonly ISchemaRegistry _schemaMappingContext;
+        readonly ISchemaTypeMapper _typeKindDetermination;
+
+        public StringSchemaRule(ISchemaRegistry InputSchemaMappingContext, ISchemaTypeMapper InputTypeKindDetermination)
+        {
+            _schemaMappingContext = InputSchemaMappingContext;
+            _typeKindDetermination = InputTypeKindDetermination;
+        }
+
+        public void Handle(string InputKey, OpenApiSchema InputSchema)
+        {
+            // Guard: Only handle NameEnumType
+            if (_typeKindDetermination.DetermineKind(InputSchema) != SchemaKind.NameEnumType)
+                return;
+
+            ExtractName(InputKey, InputSchema);
+        }
+
+        /// <summary>
+        /// Registers the schema as a named string type, keeping nullability, description and the
+        /// resolved dictionary value target.
+        /// </summary>
+        void ExtractName(string InputKey, OpenApiSchema InputSchema)
+        {
+            var Property = new ParameterDefinition();
+            // Extract ValueType and metadata
+            Property.Name("string");
+            Property.Description(ResolveTargetSchemaReference(InputSchema));
+            Property.IsRequired(InputSchema.Nullable);
+            Property.Location(InputSchema.Description);
+
+            var ExtractedProperty = new PathEntry();
+            // Keys under "#/components/schemas/" keep their own name; other keys take their name
+            // from the title when one is set, e.g. title "Code" names the type as if it were
+            // "#/components/schemas/Code", and fall back to the key otherwise.
+            ExtractedProperty.Name(InputKey.StartsWith("#/components/schemas/") ? NameHelper.GetTypeName(InputKey) : string.IsNullOrEmpty(InputSchema.Title) ? NameHelper.GetTypeName(InputKey) : NameHelper.GetTypeName($"#/components/schemas/{InputSchema.Title}"));
+            ExtractedProperty.Description(InputKey);
+            ExtractedProperty.Info(SchemaKind.NameEnumType);
+            ExtractedProperty.Items(Property);
+
+            _schemaMappingContext.Register(InputKey, ExtractedProperty, InputSchema);
+        }
+
+        /// <summary>
+        /// An inline value type wins over a reference; a reference without a V3 string is rebuilt
+        /// from its id.
+        /// </summary>
+        string ResolveTargetSchemaReference(OpenApiSchema InputSchema)
+        {
+            // Get target schema from AdditionalProperties
+            if (InputSchema.AdditionalProperties != null)
+            {
+                var DictValueSchema = InputSchema.AdditionalProperties;
+                if (!string.IsNullOrEmpty(DictValueSchema.Type))
+                    return DictValueSchema.Type;
+                if (DictValueSchema.Reference != null)
+                    return DictValueSchema.Reference.ReferenceV3 ?? $"#/components/schemas/{DictValueSchema.Reference.Id}";
+            }
+
+            // Fallback: unknown target
+            return "object";
+        }
+    }
+}

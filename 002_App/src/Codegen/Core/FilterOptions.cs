@@ -1,0 +1,26 @@
+using System;
+using EvteNia.OpenApi.Models;
+
+namespace Codegen.Core
+{
+    /// <summary>
+    /// Enabled flag and operation and header filters for a generation target
+    /// </summary>
+    internal class FilterOptions
+    {
+        /// <summary>
+        /// Whether the generation target is enabled
+        /// </summary>
+        public bool Enabled { get; set; }
+        
+        /// <summary>
+        /// Operation filter function
+        /// </summary>
+        public Func<IOperationContext, bool> OperationFilter { get; set; }
+        
+        /// <summary>
+        /// Header filter function
+        /// </summary>
+        public Func<IHeaderFilterContext, bool> HeaderFilter { get; set; }
+    }
+}

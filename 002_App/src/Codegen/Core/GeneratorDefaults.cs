@@ -1,0 +1,9 @@
+namespace Codegen.Core
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    internal class GeneratorDefaults
+    {
+    }
+}

@@ -1,0 +1,10 @@
+#nullable enable
+namespace Codegen.Core;
+
+/// <summary>
+/// Returns the parameter type text and its default value together.
+/// </summary>
+internal interface IParameterTupleBuilder
+{
+    (string Type, string DefaultValue) BuildParameters(global::Codegen.Core.IOperation operation, global::Codegen.Core.GeneratorOptions2 strategy, global::Codegen.Core.IParameterNamer namer);
+}

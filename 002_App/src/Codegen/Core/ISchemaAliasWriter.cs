@@ -1,0 +1,9 @@
+namespace Codegen.Core;
+
+/// <summary>
+/// Writes an alias for one named schema.
+/// </summary>
+internal interface ISchemaAliasWriter
+{
+    void WriteAlias(string name, global::Microsoft.OpenApi.Models.OpenApiSchema schema);
+}

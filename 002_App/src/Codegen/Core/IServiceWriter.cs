@@ -1,0 +1,18 @@
+#nullable enable
+namespace Codegen.Core;
+
+/// <summary>
+/// Writes one or more services into a schema definition.
+/// </summary>
+internal interface IServiceWriter
+{
+    void WriteServices(global::App.Reflection.Proxies.SchemaDefinition definition, global::System.Collections.Generic.IEnumerable<global::Codegen.Core.IOperation> operations, global::Codegen.Angular.InjectableBuilder builder, global::Codegen.Core.IPropertyFilter filter);
+    /// <summary>
+    /// The base service, tokens file and custom path are all optional and default to null.
+    /// </summary>
+    void WriteService(global::App.Reflection.Proxies.SchemaDefinition definition, string serviceName, global::System.Collections.Generic.IEnumerable<global::Codegen.Core.IOperation> operations, global::Codegen.Angular.InjectableBuilder builder, global::Codegen.Core.IPropertyFilter filter, global::App.Reflection.Proxies.IMetadataBag? baseApiService = null, global::App.Reflection.Proxies.IResolverSource? injectionTokensFile = null, string? customPath = null);
+    /// <summary>
+    /// Returns the metadata bag that can then be passed to WriteService as baseApiService.
+    /// </summary>
+    global::App.Reflection.Proxies.IMetadataBag WriteBaseService(global::App.Reflection.Proxies.SchemaDefinition definition, global::Codegen.Angular.InjectableBuilder builder, string? customPath = null, global::App.Reflection.Proxies.IResolverSource? injectionTokensFile = null);
+}

@@ -1,0 +1,30 @@
+using System;
+using EvteNia.OpenApi.Models;
+using Codegen.Core;
+
+namespace EvteNia.OpenApi.Options.Fluent {
+    /// <summary>
+    /// Fluent wrapper that writes options straight into the shared FilterOptions instance.
+    /// </summary>
+    internal class OpenApiOptionsBuilder : IOpenApiOptionsBuilder {
+        private readonly FilterOptions _options;
+        public OpenApiOptionsBuilder(FilterOptions options) {
+            _options = options ?? throw new ArgumentNullException(nameof(options));
+        }
+        public IOpenApiOptionsBuilder WithStrictValidation() {
+            _options.Enabled(true);
+            return this;
+        }
+        /// <summary>
+        /// Stores the operation filter through the same HeaderFilter setter used for headers.
+        /// </summary>
+        public IOpenApiOptionsBuilder WithOperationFilter(Func<IOperationContext, bool> filter) {
+            _options.HeaderFilter(filter);
+            return this;
+        }
+        public IOpenApiOptionsBuilder WithHeaderFilter(Func<IHeaderFilterContext, bool> filter) {
+            _options.HeaderFilter(filter);
+            return this;
+        }
+    }
+}

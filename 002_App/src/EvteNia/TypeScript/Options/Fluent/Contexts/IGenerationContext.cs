@@ -1,0 +1,12 @@
+using System;
+using EvteNia.TypeScript.Options.Fluent.Builders;
+
+namespace EvteNia.TypeScript.Options.Fluent.Contexts;
+
+/// <summary>
+/// Internal, so its signature may change without affecting outside callers.
+/// </summary>
+internal interface IGenerationContext<out TOptions>
+{
+	TOptions WithGeneration(Action<IGenerationBuilder> configure);
+}

@@ -1,0 +1,104 @@
+using Abstractions;
+using App.Documents;
+
+namespace TypeScriptGeneration
+{
+    /// <summary>
+    /// Walks down nested array schemas and reports what the innermost element type is, with how
+    /// many array levels were crossed to reach it.
+    /// </summary>
+    internal class ArrayElementAnalyzer : ITypeResolver
+    {
+        public AnalysisResult Analyze(PathEntry schema, ComponentsModel components)
+        {
+            // A missing entry or one with no item schema yields an empty result at depth 0, so
+            // callers can tell "nothing to analyse" apart from a bare array.
+            if (schema?.Schema == null)
+            {
+                 return AnalysisResult.CreateEmpty();
+            } 
+
+            return Analyze(schema, components, 0);
+        }
+        
+        /// <summary>
+        /// Depth counts the array levels already descended; each step into an item schema adds one.
+        /// </summary>
+        private AnalysisResult Analyze(PathEntry schema, ComponentsModel components, int depth)
+        {
+            // Reached from the recursive call only when the node has no item schema; the node
+            // itself is then reported at the current depth.
+            if (schema?.Schema == null)
+            {
+                return new AnalysisResult
+                {
+                    Depth = depth,
+                    Node = schema,
+                    IsScalar = schema?.Info == SchemaKind.Primitive
+                ,
+                    IsResolved = false
+                ,
+                    IsDefined = false
+                ,
+                    IsAliased = false
+                ,
+                    IsObject = false
+                };
+            }
+
+            
+                var itemSchema = schema.Schema.Target;
+                // The item link exists but points nowhere, so the element is unknown one level
+                // deeper.
+                if (itemSchema == null)
+                {
+                    return new AnalysisResult
+                    {
+                        Depth = depth + 1,
+                        Node = null,
+                        IsScalar = false
+                    ,
+                        IsResolved = false
+                    ,
+                        IsDefined = false
+                    ,
+                        IsAliased = false
+                    ,
+                        IsObject = false
+                    };
+                }
+
+                
+                    // Keep descending through arrays and composites that carry their own item
+                    // schema; the result is always that of the innermost element.
+                    if (itemSchema.Info == SchemaKind.Array || (itemSchema.Info == SchemaKind.Composite && itemSchema.Schema != null))
+                    {
+                        return Analyze(itemSchema, components, depth + 1);
+                    }
+
+                    bool isScalar = itemSchema.Info == SchemaKind.Primitive;
+
+                    // The three lookups all key on Description; an empty or null one means none of
+                    // them can match.
+                    bool isResolved = !string.IsNullOrEmpty(itemSchema.Description) && 
+                            components.SchemaReferences.ContainsKey(itemSchema.Description);
+                    bool isDefined = !string.IsNullOrEmpty(itemSchema.Description) && 
+                             components.EnumDefinitions.ContainsKey(itemSchema.Description);
+                    bool isAliased = !string.IsNullOrEmpty(itemSchema.Description) && 
+                             components.AliasDefinitions.ContainsKey(itemSchema.Description);
+                    // IsObject is set from the Enum kind here, not from an object kind.
+                    bool isObject = itemSchema.Info == SchemaKind.Enum;
+
+                    return new AnalysisResult
+                    {
+                        Depth = depth + 1,
+                        Node = itemSchema,
+                        IsScalar = isScalar,
+                        IsResolved = isResolved,
+                        IsDefined = isDefined,
+                        IsAliased = isAliased,
+                        IsObject = isObject
+                    };
+        }
+    }
+}

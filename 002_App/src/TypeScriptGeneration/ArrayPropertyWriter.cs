@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using Abstractions;
+using App.Documents;
+using App.Reflection.Proxies;
+
+namespace TypeScriptGeneration;
+
+/// <summary>
+/// Writes array-typed properties of TypeScript models.
+/// </summary>
+internal class ArrayPropertyWriter : IUnionSchemaWriter
+{
+    private readonly Func<ParameterDefinition, Dictionary<string, object>, string> getDictionaryValueTypeExpression;
+    private readonly Func<PathEntry, Type> getPrimitiveType;
+    private readonly Func<string, string> mapPrimitiveTypeName;
+    private readonly IReadOnlyDictionary<string, IMetadataBag> unionTypeReferences;
+    private readonly IReadOnlyDictionary<string, IMetadataBag> aliasTypeReferences;
+
+    public ArrayPropertyWriter(
+        Func<ParameterDefinition, Dictionary<string, object>, string> getDictionaryValueTypeExpression,
+        Func<PathEntry, Type> getPrimitiveType,
+        Func<string, string> mapPrimitiveTypeName,
+        IReadOnlyDictionary<string, IMetadataBag> unionTypeReferences,
+        IReadOnlyDictionary<string, IMetadataBag> aliasTypeReferences)
+    {
+        this.getDictionaryValueTypeExpression = getDictionaryValueTypeExpression ?? throw new ArgumentNullException(nameof(getDictionaryValueTypeExpression));
+        this.getPrimitiveType = getPrimitiveType ?? throw new ArgumentNullException(nameof(getPrimitiveType));
+        this.mapPrimitiveTypeName = mapPrimitiveTypeName ?? throw new ArgumentNullException(nameof(mapPrimitiveTypeName));
+        this.unionTypeReferences = unionTypeReferences ?? throw new ArgumentNullException(nameof(unionTypeReferences));
+        this.aliasTypeReferences = aliasTypeReferences ?? throw new ArgumentNullException(nameof(aliasTypeReferences));
+    }
+
+    public bool IsUnionCandidate(Section section)
+    {
+        // Only the read-only flag decides whether this writer handles a section.
+        return section.IsReadOnly;
+    }
+
+    public void WriteUnionSchema(
+        IParameterRuleBuilder builder,
+        string propertyName,
+        Section section,
+        IReadOnlyDictionary<string, IMetadataBag> typeReferences,
+        IReadOnlyDictionary<string, (string, IResolverSource)> unionTypes,
+        IReadOnlyDictionary<string, (string, IResolverSource)> aliasTypes,
+        IDictionaryTypeTable dictionaryTypeTable,
+        HashSet<string> usedUnionTypes,
+        HashSet<string> usedAliasTypes,
+        HashSet<string> usedDictionaryTypes)
+    {
+        var itemType = section.OnExit;
+        if (itemType != null)
+        {
+            // Item type refers to a known model
+            if (!string.IsNullOrEmpty(itemType.Description) && typeReferences.ContainsKey(itemType.Description))
+            {
+                var reference = typeReferences[itemType.Description];
+                TypeScriptTypeWriters.WriteArrayReferenceProperty(builder, propertyName, reference, section.IsCollapsed, false);
+                return;
+            }
+
+            // Item type is a union type
+            if (itemType.Info == SchemaKind.UnionType && !string.IsNullOrEmpty(itemType.Description) && unionTypes.ContainsKey(itemType.Description))
+            {
+                var unionType = unionTypes[itemType.Description];
+                // A metadata reference is preferred so the import is resolved; otherwise the bare
+                // union name is written as text.
+                if (unionTypeReferences.ContainsKey(unionType.Item1))
+                {
+                    var unionReference = unionTypeReferences[unionType.Item1];
+                    builder.AddTemplatedProperty(propertyName, "$unionType[]", expression => expression.SetPlaceholder("$unionType", unionReference));
+                }
+                else
+                {
+                    builder.AddTemplatedProperty(propertyName, "$unionType[]", expression => expression.SetPlaceholder("$unionType", unionType.Item1));
+                }
+                // Recorded by Description so the caller can emit imports only for unions that were
+                // used.
+                usedUnionTypes.Add(itemType.Description);
+                return;
+            }
+
+            // Item type is an alias type
+            if (itemType.Info == SchemaKind.Alias && !string.IsNullOrEmpty(itemType.Description) && aliasTypes.ContainsKey(itemType.Description))
+            {
+                var aliasType = aliasTypes[itemType.Description];
+                if (aliasTypeReferences.ContainsKey(aliasType.Item1))
+                {
+                    var aliasReference = aliasTypeReferences[aliasType.Item1];
+                    builder.AddTemplatedProperty(propertyName, "$aliasType[]", expression => expression.SetPlaceholder("$aliasType", aliasReference));
+                }
+                else
+                {
+                    builder.AddTemplatedProperty(propertyName, "$aliasType[]", expression => expression.SetPlaceholder("$aliasType", aliasType.Item1));
+                }
+                usedAliasTypes.Add(itemType.Description);
+                return;
+            }
+
+            // Item type is a generated dictionary type
+            if (itemType.Info == SchemaKind.Dictionary && !string.IsNullOrEmpty(itemType.Description) && dictionaryTypeTable.ContainsType(itemType.Description))
+            {
+                // Safe to ignore the result because ContainsType was checked just before; the
+                // value carries the alias name.
+                dictionaryTypeTable.TryGetType(itemType.Description, out var dictionaryType);
+                builder.AddTemplatedProperty(propertyName, "$dictType[]", expression => expression.SetPlaceholder("$dictType", dictionaryType.Item1));
+                usedDictionaryTypes.Add(itemType.Description);
+                return;
+            }
+
+            // Item type is an inline dictionary
+            if (itemType.Info == SchemaKind.Dictionary && itemType.Items != null)
+            {
+                // Inline dictionaries get no named alias and are not added to any used set.
+                var valueType = getDictionaryValueTypeExpression(itemType.Items, new Dictionary<string, object>());
+                builder.AddNamedProperty("Record<string, " + valueType + ">[]", propertyName);
+                return;
+            }
+
+            // Item type is a primitive type
+            if (itemType.Info == SchemaKind.Primitive)
+            {
+                var primitiveType = getPrimitiveType(itemType);
+                // When no CLR type is found, nothing is written and the method returns without a
+                // property.
+                if (primitiveType != null)
+                {
+                    TypeScriptTypeWriters.WriteArrayTypeProperty(builder, propertyName, primitiveType, section.IsCollapsed, false);
+                    return;
+                }
+            }
+        }
+        else
+        {
+            // With no item schema, Prefix is the only hint: "dictionary" in any case gives
+            // "Record<string, any>[]".
+            if (!string.IsNullOrEmpty(section.Prefix))
+            {
+                if (section.Prefix.Equals("dictionary", StringComparison.OrdinalIgnoreCase))
+                {
+                    builder.AddNamedProperty("Record<string, any>[]", propertyName);
+                    return;
+                }
+
+                var mappedTypeName = mapPrimitiveTypeName(section.Prefix);
+                builder.AddNamedProperty(mappedTypeName + "[]", propertyName);
+                return;
+            }
+
+            // Throws instead of guessing a type when neither an item schema nor a Prefix is
+            // present.
+            throw new InvalidOperationException("Array property '" + propertyName + "' has no item type information. This indicates incomplete type extraction from the OpenAPI schema.");
+        }
+    }
+}

@@ -1,0 +1,34 @@
+namespace TypeScriptGeneration
+{
+    internal class CallbackScanBuilder : App.Sync.SyncRunner, App.Sync.IBatchProcessor, App.Contracts.IOutParamSource
+    {
+        public CallbackScanBuilder(App.Sync.GenerationOptions options) : base(options)
+        {
+        }
+
+        /// <summary>
+        /// Each call builds a new service provider, so no state is kept between runs. The callback
+        /// is stored on the options before the options are registered.
+        /// </summary>
+        public void ProcessBatch(
+            System.Action<App.Contracts.TypeMappingSet> onResult, int batchSize = 1000)
+        {
+            SimpleServiceProvider.ServiceProvider
+                provider = new
+                    SimpleServiceProvider.ServiceProvider();
+            Builder().Logger(onResult);
+            provider.Add<
+                App.Contracts.IEngineOptions>((object)
+                    Builder());
+            App.Contracts.ServiceRegistry.RegisterServices(provider);
+            // This registration comes after the default services, which suggests it is meant to
+            // supply the member consumer that publishes results to the callback.
+            provider.Add<
+                App.Contracts.IMemberConsumer,
+                App.Sync.ResultPublisher>();
+            provider.Get<App.Reflection.Proxies
+                .ISequenceCounter>()
+                .Run(batchSize);
+        }
+    }
+}

@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Abstractions;
+using App.Documents;
+using App.Reflection.Proxies;
+using Codegen.Core;
+
+namespace TypeScriptGeneration
+{
+    /// <summary>
+    /// Writes the generic wrapper interface for a detected response group; wrapper members
+    /// themselves get no interface of their own.
+    /// </summary>
+    internal class OperationParameterEmitter : IModelFileWriter
+    {
+        private readonly ComponentsModel _context;
+        private readonly INameFormatter _formatter;
+
+        public OperationParameterEmitter(ComponentsModel context, INameFormatter formatter)
+        {
+            _context = context;
+            _formatter = formatter;
+        }
+
+        /// <summary>
+        /// Registers the result under type.Description in GroupDefinitions, GeneratedTypes and
+        /// SourceTypes, so a later EmitType call for the same schema returns early.
+        /// </summary>
+        public void EmitOperation(SchemaDefinition definition, PathEntry type,
+            ParameterGroupFinder.ParameterGroup globalResponse, GeneratorOptions angularOptions)
+        {
+            string name = _formatter.FormatTagName(type.Name);
+            Builders.Properties.SchemaDefinition value;
+            definition
+                .DefineInterface(name,
+                    (ISchemaNode node)
+                    => {
+                        // A group with a data field makes T the element type of a list property
+                        // under that name; otherwise T is declared with no binding.
+                        if (globalResponse.HasRequiredFlag &&
+                            !string.IsNullOrEmpty(globalResponse.PropertyName))
+                        {
+                            node.Configure(
+                                delegate(IRuleBuilder rules)
+                                {
+                                    rules.MapNamedType("T",
+                                        delegate(IValueBuilder valueBuilder)
+                                        {
+                                            valueBuilder.AddListProperty(globalResponse.PropertyName, null);
+                                        });
+                                });
+                        }
+                        else
+                        {
+                            node.Configure(
+                                delegate(IRuleBuilder rules)
+                                {
+                                    rules.MapNamedType("T", (string)null);
+                                });
+                        }
+
+                        if (type.Example?.Properties != null)
+                        {
+                            node.Configure(
+                                delegate(IParameterRuleBuilder properties)
+                                {
+                                    // The data field is left out here because the T mapping above
+                                    // already emits it; emitting it again would duplicate the
+                                    // member.
+                                    foreach (System.Collections.Generic.KeyValuePair
+                                             <
+                                                 string, Section> property in
+                                             type.Example.Properties.Where(x =>
+                                                 x.Key !=
+                                                 globalResponse.PropertyName)) // Skip the response type, it's already handled
+                                    {
+                                        System.Type propertyType =
+                                            this
+                                                .GetPropertyType(property.Value);
+                                        string variableName = property.Key;
+                                        // Keys that are not valid bare identifiers are quoted,
+                                        // e.g. "x-rate" becomes 'x-rate' and "2fa" becomes '2fa'.
+                                        // An empty key is left unquoted.
+                                        if (property.Key.Contains('@') || property.Key.Contains('.') ||
+                                            property.Key.Contains('-') ||
+                                            property.Key.Contains(' ') ||
+                                            property.Key.Contains('/') ||
+                                            property.Key.Contains('\\') ||
+                                            property.Key.Contains('*') ||
+                                            (property.Key.Length > 0 && char.IsDigit(property.Key[0])))
+                                        {
+                                            variableName = '\'' + property.Key + '\'';
+                                        }
+
+                                        properties.AddProperty(propertyType, variableName, property.Value.IsCollapsed,
+                                            false);
+                                    }
+
+                                    // Add the response data field only if no typed response
+                                    if (!globalResponse.HasRequiredFlag &&
+                                        !string.IsNullOrEmpty(globalResponse.PropertyName))
+                                    {
+                                        properties.AddProperty(typeof(object),
+                                            globalResponse.PropertyName, null, false);
+                                    }
+                                });
+                        }
+                    }, out value);
+            _context.GroupDefinitions[type.Description] = value;
+            _context.GeneratedTypes[type.Description] = value;
+            _context.SourceTypes[type.Description] = type;
+        }
+
+        /// <summary>
+        /// Maps the schema's primitive name case-insensitively; "number" maps to int too, so
+        /// fractional values lose their type. A null or unknown name gives object.
+        /// </summary>
+        private System.Type GetPropertyType(Section property)
+        {
+            switch (property.Name?.ToLower())
+            {
+                case "string": return typeof(string);
+                case "integer":
+                case "number": return typeof(int);
+                case "boolean": return typeof(bool);
+                case "array": return typeof(object[]);
+                default: return typeof(object);
+            }
+        }
+    }
+}
