@@ -11,4 +11,13 @@ internal enum ContentKind
     ArrayBuffer = 3,
     FormData = 4,
     UrlEncoded = 5,
+    Reference = 6,
+    ClrType = 7,
+    Array = 8,
+    Record = 9,
+    Named = 10,
+    /// <summary>
+    /// Same value as Named: both are written as the bare name.
+    /// </summary>
+    Primitive = Named,
 }

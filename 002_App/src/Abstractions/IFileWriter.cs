@@ -10,8 +10,8 @@ internal interface IFileWriter
     /// The configure callback receives the selector before the result is produced.
     /// </summary>
     void GenerateNamedType(global::App.Reflection.Proxies.SchemaDefinition definition, string name, global::Codegen.Core.GeneratorOptions options, global::System.Action<global::App.Documents.ExtractionSelector> configure, out global::App.OpenApi.EmittedMethod result);
-    void GenerateEnum(global::App.Reflection.Proxies.SchemaDefinition definition, global::System.Type type, global::Codegen.Core.GeneratorOptions options, global::System.Action<global::App.Documents.EnumDeclaration> configure, out global::App.OpenApi.EmittedClass result);
-    void GenerateClass(global::App.Reflection.Proxies.SchemaDefinition definition, global::System.Type type, global::Codegen.Core.GeneratorOptions options, global::System.Action<global::App.Documents.ClassDeclaration> configure, out global::App.OpenApi.EmittedDeclaration result);
+    void GenerateEnum(global::App.Reflection.Proxies.SchemaDefinition definition, global::System.Type type, global::Codegen.Core.GeneratorOptions options, global::System.Action<global::App.Documents.IPrimitiveSchema> configure, out global::App.OpenApi.EmittedClass result);
+    void GenerateClass(global::App.Reflection.Proxies.SchemaDefinition definition, global::System.Type type, global::Codegen.Core.GeneratorOptions options, global::System.Action<global::App.Documents.IOwnerSchema> configure, out global::App.OpenApi.EmittedNode result);
     /// <summary>
     /// Only GenerateFile takes both a name and a path.
     /// </summary>

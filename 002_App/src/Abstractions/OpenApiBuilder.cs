@@ -85,7 +85,7 @@ internal abstract class OpenApiBuilder<T0 >
 		{
 			FilterOptions composedReferenceContext = new();
 			composedReferenceContext.Enabled = openApiOptions.IsEnabled;
-			composedReferenceContext.HeaderFilter = openApiOptions.OperationFilter;
+			composedReferenceContext.OperationFilter = openApiOptions.OperationFilter;
 			return OpenApiDocumentLoader.LoadFromSource( openApiSource, composedReferenceContext );
 		}
 		openApiGeneratorMode = openApiOptions?.IsEnabled == true;
@@ -105,12 +105,12 @@ internal abstract class OpenApiBuilder<T0 >
 
 		// Paths and Operations are both required; later steps read Paths directly without a null
 		// check.
-		if ( extractionResult.Paths == null )
+		if ( extractionResult.Paths() == null )
 		{
 			throw new InvalidOperationException( "OpenAPI extraction failed: missing types" );
 		}
 
-		if ( extractionResult.Operations == null )
+		if ( extractionResult.Operations() == null )
 		{
 			throw new InvalidOperationException( "OpenAPI extraction failed: missing operations" );
 		}
@@ -165,7 +165,7 @@ internal abstract class OpenApiBuilder<T0 >
 	{
 
 		// Get schemas from the result
-		List<PathEntry> schemas = extractionResult.Paths;
+		List<PathEntry> schemas = extractionResult.Paths();
 		SchemaTypeGenerator schemaRegistrationService = Container.Resolve<SchemaTypeGenerator>();
 		// Options that are not GeneratorOptions fall back to a default GeneratorOptions instance,
 		// so their settings are not seen by these generators.
@@ -213,7 +213,7 @@ internal abstract class OpenApiBuilder<T0 >
 		}
 
 		// Start registered services
-		Container.Resolve<IStartable>().Start();
+		Container.Resolve<IStartable>().Initialize();
 
 		// Resolve the type sanitizer
 		Container.Resolve<ITypeSanitizer>();

@@ -5,6 +5,9 @@ using App.Documents;
 using App.OpenApi;
 using App.Reflection.Proxies;
 using Codegen.Core;
+using ResponseKind = Codegen.Core.PropertyKind;
+using ParameterLocation3 = Abstractions.ParamKind;
+using OutputFormat = Abstractions.ParamKind;
 
 namespace Abstractions;
 
@@ -77,25 +80,26 @@ internal class OperationModelBuilder(
                 operation.OperationId ??
                 GenerateMethodNameFromPath(operation),
             HttpMethod =
-                GetHttpMethod(operation.Method)
+                GetHttpMethod(operation.Method())
                     .ToUpperInvariant(),
             Path =
                 operation.Path,
             Summary =
-                operation.Tag ?? string.Empty,
-            Description = operation.Group ?? string.Empty,
-            ServiceName = GenerateServiceName(operation.ServiceTag) ?? "Default"
+                operation.Tag() ?? string.Empty,
+            Description = operation.Group() ?? string.Empty,
+            ServiceName = GenerateServiceName(operation.ServiceTag) ?? "Default",
+            Deprecated = operation.Operation()?.Deprecated ?? false
         };
 
         // Parameters are resolved before the return type. Both add to the same typeImports set, so
         // the final import list is their union.
-        methodModel.Parameters = BuildParameters(operation.Parameters, typeImports);
+        methodModel.Parameters = BuildParameters(operation.Parameters(), typeImports);
         
         // Request body taken from the body parameter
         methodModel.RequestBody = BuildResponse(operation);
         
         // Convert response to model
-        methodModel.Returns = BuildReturnModel(operation.Body, typeImports, unionTypeImports, typeAliasImports);
+        methodModel.Returns = BuildReturnModel(operation.Body(), typeImports, unionTypeImports, typeAliasImports);
         
         // Store import information
         methodModel.ImportMetadata = new Dictionary<string, object>
@@ -128,14 +132,14 @@ internal class OperationModelBuilder(
 
     private ResponseModel? BuildResponse(OperationContext operation)
     {
-        var bodyParameter = operation.Parameters?
+        var bodyParameter = operation.Parameters()?
             .FirstOrDefault(parameter => parameter.Location == ParameterLocation3.Body);
 
         if (bodyParameter is not null)
         {
             return new ResponseModel
             {
-                IsRequired = bodyParameter.Required,
+                IsRequired = bodyParameter.IsRequired,
                 Description = bodyParameter.Description ?? string.Empty,
                 ContentType = "application/json",
                 HasParameters = bodyParameter.ReturnTypeAndSchema?.HasParameters ?? false
@@ -227,13 +231,13 @@ internal class OperationModelBuilder(
 
         // Check if this is a union type response (from schema resolution)
         if (resolvedReferenceType?.DataType?.Info == SchemaKind.Union &&
-            resolvedReferenceType.DataType.Extensions?.Members is not null)
+            resolvedReferenceType.DataType.Extensions?.NamedTypes is not null)
         {
             // This is a union type response - collect union member types for imports
             var unionMemberTypes = new List<UnionMember>();
             // Each member is resolved on its own. Array, dictionary and schema-backed members
             // become template types and skip name resolution entirely.
-            foreach (var unionMember in resolvedReferenceType.DataType.Extensions.Members)
+            foreach (var unionMember in resolvedReferenceType.DataType.Extensions.NamedTypes)
             {
                 // Check for nested array/dictionary types
                 if (unionMember.Type is not null &&
@@ -453,7 +457,7 @@ internal class OperationModelBuilder(
             openApiReturnType.Details.DataType.Example?.Aliases?.Count > 0)
         {
             var wrapperType = openApiReturnType.Details.DataType;
-            var valueInfo = componentsModel.SchemaService.GetCollectionValuePropertyType(wrapperType, componentsModel.SchemaIndex);
+            var valueInfo = componentsModel.SchemaService.FindGroup(wrapperType, componentsModel.SchemaIndex);
             // Only a collection property literally named "value" is unwrapped.
             if (valueInfo is not null && valueInfo.PropertyName == "value")
             {
@@ -602,7 +606,7 @@ internal class OperationModelBuilder(
         {
             // An alias counts as non-declared only when its target is an enum. Other aliases fall
             // through to the remaining checks.
-            if (typeDefinition.Source?.Content?.Target?.Info == SchemaKind.Enum)
+            if (typeDefinition.Source?.Content?.Handler?.Info == SchemaKind.Enum)
             {
                 return false;
             }
@@ -796,10 +800,10 @@ internal class OperationModelBuilder(
 
             return new IParameter
             {
-                Name = parameter.ClientName ?? parameter.Name,
+                Name = parameter.VariableName ?? parameter.Name,
                 OriginalName = parameter.Name,
                 Location = ConvertParameterLocation(parameter.Location),
-                IsRequired = parameter.Required,
+                Required = parameter.IsRequired,
                 Description = parameter.Description ?? string.Empty,
                 IsNullable = parameter.ReturnTypeAndSchema?.IsNullable ?? false,
                 IsDeprecated = parameter.ReturnTypeAndSchema?.IsDeprecated ?? false,
@@ -812,10 +816,10 @@ internal class OperationModelBuilder(
 
         return new IParameter
         {
-            Name = parameter.ClientName ?? parameter.Name,
+            Name = parameter.VariableName ?? parameter.Name,
             OriginalName = parameter.Name,
             Location = ConvertParameterLocation(parameter.Location),
-            IsRequired = parameter.Required,
+            Required = parameter.IsRequired,
             Description = parameter.Description ?? string.Empty,
             IsNullable = parameter.ReturnTypeAndSchema?.IsNullable ?? false,
             IsDeprecated = parameter.ReturnTypeAndSchema?.IsDeprecated ?? false,
@@ -873,7 +877,7 @@ internal class OperationModelBuilder(
     /// <returns>Generated method name</returns>
     private string GenerateMethodNameFromPath(OperationContext operation)
     {
-        var httpMethod = GetHttpMethod(operation.Method).ToLowerInvariant();
+        var httpMethod = GetHttpMethod(operation.Method()).ToLowerInvariant();
 
         if (string.IsNullOrEmpty(operation.Path))
         {

@@ -45,9 +45,9 @@ namespace Abstractions
                 }
 
                 // Check if this looks like a wrapper (has single reference property)
-                if (schema.Example.References?.Count == 1)
+                if (schema.Example.Aliases?.Count == 1)
                 {
-                    string referencedType = schema.Example.References[0];
+                    string referencedType = schema.Example.Aliases[0];
                     if (!commonStructures.ContainsKey(referencedType))
                     {
                         commonStructures[referencedType] = [];
@@ -82,7 +82,7 @@ namespace Abstractions
         private ParameterGroupFinder.ParameterGroup BuildGroup(PathEntry commonParent, List<PathEntry> wrappers)
         {
             // Check if the common parent has external reference properties - wrappers shouldn't
-            if (commonParent.Example?.ExternalReferences != null)
+            if (commonParent.Example?.Notes != null)
             {
                 return null;
             }

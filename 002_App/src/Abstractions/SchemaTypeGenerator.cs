@@ -72,9 +72,9 @@ internal class SchemaTypeGenerator
 
         // Generate dictionary types
         IResolverSource? dictionaryModule = null;
-        // The writer callbacks run inside Generate, so the registry entries they add carry a null
+        // The writer callbacks run inside AddFile, so the registry entries they add carry a null
         // module until the loop below rebuilds them.
-        definition.Generate("dictionary-types", declarations =>
+        definition.AddFile("dictionary-types", declarations =>
         {
             ((IGenericBuilder<DeclarationSet>)declarations).Configure(writer =>
             {
@@ -351,7 +351,7 @@ internal class SchemaTypeGenerator
         // Only string, number, integer, boolean and any reach this method, so the Type branch is
         // the one normally taken.
         var typeName = GenerateTypeVariableName(arrayType.Name);
-        var itemType = arrayType.Schema.TypeName;
+        var itemType = arrayType.Schema.Name;
         var resolvedType = ResolveSchemaTypeToTypeScriptType(itemType);
 
         if (resolvedType is Type elementType)
@@ -380,7 +380,7 @@ internal class SchemaTypeGenerator
         {
             return false;
         }
-        var itemType = typeInfo.Schema.TypeName;
+        var itemType = typeInfo.Schema.Name;
         return IsPrimitiveType(itemType);
     }
 

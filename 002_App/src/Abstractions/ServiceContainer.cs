@@ -115,6 +115,31 @@ internal class ServiceContainer
 	}
 
 	/// <summary>
+	/// Same as Register; the generation engine's registry uses this name.
+	/// </summary>
+	public void Add<TType, T1>() where T1 : class, TType
+	{
+		Register<TType, T1>();
+	}
+
+	/// <summary>
+	/// Same as RegisterInstance.
+	/// </summary>
+	public void Add<TType>( object instance )
+	{
+		RegisterInstance<TType>( instance );
+	}
+
+	/// <summary>
+	/// Same as Resolve.
+	/// </summary>
+	public T0? Get<T0>()
+		where T0 : class
+	{
+		return Resolve<T0>();
+	}
+
+	/// <summary>
 	/// Clears all singleton instances that are cached providing a 'fresh' environment.
 	/// </summary>
 	public void ClearSingletons()

@@ -4,6 +4,7 @@ using System.Linq;
 using Abstractions;
 using App.Documents;
 using App.Reflection.Proxies;
+using INameFormatter = Abstractions.INameFormatter;
 using Codegen.Angular;
 using Codegen.Core;
 
@@ -41,7 +42,7 @@ namespace TypeScriptGeneration
             // method returns null.
             if (aliasTypes.Any())
             {
-                definition.AddSection("alias-types", declarations => { typeDefinitionInFactory = declarations; }, out typeStatementInType);
+                definition.AddFile("alias-types", declarations => { typeDefinitionInFactory = declarations; }, out typeStatementInType);
 
                 foreach (var aliasType in aliasTypes)
                 {

@@ -41,7 +41,7 @@ namespace TypeScriptGeneration
             {
                 // The namespace is created only when at least one alias exists, so an empty input
                 // adds no empty namespace and yields null.
-                definition.CreateNamespace("alias-types", g => nsTypes = g, out nm);
+                definition.AddFile("alias-types", g => nsTypes = g, out nm);
                 foreach (var aliasObj in aliasSchemas)
                 {
                     this.EmitAliasTypeDefinition(

@@ -6,6 +6,7 @@ using Abstractions;
 using App.Documents;
 using App.OpenApi;
 using App.Reflection.Proxies;
+using INameFormatter = Abstractions.INameFormatter;
 using Codegen.Core;
 
 namespace TypeScriptGeneration
@@ -46,10 +47,10 @@ namespace TypeScriptGeneration
         private void EmitEnum(SchemaDefinition definition, PathEntry type, GeneratorOptions? angularOptions)
         {
             string className = _formatter.FormatTagName(type.Name);
-            // String and unknown-typed enums are marked nullable; integer enums are not.
+            // String and unknown-typed enums are written with string values; integer enums are not.
             bool isNullable = type.Location == ModelKind.String || type.Location == ModelKind.Unknown;
 
-            definition.DefineEnum(
+            definition.CreateEnum(
                 className,
                 delegate(IEnumSchema enumSchema)
                 {
@@ -65,7 +66,7 @@ namespace TypeScriptGeneration
         {
             if (isNullable)
             {
-                enumSchema.MarkNullable();
+                enumSchema.UseExplicitValues();
             }
 
             enumSchema.Configure(delegate(IIndexedBuilder values)
@@ -137,7 +138,7 @@ namespace TypeScriptGeneration
                 // The ordinal is stored as the index and the raw string as the member value, so
                 // the original text survives renaming.
                 values.AddValue(memberName, index);
-                enumSchema.SetMemberValue(memberName, rawValue);
+                enumSchema.MapValue(memberName, rawValue);
             }
         }
 

@@ -14,6 +14,7 @@ namespace TypeScriptGeneration
         public bool IsEnabled { get; set; } = false;
         public Func<IOperationContext, bool> OperationFilter { get; set; }
         public Func<IHeaderFilterContext, bool> HeaderFilter { get; set; }
+        public Dictionary<(string OpenApiType, string Format), Type> TypeMappings { get; set; } = new Dictionary<(string OpenApiType, string Format), Type>();
     }
 
     internal class NameConverter : INameFormatter
@@ -211,7 +212,7 @@ namespace TypeScriptGeneration
             var normalizedName = Char.ToLowerInvariant(referenceName[0]) + referenceName.Substring(1);
             var schemaId = $"#/components/schemas/{normalizedName}";
             return components.CircularReferences.ContainsKey(schemaId) ||
-                   components.Schemas.Any(kvp => kvp.Value.Item1 == referenceName) ||
+                   components.UnionTypes.Any(kvp => kvp.Value.Item1 == referenceName) ||
                    components.PolymorphicDerivatives.Any(kvp => kvp.Value.Item1 == referenceName);
         }
     }

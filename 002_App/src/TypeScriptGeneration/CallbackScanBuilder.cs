@@ -13,10 +13,10 @@ namespace TypeScriptGeneration
         public void ProcessBatch(
             System.Action<App.Contracts.TypeMappingSet> onResult, int batchSize = 1000)
         {
-            SimpleServiceProvider.ServiceProvider
+            Abstractions.ServiceContainer
                 provider = new
-                    SimpleServiceProvider.ServiceProvider();
-            Builder().Logger(onResult);
+                    Abstractions.ServiceContainer();
+            Builder().MappingsCallback = onResult;
             provider.Add<
                 App.Contracts.IEngineOptions>((object)
                     Builder());

@@ -33,9 +33,9 @@ internal class CircularReferenceChecker : IRequiredChecker
         if (!visited.Add(schema.Description))
             return true;
 
-        if (schema.Extensions?.Schemas != null)
+        if (schema.Extensions?.Rules != null)
         {
-            foreach (var child in schema.Extensions.Schemas)
+            foreach (var child in schema.Extensions.Rules)
             {
                 if (IsCircular(child, visited))
                     return true;

@@ -4,6 +4,7 @@ using Abstractions;
 using App.Documents;
 using App.OpenApi;
 using App.Reflection.Proxies;
+using INameFormatter = Abstractions.INameFormatter;
 using Codegen.Core;
 
 namespace TypeScriptGeneration

@@ -76,7 +76,7 @@ internal class GenericTypeFactory : IServiceBuilder
             throw new ArgumentNullException(nameof(genericDefinition));
         if (string.IsNullOrEmpty(implementationName))
             throw new ArgumentException("Implementation name cannot be null or empty", nameof(implementationName));
-        // Any() enumerates the sequence once here, and CreateTypeAlias enumerates it again, so a
+        // Any() enumerates the sequence once here, and ResolveDefinition enumerates it again, so a
         // lazy or one-shot sequence is read twice.
         if (typeArguments == null || !typeArguments.Any())
             throw new ArgumentException("Type arguments cannot be null or empty", nameof(typeArguments));
@@ -88,7 +88,7 @@ internal class GenericTypeFactory : IServiceBuilder
         ResolvedDefinition? typeAlias = null;
         // The alias binds the generic definition to the given type arguments in the order they are
         // enumerated.
-        definition.CreateTypeAlias(genericDefinition, typeArguments, out typeAlias);
+        definition.ResolveDefinition(genericDefinition, typeArguments, out typeAlias);
         
         // Register the type alias with the extracted type
         typeRegistry[extractedType] = typeAlias;

@@ -90,6 +90,7 @@ namespace TypeScriptGeneration
             filterOptions.Enabled = this._openApiOptions.IsEnabled;
             filterOptions.OperationFilter = this._openApiOptions.OperationFilter;
             filterOptions.HeaderFilter = this._openApiOptions.HeaderFilter;
+            filterOptions.TypeMappings = new Dictionary<(string OpenApiType, string Format), Type>(this._openApiOptions.TypeMappings);
             OpenApiOptionsBuilder openApiOptionsBuilder = new OpenApiOptionsBuilder(filterOptions);
             configure(openApiOptionsBuilder);
             // Copies the results back after configure returns; if configure throws, the stored
@@ -97,7 +98,20 @@ namespace TypeScriptGeneration
             this._openApiOptions.IsEnabled = filterOptions.Enabled;
             this._openApiOptions.OperationFilter = filterOptions.OperationFilter;
             this._openApiOptions.HeaderFilter = filterOptions.HeaderFilter;
+            this._openApiOptions.TypeMappings = filterOptions.TypeMappings;
             return this;
+        }
+        /// <summary>
+        /// TypeScript file settings go to the base options, like diagnostics and file management.
+        /// </summary>
+        public IOpenApiAngularFluentOptions WithTypeScriptOptions(Action<ITypeScriptOptionsBuilder> configure)
+        {
+            this._baseOptions.WithTypeScriptOptions(configure);
+            return this;
+        }
+        IAngularFluentOptions ITypeScriptContext<IAngularFluentOptions>.WithTypeScriptOptions(Action<ITypeScriptOptionsBuilder> configure)
+        {
+            return this.WithTypeScriptOptions(configure);
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using Abstractions;
 using App.Documents;
 using App.Reflection.Proxies;
+using INameFormatter = Abstractions.INameFormatter;
 using Codegen.Core;
 
 namespace TypeScriptGeneration
@@ -33,7 +34,7 @@ namespace TypeScriptGeneration
             string name = _formatter.FormatTagName(type.Name);
             Builders.Properties.SchemaDefinition value;
             definition
-                .DefineInterface(name,
+                .CreateInterface(name,
                     (ISchemaNode node)
                     => {
                         // A group with a data field makes T the element type of a list property

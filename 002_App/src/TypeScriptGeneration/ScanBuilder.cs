@@ -12,8 +12,8 @@ namespace TypeScriptGeneration
         /// </summary>
         public void FlushBatch(int batchSize = 1000)
         {
-            SimpleServiceProvider.ServiceProvider provider =
-                new SimpleServiceProvider.ServiceProvider();
+            Abstractions.ServiceContainer provider =
+                new Abstractions.ServiceContainer();
             provider.Add<
                 App.Contracts.IEngineOptions>((object)
                     Builder());

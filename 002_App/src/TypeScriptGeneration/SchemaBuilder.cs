@@ -41,7 +41,7 @@ namespace TypeScriptGeneration
             // schemas whose name resolves to null or empty are dropped.
             var groups = schemas
                 .Where(schema => schema.Info == SchemaKind.Object)
-                .Where(schema => !SchemaTypeMapper.IsResponseBodySchema(schema))
+                .Where(schema => !Abstractions.SchemaTypeMapper.IsResponseBodySchema(schema))
                 .ToList()
                 .Select(schema => new KeyedValue<PathEntry, string>(schema, _nameSanitizer.ResolveUnionName(schema)))
                 .Where(entry => !string.IsNullOrEmpty(entry.Value))

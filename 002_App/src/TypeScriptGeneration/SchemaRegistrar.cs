@@ -3,6 +3,7 @@ using System.Linq;
 using Abstractions;
 using App.Documents;
 using App.Reflection.Proxies;
+using INameFormatter = Abstractions.INameFormatter;
 using Codegen.Core;
 
 namespace TypeScriptGeneration
@@ -62,7 +63,7 @@ namespace TypeScriptGeneration
                     {
                         // Unknown discriminators that are not primitive type names are dropped
                         // without registration.
-                        if (!SchemaTypeMapper.IsPrimitiveTypeName(member.DiscriminatorValue))
+                        if (!Abstractions.SchemaTypeMapper.IsPrimitiveTypeName(member.DiscriminatorValue))
                         {
                             continue;
                         }
@@ -71,7 +72,7 @@ namespace TypeScriptGeneration
                         continue;
                     }
 
-                    definition.Extend(baseDefinition, new[] { baseType }, out var resolved);
+                    definition.ResolveDefinition(baseDefinition, new[] { baseType }, out var resolved);
                     // The resolved type is stored under the subtype's description so later lookups
                     // by that key find it.
                     _components.TypeMetadata[member.Schema.Description] = resolved;

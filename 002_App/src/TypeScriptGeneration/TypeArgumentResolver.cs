@@ -4,6 +4,7 @@ using System.Linq;
 using Abstractions;
 using App.Documents;
 using App.Reflection.Proxies;
+using INameFormatter = Abstractions.INameFormatter;
 
 namespace TypeScriptGeneration;
 
@@ -33,9 +34,9 @@ internal class TypeArgumentResolver : IDocumentFormatter
     public void AppendTypeArguments(PathEntry schema, List<string> arguments, Dictionary<string, object> placeholders)
     {
         // Union members take precedence. NamedTypes is read only when there are no union members.
-        if (schema.Extensions?.UnionMembers != null && schema.Extensions.UnionMembers.Any())
+        if (schema.Extensions?.Rules != null && schema.Extensions.Rules.Any())
         {
-            foreach (var member in schema.Extensions.UnionMembers)
+            foreach (var member in schema.Extensions.Rules)
             {
                 // Null members are skipped, so the argument list can be shorter than the member
                 // list.
@@ -49,7 +50,7 @@ internal class TypeArgumentResolver : IDocumentFormatter
                 }
                 else if (member.Info == SchemaKind.Array && member.Schema != null)
                 {
-                    AppendArrayArgument(member.Schema.ItemType, arguments, placeholders);
+                    AppendArrayArgument(member.Schema.Condition, arguments, placeholders);
                 }
                 else if (!string.IsNullOrEmpty(member.Description) && _components.SchemaReferences.ContainsKey(member.Description))
                 {
@@ -157,7 +158,7 @@ internal class TypeArgumentResolver : IDocumentFormatter
         {
             AddArrayPlaceholder(arguments, placeholders, resolvedType);
         }
-        else if (itemType.Schema != null && itemType.Schema.ItemType != null)
+        else if (itemType.Schema != null && itemType.Schema.Condition != null)
         {
             AddUnknownArrayPlaceholder(arguments, placeholders);
         }
@@ -184,7 +185,7 @@ internal class TypeArgumentResolver : IDocumentFormatter
             foreach (var entry in _components.TypeDefinitions)
             {
                 var candidate = entry.Value;
-                if (candidate != null && entry.Value.Extensions() != null && entry.Value.Extensions().TryGetValue("ExtractedType", out var extracted))
+                if (candidate != null && entry.Value.Extensions != null && entry.Value.Extensions.TryGetValue("ExtractedType", out var extracted))
                 {
                     if (extracted is PathEntry extractedEntry && extractedEntry.Description == member.Description)
                     {

@@ -13,13 +13,13 @@ namespace TypeScriptGeneration
 
         public IResolverSource TypeReference2 { get; }
 
-        public IDictionary<string, object> Metadata { get; set; }
+        public IDictionary<string, object> Extensions { get; set; }
 
         public TypeReference(string typeName, IResolverSource source)
         {
             TypeName = typeName;
             TypeReference2 = source;
-            Metadata = new Dictionary<string, object>
+            Extensions = new Dictionary<string, object>
             {
                 ["IsTypeReference"] = true,
                 ["TypeName"] = typeName

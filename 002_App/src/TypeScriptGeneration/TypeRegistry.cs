@@ -24,7 +24,7 @@ namespace TypeScriptGeneration
         /// <summary>
         /// Gets the registered dictionary types.
         /// </summary>
-        public IReadOnlyDictionary<string, (string, IResolverSource)> RegisteredTypes
+        public IReadOnlyDictionary<string, (string, IResolverSource)> DictionaryTypes
         {
             // Exposes the live inner dictionary; a later Register call changes what an earlier
             // reader sees.
@@ -37,10 +37,12 @@ namespace TypeScriptGeneration
         /// <summary>
         /// Gets the fallback type.
         /// </summary>
-        /// <returns>The fallback type.</returns>
-        public IResolverSource GetFallbackType()
+        public IResolverSource GetFallbackType
         {
-            return this._fallbackType;
+            get
+            {
+                return this._fallbackType;
+            }
         }
 
         /// <summary>

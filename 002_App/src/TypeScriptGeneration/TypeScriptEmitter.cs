@@ -4,6 +4,7 @@ using System.Linq;
 using Abstractions;
 using App.Documents;
 using App.Reflection.Proxies;
+using TypeDescriptor = Abstractions.TypeDescriptor;
 
 namespace TypeScriptGeneration
 {

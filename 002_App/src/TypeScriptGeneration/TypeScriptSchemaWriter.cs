@@ -5,6 +5,7 @@ using Abstractions;
 using App.Documents;
 using App.OpenApi;
 using App.Reflection.Proxies;
+using INameFormatter = Abstractions.INameFormatter;
 
 namespace TypeScriptGeneration
 {
@@ -47,7 +48,7 @@ namespace TypeScriptGeneration
                 ParameterGroupFinder.GroupMember member = group.Members.First(candidate => candidate.SchemaName == schema.Name);
                 // A primitive discriminator value means this schema cannot extend its parents as
                 // interfaces, so all their fields are merged in directly instead.
-                if (!string.IsNullOrEmpty(member.DiscriminatorValue) && SchemaTypeMapper.IsPrimitiveTypeName(member.DiscriminatorValue))
+                if (!string.IsNullOrEmpty(member.DiscriminatorValue) && Abstractions.SchemaTypeMapper.IsPrimitiveTypeName(member.DiscriminatorValue))
                 {
                     mergeAllBaseTypes = true;
                 }
@@ -497,7 +498,7 @@ namespace TypeScriptGeneration
                                     if (typeArguments.Count == property.Tags.Count)
                                     {
                                         Builders.Properties.ResolvedDefinition resolvedDefinition;
-                                        schemaDefinition.Resolve(genericDefinition, typeArguments.ToArray(), out resolvedDefinition);
+                                        schemaDefinition.ResolveDefinition(genericDefinition, typeArguments.ToArray(), out resolvedDefinition);
                                         TypeScriptTypeWriters.WriteReferenceProperty(builder, propertyName, resolvedDefinition, property.IsCollapsed, optional);
                                         return;
                                     }
@@ -599,12 +600,12 @@ namespace TypeScriptGeneration
                 builder.AddNamedProperty("Array<any>", name, null, optional);
                 return;
             }
-            PathEntry nested = items.Schema.ItemEntry;
+            PathEntry nested = items.Schema.Condition;
             // A nested list given only by an item type name is written as Array of that resolved
             // type.
-            if (nested == null && !string.IsNullOrEmpty(items.Schema.ItemTypeName))
+            if (nested == null && !string.IsNullOrEmpty(items.Schema.Name))
             {
-                string itemTypeName = typeMapper.ToTypeScriptName(items.Schema.ItemTypeName);
+                string itemTypeName = typeMapper.ToTypeScriptName(items.Schema.Name);
                 object resolvedItem = primitiveMapper.ResolveTypeReference(itemTypeName);
                 builder.AddTemplatedProperty(name, "Array<$itemType>", writer => BindType(writer, "$itemType", resolvedItem), null, optional);
                 return;

@@ -4,6 +4,7 @@ using System.Linq;
 using Abstractions;
 using App.Documents;
 using App.Reflection.Proxies;
+using TypeDescriptor = Abstractions.TypeDescriptor;
 using Codegen.Core;
 
 namespace TypeScriptGeneration;
@@ -55,11 +56,11 @@ internal class UnionTypeGenerator : ITemplateRenderer
         if (!detectionResult.Entries.Any())
             return null;
 
-        // Set only through the out parameter of AddSourceLine; when it stays null, the loop below
+        // Set only through the out parameter of AddFile; when it stays null, the loop below
         // registers nothing and the null is still passed to RegisterUnionTypeFile.
         IResolverSource? unionTypeDefinition = null;
 
-        definition.AddSourceLine("union-types", declarations =>
+        definition.AddFile("union-types", declarations =>
         {
             if (customFile != null)
             {

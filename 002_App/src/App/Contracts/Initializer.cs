@@ -12,7 +12,7 @@ namespace App.Contracts
     {
         public static void Initialize(ServiceContainer container)
         {
-            ProjectCompiler.dvg(container);
+            ProjectCompiler.RegisterCommonServices(container);
             container.Register<IFileWriter, ModelGenerator>();
         }
     }

@@ -12,47 +12,55 @@ namespace App.Contracts
         private System.Type valueType;
 
 
-        public string Name()
+        public string Name
         {
-            return name;
-        }
-
-        public void Name(string value)
-        {
-            name = value;
-        }
-
-
-        public int Position()
-        {
-            return position;
-        }
-
-        public void Position(int value)
-        {
-            position = value;
+            get
+            {
+                return name;
+            }
+            set
+            {
+                name = value;
+            }
         }
 
 
-        public int Length()
+        public int Position
         {
-            return length;
+            get
+            {
+                return position;
+            }
+            set
+            {
+                position = value;
+            }
         }
 
-        public void Length(int value)
+
+        public int Length
         {
-            length = value;
+            get
+            {
+                return length;
+            }
+            set
+            {
+                length = value;
+            }
         }
 
 
-        public System.Type ValueType()
+        public System.Type ValueType
         {
-            return valueType;
-        }
-
-        public void ValueType(System.Type value)
-        {
-            valueType = value;
+            get
+            {
+                return valueType;
+            }
+            set
+            {
+                valueType = value;
+            }
         }
     }
 }

@@ -15,12 +15,12 @@ namespace App.Contracts
         public static IResettable Scan(App.Reflection.Proxies.SchemaDefinition schema, string outputPath, System.Action<EvteNia.TypeScript.Options.Fluent.IOptions> configure = null)
         {
             App.Sync.GenerationOptions options = new App.Sync.GenerationOptions();
-            options.Aliases(new System.Collections.Generic.List<App.OpenApi.ModelBuilder>(){(App.OpenApi.ModelBuilder)(object)schema});
+            options.Handlers = new System.Collections.Generic.List<App.OpenApi.ModelBuilder>(){(App.OpenApi.ModelBuilder)(object)schema};
             // A trailing separator is stripped first, so "out/" and "out" give the same
             // DirectoryInfo.
-            options.OutputDirectory(new System.IO.DirectoryInfo(TrimTrailingSeparator(outputPath)));
-            options.Format(App.Reflection.Proxies.OutputCasing.CamelCase);
-            options.Host(SourceKind.Schemas);
+            options.OutputDirectory = new System.IO.DirectoryInfo(TrimTrailingSeparator(outputPath));
+            options.Format = App.Reflection.Proxies.OutputCasing.CamelCase;
+            options.Host = SourceKind.Schemas;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
             // The caller's configure runs after the defaults, so it can override the casing,
             // output directory or source kind set above.
@@ -35,8 +35,8 @@ namespace App.Contracts
         public static IOutParamSource Scan(App.Reflection.Proxies.SchemaDefinition schema, System.Action<EvteNia.TypeScript.Options.Fluent.IOptions> configure = null)
         {
             App.Sync.GenerationOptions options = new App.Sync.GenerationOptions();
-            options.Aliases(new System.Collections.Generic.List<App.OpenApi.ModelBuilder>(){(App.OpenApi.ModelBuilder)(object)schema});
-            options.Host(SourceKind.Schemas);
+            options.Handlers = new System.Collections.Generic.List<App.OpenApi.ModelBuilder>(){(App.OpenApi.ModelBuilder)(object)schema};
+            options.Host = SourceKind.Schemas;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
             if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
             return new App.Sync.SyncRunner(options);
@@ -49,10 +49,10 @@ namespace App.Contracts
             System.Collections.Generic.List<App.OpenApi.ModelBuilder> models = System.Linq.Enumerable
                 .ToList(System.Linq.Enumerable.Cast<App.OpenApi.ModelBuilder>(schemas));
             App.Sync.GenerationOptions options = new App.Sync.GenerationOptions();
-            options.Aliases(models);
-            options.OutputDirectory(new System.IO.DirectoryInfo(TrimTrailingSeparator(outputPath)));
-            options.Format(App.Reflection.Proxies.OutputCasing.CamelCase);
-            options.Host(SourceKind.Schemas);
+            options.Handlers = models;
+            options.OutputDirectory = new System.IO.DirectoryInfo(TrimTrailingSeparator(outputPath));
+            options.Format = App.Reflection.Proxies.OutputCasing.CamelCase;
+            options.Host = SourceKind.Schemas;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
             if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
             return new App.Sync.ProviderBootstrap(options);
@@ -64,8 +64,8 @@ namespace App.Contracts
             System.Collections.Generic.List<App.OpenApi.ModelBuilder> models = System.Linq.Enumerable
                 .ToList(System.Linq.Enumerable.Cast<App.OpenApi.ModelBuilder>(schemas));
             App.Sync.GenerationOptions options = new App.Sync.GenerationOptions();
-            options.Aliases(models);
-            options.Host(SourceKind.Schemas);
+            options.Handlers = models;
+            options.Host = SourceKind.Schemas;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
             if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
             return new App.Sync.SyncRunner(options);
@@ -79,10 +79,10 @@ namespace App.Contracts
             System.Action<EvteNia.TypeScript.Options.Fluent.IOptions> configure = null)
         {
             App.Sync.GenerationOptions options = new App.Sync.GenerationOptions();
-            options.Aliases(new System.Collections.Generic.List<System.Reflection.Assembly>() {assembly});
-            options.OutputDirectory(new System.IO.DirectoryInfo(TrimTrailingSeparator(outputPath)));
-            options.Format(App.Reflection.Proxies.OutputCasing.CamelCase);
-            options.Host(SourceKind.Assemblies);
+            options.Assemblies = new System.Collections.Generic.List<System.Reflection.Assembly>() {assembly};
+            options.OutputDirectory = new System.IO.DirectoryInfo(TrimTrailingSeparator(outputPath));
+            options.Format = App.Reflection.Proxies.OutputCasing.CamelCase;
+            options.Host = SourceKind.Assemblies;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
             if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
             return new App.Sync.ProviderBootstrap(options);
@@ -99,10 +99,10 @@ namespace App.Contracts
                 : null;
             if (assemblyList == null)
                 assemblyList = new System.Collections.Generic.List<System.Reflection.Assembly>();
-            options.Aliases(assemblyList);
-            options.OutputDirectory(new System.IO.DirectoryInfo(TrimTrailingSeparator(outputPath)));
-            options.Format(App.Reflection.Proxies.OutputCasing.CamelCase);
-            options.Host(SourceKind.Assemblies);
+            options.Assemblies = assemblyList;
+            options.OutputDirectory = new System.IO.DirectoryInfo(TrimTrailingSeparator(outputPath));
+            options.Format = App.Reflection.Proxies.OutputCasing.CamelCase;
+            options.Host = SourceKind.Assemblies;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
             if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
             return new App.Sync.ProviderBootstrap(options);
@@ -112,8 +112,8 @@ namespace App.Contracts
             System.Action<EvteNia.TypeScript.Options.Fluent.IOptions> configure = null)
         {
             App.Sync.GenerationOptions options = new App.Sync.GenerationOptions();
-            options.Aliases(new System.Collections.Generic.List<System.Reflection.Assembly> {assembly});
-            options.Host(SourceKind.Assemblies);
+            options.Assemblies = new System.Collections.Generic.List<System.Reflection.Assembly> {assembly};
+            options.Host = SourceKind.Assemblies;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
             if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
             return new App.Sync.SyncRunner(options);
@@ -131,8 +131,8 @@ namespace App.Contracts
                 : null;
             if (assemblyList == null)
                 assemblyList = new System.Collections.Generic.List<System.Reflection.Assembly>();
-            options.Aliases(assemblyList);
-            options.Host(SourceKind.Assemblies);
+            options.Assemblies = assemblyList;
+            options.Host = SourceKind.Assemblies;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
             if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
             return new App.Sync.SyncRunner(options);
@@ -146,10 +146,10 @@ namespace App.Contracts
             System.Action<EvteNia.TypeScript.Options.Fluent.IOptions> configure = null)
         {
             App.Sync.GenerationOptions options = new App.Sync.GenerationOptions();
-            options.OutputPath(specPath);
-            options.OutputDirectory(new System.IO.DirectoryInfo(TrimTrailingSeparator(outputPath)));
-            options.Format(App.Reflection.Proxies.OutputCasing.CamelCase);
-            options.Host(SourceKind.SpecFile);
+            options.OutputPath = specPath;
+            options.OutputDirectory = new System.IO.DirectoryInfo(TrimTrailingSeparator(outputPath));
+            options.Format = App.Reflection.Proxies.OutputCasing.CamelCase;
+            options.Host = SourceKind.SpecFile;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
             if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
             return new TypeScriptGeneration.ScanBuilder(options);
@@ -163,8 +163,8 @@ namespace App.Contracts
             System.Action<EvteNia.TypeScript.Options.Fluent.IOptions> configure = null)
         {
             App.Sync.GenerationOptions options = new App.Sync.GenerationOptions();
-            options.OutputPath(specPath);
-            options.Host(SourceKind.SpecFile);
+            options.OutputPath = specPath;
+            options.Host = SourceKind.SpecFile;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
             if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
             return new TypeScriptGeneration.CallbackScanBuilder(options);
@@ -179,10 +179,10 @@ namespace App.Contracts
             System.Action<EvteNia.TypeScript.Options.Fluent.IOptions> configure = null)
         {
             App.Sync.GenerationOptions options = new App.Sync.GenerationOptions();
-            options.Aliases(System.Linq.Enumerable.ToList(types));
-            options.OutputDirectory(new System.IO.DirectoryInfo(outputPath));
-            options.Format(App.Reflection.Proxies.OutputCasing.CamelCase);
-            options.Host(SourceKind.Types);
+            options.Types = System.Linq.Enumerable.ToList(types);
+            options.OutputDirectory = new System.IO.DirectoryInfo(outputPath);
+            options.Format = App.Reflection.Proxies.OutputCasing.CamelCase;
+            options.Host = SourceKind.Types;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
             if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
             return new App.Sync.ProviderBootstrap(options);
@@ -192,8 +192,8 @@ namespace App.Contracts
             System.Action<EvteNia.TypeScript.Options.Fluent.IOptions> configure = null)
         {
             App.Sync.GenerationOptions options = new App.Sync.GenerationOptions();
-            options.Aliases(System.Linq.Enumerable.ToList(types));
-            options.Host(SourceKind.Types);
+            options.Types = System.Linq.Enumerable.ToList(types);
+            options.Host = SourceKind.Types;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
             if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
             return new App.Sync.SyncRunner(options);

@@ -11,36 +11,42 @@ namespace App.Contracts
         private System.Collections.Generic.List<System.Reflection.PropertyInfo> properties;
 
 
-        public object Target()
+        public object Target
         {
-            return target;
-        }
-
-        public void Target(object value)
-        {
-            target = value;
-        }
-
-
-        public object[] Arguments()
-        {
-            return arguments;
-        }
-
-        public void Arguments(object[] value)
-        {
-            arguments = value;
+            get
+            {
+                return target;
+            }
+            set
+            {
+                target = value;
+            }
         }
 
 
-        public System.Collections.Generic.List<System.Reflection.PropertyInfo> Properties()
+        public object[] Arguments
         {
-            return properties;
+            get
+            {
+                return arguments;
+            }
+            set
+            {
+                arguments = value;
+            }
         }
 
-        public void Properties(System.Collections.Generic.List<System.Reflection.PropertyInfo> value)
+
+        public System.Collections.Generic.List<System.Reflection.PropertyInfo> Properties
         {
-            properties = value;
+            get
+            {
+                return properties;
+            }
+            set
+            {
+                properties = value;
+            }
         }
     }
 }

@@ -9,25 +9,29 @@ namespace App.Contracts
         private bool verbose;
 
 
-        public bool Recursive()
+        public bool Recursive
         {
-            return recursive;
+            get
+            {
+                return recursive;
+            }
+            set
+            {
+                recursive = value;
+            }
         }
 
-        public void Recursive(bool value)
-        {
-            recursive = value;
-        }
 
-
-        public bool Verbose()
+        public bool Verbose
         {
-            return verbose;
-        }
-
-        public void Verbose(bool value)
-        {
-            verbose = value;
+            get
+            {
+                return verbose;
+            }
+            set
+            {
+                verbose = value;
+            }
         }
     }
 }

@@ -35,15 +35,15 @@ namespace App.Contracts
 		protected override void InitializeModel(global::App.Documents.ApiDescription document)
 		{
 			ajq = new global::Codegen.Angular.TypeNameAnnotator();
-			global::Abstractions.SchemaTypeGenerator messageEmitterFactory = Container().Resolve<global::Abstractions.SchemaTypeGenerator>();
+			global::Abstractions.SchemaTypeGenerator messageEmitterFactory = Container.Resolve<global::Abstractions.SchemaTypeGenerator>();
 			ajr = new global::Codegen.Angular.ReferenceTemplateRegistrar(ajq, messageEmitterFactory, ModelTypes, ServiceTypes, OperationTypes);
-			Container().RegisterInstance<global::Codegen.Core.IPropertyFilter>(ajr);
+			Container.RegisterInstance<global::Codegen.Core.IPropertyFilter>(ajr);
 			LoadOperations(document.Operations());
 		}
 
 		private void LoadOperations(global::System.Collections.Generic.List<global::App.OpenApi.OperationContext> extensions)
 		{
-			global::Abstractions.OperationModelBuilder validator = Container().Resolve<global::Abstractions.OperationModelBuilder>();
+			global::Abstractions.OperationModelBuilder validator = Container.Resolve<global::Abstractions.OperationModelBuilder>();
 			// Replaces any earlier list with the freshly built operations.
 			ajs = validator.BuildOperations(extensions).ToList();
 		}
@@ -56,7 +56,7 @@ namespace App.Contracts
 				return;
 			}
 			global::Codegen.Angular.SchemaEmitter refinement = new global::Codegen.Angular.SchemaEmitter(new global::Codegen.Angular.ServiceMethodGenerator(), new global::Codegen.Angular.OperationNameResolver());
-			refinement.__nabfbd10daf8965c8860b3582(Document(), ajs, Options(), ajr);
+			refinement.__nabfbd10daf8965c8860b3582(Document, ajs, Options, ajr);
 		}
 
 		/// <summary>

@@ -1,4 +1,4 @@
-using SimpleServiceProvider;
+using ServiceProvider = Abstractions.ServiceContainer;
 using App.OpenApi;
 using App.Reflection.Proxies;
 using App.Sync;

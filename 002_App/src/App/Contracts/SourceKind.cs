@@ -11,5 +11,23 @@ enum SourceKind
 
     High = 3,
 
-    Critical = 4
+    Critical = 4,
+
+    Assemblies = 5,
+
+    Document = 6,
+
+    ModelTypes = 7,
+
+    AssemblyFile = 8,
+
+    /// <summary>
+    /// The names ScanStarter sets: schemas are read as a document, types as model types, and a
+    /// spec file path is loaded like an assembly file.
+    /// </summary>
+    Schemas = Document,
+
+    Types = ModelTypes,
+
+    SpecFile = AssemblyFile
 }

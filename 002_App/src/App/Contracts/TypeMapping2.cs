@@ -305,7 +305,7 @@ namespace App.Contracts
         /// </summary>
         public static bool HasMapping(Type netType)
         {
-            return GetMappings().Any(type => TypeExtensions.IsEquivalentTo(type.ClrType, netType));
+            return GetMappings().Any(type => App.Reflection.Proxies.TypeExtensions.IsEquivalentTo(type.ClrType, netType));
         }
 
         /// <summary>

@@ -11,47 +11,55 @@ namespace App.Contracts
         private string assemblyName;
 
 
-        public System.Type TargetType()
+        public System.Type TargetType
         {
-            return targetType;
-        }
-
-        public void TargetType(System.Type value)
-        {
-            targetType = value;
-        }
-
-
-        public string Namespace()
-        {
-            return @namespace;
-        }
-
-        public void Namespace(string value)
-        {
-            @namespace = value;
+            get
+            {
+                return targetType;
+            }
+            set
+            {
+                targetType = value;
+            }
         }
 
 
-        public string SimpleName()
+        public string Namespace
         {
-            return simpleName;
+            get
+            {
+                return @namespace;
+            }
+            set
+            {
+                @namespace = value;
+            }
         }
 
-        public void SimpleName(string value)
+
+        public string SimpleName
         {
-            simpleName = value;
+            get
+            {
+                return simpleName;
+            }
+            set
+            {
+                simpleName = value;
+            }
         }
 
 
-        public string AssemblyName()
+        public string AssemblyName
         {
-            return assemblyName;
-        }
-
-        public void AssemblyName(string value)
-        {
-            assemblyName = value;
+            get
+            {
+                return assemblyName;
+            }
+            set
+            {
+                assemblyName = value;
+            }
         }
     }
 }

@@ -1,3 +1,5 @@
+using IObjectTypeReferenceBuilder = App.Reflection.Proxies.IPathSelector;
+
 namespace App.Contracts
 {
     internal interface IEngineOptions
@@ -39,6 +41,11 @@ namespace App.Contracts
         global::System.Collections.Generic.List<global::System.Type> RequiredTypes { get; set; }
 
         bool Verbose { get; set; }
+
+        /// <summary>
+        /// Set by WithTypesBarrel: an index.ts per folder and a root index.ts are written.
+        /// </summary>
+        bool TypesBarrel { get; set; }
 
         global::System.Collections.Generic.List<App.OpenApi.ModelBuilder> Handlers { get; set; }
 
@@ -219,7 +226,7 @@ namespace App.Contracts
 
         global::System.Collections.Generic.List<global::System.Type> Collect();
 
-        global::System.Collections.Generic.List<global::System.Type> GetGeneratedTypes { get; }
+        global::System.Collections.Generic.List<global::System.Type> GetGeneratedTypes();
     }
     internal interface ITypeIndexNamer
     {
@@ -547,7 +554,7 @@ namespace App.Reflection.Proxies
     internal interface ICharSet
     {
 
-        global::System.Collections.Generic.List<char> GetReservedCharacters { get; }
+        global::System.Collections.Generic.List<char> GetReservedCharacters();
 
         void AddReservedCharacters(params char[] characters);
 
@@ -565,7 +572,7 @@ namespace App.Reflection.Proxies
 
         void Clear();
 
-        global::System.Collections.Generic.IEnumerable<global::System.Type> GetCollectedTypes { get; }
+        global::System.Collections.Generic.IEnumerable<global::System.Type> GetCollectedTypes();
     }
     internal interface ITypeCollector
     {
@@ -634,6 +641,15 @@ namespace App.Reflection.Proxies
         Unchanged,
         Camel,
         Pascal,
+        Equality,
+        Base,
+        OnlyActualActions,
+        // The file-management builder sets these names and ScanStarter sets CamelCase; the
+        // validator and the syncer read the three above.
+        Overwrite = Equality,
+        UpdateOnly = Base,
+        New = OnlyActualActions,
+        CamelCase = Equality,
     }
     /// <summary>
     /// Numbering starts at 1 (First 1, Second 2, Last 3), so default(LoadOrder) is 0, which matches
@@ -644,6 +660,13 @@ namespace App.Reflection.Proxies
         First = 1,
         Second,
         Last,
+        Visible,
+        Validated,
+        Modules,
+        All,
+        Reset,
+        NoCache,
+        Cached,
     }
     internal interface IConstructorSelector
     {
@@ -664,6 +687,10 @@ namespace App.Reflection.Proxies
         Public,
         Internal,
         All,
+        unknown,
+        any,
+        @object,
+        never,
     }
     internal interface IMemberOptionsBuilder
     {
@@ -698,6 +725,16 @@ namespace App.Reflection.Proxies
         Strict,
         Lenient,
         Custom,
+        Required,
+        Optional,
+        Nullable,
+        NotNull,
+        // PropertyFilter reads the modes under these names: an optional property gets no
+        // initializer, the others do.
+        Element = Optional,
+        Dictionary = Required,
+        List = NotNull,
+        Primitive = Nullable,
     }
     internal interface IResolverSource
     {
@@ -715,7 +752,7 @@ namespace App.Reflection.Proxies
         /// <summary>
         /// Settable as a whole, so the map can be replaced, not only edited; values may be null.
         /// </summary>
-        global::System.Collections.Generic.IDictionary<string, object?> Metadata { get; set; }
+        global::System.Collections.Generic.IDictionary<string, object?> Extensions { get; set; }
     }
     internal interface IFluentTypes<out T0>
     {

@@ -3,82 +3,97 @@ using Microsoft.OpenApi.Models;
 namespace App.Documents
 {
     /// <summary>
-    /// Description and style start empty, while Name and the schema start null. Name is the only
-    /// member exposed as a property and is declared nullable.
+    /// Description starts empty, while Name, VariableName and the schema start null. Name is
+    /// declared nullable.
     /// </summary>
     internal class ApiParameter
     {
         private string description = "";
-        private ParameterLocation3 example;
+        private Abstractions.ParamKind example;
         private bool isRequired;
-        private string style = "";
+        /// <summary>
+        /// Null until a name clash gives the parameter its own variable name.
+        /// </summary>
+        private string style;
         private OpenApiSchema schema;
         private ParameterDetails range = new ParameterDetails();
 
-        public string GetDescription()
+        public string Description
         {
-            return description;
-        }
-
-        public void SetDescription(string value)
-        {
-            description = value;
+            get
+            {
+                return description;
+            }
+            set
+            {
+                description = value;
+            }
         }
 
         public string? Name { get; set; }
 
-        public ParameterLocation3 GetExample()
+        public Abstractions.ParamKind Location
         {
-            return example;
+            get
+            {
+                return example;
+            }
+            set
+            {
+                example = value;
+            }
         }
 
-        public void SetExample(ParameterLocation3 value)
+        public bool IsRequired
         {
-            example = value;
+            get
+            {
+                return isRequired;
+            }
+            set
+            {
+                isRequired = value;
+            }
         }
 
-        public bool GetIsRequired()
+        public string VariableName
         {
-            return isRequired;
+            get
+            {
+                return style;
+            }
+            set
+            {
+                style = value;
+            }
         }
 
-        public void SetIsRequired(bool value)
+        public OpenApiSchema Schema
         {
-            isRequired = value;
-        }
-
-        public string GetStyle()
-        {
-            return style;
-        }
-
-        public void SetStyle(string value)
-        {
-            style = value;
-        }
-
-        public OpenApiSchema GetSchema()
-        {
-            return schema;
-        }
-
-        public void SetSchema(OpenApiSchema value)
-        {
-            schema = value;
+            get
+            {
+                return schema;
+            }
+            set
+            {
+                schema = value;
+            }
         }
 
         /// <summary>
         /// Each parameter starts with its own new instance, so two parameters share one only if
-        /// SetRange passes the same object.
+        /// the same object is assigned to both.
         /// </summary>
-        public ParameterDetails GetRange()
+        public ParameterDetails ReturnTypeAndSchema
         {
-            return range;
-        }
-
-        public void SetRange(ParameterDetails value)
-        {
-            range = value;
+            get
+            {
+                return range;
+            }
+            set
+            {
+                range = value;
+            }
         }
     }
 }

@@ -118,6 +118,22 @@ namespace App.Documents
 				handler = value;
 			}
 		}
+
+		/// <summary>
+		/// The reference path, which the reference readers use under this name; the same value as
+		/// Code.
+		/// </summary>
+		public string ReferenceString
+		{
+			get
+			{
+				return code;
+			}
+			set
+			{
+				code = value;
+			}
+		}
 		#endregion
 	}
 }

@@ -3,32 +3,36 @@ using System.Collections.Generic;
 namespace App.Documents
 {
     /// <summary>
-    /// Label starts null and attributes start empty, so GetAttributes returns null only after
-    /// SetAttributes(null).
+    /// PropertyName starts null and Mapping starts empty, so Mapping is null only after it is set
+    /// to null.
     /// </summary>
     internal class DiscriminatorDefinition
     {
         private string label;
         private Dictionary<string, string> attributes = new Dictionary<string, string>();
 
-        public string GetLabel()
+        public string PropertyName
         {
-            return label;
+            get
+            {
+                return label;
+            }
+            set
+            {
+                label = value;
+            }
         }
 
-        public void SetLabel(string value)
+        public Dictionary<string, string> Mapping
         {
-            label = value;
-        }
-
-        public Dictionary<string, string> GetAttributes()
-        {
-            return attributes;
-        }
-
-        public void SetAttributes(Dictionary<string, string> value)
-        {
-            attributes = value;
+            get
+            {
+                return attributes;
+            }
+            set
+            {
+                attributes = value;
+            }
         }
     }
 }

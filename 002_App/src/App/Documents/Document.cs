@@ -97,7 +97,7 @@ namespace App.Documents
 			}
 		}
 
-		public int? Version
+		public int? MinProperties
 		{
 			get
 			{
@@ -195,6 +195,46 @@ namespace App.Documents
 			set
 			{
 				notes = value;
+			}
+		}
+
+		/// <summary>
+		/// Properties, Required and BaseTypes are the names the writers read Sections, Keys and
+		/// Aliases by; each reads and sets the same value.
+		/// </summary>
+		public Dictionary<string, Section> Properties
+		{
+			get
+			{
+				return sections;
+			}
+			set
+			{
+				sections = value;
+			}
+		}
+
+		public List<string> Required
+		{
+			get
+			{
+				return keys;
+			}
+			set
+			{
+				keys = value;
+			}
+		}
+
+		public List<string> BaseTypes
+		{
+			get
+			{
+				return aliases;
+			}
+			set
+			{
+				aliases = value;
 			}
 		}
 		#endregion

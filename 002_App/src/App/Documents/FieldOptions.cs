@@ -177,6 +177,22 @@ namespace App.Documents
 				items = value;
 			}
 		}
+
+		/// <summary>
+		/// The primitive's format name ("int32", "double"...), which the type mappers read as Format;
+		/// the same value as Title.
+		/// </summary>
+		public string Format
+		{
+			get
+			{
+				return title;
+			}
+			set
+			{
+				title = value;
+			}
+		}
 		#endregion
 	}
 }

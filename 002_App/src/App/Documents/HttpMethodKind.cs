@@ -9,4 +9,9 @@ internal enum HttpMethodKind
     Post = 1,
     Put = 2,
     Delete = 3,
+    BuiltIn = 4,
+    Component = 5,
+    Inline = 6,
+    Property = 7,
+    OpenApiRequestBody = 8,
 }

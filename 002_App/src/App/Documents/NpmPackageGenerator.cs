@@ -8,9 +8,12 @@ namespace App.Documents;
 /// </summary>
 interface IEnumSchema : App.Reflection.Proxies.IDefaultsBuilder<IEnumSchema>, App.Reflection.Proxies.IAccessorBuilder<IEnumSchema>
 {
-    IEnumSchema Build();
+    /// <summary>
+    /// Members are written with the string values given through MapValue instead of numbers.
+    /// </summary>
+    IEnumSchema UseExplicitValues();
 
-    IEnumSchema Bind(string name, string version);
+    IEnumSchema MapValue(string name, string value);
 }
 
 interface IMappingBuilder : App.Reflection.Proxies.IDefaultsBuilder<IMappingBuilder>

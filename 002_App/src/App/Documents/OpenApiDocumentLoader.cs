@@ -93,7 +93,7 @@ namespace App.Documents {
             ServiceContainer container = CreateContainer();
             // Strict mode is written into the container's FilterOptions after reading; with the
             // default factory-based registration each resolve may return a new instance.
-            container.Resolve<FilterOptions>().Enabled(strictValidation);
+            container.Resolve<FilterOptions>().Enabled = strictValidation;
             return container.Resolve<IClientFactory>().Generate(document);
         }
         public static ApiDescription LoadFromDocument(OpenApiDocument document) {
@@ -126,7 +126,7 @@ namespace App.Documents {
             }
             // Here options must be non-null; it drives both strict reading and the container
             // registration.
-            OpenApiDocument document = ReadDocument(openApiContent, options.Enabled());
+            OpenApiDocument document = ReadDocument(openApiContent, options.Enabled);
             return CreateContainer(options).Resolve<IClientFactory>().Generate(document);
         }
     }

@@ -5,7 +5,7 @@ namespace App.Documents
 {
     /// <summary>
     /// All strings start empty and the parameter list and responses start as empty instances, so
-    /// callers need not null-check them. The request body and operation stay at their defaults
+    /// callers need not null-check them. The HTTP method and operation stay at their defaults
     /// until set.
     /// </summary>
     internal class Operation
@@ -31,12 +31,12 @@ namespace App.Documents
             operationId = value;
         }
 
-        public ResponseKind GetRequestBody()
+        public ResponseKind GetHttpMethod()
         {
             return requestBody;
         }
 
-        public void SetRequestBody(ResponseKind value)
+        public void SetHttpMethod(ResponseKind value)
         {
             requestBody = value;
         }
@@ -71,12 +71,15 @@ namespace App.Documents
             path = value;
         }
 
-        public string GetMethod()
+        /// <summary>
+        /// The group the operation belongs to, taken from its first tag.
+        /// </summary>
+        public string GetGroup()
         {
             return method;
         }
 
-        public void SetMethod(string value)
+        public void SetGroup(string value)
         {
             method = value;
         }
@@ -119,14 +122,15 @@ namespace App.Documents
         }
 
         /// <summary>
-        /// The OpenApiOperation as read from the document, or null until SetOperation is called.
+        /// The OpenApiOperation as read from the document, or null until SetOpenApiOperation is
+        /// called.
         /// </summary>
-        public OpenApiOperation GetOperation()
+        public OpenApiOperation GetOpenApiOperation()
         {
             return operation;
         }
 
-        public void SetOperation(OpenApiOperation value)
+        public void SetOpenApiOperation(OpenApiOperation value)
         {
             operation = value;
         }

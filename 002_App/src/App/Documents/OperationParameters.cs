@@ -8,7 +8,7 @@ namespace App.Documents;
 /// </summary>
 internal class OperationParameters
 {
-    public List<ParameterEntry> Entries { get; set; } = new();
+    public List<ParameterDefinition> Entries { get; set; } = new();
     public List<string> Aliases { get; set; } = new();
     public string Route { get; set; } = string.Empty;
 

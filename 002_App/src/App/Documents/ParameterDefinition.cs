@@ -12,4 +12,10 @@ internal class ParameterDefinition
     public object DefaultValue { get; set; }
     public PathEntry DataType { get; set; }
     public PathEntry ElementType { get; set; }
+
+    /// <summary>
+    /// For a dictionary entry the value type's name, which the dictionary readers use under this
+    /// name; the same value as Description.
+    /// </summary>
+    public string ValueTypeName { get => Description; set => Description = value; }
 }

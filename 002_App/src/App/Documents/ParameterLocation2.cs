@@ -8,4 +8,7 @@ internal enum ParameterLocation2
     Path = 0,
     Query = 1,
     Header = 2,
+    OneOf = 3,
+    AnyOf = 4,
+    AllOf = 5,
 }

@@ -6,158 +6,177 @@ namespace App.Documents {
     /// object fields start null.
     /// </summary>
     internal class PathEntry {
-        public string Name() {
-            return this.name;
+        public string Name {
+            get {
+                return this.name;
+            }
+            set {
+                this.name = value;
+            }
         }
 
-        public void Name(string value) {
-            this.name = value;
+        public string Description {
+            get {
+                return this.description;
+            }
+            set {
+                this.description = value;
+            }
         }
 
-        public string Description() {
-            return this.description;
-        }
-
-        public void Description(string value) {
-            this.description = value;
-        }
-
-        public SchemaKind Info() {
-            return this.info;
-        }
-
-        public void Info(SchemaKind value) {
-            this.info = value;
+        public SchemaKind Info {
+            get {
+                return this.info;
+            }
+            set {
+                this.info = value;
+            }
         }
 
         /// <summary>
         /// Null means no location was set.
         /// </summary>
-        public ModelKind? Location() {
-            return this.location;
+        public ModelKind? Location {
+            get {
+                return this.location;
+            }
+            set {
+                this.location = value;
+            }
+        }
+        public System.Collections.Generic.List<string> Tags {
+            get {
+                return this.tags;
+            }
+            set {
+                this.tags = value;
+            }
         }
 
-        public void Location(ModelKind? value) {
-            this.location = value;
-        }
-        public System.Collections.Generic.List<string> Tags() {
-            return this.tags;
-        }
-
-        public void Tags(System.Collections.Generic.List<string> value) {
-            this.tags = value;
+        public bool IsRequired {
+            get {
+                return this.isRequired;
+            }
+            set {
+                this.isRequired = value;
+            }
         }
 
-        public bool IsRequired() {
-            return this.isRequired;
+        public FieldOptions Style {
+            get {
+                return this.style;
+            }
+            set {
+                this.style = value;
+            }
         }
 
-        public void IsRequired(bool value) {
-            this.isRequired = value;
+        public ValidationRule Schema {
+            get {
+                return this.schema;
+            }
+            set {
+                this.schema = value;
+            }
         }
 
-        public FieldOptions Style() {
-            return this.style;
+        public Document Example {
+            get {
+                return this.example;
+            }
+            set {
+                this.example = value;
+            }
         }
 
-        public void Style(FieldOptions value) {
-            this.style = value;
+        public ChoiceItem Content {
+            get {
+                return this.content;
+            }
+            set {
+                this.content = value;
+            }
         }
 
-        public ValidationRule Schema() {
-            return this.schema;
+        public TreeNode Links {
+            get {
+                return this.links;
+            }
+            set {
+                this.links = value;
+            }
         }
 
-        public void Schema(ValidationRule value) {
-            this.schema = value;
+        public TableLayout Extensions {
+            get {
+                return this.extensions;
+            }
+            set {
+                this.extensions = value;
+            }
         }
 
-        public Document Example() {
-            return this.example;
+        public ValidationRules Encoding {
+            get {
+                return this.encoding;
+            }
+            set {
+                this.encoding = value;
+            }
         }
 
-        public void Example(Document value) {
-            this.example = value;
+        public ParameterDefinition Items {
+            get {
+                return this.items;
+            }
+            set {
+                this.items = value;
+            }
         }
 
-        public ChoiceItem Content() {
-            return this.content;
+        public bool AllowEmptyValue {
+            get {
+                return this.allowEmptyValue;
+            }
+            set {
+                this.allowEmptyValue = value;
+            }
         }
 
-        public void Content(ChoiceItem value) {
-            this.content = value;
+        public HttpMethodKind Security {
+            get {
+                return this.security;
+            }
+            set {
+                this.security = value;
+            }
         }
 
-        public TreeNode Links() {
-            return this.links;
+        public bool AllowReserved {
+            get {
+                return this.allowReserved;
+            }
+            set {
+                this.allowReserved = value;
+            }
         }
 
-        public void Links(TreeNode value) {
-            this.links = value;
+        public string Format {
+            get {
+                return this.format;
+            }
+            set {
+                this.format = value;
+            }
         }
 
-        public TableLayout Extensions() {
-            return this.extensions;
-        }
-
-        public void Extensions(TableLayout value) {
-            this.extensions = value;
-        }
-
-        public ValidationRules Encoding() {
-            return this.encoding;
-        }
-
-        public void Encoding(ValidationRules value) {
-            this.encoding = value;
-        }
-
-        public ParameterDefinition Items() {
-            return this.items;
-        }
-
-        public void Items(ParameterDefinition value) {
-            this.items = value;
-        }
-
-        public bool AllowEmptyValue() {
-            return this.allowEmptyValue;
-        }
-
-        public void AllowEmptyValue(bool value) {
-            this.allowEmptyValue = value;
-        }
-
-        public HttpMethodKind Security() {
-            return this.security;
-        }
-
-        public void Security(HttpMethodKind value) {
-            this.security = value;
-        }
-
-        public bool AllowReserved() {
-            return this.allowReserved;
-        }
-
-        public void AllowReserved(bool value) {
-            this.allowReserved = value;
-        }
-
-        public string Format() {
-            return this.format;
-        }
-
-        public void Format(string value) {
-            this.format = value;
-        }
-
-        public bool IsExplicit() {
-            return this.isExplicit;
-        }
-
-        public void IsExplicit(bool value) {
-            this.isExplicit = value;
+        public bool IsExplicit {
+            get {
+                return this.isExplicit;
+            }
+            set {
+                this.isExplicit = value;
+            }
         }
 
         private string name = string.Empty;

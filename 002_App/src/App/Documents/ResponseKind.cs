@@ -13,4 +13,12 @@ internal enum ResponseKind
     Forbidden = 5,
     NotFound = 6,
     ServerError = 7,
+    GET = 8,
+    POST = 9,
+    PUT = 10,
+    DELETE = 11,
+    PATCH = 12,
+    HEAD = 13,
+    OPTIONS = 14,
+    TRACE = 15,
 }

@@ -46,7 +46,7 @@ namespace App.Documents {
             container.Register<IDocumentValidator, HeaderSchemaCollector>();
             container.Register<IDocumentProcessor, InlineSchemaExtractor>();
             container.Register<IDocumentNormalizer, SchemaReferenceAssigner>();
-            container.Register<IDocumentExporter, DocumentExporter>();
+            container.Register<IDocumentExporter, DocumentSchemaWalker>();
             container.Register<IDocumentVisitor, WebhookSchemaExtractor>();
             container.Register<ISchemaAdder, SimpleSchemaMapper>();
             // Built on each resolve; the mapper, registry and namer come from the container, so
@@ -64,9 +64,9 @@ namespace App.Documents {
 
                 return new UnionSchemaUnwrapper(mapper, router);
             });
-            container.Register<ISchemaAliasWriter, SchemaAliasWriter>();
+            container.Register<ISchemaAliasWriter, ArraySchemaProcessor>();
             container.Register<ISchemaCollector, SchemaModelBuilder>();
-            container.Register<SimpleExtractor, DefaultSimpleExtractor>();
+            container.Register<SimpleExtractor, EnumSchemaHandler>();
             container.Register<IReferenceHandler, ComponentReferenceBuilder>();
             container.Register<ISchemaValidator, FreeFormSchemaRule>();
             container.Register<ISchemaExporter, StringSchemaRule>();

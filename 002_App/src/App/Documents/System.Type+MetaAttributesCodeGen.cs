@@ -21,7 +21,7 @@ namespace App.Documents {
                 // Add throw.
                 var index = global::System.Array.IndexOf(genericArguments, property.PropertyType);
                 if(index > -1) {
-                    var existing = target.ExtraProperties.Find(extra => extra.Info() == property);
+                    var existing = target.ExtraProperties.Find(extra => extra.Info == property);
                     var isReplacement = true;
 
                     // A property already listed as extra is re-added as an extra with the new type
@@ -46,12 +46,12 @@ namespace App.Documents {
 
                     if(replace) {
                         var pair = new global::App.Contracts.AccessorPair();
-                        pair.PrimaryInfo(prop);
-                        pair.SecondaryInfo(new global::App.Contracts.DerivedProperty(target.ProxyType(), argumentType, name));
+                        pair.PrimaryInfo = prop;
+                        pair.SecondaryInfo = new global::App.Contracts.DerivedProperty(target.ProxyType(), argumentType, name);
                         target.PropertyReplacements.Add(pair);
                     } else {
                         var flagged = new global::App.Contracts.FlaggedProperty();
-                        flagged.Info(new global::App.Contracts.DerivedProperty(target.ProxyType(), argumentType, name));
+                        flagged.Info = new global::App.Contracts.DerivedProperty(target.ProxyType(), argumentType, name);
                         target.ExtraProperties.Add(flagged);
                     }
                 }

@@ -133,6 +133,34 @@ namespace App.Documents
 				binding = value;
 			}
 		}
+
+		/// <summary>
+		/// TypeNames and NamedTypes are the names the union readers use for Columns and Rows;
+		/// each reads and sets the same list.
+		/// </summary>
+		public List<string> TypeNames
+		{
+			get
+			{
+				return columns;
+			}
+			set
+			{
+				columns = value;
+			}
+		}
+
+		public List<NamedTypeInfo> NamedTypes
+		{
+			get
+			{
+				return rows;
+			}
+			set
+			{
+				rows = value;
+			}
+		}
 		#endregion
 	}
 }

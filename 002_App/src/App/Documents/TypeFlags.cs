@@ -15,4 +15,13 @@ internal enum TypeFlags
     Optional = 6,
     Default = 7,
     Extended = 8,
+    Schema = 9,
+    Parameter = 10,
+    Response = 11,
+    Example = 12,
+    RequestBody = 13,
+    Header = 14,
+    SecurityScheme = 15,
+    Link = 16,
+    Callback = 17,
 }

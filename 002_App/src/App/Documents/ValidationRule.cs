@@ -117,6 +117,34 @@ namespace App.Documents
 				condition = value;
 			}
 		}
+
+		/// <summary>
+		/// Target and ItemSchema are the names the array readers use for Condition, the item
+		/// type; both read and set the same entry.
+		/// </summary>
+		public PathEntry Target
+		{
+			get
+			{
+				return condition;
+			}
+			set
+			{
+				condition = value;
+			}
+		}
+
+		public PathEntry ItemSchema
+		{
+			get
+			{
+				return condition;
+			}
+			set
+			{
+				condition = value;
+			}
+		}
 		#endregion
 	}
 }

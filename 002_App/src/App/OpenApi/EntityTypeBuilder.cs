@@ -4,6 +4,7 @@ using System.Linq;
 using App.Contracts;
 using App.Reflection.Bindings;
 using App.Reflection.Proxies;
+using TypeExtensions = App.Reflection.Proxies.TypeExtensions;
 
 namespace App.OpenApi
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using App.Documents;
 using Codegen.Core;
 using Microsoft.OpenApi.Models;
+using IStartable = App.Documents.IStartable;
 
 namespace App.OpenApi
 {
@@ -260,7 +261,7 @@ namespace App.OpenApi
             {
                 throw new InvalidOperationException("Reference type '" + type.Name + "' has null or empty ReferenceString");
             }
-            type.Content.ReferencedType = ResolveType(type.Content.ReferenceString);
+            type.Content.Handler = ResolveType(type.Content.ReferenceString);
             if (!IsPrimitive(type.Content.ReferenceString))
             {
                 try
@@ -302,7 +303,7 @@ namespace App.OpenApi
                 if (string.IsNullOrEmpty(typeName))
                 {
                     resolvedNames.Add(typeName);
-                    type.Extensions.ResolvedTypes.Add(null);
+                    type.Extensions.Rules.Add(null);
                 }
                 else
                 {
@@ -328,7 +329,7 @@ namespace App.OpenApi
                         // the whole union.
                         PathEntry resolvedType = ResolveType(resolvedName);
                         resolvedNames.Add(resolvedName);
-                        type.Extensions.ResolvedTypes.Add(resolvedType);
+                        type.Extensions.Rules.Add(resolvedType);
                         type.Extensions.NamedTypes.Add(new NamedTypeInfo
                         {
                             Name = resolvedName,
@@ -339,7 +340,7 @@ namespace App.OpenApi
                     catch (KeyNotFoundException)
                     {
                         resolvedNames.Add(typeName);
-                        type.Extensions.ResolvedTypes.Add(null);
+                        type.Extensions.Rules.Add(null);
                         type.Extensions.NamedTypes.Add(new NamedTypeInfo
                         {
                             Name = typeName,
@@ -387,13 +388,13 @@ namespace App.OpenApi
             {
                 throw new InvalidOperationException("Dictionary type '" + type.Name + "' has null DictionaryInfo");
             }
-            if (!string.IsNullOrEmpty(type.Items.KeyTypeName))
+            if (!string.IsNullOrEmpty(type.Items.Name))
             {
-                type.Items.ResolvedKeyType = ResolveType(type.Items.KeyTypeName);
+                type.Items.DataType = ResolveType(type.Items.Name);
             }
             if (!string.IsNullOrEmpty(type.Items.ValueTypeName))
             {
-                type.Items.ResolvedValueType = ResolveType(type.Items.ValueTypeName);
+                type.Items.ElementType = ResolveType(type.Items.ValueTypeName);
                 if (!IsPrimitive(type.Items.ValueTypeName))
                 {
                     try
@@ -950,13 +951,13 @@ namespace App.OpenApi
                     _referenceHandler.Handle(name, schema);
                     break;
                 case SchemaKind.Array:
-                    _aliasWriter.Write(name, schema);
+                    _aliasWriter.ProcessArraySchema(name, schema);
                     break;
                 case SchemaKind.Union:
                     _collector.EmitSchema(name, schema);
                     break;
                 case SchemaKind.Enum:
-                    _simpleExtractor.Extract(name, schema);
+                    _simpleExtractor.AssignSchema(name, schema);
                     break;
                 case SchemaKind.Primitive:
                 case SchemaKind.Literal:

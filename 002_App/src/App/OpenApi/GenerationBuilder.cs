@@ -21,25 +21,25 @@ namespace App.OpenApi
 
         public IGenerationBuilder WithGenerator(LoadOrder loadOrder)
         {
-            _configuration.Writer(loadOrder);
+            _configuration.Writer = loadOrder;
             return this;
         }
 
         public IGenerationBuilder ResetGeneration()
         {
-            _configuration.Writer(LoadOrder.Reset);
+            _configuration.Writer = LoadOrder.Reset;
             return this;
         }
 
         public IGenerationBuilder DisableCaching()
         {
-            _configuration.Writer(LoadOrder.NoCache);
+            _configuration.Writer = LoadOrder.NoCache;
             return this;
         }
 
         public IGenerationBuilder EnableCaching()
         {
-            _configuration.Writer(LoadOrder.Cached);
+            _configuration.Writer = LoadOrder.Cached;
             return this;
         }
 
@@ -47,13 +47,13 @@ namespace App.OpenApi
         {
             // The flag is inverted: SetEnabled(true) passes false to ForceOverwrite, and
             // SetEnabled(false) passes true.
-            _configuration.ForceOverwrite(!enabled);
+            _configuration.ForceOverwrite = !enabled;
             return this;
         }
 
         public IGenerationBuilder FilterTypes(Func<Type, bool> filter)
         {
-            _configuration.ConstructorSelector(filter);
+            _configuration.TypeFilter = filter;
             return this;
         }
 
@@ -63,29 +63,29 @@ namespace App.OpenApi
         /// </summary>
         public IGenerationBuilder ExcludeTypesWhere(Func<Type, bool> predicate)
         {
-            _configuration.IncludeFilter(predicate);
+            _configuration.IncludeFilter = predicate;
             return this;
         }
 
         public IGenerationBuilder WithOptions(MatchScope scope)
         {
-            _configuration.Formatter(scope);
+            _configuration.Formatter = scope;
             return this;
         }
 
         public IGenerationBuilder IncludeTypesWhere(Func<Type, bool> predicate)
         {
-            _configuration.TypeFilter(predicate);
+            _configuration.TypeFilter = predicate;
             return this;
         }
 
         /// <summary>
-        /// This overload and the Func&lt;Type, bool&gt; overload both feed ConstructorSelector, so
-        /// whichever runs last takes effect.
+        /// This overload feeds ConstructorSelector; the Func&lt;Type, bool&gt; overload feeds
+        /// TypeFilter, which decides whether a constructor is looked up at all.
         /// </summary>
         public IGenerationBuilder FilterTypes(Func<Type, ConstructorInfo> selector)
         {
-            _configuration.ConstructorSelector(selector);
+            _configuration.ConstructorSelector = selector;
             return this;
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using App.Documents;
 using EvteNia.OpenApi.Models;
+using ResponseKind = Codegen.Core.PropertyKind;
 
 namespace App.OpenApi;
 
@@ -28,7 +29,7 @@ internal class HeaderFilterContext : IHeaderFilterContext
     /// <summary>
     /// Returns the upper-case HTTP verb of the operation, not a type name.
     /// </summary>
-    public string ResolveTypeName => GetHttpMethodString(_operation.Method);
+    public string ResolveTypeName => GetHttpMethodString(_operation.Method());
 
     /// <summary>
     /// Returns the operation id unchanged.

@@ -1,6 +1,7 @@
 using App.Contracts;
 using App.Reflection.Bindings;
 using App.Reflection.Proxies;
+using ITypeMarker = App.OpenApi.EmittedMethod;
 
 namespace App.OpenApi
 {

@@ -2,6 +2,7 @@ using System;
 using App.Contracts;
 using App.Documents;
 using App.Reflection.Proxies;
+using IPathBuilder = App.Reflection.Proxies.IPathSelector;
 
 namespace App.OpenApi
 {

@@ -29,7 +29,7 @@ namespace App.OpenApi
             // A null transformer is refused at once rather than being stored and failing later
             // when the rules run.
             if (transformer == null) throw new ArgumentNullException(nameof(transformer));
-            _configuration.NameRules().Add(transformer);
+            _configuration.NameRules.Add(transformer);
             return this;
         }
 
@@ -47,7 +47,7 @@ namespace App.OpenApi
         {
             if (transformer == null) throw new ArgumentNullException(nameof(transformer));
             // Path transformers go into the TypeNameRules list, not the list that Types uses.
-            _configuration.TypeNameRules().Add(transformer);
+            _configuration.TypeNameRules.Add(transformer);
             return this;
         }
 
@@ -66,7 +66,7 @@ namespace App.OpenApi
             if (transformer == null) throw new ArgumentNullException(nameof(transformer));
             // File name transformers go into MemberNameRules, so they are kept apart from the type
             // and path rules.
-            _configuration.MemberNameRules().Add(transformer);
+            _configuration.MemberNameRules.Add(transformer);
             return this;
         }
     }

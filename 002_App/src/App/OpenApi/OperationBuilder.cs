@@ -4,6 +4,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using App.Documents;
 using Microsoft.OpenApi.Models;
+using ResponseKind = Codegen.Core.PropertyKind;
+using ParameterLocation3 = Abstractions.ParamKind;
 
 namespace App.OpenApi;
 
@@ -61,7 +63,7 @@ internal class OperationBuilder : ISchemaListSource
                         // An operation parameter replaces any earlier parameter with the same
                         // name; matching is by name only, ignoring location. The index keeps
                         // counting, so contexts stay unique.
-                        ApiParameter existing = context.Parameters().FirstOrDefault(p => p.Name() == operationParameter.Name);
+                        ApiParameter existing = context.Parameters().FirstOrDefault(p => p.Name == operationParameter.Name);
                         if (existing != null)
                             context.Parameters().Remove(existing);
                         ApiParameter parameter = CreateParameter(operationParameter, path, operationPair.Key, parameterIndex++);
@@ -139,12 +141,12 @@ internal class OperationBuilder : ISchemaListSource
         ParameterDetails details = ResolveSchema(schema, path, operationType, context);
         string name = CleanName(parameter.Name);
         ApiParameter result = new ApiParameter();
-        result.Name(name);
-        result.Location(MapLocation(parameter.In));
-        result.IsRequired(parameter.Required);
-        result.Details(details);
-        result.Description(parameter.Description ?? "");
-        result.Schema(schema);
+        result.Name = name;
+        result.Location = MapLocation(parameter.In);
+        result.IsRequired = parameter.Required;
+        result.ReturnTypeAndSchema = details;
+        result.Description = parameter.Description ?? "";
+        result.Schema = schema;
         return result;
     }
 
@@ -187,12 +189,12 @@ internal class OperationBuilder : ISchemaListSource
             string mediaKey = media.Key.Replace("/", "~1");
             ParameterDetails details = ResolveSchema(mediaType.Schema, path, operationType, "requestBody/content/" + mediaKey);
             ApiParameter body = new ApiParameter();
-            body.Name("body");
-            body.Location(ParameterLocation3.Body);
-            body.IsRequired(requestBody.Required);
-            body.Details(details);
-            body.Description(requestBody.Description ?? "");
-            body.Schema(mediaType.Schema);
+            body.Name = "body";
+            body.Location = ParameterLocation3.Body;
+            body.IsRequired = requestBody.Required;
+            body.ReturnTypeAndSchema = details;
+            body.Description = requestBody.Description ?? "";
+            body.Schema = mediaType.Schema;
             parameters.Add(body);
         }
         else
@@ -202,12 +204,12 @@ internal class OperationBuilder : ISchemaListSource
             OpenApiSchema emptySchema = new OpenApiSchema();
             ParameterDetails details = ResolveSchema(emptySchema, path, operationType, "requestBody");
             ApiParameter body = new ApiParameter();
-            body.Name("body");
-            body.Location(ParameterLocation3.Body);
-            body.IsRequired(requestBody.Required);
-            body.Details(details);
-            body.Description(requestBody.Description ?? "");
-            body.Schema(emptySchema);
+            body.Name = "body";
+            body.Location = ParameterLocation3.Body;
+            body.IsRequired = requestBody.Required;
+            body.ReturnTypeAndSchema = details;
+            body.Description = requestBody.Description ?? "";
+            body.Schema = emptySchema;
             parameters.Add(body);
         }
 
@@ -231,8 +233,8 @@ internal class OperationBuilder : ISchemaListSource
                 KeyValuePair<string, OpenApiMediaType> media = response.Value.Content.First();
                 string mediaKey = media.Key.Replace("/", "~1");
                 string statusCode = response.Key;
-                holder.Details(ResolveSchema(media.Value.Schema, path, operationType,
-                    "responses/" + statusCode + "/content/" + mediaKey));
+                holder.Details = ResolveSchema(media.Value.Schema, path, operationType,
+                    "responses/" + statusCode + "/content/" + mediaKey);
             }
             else if (response.Value?.Reference != null)
             {
@@ -243,10 +245,10 @@ internal class OperationBuilder : ISchemaListSource
                     {
                         PathEntry entry = this.registry.Find(reference);
                         ParameterDetails details = new ParameterDetails();
-                        details.DataType(entry);
-                        details.Name(entry.Name());
-                        details.IsRequired(false);
-                        holder.Details(details);
+                        details.DataType = entry;
+                        details.Name = entry.Name;
+                        details.IsRequired = false;
+                        holder.Details = details;
                         MarkUsed(entry);
                     }
                     catch (KeyNotFoundException)
@@ -272,44 +274,44 @@ internal class OperationBuilder : ISchemaListSource
                             }
 
                             PathEntry collectionEntry = new PathEntry();
-                            collectionEntry.Name(simpleName);
-                            collectionEntry.Description(reference);
-                            collectionEntry.Info(SchemaKind.Object);
+                            collectionEntry.Name = simpleName;
+                            collectionEntry.Description = reference;
+                            collectionEntry.Info = SchemaKind.Object;
                             Document collectionDocument = new Document();
-                            collectionDocument.Aliases(new List<string>()
+                            collectionDocument.Aliases = new List<string>()
                             {
                                 "#/components/schemas/BaseCollectionPaginationCountResponse"
-                            });
+                            };
                             Dictionary<string, Section> sections = new Dictionary<string, Section>();
                             Section valueSection = new Section();
-                            valueSection.IsReadOnly(true);
-                            valueSection.Prefix(itemName);
-                            valueSection.OnExit(itemEntry);
-                            valueSection.Name(itemName + "[]");
+                            valueSection.IsReadOnly = true;
+                            valueSection.Prefix = itemName;
+                            valueSection.OnExit = itemEntry;
+                            valueSection.Name = itemName + "[]";
                             sections["value"] = valueSection;
-                            collectionDocument.Sections(sections);
-                            collectionEntry.Example(collectionDocument);
+                            collectionDocument.Sections = sections;
+                            collectionEntry.Example = collectionDocument;
                             // This collection entry is not passed to MarkUsed, unlike the Any
                             // entry below.
                             this.registry.All()[reference] = collectionEntry;
                             ParameterDetails details = new ParameterDetails();
-                            details.DataType(collectionEntry);
-                            details.Name(simpleName);
-                            details.IsRequired(false);
-                            holder.Details(details);
+                            details.DataType = collectionEntry;
+                            details.Name = simpleName;
+                            details.IsRequired = false;
+                            holder.Details = details;
                         }
                         else
                         {
                             PathEntry anyEntry = new PathEntry();
-                            anyEntry.Name(simpleName);
-                            anyEntry.Description(reference);
-                            anyEntry.Info(SchemaKind.Any);
+                            anyEntry.Name = simpleName;
+                            anyEntry.Description = reference;
+                            anyEntry.Info = SchemaKind.Any;
                             this.registry.All()[reference] = anyEntry;
                             ParameterDetails details = new ParameterDetails();
-                            details.DataType(anyEntry);
-                            details.Name(simpleName);
-                            details.IsRequired(false);
-                            holder.Details(details);
+                            details.DataType = anyEntry;
+                            details.Name = simpleName;
+                            details.IsRequired = false;
+                            holder.Details = details;
                             MarkUsed(anyEntry);
                         }
                     }
@@ -317,22 +319,22 @@ internal class OperationBuilder : ISchemaListSource
                 else
                 {
                     ParameterDetails empty = new ParameterDetails();
-                    empty.IsRequired(true);
-                    holder.Details(empty);
+                    empty.IsRequired = true;
+                    holder.Details = empty;
                 }
             }
             else
             {
                 ParameterDetails empty = new ParameterDetails();
-                empty.IsRequired(true);
-                holder.Details(empty);
+                empty.IsRequired = true;
+                holder.Details = empty;
             }
         }
         else
         {
             ParameterDetails empty = new ParameterDetails();
-            empty.IsRequired(true);
-            holder.Details(empty);
+            empty.IsRequired = true;
+            holder.Details = empty;
         }
 
         return holder;
@@ -343,16 +345,16 @@ internal class OperationBuilder : ISchemaListSource
         if (schema == null)
         {
             ParameterDetails empty = new ParameterDetails();
-            empty.IsRequired(true);
+            empty.IsRequired = true;
             return empty;
         }
 
         ParameterDetails details = new ParameterDetails();
-        details.Schema(schema);
-        details.Location(schema.Description ?? "");
+        details.Schema = schema;
+        details.Location = schema.Description ?? "";
         // Nullable is copied into IsDeprecated here; IsNullable is set separately below for array
         // results.
-        details.IsDeprecated(schema.Nullable);
+        details.IsDeprecated = schema.Nullable;
         PathEntry entry;
         // Request and response arrays whose items are a reference resolve straight to the item
         // entry and return early, so they never get a named array type; parameters and nested
@@ -362,15 +364,15 @@ internal class OperationBuilder : ISchemaListSource
         {
             if (schema.Type == "array" && schema.Items?.Reference != null)
             {
-                details.IsNullable(true);
+                details.IsNullable = true;
                 string itemReference = schema.Items.Reference.ReferenceV3;
                 try
                 {
                     PathEntry itemEntry = this.registry.Find(itemReference);
-                    details.DataType(itemEntry);
-                    details.Name(itemEntry.Name());
-                    details.Format(itemEntry.Name());
-                    details.ItemType(itemEntry);
+                    details.DataType = itemEntry;
+                    details.Name = itemEntry.Name;
+                    details.Format = itemEntry.Name;
+                    details.ItemType = itemEntry;
                     MarkUsed(itemEntry);
                 }
                 catch (KeyNotFoundException)
@@ -379,8 +381,8 @@ internal class OperationBuilder : ISchemaListSource
                     // "#/components/schemas/Pet" becomes "Pet", while DataType and ItemType stay
                     // unset.
                     string itemName = itemReference.StartsWith("#/components/schemas/") ? itemReference.Substring("#/components/schemas/".Length) : itemReference;
-                    details.Name(itemName);
-                    details.Format(itemName);
+                    details.Name = itemName;
+                    details.Format = itemName;
                 }
 
                 return details;
@@ -427,84 +429,84 @@ internal class OperationBuilder : ISchemaListSource
 
         if (entry != null)
         {
-            details.DataType(entry);
-            details.Name(entry.Name());
-            if (entry.Info() == SchemaKind.Array)
+            details.DataType = entry;
+            details.Name = entry.Name;
+            if (entry.Info == SchemaKind.Array)
             {
-                details.IsNullable(true);
-                if (entry.Schema() != null && entry.Schema().Condition() != null)
+                details.IsNullable = true;
+                if (entry.Schema != null && entry.Schema.Condition != null)
                 {
-                    details.Format(entry.Schema().Condition().Name());
-                    details.ItemType(entry.Schema().Condition());
+                    details.Format = entry.Schema.Condition.Name;
+                    details.ItemType = entry.Schema.Condition;
                 }
             }
         }
         else if (!string.IsNullOrEmpty(schema.Type))
         {
-            details.Name(schema.Type);
+            details.Name = schema.Type;
             if (this.IsPrimitive(schema.Type))
-                details.DataType(this.FindPrimitive(schema.Type));
+                details.DataType = this.FindPrimitive(schema.Type);
         }
         else if (!string.IsNullOrEmpty(schema.Title))
         {
-            details.Name(schema.Title);
+            details.Name = schema.Title;
             try
             {
-                details.DataType(this.registry.Find(schema.Title));
+                details.DataType = this.registry.Find(schema.Title);
             }
             catch (KeyNotFoundException)
             {
                 try
                 {
-                    details.DataType(this.registry.Find(schema));
+                    details.DataType = this.registry.Find(schema);
                 }
                 catch (KeyNotFoundException)
                 {
-                    details.DataType((PathEntry) null);
+                    details.DataType = (PathEntry) null;
                 }
             }
         }
         else if (context.StartsWith("parameters/"))
         {
             PathEntry freeForm = new PathEntry();
-            freeForm.Name("FreeForm");
-            freeForm.Description("#/freeform/any");
-            freeForm.Info(SchemaKind.InlineObject);
+            freeForm.Name = "FreeForm";
+            freeForm.Description = "#/freeform/any";
+            freeForm.Info = SchemaKind.InlineObject;
             TreeNode node = new TreeNode();
-            node.Parent(ServiceKind.Unknown);
-            node.Text("Any type allowed");
-            node.IsExpanded(true);
-            freeForm.Links(node);
-            freeForm.Security(HttpMethodKind.Property);
-            freeForm.AllowReserved(true);
-            details.Name("any");
-            details.DataType(freeForm);
+            node.Parent = ServiceKind.Unknown;
+            node.Text = "Any type allowed";
+            node.IsExpanded = true;
+            freeForm.Links = node;
+            freeForm.Security = HttpMethodKind.Property;
+            freeForm.AllowReserved = true;
+            details.Name = "any";
+            details.DataType = freeForm;
         }
         else
         {
             string syntheticName = this.BuildSyntheticName(path, operationType, context);
             PathEntry synthetic = new PathEntry();
-            synthetic.Name(syntheticName);
-            synthetic.Description("#/synthetic/" + syntheticName);
-            synthetic.Info(SchemaKind.InlineObject);
+            synthetic.Name = syntheticName;
+            synthetic.Description = "#/synthetic/" + syntheticName;
+            synthetic.Info = SchemaKind.InlineObject;
             TreeNode node = new TreeNode();
-            node.Parent(ServiceKind.Unknown);
-            node.Text("Schema not defined in OpenAPI specification");
-            node.IsExpanded(true);
-            synthetic.Links(node);
-            synthetic.Security(HttpMethodKind.Property);
-            synthetic.AllowReserved(true);
+            node.Parent = ServiceKind.Unknown;
+            node.Text = "Schema not defined in OpenAPI specification";
+            node.IsExpanded = true;
+            synthetic.Links = node;
+            synthetic.Security = HttpMethodKind.Property;
+            synthetic.AllowReserved = true;
             // The synthetic entry is stored twice, once straight into All() and once through
             // Register, both keyed by its "#/synthetic/" description.
-            this.registry.All()[synthetic.Description()] = synthetic;
-            this.registry.Register(synthetic.Description(), synthetic, (OpenApiSchema) null);
-            details.Name(syntheticName);
-            details.DataType(synthetic);
+            this.registry.All()[synthetic.Description] = synthetic;
+            this.registry.Register(synthetic.Description, synthetic, (OpenApiSchema) null);
+            details.Name = syntheticName;
+            details.DataType = synthetic;
         }
 
         if (schema.Type == "array" && entry == null)
         {
-            details.IsNullable(true);
+            details.IsNullable = true;
             // Throws rather than guessing an element type when an array has no items schema.
             if (schema.Items == null)
                 throw new InvalidOperationException($"Array at path '{path}/{context}' has no items schema. Arrays must specify the type of their items in OpenAPI schema.");
@@ -514,14 +516,14 @@ internal class OperationBuilder : ISchemaListSource
             // Items are resolved recursively with "/items" appended, so nested arrays produce
             // contexts such as "parameters/0/items/items".
             ParameterDetails itemDetails = this.ResolveSchema(schema.Items, path, operationType, context + "/items");
-            string itemSchemaRef = itemDetails.Name();
+            string itemSchemaRef = itemDetails.Name;
             // Only isParameter and isProperty decide this test: the primitive check and
             // isResponseProperty are each covered by one of them, and the non-short-circuit '|'
             // evaluates every operand.
             if ((isParameter && this.IsPrimitive(itemSchemaRef)) | isParameter | isProperty | isResponseProperty)
             {
-                details.Format(itemSchemaRef);
-                details.ItemType(itemDetails.DataType() ?? this.FindPrimitive(itemSchemaRef));
+                details.Format = itemSchemaRef;
+                details.ItemType = itemDetails.DataType ?? this.FindPrimitive(itemSchemaRef);
             }
             // From here itemSchemaRef is the full reference path rather than the resolved name, so
             // an item like "#/components/schemas/Pet" yields an array name built from the whole
@@ -534,34 +536,32 @@ internal class OperationBuilder : ISchemaListSource
             // entry instead of a named registry type.
             if (mappedArrayName == null)
             {
-                 details.Format(itemSchemaRef);
-                 details.ItemType(itemDetails.DataType());
+                 details.Format = itemSchemaRef;
+                 details.ItemType = itemDetails.DataType;
                  ValidationRule rule = new ValidationRule();
-                 rule.Name(itemSchemaRef);
-                 rule.IsVisible(schema.Nullable);
-                 // IsOptional is called twice, so the value from UniqueItems is set after
-                 // MinItems; keep that order when changing either line.
-                 rule.IsOptional(schema.MinItems);
-                 rule.MaxLength(schema.MaxItems);
-                 rule.IsOptional(schema.UniqueItems);
-                 rule.Condition(itemDetails.DataType());
+                 rule.Name = itemSchemaRef;
+                 rule.IsVisible = schema.Nullable;
+                 rule.MinLength = schema.MinItems;
+                 rule.MaxLength = schema.MaxItems;
+                 rule.IsOptional = schema.UniqueItems;
+                 rule.Condition = itemDetails.DataType;
                  PathEntry arrayEntry = new PathEntry();
-                 arrayEntry.Name($"Array<{itemSchemaRef}>");
-                 arrayEntry.Info(SchemaKind.Array);
-                 arrayEntry.Schema(rule);
-                 arrayEntry.Security(HttpMethodKind.Property);
-                 details.DataType(arrayEntry);
-                 details.Name(arrayEntry.Name());
+                 arrayEntry.Name = $"Array<{itemSchemaRef}>";
+                 arrayEntry.Info = SchemaKind.Array;
+                 arrayEntry.Schema = rule;
+                 arrayEntry.Security = HttpMethodKind.Property;
+                 details.DataType = arrayEntry;
+                 details.Name = arrayEntry.Name;
             }
             else
             {
                  PathEntry mappedType = this.GetOrCreateArrayType(mappedArrayName, schema, itemSchemaRef);
-                 details.DataType(mappedType);
-                 details.Name(mappedType.Name());
+                 details.DataType = mappedType;
+                 details.Name = mappedType.Name;
             }
         }
-        else if (entry != null && entry.Info() == SchemaKind.Array)
-            details.IsNullable(true);
+        else if (entry != null && entry.Info == SchemaKind.Array)
+            details.IsNullable = true;
 
         return details;
     }
@@ -684,7 +684,7 @@ internal class OperationBuilder : ISchemaListSource
             try
             {
                 PathEntry existing = this.registry.Find(simpleName);
-                if (existing.Info() == SchemaKind.Array && existing.Schema()?.Name() == itemName)
+                if (existing.Info == SchemaKind.Array && existing.Schema?.Name == itemName)
                     return existing;
             }
             catch (KeyNotFoundException)
@@ -693,12 +693,11 @@ internal class OperationBuilder : ISchemaListSource
         }
 
         rule = new ValidationRule();
-        rule.Name(itemName);
-        rule.IsVisible(schema.Nullable);
-        rule.IsOptional(schema.MinItems);
-        rule.MaxLength(schema.MaxItems);
-        // As above, UniqueItems overwrites the IsOptional value set from MinItems.
-        rule.IsOptional(schema.UniqueItems);
+        rule.Name = itemName;
+        rule.IsVisible = schema.Nullable;
+        rule.MinLength = schema.MinItems;
+        rule.MaxLength = schema.MaxItems;
+        rule.IsOptional = schema.UniqueItems;
         itemEntry = null;
         if (this.IsPrimitive(itemName))
         {
@@ -716,16 +715,16 @@ internal class OperationBuilder : ISchemaListSource
             }
         }
 
-        rule.Condition(itemEntry);
+        rule.Condition = itemEntry;
         typeName = NameHelper.ExtractName(arrayName);
         if (!string.IsNullOrEmpty(typeName) && char.IsDigit(typeName[0]))
             typeName = "_" + typeName;
         arrayEntry = new PathEntry();
-        arrayEntry.Name(typeName);
-        arrayEntry.Description(arrayName);
-        arrayEntry.Info(SchemaKind.Array);
-        arrayEntry.Schema(rule);
-        arrayEntry.Security(HttpMethodKind.Property);
+        arrayEntry.Name = typeName;
+        arrayEntry.Description = arrayName;
+        arrayEntry.Info = SchemaKind.Array;
+        arrayEntry.Schema = rule;
+        arrayEntry.Security = HttpMethodKind.Property;
         this.registry.Register(arrayName, arrayEntry, schema);
         return arrayEntry;
     }
@@ -762,31 +761,31 @@ internal class OperationBuilder : ISchemaListSource
     {
         // AllowReserved serves as the "used" flag; setting it before recursing stops cycles
         // between schemas from looping forever.
-        if (entry == null || entry.AllowReserved())
+        if (entry == null || entry.AllowReserved)
             return;
-        entry.AllowReserved(true);
-        switch (entry.Info())
+        entry.AllowReserved = true;
+        switch (entry.Info)
         {
             case SchemaKind.Object:
-                if (entry.Example()?.Sections() != null)
+                if (entry.Example?.Sections != null)
                 {
-                    foreach (Section section in entry.Example().Sections().Values)
+                    foreach (Section section in entry.Example.Sections.Values)
                     {
-                        if (section.OnEnter() != null)
-                            this.MarkUsed(section.OnEnter());
-                        if (section.OnExit() != null)
-                            this.MarkUsed(section.OnExit());
+                        if (section.OnEnter != null)
+                            this.MarkUsed(section.OnEnter);
+                        if (section.OnExit != null)
+                            this.MarkUsed(section.OnExit);
                     }
                 }
 
                 break;
             case SchemaKind.Array:
-                if (entry.Schema()?.Condition() != null)
-                    this.MarkUsed(entry.Schema().Condition());
+                if (entry.Schema?.Condition != null)
+                    this.MarkUsed(entry.Schema.Condition);
                 break;
             case SchemaKind.Any:
-                if (entry.Content()?.Target() != null)
-                    this.MarkUsed(entry.Content().Target());
+                if (entry.Content?.Handler != null)
+                    this.MarkUsed(entry.Content.Handler);
                 break;
         }
     }
@@ -810,9 +809,9 @@ internal class OperationBuilder : ISchemaListSource
                 // A description mentioning "@name" triggers a prefix instead of a location suffix:
                 // "target" when the camel name contains "user" or "id", otherwise "fn", e.g.
                 // "userId" becomes "targetUserId".
-                if (parameter.Description() != null && parameter.Description().Contains("@" + parameter.Name()))
+                if (parameter.Description != null && parameter.Description.Contains("@" + parameter.Name))
                 {
-                    string name = this.ToCamelCase(parameter.Name());
+                    string name = this.ToCamelCase(parameter.Name);
                     if (name.ToLower().Contains("user") || name.ToLower().Contains("id"))
                         parameter.VariableName = $"target{char.ToUpper(name[0])}{name.Substring(1)}";
                     else
@@ -822,8 +821,8 @@ internal class OperationBuilder : ISchemaListSource
                 {
                     // Otherwise the location is appended, e.g. a query "id" clashing with a path
                     // "id" becomes "idQuery".
-                    string suffix = this.GetLocationSuffix(parameter.Location());
-                    string name = this.ToCamelCase(parameter.Name());
+                    string suffix = this.GetLocationSuffix(parameter.Location);
+                    string name = this.ToCamelCase(parameter.Name);
                     parameter.VariableName = name + suffix;
                 }
             }
@@ -910,7 +909,7 @@ internal class OperationBuilder : ISchemaListSource
         }
     }
 
-    private string GetCamelName(ApiParameter parameter) => this.ToCamelCase(parameter.Name());
+    private string GetCamelName(ApiParameter parameter) => this.ToCamelCase(parameter.Name);
 
-    private int GetPriority(ApiParameter parameter) => this.GetLocationPriority(parameter.Location());
+    private int GetPriority(ApiParameter parameter) => this.GetLocationPriority(parameter.Location);
 }

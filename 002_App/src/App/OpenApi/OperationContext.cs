@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Microsoft.OpenApi.Models;
 using EvteNia.OpenApi.Models;
 using App.Documents;
+using ResponseKind = Codegen.Core.PropertyKind;
 
 namespace App.OpenApi {
     /// <summary>

@@ -98,5 +98,16 @@ namespace App.OpenApi
             configure?.Invoke(builder);
             return this;
         }
+
+        /// <summary>
+        /// Configure the layout of the generated TypeScript files.
+        /// </summary>
+        /// <param name="configure">The configuration delegate.</param>
+        public IOptions WithTypeScriptOptions(Action<ITypeScriptOptionsBuilder> configure)
+        {
+            var builder = new TypeScriptOptionsBuilder(_configuration);
+            configure?.Invoke(builder);
+            return this;
+        }
     }
 }

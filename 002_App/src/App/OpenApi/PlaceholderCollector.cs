@@ -15,7 +15,7 @@ namespace App.OpenApi
     {
         private readonly List<IReplacement> placeholders = new List<IReplacement>();
 
-        public IEnumerable<IReplacement> Placeholders => placeholders;
+        public IEnumerable<IReplacement> Placeholders() => placeholders;
 
         public ExpressionWriter AddPlaceholder(string placeholder, IMetadataBag type)
         {

@@ -4,6 +4,7 @@ using System.Linq;
 using App.Contracts;
 using App.Reflection.Bindings;
 using App.Reflection.Proxies;
+using TypeExtensions = App.Reflection.Proxies.TypeExtensions;
 
 namespace App.OpenApi
 {
@@ -170,7 +171,7 @@ namespace App.OpenApi
             // Keeps only placeholders that appear in the template, matched with an ordinal,
             // case-sensitive search. For example, with the template "Page<TItem>", a placeholder
             // "TKey" is dropped.
-            List<IReplacement> usedPlaceholders = collector.Placeholders
+            List<IReplacement> usedPlaceholders = collector.Placeholders()
                 .Where(p => typeTemplate.IndexOf(p.Placeholder, StringComparison.Ordinal) >= 0)
                 .ToList();
 

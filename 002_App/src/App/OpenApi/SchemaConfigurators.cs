@@ -40,6 +40,21 @@ namespace App.OpenApi
             : base(modelBuilder)
         {
         }
+
+        public IEnumSchema UseExplicitValues()
+        {
+            modelBuilder.UseStringValues = true;
+            return owner;
+        }
+
+        /// <summary>
+        /// A later value for the same member replaces the earlier one.
+        /// </summary>
+        public IEnumSchema MapValue(string name, string value)
+        {
+            modelBuilder.EnumStringValues[name] = value;
+            return owner;
+        }
     }
 
     /// <summary>

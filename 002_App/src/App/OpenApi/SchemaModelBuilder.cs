@@ -211,9 +211,9 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
         // Create union type definition
         var layout = new TableLayout
         {
-            Columns = variants,
-            ColumnNames = variantNames,
-            Rows = new List<PathEntry>(),
+            Rows = variants,
+            Columns = variantNames,
+            Rules = new List<PathEntry>(),
             Heading = unionKind,
             IsLocked = schema.Nullable,
             Title = schema.Description,
@@ -506,9 +506,9 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
             var unionKind = schema.OneOf != null ? ParameterLocation2.OneOf : (schema.AnyOf != null ? ParameterLocation2.AnyOf : ParameterLocation2.AllOf);
             var layout = new TableLayout
             {
-                ColumnNames = unionTypes,
-                Columns = unionTypes.Select(t => new NamedTypeInfo { Description = t, Name = t, Type = null }).ToList(),
-                Rows = new List<PathEntry>(),
+                Columns = unionTypes,
+                Rows = unionTypes.Select(t => new NamedTypeInfo { Description = t, Name = t, Type = null }).ToList(),
+                Rules = new List<PathEntry>(),
                 Heading = unionKind,
                 IsLocked = schema.Nullable
             };
@@ -776,7 +776,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
             Name = NameHelper.Normalize(arrayTypeName),
             Description = arrayTypeName,
             Info = SchemaKind.Array,
-            Style = rule
+            Schema = rule
         };
 
         typeGraph.Register(arrayTypeName, def, schema);

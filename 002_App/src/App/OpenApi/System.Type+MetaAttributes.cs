@@ -14,15 +14,17 @@ namespace App.OpenApi {
         public ContextArgument(global::App.Contracts.TypeMapping mapping, MappingConfigurator configurator) {
             binding = mapping;
             // The configurator is passed to the setter, so it must be usable as a DeclarationSet.
-            Context(configurator);
+            Context = configurator;
         }
         #pragma warning disable
-        public global::App.Documents.DeclarationSet Context() {
+        public global::App.Documents.DeclarationSet Context {
+            get {
                             #pragma warning restore
                             return context;
-        }
-        public void Context(global::App.Documents.DeclarationSet value) {
+            }
+            set {
                     context = value;
+            }
         }
     }
 }

@@ -52,12 +52,12 @@ namespace App.OpenApi
             {
                 try
                 {
-                    if (_fileSystem.FileExists(_options.OutputPath()))
+                    if (_fileSystem.FileExists(_options.OutputPath))
                     {
-                        byte[] data = _fileSystem.ReadBytes(_options.OutputPath());
+                        byte[] data = _fileSystem.ReadBytes(_options.OutputPath);
                         // The bytes are loaded as an assembly and added to the options before any
                         // generation, because the generator needs that input.
-                        _options.Assemblies().Add(_configurationParser.LoadAssembly(data));
+                        _options.Assemblies.Add(_configurationParser.LoadAssembly(data));
 
                         configLoaded = true;
                     }
@@ -84,7 +84,7 @@ namespace App.OpenApi
 
             // Watching starts only after a successful load, so changes made while waiting are not
             // seen as events.
-            _fileWatcher.Watch(_options.OutputPath());
+            _fileWatcher.Watch(_options.OutputPath);
             _fileWatcher.AddChanged(onChangeDetected);
             _applicationLifecycle.AddExitHandler(onWatchStopped);
 
@@ -98,7 +98,7 @@ namespace App.OpenApi
                 {
                     try
                     {
-                        if (_fileSystem.FileExists(_options.OutputPath()))
+                        if (_fileSystem.FileExists(_options.OutputPath))
                         {
                             _generationExecutor.Run();
 

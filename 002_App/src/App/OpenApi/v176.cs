@@ -6,7 +6,17 @@ using App.Contracts;
 using App.Documents;
 using App.Reflection.Bindings;
 using App.Reflection.Proxies;
+using TypeExtensions = App.Reflection.Proxies.TypeExtensions;
 using App.Sync;
+using IModelReference = App.OpenApi.EmittedNode;
+using IDerivedModelReference = App.OpenApi.EmittedProperty;
+using IEntityConfigurator = App.Documents.IEntitySchema;
+using IOwnerConfigurator = App.Documents.IOwnerSchema;
+using IInheritedConfigurator = App.Documents.IInheritedSchema;
+using IDictionaryConfigurator = App.Documents.IDictionarySchema;
+using IReferenceConfigurator = App.Documents.IReferenceSchema;
+using ICollectionConfigurator = App.Documents.ICollectionSchema;
+using IPrimitiveConfigurator = App.Documents.IPrimitiveSchema;
 
 namespace App.OpenApi {
 
@@ -34,7 +44,7 @@ namespace App.OpenApi {
             return this;
         }
 
-        public SchemaDefinition AddArrayModel(string name, Action<IEntityConfigurator> builder = null) {
+        public SchemaDefinition AddFile(string name, Action<IEntityConfigurator> builder = null) {
             var metadata = CreateModel(name);
             if (builder != null) {
                 builder(new DefaultEntityConfigurator(metadata));
@@ -48,7 +58,7 @@ namespace App.OpenApi {
             return this;
         }
 
-        public SchemaDefinition AddModel(string name, Action<IEntityConfigurator> builder, out IModelReference model) {
+        public SchemaDefinition AddFile(string name, Action<IEntityConfigurator> builder, out IModelReference model) {
             var metadata = CreateModel(name);
             if (builder != null) {
                 builder(new DefaultEntityConfigurator(metadata));
@@ -57,7 +67,7 @@ namespace App.OpenApi {
             return this;
         }
 
-        public SchemaDefinition AddArrayModel<T0>(Action<IOwnedConfigurator<T0>> builder = null) {
+        public SchemaDefinition AddArrayModel<T0>(Action<IOwnedCollectionSchema<T0>> builder = null) {
             var metadata = CreateModel(null, typeof(T0));
             if (builder != null) {
                 builder(new OwnedCollectionConfigurator<T0>(metadata));
@@ -71,7 +81,7 @@ namespace App.OpenApi {
             return this;
         }
 
-        public SchemaDefinition AddModel<T0>(Action<IOwnedConfigurator<T0>> builder, out IModelReference model) {
+        public SchemaDefinition AddModel<T0>(Action<IOwnedCollectionSchema<T0>> builder, out IModelReference model) {
             var metadata = CreateModel(null, typeof(T0));
             if (builder != null) {
                 builder(new OwnedCollectionConfigurator<T0>(metadata));
@@ -94,7 +104,7 @@ namespace App.OpenApi {
             return this;
         }
 
-        public SchemaDefinition AddModel(Type type, Action<IOwnerConfigurator> builder, out IModelReference model) {
+        public SchemaDefinition AddClass(Type type, Action<IOwnerConfigurator> builder, out IModelReference model) {
             var metadata = CreateModel(null, type);
             if (builder != null) {
                 builder(new DefaultOwnerConfigurator(metadata));
@@ -105,7 +115,7 @@ namespace App.OpenApi {
 
         public SchemaDefinition AddArrayModel(string name, Action<ExtractionSelector> builder = null) {
             var metadata = CreateModel(name);
-            metadata.arr(true);
+            metadata.IsInterface = true;
             if (builder != null) {
                 builder(new DerivedConfigurator(metadata));
             }
@@ -114,14 +124,14 @@ namespace App.OpenApi {
 
         public SchemaDefinition AddArrayModel(string name, out EmittedMethod list) {
             var metadata = CreateModel(name);
-            metadata.arr(true);
+            metadata.IsInterface = true;
             list = new BindingContext(metadata);
             return this;
         }
 
-        public SchemaDefinition AddArrayModel(string name, Action<ExtractionSelector> builder, out EmittedMethod list) {
+        public SchemaDefinition AddType(string name, Action<ExtractionSelector> builder, out EmittedMethod list) {
             var metadata = CreateModel(name);
-            metadata.arr(true);
+            metadata.IsInterface = true;
             if (builder != null) {
                 builder(new DerivedConfigurator(metadata));
             }
@@ -129,7 +139,7 @@ namespace App.OpenApi {
             return this;
         }
 
-        public SchemaDefinition AddArrayModel<T0>(Action<IOptionalConfigurator<T0>> builder = null) {
+        public SchemaDefinition AddArrayModel<T0>(Action<IOptionalCollectionSchema<T0>> builder = null) {
             var metadata = CreateModel(null, typeof(T0));
             if (builder != null) {
                 builder(new OptionalCollectionConfigurator<T0>(metadata));
@@ -143,7 +153,7 @@ namespace App.OpenApi {
             return this;
         }
 
-        public SchemaDefinition AddArrayModel<T0>(Action<IOptionalConfigurator<T0>> builder, out EmittedMethod list) {
+        public SchemaDefinition AddArrayModel<T0>(Action<IOptionalCollectionSchema<T0>> builder, out EmittedMethod list) {
             var metadata = CreateModel(null, typeof(T0));
             if (builder != null) {
                 builder(new OptionalCollectionConfigurator<T0>(metadata));
@@ -176,13 +186,12 @@ namespace App.OpenApi {
         }
 
         /// <summary>
-        /// arr is called twice, first with a bool? and then with a bool, so two separate overloads
-        /// receive true.
+        /// The model is both a generic type definition and an interface.
         /// </summary>
         public SchemaDefinition AddArrayModel(string name, Action<ISchemaNode> builder = null) {
             var metadata = CreateModel(name);
-            metadata.arr(new bool?(true));
-            metadata.arr(true);
+            metadata.IsGenericTypeDefinitionOverride(true);
+            metadata.IsInterface = true;
             if (builder != null) {
                 builder(new EnumConfigurator(metadata));
             }
@@ -191,16 +200,16 @@ namespace App.OpenApi {
 
         public SchemaDefinition AddNullableArrayModel(string name, out Builders.Properties.SchemaDefinition model) {
             var metadata = CreateModel(name);
-            metadata.arr(new bool?(true));
-            metadata.arr(true);
+            metadata.IsGenericTypeDefinitionOverride(true);
+            metadata.IsInterface = true;
             model = new BindingContext(metadata);
             return this;
         }
 
-        public SchemaDefinition AddNullableArrayModel(string name, Action<ISchemaNode> builder, out Builders.Properties.SchemaDefinition model) {
+        public SchemaDefinition CreateInterface(string name, Action<ISchemaNode> builder, out Builders.Properties.SchemaDefinition model) {
             var metadata = CreateModel(name);
-            metadata.arr(new bool?(true));
-            metadata.arr(true);
+            metadata.IsGenericTypeDefinitionOverride(true);
+            metadata.IsInterface = true;
             if (builder != null) {
                 builder(new EnumConfigurator(metadata));
             }
@@ -214,9 +223,9 @@ namespace App.OpenApi {
         /// </summary>
         public SchemaDefinition AddArrayModel(Type type, Action<IDictionaryConfigurator> builder = null) {
             var metadata = CreateModel(null, type);
-            metadata.arr(new bool?(true));
-            metadata.ars(new bool?(true));
-            metadata.arr(true);
+            metadata.IsGenericTypeDefinitionOverride(true);
+            metadata.IsGenericTypeOverride(true);
+            metadata.IsInterface = true;
             if (builder != null) {
                 builder(new DictionaryConfigurator(metadata));
             }
@@ -240,7 +249,7 @@ namespace App.OpenApi {
 
         public SchemaDefinition AddArrayModel(string name, Action<IReferenceConfigurator> builder = null) {
             var metadata = CreateModel(name);
-            metadata.arr(new bool?(true));
+            metadata.IsGenericTypeDefinitionOverride(true);
             if (builder != null) {
                 builder(new ReferenceConfigurator(metadata));
             }
@@ -249,14 +258,14 @@ namespace App.OpenApi {
 
         public SchemaDefinition AddOptionalModel(string name, out Builders.Properties.OptionalDefinition model) {
             var metadata = CreateModel(name);
-            metadata.arr(new bool?(true));
+            metadata.IsGenericTypeDefinitionOverride(true);
             model = new BindingContext(metadata);
             return this;
         }
 
         public SchemaDefinition AddOptionalModel(string name, Action<IReferenceConfigurator> builder, out Builders.Properties.OptionalDefinition model) {
             var metadata = CreateModel(name);
-            metadata.arr(new bool?(true));
+            metadata.IsGenericTypeDefinitionOverride(true);
             if (builder != null) {
                 builder(new ReferenceConfigurator(metadata));
             }
@@ -266,8 +275,8 @@ namespace App.OpenApi {
 
         public SchemaDefinition AddArrayModel(Type type, Action<ICollectionConfigurator> builder = null) {
             var metadata = CreateModel(null, type);
-            metadata.arr(new bool?(true));
-            metadata.ars(new bool?(true));
+            metadata.IsGenericTypeDefinitionOverride(true);
+            metadata.IsGenericTypeOverride(true);
             if (builder != null) {
                 builder(new CollectionConfigurator(metadata));
             }
@@ -301,12 +310,12 @@ namespace App.OpenApi {
             return this;
         }
 
-        public SchemaDefinition AddDerivedArrayModel(Builders.Properties.SchemaDefinition model, IEnumerable<IMetadataBag> types, out Builders.Properties.ResolvedDefinition result) {
+        public SchemaDefinition ResolveDefinition(Builders.Properties.SchemaDefinition model, IEnumerable<IMetadataBag> types, out Builders.Properties.ResolvedDefinition result) {
             var source = ((BindingContext)model).GetTypeNode();
-            // The clone is flagged as a list both through CloneModel and again by arr(true) before
+            // The clone is flagged as an interface both through CloneModel and again before
             // generic properties are mapped.
             var derived = CloneModel(source, true);
-            derived.arr(true);
+            derived.IsInterface = true;
             GenericPropertyMapper.MapGenericProperties(types, source, derived);
             result = new BindingContext(derived);
             return this;
@@ -314,7 +323,7 @@ namespace App.OpenApi {
 
         public SchemaDefinition AddArrayModel(string name, Action<IEnumSchema> builder = null) {
             var metadata = CreateModel(name);
-            metadata.arq(true);
+            metadata.HasCustomValues = true;
             if (builder != null) {
                 builder(new ValueTypeConfigurator(metadata));
             }
@@ -323,14 +332,14 @@ namespace App.OpenApi {
 
         public SchemaDefinition AddFlaggedModel(string name, out EmittedClass model) {
             var metadata = CreateModel(name);
-            metadata.arq(true);
+            metadata.HasCustomValues = true;
             model = new BindingContext(metadata);
             return this;
         }
 
-        public SchemaDefinition AddFlaggedModel(string name, Action<IEnumSchema> builder, out EmittedClass model) {
+        public SchemaDefinition CreateEnum(string name, Action<IEnumSchema> builder, out EmittedClass model) {
             var metadata = CreateModel(name);
-            metadata.arq(true);
+            metadata.HasCustomValues = true;
             if (builder != null) {
                 builder(new ValueTypeConfigurator(metadata));
             }
@@ -375,7 +384,7 @@ namespace App.OpenApi {
             return this;
         }
 
-        public SchemaDefinition AddEnumModel(Type type, Action<IPrimitiveConfigurator> builder, out EmittedClass model) {
+        public SchemaDefinition AddEnum(Type type, Action<IPrimitiveConfigurator> builder, out EmittedClass model) {
             var metadata = CreateModel(null, type);
             if (builder != null) {
                 builder(new PrimitiveConfigurator(metadata));
@@ -387,7 +396,7 @@ namespace App.OpenApi {
         /// <summary>
         /// Dispatches each type by kind. The casts on null select among AddArrayModel overloads
         /// that differ only by delegate type. Generic type definitions of interfaces and classes
-        /// take the overloads that set the extra ars/arr flags. Structs that are not enums fall
+        /// take the overloads that set the extra generic flags. Structs that are not enums fall
         /// through to a bare CreateModel.
         /// </summary>
         public SchemaDefinition AddTypes(params Type[] types) {
@@ -428,7 +437,7 @@ namespace App.OpenApi {
         /// lands in the same output. Only the base path differs: it is this builder's path combined
         /// with prefix.
         /// </summary>
-        public SchemaDefinition AddArrayModel(string prefix, Action<SchemaDefinition> builder) {
+        public SchemaDefinition AddDirectory(string prefix, Action<SchemaDefinition> builder) {
             var scope = new ModelBuilder(Models, Files, PathExtensions.CombinePaths(_basePath, prefix));
             if (builder != null) {
                 builder(scope);
@@ -442,8 +451,8 @@ namespace App.OpenApi {
         /// </summary>
         public SchemaDefinition AddArrayModel(string path, Action<DeclarationSet> builder = null) {
             var file = new TypeMapping(Models);
-            file.Label(path);
-            file.Name(_basePath ?? string.Empty);
+            file.Label = path;
+            file.Name = _basePath ?? string.Empty;
             var configurator = new MappingConfigurator(file);
             if (builder != null)
                 builder(configurator);
@@ -458,8 +467,8 @@ namespace App.OpenApi {
         /// </summary>
         public SchemaDefinition AddFile(string path, Action<DeclarationSet> define, out IResolverSource model) {
             var file = new TypeMapping(Models);
-            file.Label(path);
-            file.Name(_basePath ?? string.Empty);
+            file.Label = path;
+            file.Name = _basePath ?? string.Empty;
             var configurator = new MappingConfigurator(file);
             define(configurator);
             Files.Add(file);
@@ -482,19 +491,19 @@ namespace App.OpenApi {
 
         /// <summary>
         /// Builds a model and appends it to the shared Models list. With no CLR type, an ItemRef
-        /// named after the model stands in for the type, and the boolean passed to ars is true only
-        /// in that case. The ItemRef is linked back to its model through bux before the model is
+        /// named after the model stands in for the type, and only then is the namespace fixed to
+        /// the base path. The ItemRef is linked back to its model through Node before the model is
         /// added, so every model in the list already has that link.
         /// </summary>
         private TypeMetadata CreateModel(string name, Type type = null) {
             var resolved = type ?? new ItemRef(name, null);
             var wrapped = new WrappedType(resolved);
             var model = new TypeMetadata(Models, wrapped);
-            model.art(_basePath);
-            model.arr(name);
-            model.ars(type == null);
+            model.NamespaceRoot(_basePath);
+            model.Name = name;
+            model.HasFixedNamespace(type == null);
             if (resolved is ItemRef itemRef) {
-                itemRef.bux(model);
+                itemRef.Node = model;
             }
             Models.Add(model);
             return model;
@@ -507,20 +516,20 @@ namespace App.OpenApi {
         /// the source.
         /// </summary>
         private TypeMetadata CloneModel(TypeMetadata source, bool list) {
-            var itemRef = new ItemRef(source.arq().Name, null);
+            var itemRef = new ItemRef(source.ClassType.Name, null);
             var typeRef = new WrappedType(itemRef);
             var model = new TypeMetadata(Models, typeRef);
-            model.arr(list);
-            model.ars(new bool?(true));
-            model.arq((Type)source.arq());
-            model.ars(true);
-            itemRef.bux(model);
+            model.IsInterface = list;
+            model.IsGenericTypeOverride(true);
+            model.SourceType = source.ClassType;
+            model.HasFixedNamespace(true);
+            itemRef.Node = model;
 
-            // arp is set from arr only when the source value is non-null, so a null on the source
+            // Casing is copied only when the source value is non-null, so a null on the source
             // leaves the clone's default in place.
-            if (source.arr() != null) model.arp(source.arr());
-            model.asc().AddRange(source.asc());
-            model.arj.AddRange(source.arj);
+            if (source.Casing != null) model.Casing = source.Casing;
+            model.Interfaces.AddRange(source.Interfaces);
+            model.FlaggedProperties.AddRange(source.FlaggedProperties);
             return model;
         }
     }
@@ -538,7 +547,7 @@ namespace App.OpenApi {
         }
 
         public IDecoratorBuilder Decorate(IMetadataBag exported, string name, params string[] decorators) {
-            AddDecorator(((BindingContext)exported).GetTypeNode().arq(), name, decorators);
+            AddDecorator(((BindingContext)exported).GetTypeNode().ClassType, name, decorators);
             return this;
         }
 
@@ -549,9 +558,9 @@ namespace App.OpenApi {
         /// </summary>
         public IDecoratorBuilder Decorate(string exported, string name, params string[] decorators) {
             var type = new WrappedType(new ItemRef(exported, string.Empty));
-            var placeholder = new TypeMetadata(model.arp(), type);
-            placeholder.arr(exported);
-            placeholder.aru(true);
+            var placeholder = new TypeMetadata(model.AllTypes, type);
+            placeholder.Name = exported;
+            placeholder.IsHidden = true;
             AddDecorator(type, name, decorators);
             return this;
         }
@@ -559,16 +568,16 @@ namespace App.OpenApi {
         private void AddDecorator(Type exportedType, string name, params string[] decorators) {
             // SingleOrDefault throws if more than one registered model has a type equivalent to
             // exportedType. With no match, exportedType itself is used.
-            var iface = model.arp().SingleOrDefault(m => TypeExtensions.IsEquivalentTo(m.arq(), exportedType))?.arq() ?? exportedType;
+            var iface = model.AllTypes.SingleOrDefault(m => TypeExtensions.IsEquivalentTo(m.ClassType, exportedType))?.ClassType ?? exportedType;
             // A ParameterMetadata entry is added on every call, so decorating the same name twice
             // records two entries.
-            model.arn.Add(new ParameterMetadata(iface, name, decorators));
+            model.Constructor.Add(new ParameterMetadata(iface, name, decorators));
             // Only one property per name is created. Later calls with the same name add their
             // decorators but reuse the existing property.
-            if (!model.arj.Any(m => m.Info().Name.Equals(name))) {
+            if (!model.FlaggedProperties.Any(m => m.Info.Name.Equals(name))) {
                 var property = new FlaggedProperty();
-                property.Info(new DerivedProperty(model.arq(), iface, name));
-                model.arj.Add(property);
+                property.Info = new DerivedProperty(model.ClassType, iface, name);
+                model.FlaggedProperties.Add(property);
             }
         }
     }
@@ -581,7 +590,7 @@ namespace App.OpenApi {
         }
 
         public ISourceWriter AddImport(string name) {
-            model.asl().Add(name);
+            model.HeaderLines.Add(name);
             return this;
         }
 
@@ -591,7 +600,7 @@ namespace App.OpenApi {
         /// </summary>
         public ISourceWriter AddImport(string path, params string[] types) {
             var imports = string.Join(", ", types);
-            model.asl().Add($"import {{ {imports} }} from '{path}';");
+            model.HeaderLines.Add($"import {{ {imports} }} from '{path}';");
             return this;
         }
 
@@ -607,62 +616,62 @@ namespace App.OpenApi {
             }
             // The binding is added once, so importing the same file repeatedly has no further
             // effect.
-            if (!model.asm().Contains(file.GetBinding())) {
-                model.asm().Add(file.GetBinding());
+            if (!model.TypeMappings.Contains(file.GetBinding())) {
+                model.TypeMappings.Add(file.GetBinding());
             }
             return this;
         }
 
         public ISourceWriter AddUsing(string import) {
-            model.asn().Add(import);
+            model.Decorators.Add(import);
             return this;
         }
 
         public ISourceWriter AddTypeList(string path, IEnumerable<Type> types) {
-            var list = model.aso();
+            var list = model.LeadingElements;
             var namespaceImport = new ElementMetadata();
-            namespaceImport.akm(path);
-            namespaceImport.akm(types.ToList());
+            namespaceImport.Pattern = path;
+            namespaceImport.Types = types.ToList();
             list.Add(namespaceImport);
             return this;
         }
 
         public ISourceWriter AddTypeList(string path, IEnumerable<IMetadataBag> types) {
             var namespaceImport = new ElementMetadata();
-            namespaceImport.akm(path);
+            namespaceImport.Pattern = path;
             // The cast throws InvalidCastException if any element is not a BindingContext. Each
             // element contributes its model's type.
-            namespaceImport.akm(types.Cast<BindingContext>().Select(m => m.GetTypeNode().arq()).ToList<Type>());
-            model.aso().Add(namespaceImport);
+            namespaceImport.Types = types.Cast<BindingContext>().Select(m => m.GetTypeNode().ClassType).ToList<Type>();
+            model.LeadingElements.Add(namespaceImport);
             return this;
         }
 
         /// <summary>
-        /// Unlike the other AddTypeList overloads, this one writes to arm, not aso, and carries a
-        /// path with no types.
+        /// Unlike the other AddTypeList overloads, this one writes to Elements, not
+        /// LeadingElements, and carries a path with no types.
         /// </summary>
         public ISourceWriter AddTypeList(string path) {
             var namespaceImport = new ElementMetadata();
-            namespaceImport.akm(path);
-            model.arm.Add(namespaceImport);
+            namespaceImport.Pattern = path;
+            model.Elements.Add(namespaceImport);
             return this;
         }
 
         public ISourceWriter AddMapping(string path, IEnumerable<IMetadataBag> types) {
             var namespaceImport = new ElementMetadata();
-            namespaceImport.akm(path);
-            namespaceImport.akm(types.Cast<BindingContext>().Select(m => m.GetTypeNode().arq()).ToList<Type>());
-            model.arm.Add(namespaceImport);
+            namespaceImport.Pattern = path;
+            namespaceImport.Types = types.Cast<BindingContext>().Select(m => m.GetTypeNode().ClassType).ToList<Type>();
+            model.Elements.Add(namespaceImport);
             return this;
         }
 
         public ISourceWriter AddMapping(string path, IEnumerable<Type> types) {
             var namespaceImport = new ElementMetadata();
-            namespaceImport.akm(path);
+            namespaceImport.Pattern = path;
             // Each type is swapped for an equivalent registered model type when one exists, so
             // generated references point at the model.
-            namespaceImport.akm(types.Select(ResolveType).ToList());
-            model.arm.Add(namespaceImport);
+            namespaceImport.Types = types.Select(ResolveType).ToList();
+            model.Elements.Add(namespaceImport);
             return this;
         }
 
@@ -670,7 +679,7 @@ namespace App.OpenApi {
             var collector = new PlaceholderCollector();
             builder(collector);
             var namespaceImport = new ScriptTypeList(path, collector.Placeholders());
-            model.arm.Add(namespaceImport);
+            model.Elements.Add(namespaceImport);
             return this;
         }
 
@@ -680,7 +689,7 @@ namespace App.OpenApi {
         /// <param name="type">Code-gen type.</param>
         private Type ResolveType(Type type) {
             // SingleOrDefault throws when two registered models match the same type.
-            return model.arp().SingleOrDefault(m => TypeExtensions.IsEquivalentTo(m.arq(), type))?.arq() ?? type;
+            return model.AllTypes.SingleOrDefault(m => TypeExtensions.IsEquivalentTo(m.ClassType, type))?.ClassType ?? type;
         }
     }
 
@@ -692,13 +701,13 @@ namespace App.OpenApi {
         }
 
         public DeclarationWriter AddImport(string line) {
-            file.Tags().Add(line);
+            file.Tags.Add(line);
             return this;
         }
 
         public DeclarationWriter AddImport(string path, params string[] types) {
             var imports = string.Join(", ", types);
-            file.Tags().Add($"import {{ {imports} }} from '{path}';");
+            file.Tags.Add($"import {{ {imports} }} from '{path}';");
             return this;
         }
 
@@ -707,29 +716,29 @@ namespace App.OpenApi {
             // ImportBuilder, there is no duplicate check, so repeated imports add repeated
             // entries.
             var o = (ContextArgument)import;
-            file.Children().Add(o.GetBinding());
+            file.Children.Add(o.GetBinding());
             return this;
         }
 
         public DeclarationWriter AddTypeList(string line) {
             var namespaceImport = new ElementMetadata();
-            namespaceImport.akm(line);
+            namespaceImport.Pattern = line;
             file.Members.Add(namespaceImport);
             return this;
         }
 
         public DeclarationWriter AddMapping(string path, IEnumerable<IMetadataBag> types) {
             var namespaceImport = new ElementMetadata();
-            namespaceImport.akm(path);
-            namespaceImport.akm(types.Cast<BindingContext>().Select(m => m.GetTypeNode().arq()).ToList<Type>());
+            namespaceImport.Pattern = path;
+            namespaceImport.Types = types.Cast<BindingContext>().Select(m => m.GetTypeNode().ClassType).ToList<Type>();
             file.Members.Add(namespaceImport);
             return this;
         }
 
         public DeclarationWriter AddMapping(string path, IEnumerable<Type> types) {
             var namespaceImport = new ElementMetadata();
-            namespaceImport.akm(path);
-            namespaceImport.akm(types.Select(ResolveType).ToList());
+            namespaceImport.Pattern = path;
+            namespaceImport.Types = types.Select(ResolveType).ToList();
             file.Members.Add(namespaceImport);
             return this;
         }
@@ -749,7 +758,7 @@ namespace App.OpenApi {
         private Type ResolveType(Type type) {
             // Same rule as ImportBuilder.ResolveType, but searches the file's sources rather than
             // the model's collection.
-            return file.Sources().SingleOrDefault(m => TypeExtensions.IsEquivalentTo(m.arq(), type))?.arq() ?? type;
+            return file.Sources.SingleOrDefault(m => TypeExtensions.IsEquivalentTo(m.ClassType, type))?.ClassType ?? type;
         }
     }
 
@@ -765,12 +774,12 @@ namespace App.OpenApi {
         /// "dto" gives "api/dto" under the base path.
         /// </summary>
         public IPathSelector SetPath(string path) {
-            file.Name(PathExtensions.CombinePaths(file.Name(), path));
+            file.Name = PathExtensions.CombinePaths(file.Name, path);
             return this;
         }
 
         public IPathSelector SetPath(OutputCasing casing) {
-            file.Kind(new OutputCasing?(casing));
+            file.Kind = new OutputCasing?(casing);
             return this;
         }
     }
@@ -783,7 +792,7 @@ namespace App.OpenApi {
         }
 
         public IIndexedBuilder AddValue(string name, int value) {
-            model.arw().Add(name, new int?(value));
+            model.EnumValues.Add(name, new int?(value));
             return this;
         }
     }
@@ -796,18 +805,19 @@ namespace App.OpenApi {
         }
 
         public IGenericSelector SetBaseType(string name) {
-            model.arp(name);
+            model.FileName = name;
             return this;
         }
 
         public IGenericSelector SetPath(string path) {
-            // The new path is combined with the model's current asv value, not replacing it.
-            model.ars(PathExtensions.CombinePaths(model.asv(), path));
+            // The new path is combined with the model's current relative namespace, not replacing
+            // it.
+            model.RelativeNamespace(PathExtensions.CombinePaths(model.RelativeNamespace(), path));
             return this;
         }
 
         public IGenericSelector SetPath(OutputCasing casing) {
-            model.arp(new OutputCasing?(casing));
+            model.Casing = new OutputCasing?(casing);
             return this;
         }
     }
@@ -825,49 +835,49 @@ namespace App.OpenApi {
         /// The resolved type is recorded on both the item and its owner.
         /// </summary>
         public IValueBuilder AddProperty(IMetadataBag type) {
-            var resolved = ((BindingContext)type).GetTypeNode().arq();
-            item.asf().Add(resolved);
-            owner.asf().Add(resolved);
+            var resolved = ((BindingContext)type).GetTypeNode().ClassType;
+            item.ConstraintTypes.Add(resolved);
+            owner.ConstraintTypes.Add(resolved);
             return this;
         }
 
         public IValueBuilder AddProperty(Type type) {
-            item.asf().Add(type);
-            owner.asf().Add(type);
+            item.ConstraintTypes.Add(type);
+            owner.ConstraintTypes.Add(type);
             return this;
         }
 
         public IValueBuilder AddListProperty(string name, bool? nullable = null) {
             // The property type is List<T> of the item's type, e.g. item Foo yields List<Foo> on
             // the owner.
-            var listType = typeof(List<>).MakeGenericType(item.arq());
-            var propertyInfo = new DerivedProperty(owner.arq(), listType, name);
+            var listType = typeof(List<>).MakeGenericType(item.ClassType);
+            var propertyInfo = new DerivedProperty(owner.ClassType, listType, name);
             var property = new FlaggedProperty();
-            property.Info(propertyInfo);
-            owner.arj.Add(property);
+            property.Info = propertyInfo;
+            owner.FlaggedProperties.Add(property);
             // With nullable left null, no TypedProperty entry is written, and nullability is left
             // to later stages. Names are not checked for duplicates here.
             if (nullable.HasValue) {
                 var mode = nullable.Value ? ResolutionMode.Nullable : ResolutionMode.NotNull;
                 var typed = new TypedProperty();
-                typed.Target(mode);
-                typed.Info(propertyInfo);
-                owner.ari.Add(typed);
+                typed.Target = mode;
+                typed.Info = propertyInfo;
+                owner.ResolvedProperties.Add(typed);
             }
             return this;
         }
 
         public IValueBuilder AddProperty(string name, bool? nullable = null) {
-            var propertyInfo = new DerivedProperty(owner.arq(), item.arq(), name);
+            var propertyInfo = new DerivedProperty(owner.ClassType, item.ClassType, name);
             var property = new FlaggedProperty();
-            property.Info(propertyInfo);
-            owner.arj.Add(property);
+            property.Info = propertyInfo;
+            owner.FlaggedProperties.Add(property);
             if (nullable.HasValue) {
                 var mode = nullable.Value ? ResolutionMode.Nullable : ResolutionMode.NotNull;
                 var typed = new TypedProperty();
-                typed.Target(mode);
-                typed.Info(propertyInfo);
-                owner.ari.Add(typed);
+                typed.Target = mode;
+                typed.Info = propertyInfo;
+                owner.ResolvedProperties.Add(typed);
             }
             return this;
         }

@@ -39,7 +39,7 @@ namespace App.Sync
                 // Candidate names are every function, const, class, interface or type that the
                 // mapping's members export. A member that exports nothing adds nothing.
                 System.Collections.Generic.List<string> exportedNames = System.Linq.Enumerable.ToList<string>(System.Linq.Enumerable.SelectMany<string, string>(System.Linq.Enumerable.ToList<string>(System.Linq.Enumerable.Select<ElementMetadata, string>(mapping.Members, member => member.Content)), new System.Func<string, System.Collections.Generic.IEnumerable<string>>(ExtractExportNames)));
-                string wordPattern = WordBoundaryPattern.Pattern;
+                string wordPattern = WordBoundaryPattern.Pattern();
                 // Holds the names for this mapping only. It stays free of duplicates through the
                 // Contains checks and keeps the order in which names were first found.
                 System.Collections.Generic.List<string> names = new System.Collections.Generic.List<string>();
@@ -312,14 +312,14 @@ namespace App.Sync
             // Scalar fields are overwritten by every options object applied, and set to null when
             // its selector is absent, so the last one applied wins. List fields accumulate across
             // all of them.
-            typeConfiguration.Namespace = options.NamespaceSelector?.Invoke(type);
-            typeConfiguration.NamespaceFilters.AddRange(options.NamespaceFilters?.Invoke(type) ?? System.Linq.Enumerable.Empty<string>());
-            typeConfiguration.ExcludedNamespaces.AddRange(options.ExcludedNamespaces?.Invoke(type) ?? System.Linq.Enumerable.Empty<string>());
-            typeConfiguration.Name = options.NameSelector?.Invoke(type);
-            typeConfiguration.ClassName = options.ClassNameSelector?.Invoke(type);
-            typeConfiguration.OutputPath = options.OutputPath?.Invoke(type);
-            typeConfiguration.Mappings.AddRange(options.Mappings?.Invoke(type) ?? System.Linq.Enumerable.Empty<ElementMetadata>());
-            typeConfiguration.OutputKind = options.OutputKind?.Invoke(type);
+            typeConfiguration.Namespace = options.NamespaceSelector()?.Invoke(type);
+            typeConfiguration.NamespaceFilters.AddRange(options.NamespaceFilters()?.Invoke(type) ?? System.Linq.Enumerable.Empty<string>());
+            typeConfiguration.ExcludedNamespaces.AddRange(options.ExcludedNamespaces()?.Invoke(type) ?? System.Linq.Enumerable.Empty<string>());
+            typeConfiguration.Name = options.NameSelector()?.Invoke(type);
+            typeConfiguration.ClassName = options.ClassNameSelector()?.Invoke(type);
+            typeConfiguration.OutputPath = options.OutputPath()?.Invoke(type);
+            typeConfiguration.Mappings.AddRange(options.Mappings()?.Invoke(type) ?? System.Linq.Enumerable.Empty<ElementMetadata>());
+            typeConfiguration.OutputKind = options.OutputKind()?.Invoke(type);
         }
     }
 

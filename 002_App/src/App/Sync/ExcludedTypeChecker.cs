@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using App.Contracts;
 using App.Reflection.Proxies;
+using TypeExtensions = App.Reflection.Proxies.TypeExtensions;
 
 namespace App.Sync
 {

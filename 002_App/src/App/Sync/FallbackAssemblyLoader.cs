@@ -24,7 +24,7 @@ namespace App.Sync
                 byte[]
                     rawAssembly)
         {
-            if (options.TypeFilter() != null ||
+            if (options.TypeFilter != null ||
                 options.MemberFilter() !=
                 null)
                 return loader.LoadFromBytes(rawAssembly);

@@ -22,7 +22,7 @@ namespace App.Sync
   /// Get-only, so callers add to this list in place instead of replacing it.
   /// </summary>
   public List<string> Names { get; } = new List<string>();
-  public Action<TypeMappingSet> MappingConfigurator { get; set; }
+  public Action<TypeMappingSet> MappingsCallback { get; set; }
   public LoadOrder Writer { get; set; }
   public List<TypeRule> Rules { get; set; } = new List<TypeRule>();
   public List<ScanOptions> Aliases { get; set; } = new List<ScanOptions>();
@@ -48,6 +48,7 @@ namespace App.Sync
   public List<PathEntry> Sources { get; set; } = new List<PathEntry>();
   public List<Func<Type, bool>> Filters { get; set; } = new List<Func<Type, bool>>();
   public bool Verbose { get; set; }
+  public bool TypesBarrel { get; set; }
   public Func<Type, bool> IncludeFilter { get; set; }
   public MatchScope Formatter { get; set; }
   /// <summary>

@@ -1,6 +1,6 @@
 using App.Contracts;
 using App.Reflection.Proxies;
-using SimpleServiceProvider;
+using ServiceProvider = Abstractions.ServiceContainer;
 
 namespace App.Sync
 {

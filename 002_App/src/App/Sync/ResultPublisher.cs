@@ -5,7 +5,7 @@ using App.Reflection.Proxies;
 namespace App.Sync
 {
     /// <summary>
-    /// Consumer that records results in memory and reports them through the options' Logger.
+    /// Consumer that records results in memory and reports them through the options' MappingsCallback.
     /// </summary>
     internal class ResultPublisher(
         IEngineOptions generationParameters, ICounterState generationHistory, 
@@ -29,8 +29,8 @@ namespace App.Sync
 
             var resultSummary = new TypeMappingSet(generationHistory.TypeMappings, generationHistory.Timestamp);
 
-            // Logger is optional, and a null Logger means no summary is published.
-            generationParameters.Logger?.Invoke(resultSummary);
+            // The callback is optional, and a null callback means no summary is published.
+            generationParameters.MappingsCallback?.Invoke(resultSummary);
         }
     }
 }

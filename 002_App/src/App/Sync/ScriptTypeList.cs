@@ -48,5 +48,13 @@ namespace App.Sync
     .Select(replacement => replacement.Definition)
     .ToList();
   }
+
+  /// <summary>
+  /// Appends the types after those already in Types; entries already there are kept.
+  /// </summary>
+  public void AddTypes(IEnumerable<Type> types)
+  {
+   Types.AddRange(types);
+  }
  }
 }

@@ -75,7 +75,7 @@ namespace App.Sync
             AddMissingTypes(_generateTypes);
             // Every alias shares the same list instance, so later additions to selectedTypes are
             // visible to them.
-            _config.Aliases.ForEach(x => x.Types = selectedTypes);
+            _config.Aliases.ForEach(x => x.Types(selectedTypes));
             // Alias types are dropped, and other types are swapped for their resolved base type
             // before the exclusion predicate runs.
             return selectedTypes.Where(x => _typeService.ResolveDefinition(x)?.IsAliasType() != true)
@@ -104,7 +104,7 @@ namespace App.Sync
             return false;
         }
 
-        public List<Type> GetGeneratedTypes => _generateTypes;
+        public List<Type> GetGeneratedTypes() => _generateTypes;
 
         /// <summary>
         /// Strips the arity suffix, for example "Page`1" becomes "Page", so export patterns match

@@ -33,7 +33,7 @@ namespace App.Sync
         }
 
         /// <summary>
-        /// Output order is the description, the schema header lines, the leading elements, then the
+        /// Output order is the description, the schema decorators, the leading elements, then the
         /// body braces.
         /// </summary>
         public string WriteTypeDeclaration(Type type)
@@ -101,7 +101,7 @@ namespace App.Sync
                 result.Append(description);
             }
 
-            metadata?.HeaderLines.ForEach(o => result.AppendLine(o));
+            metadata?.Decorators.ForEach(o => result.AppendLine(o));
 
             leadingLines.ForEach(o => result.AppendLine(o));
 

@@ -27,7 +27,7 @@ namespace App.Sync
         {
             // Aliases without a filter apply to every type.
             var scanOptions = options.Aliases
-                .Where(w => w.TypeFilter == null || w.TypeFilter(type))
+                .Where(w => w.TypeFilter() == null || w.TypeFilter()(type))
                 .ToList();
 
             // Wrapped types carry their own node, which is configured and registered without
@@ -42,7 +42,7 @@ namespace App.Sync
 
             // A definition matches either the wrapped source type or the type it wraps.
             var definition = definitions.FirstOrDefault(w =>
-                w.SourceType == type || (w.SourceType != null && w.SourceType.Inner == type));
+                w.ClassType == type || (w.ClassType != null && w.ClassType.Inner == type));
 
             if (scanOptions.Any())
             {

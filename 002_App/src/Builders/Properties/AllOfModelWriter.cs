@@ -98,9 +98,9 @@ namespace Builders.Properties
             var model = new Document();
             model.Sections = properties;
             model.Keys = required.ToList();
-            model.AdditionalProperties = ResolveAdditionalPropertiesFlag(schema);
+            model.IsActive = ResolveAdditionalPropertiesFlag(schema);
             model.Label = GetAdditionalPropertiesTypeName(schema);
-            model.IsActive = schema.MinProperties;
+            model.MinProperties = schema.MinProperties;
             model.Priority = schema.MaxProperties;
             model.Payload = ConvertDefaultValue(schema.Default);
             model.IsLocked = schema.Nullable;

@@ -47,7 +47,7 @@ class BaseTypeHandler : IPropertyCollection
 
     // Written before the switch, so Alias and Primitive still get a kind even though they get no
     // definition below.
-    context.GetDescriptor().Info(schemaKind);
+    context.GetDescriptor().Info = schemaKind;
 
     // Only Object, Array and Union get a definition container. Any other kind leaves all three
     // unset.
@@ -55,13 +55,13 @@ class BaseTypeHandler : IPropertyCollection
     {
       case SchemaKind.Object:
         context.GetDescriptor()
-            .Example(new Document());
+            .Example = new Document();
         break;
       case SchemaKind.Array:
-        context.GetDescriptor().Schema(new ValidationRule());
+        context.GetDescriptor().Schema = new ValidationRule();
         break;
       case SchemaKind.Union:
-        context.GetDescriptor().Extensions(new TableLayout());
+        context.GetDescriptor().Extensions = new TableLayout();
         break;
     }
 

@@ -1,5 +1,7 @@
 using App.Documents;
 using App.Reflection.Proxies;
+using INameFormatter = Abstractions.INameFormatter;
+using TypeDescriptor = Abstractions.TypeDescriptor;
 using Abstractions;
 using System;
 using System.Collections.Generic;

@@ -40,20 +40,20 @@ namespace Codegen.Angular
             string componentPath = !string.IsNullOrEmpty(openApiRef.ReferenceV3) ? openApiRef.ReferenceV3 : this.BuildComponentPath(openApiRef.Type, openApiRef.Id);
 
             var schemaRef = new ChoiceItem();
-            schemaRef.Code(componentPath);
-            schemaRef.Group(this.MapReferenceType(openApiRef.Type));
-            schemaRef.Label(openApiRef.Id);
+            schemaRef.Code = componentPath;
+            schemaRef.Group = this.MapReferenceType(openApiRef.Type);
+            schemaRef.Label = openApiRef.Id;
             // Entries are marked by whether the path points outside this document, i.e. does not
             // start with "#/".
-            schemaRef.IsEnabled(this.IsExternalReference(componentPath));
-            schemaRef.Hint(this.GetExternalResource(componentPath));
-            schemaRef.IsDefault(schema.Nullable);
+            schemaRef.IsEnabled = this.IsExternalReference(componentPath);
+            schemaRef.Hint = this.GetExternalResource(componentPath);
+            schemaRef.IsDefault = schema.Nullable;
 
             var serviceSchema = new PathEntry();
-            serviceSchema.Name(NameHelper.GetNameFromReference(reference));
-            serviceSchema.Description(reference);
-            serviceSchema.Info(SchemaKind.LightweightReference);
-            serviceSchema.Content(schemaRef);
+            serviceSchema.Name = NameHelper.GetNameFromReference(reference);
+            serviceSchema.Description = reference;
+            serviceSchema.Info = SchemaKind.LightweightReference;
+            serviceSchema.Content = schemaRef;
             // The entry is keyed by the path where the reference appears, not by its target, so
             // two uses of one component give two entries.
             this.schemaService.Register(reference, serviceSchema, schema);

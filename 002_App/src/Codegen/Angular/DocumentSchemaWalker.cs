@@ -20,7 +20,7 @@ internal class DocumentSchemaWalker : IDocumentExporter
         this.schemaManager = schemaManager;
     }
 
-    public void Visit(OpenApiDocument openApiDocument)
+    public void Process(OpenApiDocument openApiDocument)
     {
         this.ProcessDocument(openApiDocument);
     }

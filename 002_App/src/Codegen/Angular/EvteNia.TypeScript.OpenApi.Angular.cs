@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Codegen.Core;
+using OutputFormat = Abstractions.ParamKind;
 
 namespace Codegen.Angular {
     /// <summary>

@@ -63,20 +63,20 @@ namespace Codegen.Angular
         {
             var Property = new TreeNode();
             // Extract common metadata and FreeFormObject-specific properties
-            Property.Parent(InputKind);
-            Property.IsSelected(InputSchema.Nullable);
+            Property.Parent = InputKind;
+            Property.IsSelected = InputSchema.Nullable;
             // Default and example are stored as their string form, not as typed values.
-            Property.Data(ExtractDefaultValue(InputSchema.Default));
-            Property.Text(InputSchema.Description);
-            Property.Url(InputSchema.Title);
-            Property.Children(ExtractExampleArray(InputSchema.Example));
-            Property.IsExpanded(InputUseDirectValue);
+            Property.Data = ExtractDefaultValue(InputSchema.Default);
+            Property.Text = InputSchema.Description;
+            Property.Url = InputSchema.Title;
+            Property.Children = ExtractExampleArray(InputSchema.Example);
+            Property.IsExpanded = InputUseDirectValue;
 
             var ExtractedProperty = new PathEntry();
-            ExtractedProperty.Name(NameHelper.GetTypeName(InputKey));
-            ExtractedProperty.Description(InputKey);
-            ExtractedProperty.Info(SchemaKind.FreeFormObjectType);
-            ExtractedProperty.Links(Property);
+            ExtractedProperty.Name = NameHelper.GetTypeName(InputKey);
+            ExtractedProperty.Description = InputKey;
+            ExtractedProperty.Info = SchemaKind.FreeFormObjectType;
+            ExtractedProperty.Links = Property;
 
             _schemaMappingContext.Register(InputKey, ExtractedProperty, InputSchema);
         }

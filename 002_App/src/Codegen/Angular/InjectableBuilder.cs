@@ -76,5 +76,26 @@ namespace Codegen.Angular
             }
             return this;
         }
+
+        /// <summary>
+        /// Set by the fluent capabilities of the Angular options builder; each stays off until its
+        /// call.
+        /// </summary>
+        public bool HttpResources { get; set; }
+
+        public bool HttpResourceTrigger { get; set; }
+
+        public bool ObserveResponse { get; set; }
+
+        public bool ResponseDateTransformation { get; set; }
+
+        public bool Interceptors { get; set; }
+
+        public bool ServiceDecorator { get; set; }
+
+        /// <summary>
+        /// Read only with ServiceDecorator; false means @Service({ autoProvided: false }).
+        /// </summary>
+        public bool ServiceAutoProvided { get; set; } = true;
     }
 }

@@ -4,6 +4,9 @@ using App.Documents;
 using App.OpenApi;
 using App.Reflection.Proxies;
 using Codegen.Core;
+using ClassBuilder = App.Documents.IOwnerSchema;
+using EmittedModel = App.OpenApi.EmittedNode;
+using EnumBuilder = App.Documents.IPrimitiveSchema;
 
 namespace Codegen.Angular;
 

@@ -37,7 +37,7 @@ class ObjectPropertiesHandler : IPropertyCollection
   {
     // Also applies to non-object kinds that declare properties, such as a union with properties.
     // Those get an object definition created below.
-    if (context.GetDescriptor().Info() == SchemaKind.Object || context.GetSchema().Properties?.Count > 0)
+    if (context.GetDescriptor().Info == SchemaKind.Object || context.GetSchema().Properties?.Count > 0)
     {
       return !context.GetTags()
           .Contains("ObjectProperties");
@@ -52,10 +52,10 @@ class ObjectPropertiesHandler : IPropertyCollection
   public void Apply(SchemaContext context)
   {
     // Make sure the object definition exists
-    if (context.GetDescriptor().Example() == null)
+    if (context.GetDescriptor().Example == null)
     {
       // Needed when the schema was not classified as Object but has properties.
-      context.GetDescriptor().Example(new Document());
+      context.GetDescriptor().Example = new Document();
     }
 
     if (context.GetSchema().Properties != null)
@@ -65,19 +65,19 @@ class ObjectPropertiesHandler : IPropertyCollection
           context.GetSchema().Properties)
       {
         var section = new Section();
-        section.Name(this.GetTypeName(property.Value));
+        section.Name = this.GetTypeName(property.Value);
         // Expanded marks a required property. A missing Required list counts as not required.
-        section.IsExpanded(
+        section.IsExpanded =
             context.GetSchema().Required?.Contains(property
-                  .Key) ?? false);
-        section.IsCollapsed(property.Value.Nullable);
-        section.Header(property.Value.Description);
-        section.Footer(property.Value.Format);
-        section.Value(property.Value.Default);
+                  .Key) ?? false;
+        section.IsCollapsed = property.Value.Nullable;
+        section.Header = property.Value.Description;
+        section.Footer = property.Value.Format;
+        section.Value = property.Value.Default;
 
         // The indexer overwrites any earlier section stored under the same property key instead of
         // throwing.
-        context.GetDescriptor().Example().Sections()
+        context.GetDescriptor().Example.Sections
             [property.Key] = section;
       }
     }
@@ -86,15 +86,15 @@ class ObjectPropertiesHandler : IPropertyCollection
     if (context.GetSchema().Required != null)
     {
       // The required names are copied as given, including names with no matching property.
-      context.GetDescriptor().Example()
-          .Keys(context.GetSchema().Required.ToList());
+      context.GetDescriptor().Example
+          .Keys = context.GetSchema().Required.ToList();
     }
 
     // Mark objects that allow additional properties
     if (context.GetSchema().AdditionalProperties != null)
     {
       // Any non-null AdditionalProperties sets the flag. Its content is not inspected.
-      context.GetDescriptor().Example().IsActive(true);
+      context.GetDescriptor().Example.IsActive = true;
     }
 
     // Mark as processed

@@ -15,19 +15,28 @@ internal class OperationContext : IModelTree
     private readonly INamed _serviceClass;
     private readonly IReadOnlyList<IModelNode> _allServiceOperations;
 
-    public IModelNode GetCurrentOperation()
+    public IModelNode GetCurrentOperation
     {
-        return _currentOperation;
+        get
+        {
+            return _currentOperation;
+        }
     }
 
-    public INamed GetServiceClass()
+    public INamed GetServiceClass
     {
-        return _serviceClass;
+        get
+        {
+            return _serviceClass;
+        }
     }
 
-    public IReadOnlyList<IModelNode> GetAllServiceOperations()
+    public IReadOnlyList<IModelNode> GetAllServiceOperations
     {
-        return _allServiceOperations;
+        get
+        {
+            return _allServiceOperations;
+        }
     }
 
     /// <summary>

@@ -14,24 +14,36 @@ internal class OperationModel : IModelNode
     private readonly string _summary;
     private readonly string _description;
 
-    public string GetOperationId()
+    public string GetOperationId
     {
-        return _operationId;
+        get
+        {
+            return _operationId;
+        }
     }
 
-    public PropertyKind GetHttpMethod()
+    public PropertyKind GetHttpMethod
     {
-        return _httpMethod;
+        get
+        {
+            return _httpMethod;
+        }
     }
 
-    public string GetSummary()
+    public string GetSummary
     {
-        return _summary;
+        get
+        {
+            return _summary;
+        }
     }
 
-    public string GetDescription()
+    public string GetDescription
     {
-        return _description;
+        get
+        {
+            return _description;
+        }
     }
 
     public OperationModel(IOperation operation)

@@ -68,8 +68,7 @@ namespace Codegen.Angular
                 paramInfo.SetUseOptionsPrefix(true);
                 paramInfo.ServiceTag = typeName;
 
-                // This value is overwritten below by the imported types list.
-                paramInfo.SetExtraSettings(parameters);
+                paramInfo.SetParameters(parameters);
             }
             else
             {

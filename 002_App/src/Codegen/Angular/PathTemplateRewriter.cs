@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Codegen.Core;
+using OutputFormat = Abstractions.ParamKind;
 
 namespace Codegen.Angular
 {

@@ -51,17 +51,17 @@ internal class PrimitiveSchemaRegistrar : Codegen.Core.IStartable
         }
 
         var definition = new PathEntry();
-        definition.Name(typeName);
-        definition.Description(typeName);
-        definition.Info(SchemaKind.Primitive);
+        definition.Name = typeName;
+        definition.Description = typeName;
+        definition.Info = SchemaKind.Primitive;
 
         var metadata = new FieldOptions();
         // The title holds the format name from the lookup below, so "integer" gets "int32",
         // "number" gets "double", and "null" gets a null title.
-        metadata.Title(GetTypeScriptModelType(typeName));
+        metadata.Title = GetTypeScriptModelType(typeName);
         // Only the "null" primitive gets the enabled flag.
-        metadata.IsEnabled(typeName == "null");
-        definition.Style(metadata);
+        metadata.IsEnabled = typeName == "null";
+        definition.Style = metadata;
 
         var openApiSchema = new OpenApiSchema
         {
@@ -82,15 +82,15 @@ internal class PrimitiveSchemaRegistrar : Codegen.Core.IStartable
         }
 
         var definition = new PathEntry();
-        definition.Name("object");
-        definition.Description("object");
-        definition.Info(SchemaKind.Generic);
+        definition.Name = "object";
+        definition.Description = "object";
+        definition.Info = SchemaKind.Generic;
 
         var genericMetadata = new TreeNode();
-        genericMetadata.Parent(ServiceKind.None);
-        genericMetadata.IsSelected(false);
-        genericMetadata.Text("Generic object type");
-        definition.Links(genericMetadata);
+        genericMetadata.Parent = ServiceKind.None;
+        genericMetadata.IsSelected = false;
+        genericMetadata.Text = "Generic object type";
+        definition.Links = genericMetadata;
 
         _schemaManager.Register("object", definition, new OpenApiSchema { Type = "object" });
     }
@@ -106,15 +106,15 @@ internal class PrimitiveSchemaRegistrar : Codegen.Core.IStartable
         }
 
         var definition = new PathEntry();
-        definition.Name("dictionary");
-        definition.Description("dictionary");
-        definition.Info(SchemaKind.Generic);
+        definition.Name = "dictionary";
+        definition.Description = "dictionary";
+        definition.Info = SchemaKind.Generic;
 
         var genericMetadata = new TreeNode();
-        genericMetadata.Parent(ServiceKind.None);
-        genericMetadata.IsSelected(false);
-        genericMetadata.Text("Dictionary/map type");
-        definition.Links(genericMetadata);
+        genericMetadata.Parent = ServiceKind.None;
+        genericMetadata.IsSelected = false;
+        genericMetadata.Text = "Dictionary/map type";
+        definition.Links = genericMetadata;
 
         // The dictionary type shares the OpenAPI type "object" with the generic object type, so
         // the two are told apart only by their registered name.

@@ -4,6 +4,7 @@ using App.Documents;
 using App.OpenApi;
 using Codegen.Core;
 using EvteNia.OpenApi.Models;
+using ParameterLocation3 = Abstractions.ParamKind;
 
 namespace Codegen.Angular;
 
@@ -29,18 +30,18 @@ internal class ReachableSchemaCollector : IClientBuilder
     /// <param name="schemaManager">Schema manager containing all processed schemas.</param>
     /// <param name="operations">List of collected operations.</param>
     /// <returns>Final client document with filtered schemas and operations.</returns>
-    public ApiDescription CollectSchemas(ISchemaRegistry schemaManager, List<OperationContext> operations)
+    public ApiDescription CollectSchemas(ISchemaRegistry schemaManager, List<App.OpenApi.OperationContext> operations)
     {
         // Get all schemas from schema manager
         var allSchemas = schemaManager.All();
 
         // Apply operation filtering
-        var filteredOperations = _typeScriptOptions.OperationFilter() != null
+        var filteredOperations = _typeScriptOptions.OperationFilter != null
             ? operations.Where(FilterOperation).ToList()
             : operations;
 
         // Filter header parameters if filter is provided
-        if (_typeScriptOptions.HeaderFilter() != null)
+        if (_typeScriptOptions.HeaderFilter != null)
         {
             foreach (var operation in filteredOperations)
             {
@@ -48,8 +49,8 @@ internal class ReachableSchemaCollector : IClientBuilder
                 // parameters always stay.
                 var filteredParameters = operation.Parameters()
                     .Where(parameter =>
-                        parameter.Location() != ParameterLocation3.Header || // Keep non-header parameters
-                        _typeScriptOptions.HeaderFilter().Invoke(new HeaderFilterContext(parameter, operation))) // Filter header parameters
+                        parameter.Location != ParameterLocation3.Header || // Keep non-header parameters
+                        _typeScriptOptions.HeaderFilter.Invoke(new HeaderFilterContext(parameter, operation))) // Filter header parameters
                     .ToList();
                 operation.Parameters(filteredParameters);
             }
@@ -59,7 +60,7 @@ internal class ReachableSchemaCollector : IClientBuilder
         List<PathEntry> filteredSchemas;
         // Without an operation filter, every registered schema is kept, even when the header
         // filter has removed parameters that used some of them.
-        if (_typeScriptOptions.OperationFilter() != null)
+        if (_typeScriptOptions.OperationFilter != null)
         {
             filteredSchemas = CollectUsedSchemas(filteredOperations, allSchemas);
         }
@@ -83,7 +84,7 @@ internal class ReachableSchemaCollector : IClientBuilder
     /// <param name="operations">Operations to start from.</param>
     /// <param name="allSchemas">All registered schemas.</param>
     /// <returns>Schemas used by the operations.</returns>
-    private List<PathEntry> CollectUsedSchemas(List<OperationContext> operations, Dictionary<string, PathEntry> allSchemas)
+    private List<PathEntry> CollectUsedSchemas(List<App.OpenApi.OperationContext> operations, Dictionary<string, PathEntry> allSchemas)
     {
         // Collect schemas used in filtered operations
         var usedSchemas = new HashSet<PathEntry>();
@@ -92,9 +93,9 @@ internal class ReachableSchemaCollector : IClientBuilder
         // Initial collection from operations
         foreach (var operation in operations)
         {
-            if (operation.Body()?.Type()?.Schema() != null)
+            if (operation.Body()?.Details?.DataType != null)
             {
-                var schema = operation.Body().Type().Schema();
+                var schema = operation.Body().Details.DataType;
                 // A schema is marked as used at the moment it is queued, so each schema is queued
                 // at most once, and cycles between types still end.
                 if (!usedSchemas.Contains(schema))
@@ -103,9 +104,9 @@ internal class ReachableSchemaCollector : IClientBuilder
                     usedSchemas.Add(schema);
                 }
             }
-            if (operation.Body()?.Type()?.ElementSchema() != null)
+            if (operation.Body()?.Details?.ItemType != null)
             {
-                var schema = operation.Body().Type().ElementSchema();
+                var schema = operation.Body().Details.ItemType;
                 if (!usedSchemas.Contains(schema))
                 {
                     paramQueue.Enqueue(schema);
@@ -116,18 +117,18 @@ internal class ReachableSchemaCollector : IClientBuilder
             // not reached from here.
             foreach (var param in operation.Parameters())
             {
-                if (param.Type()?.Schema() != null)
+                if (param.ReturnTypeAndSchema?.DataType != null)
                 {
-                    var schema = param.Type().Schema();
+                    var schema = param.ReturnTypeAndSchema.DataType;
                     if (!usedSchemas.Contains(schema))
                     {
                         paramQueue.Enqueue(schema);
                         usedSchemas.Add(schema);
                     }
                 }
-                if (param.Type()?.ElementSchema() != null)
+                if (param.ReturnTypeAndSchema?.ItemType != null)
                 {
-                    var schema = param.Type().ElementSchema();
+                    var schema = param.ReturnTypeAndSchema.ItemType;
                     if (!usedSchemas.Contains(schema))
                     {
                         paramQueue.Enqueue(schema);
@@ -142,48 +143,48 @@ internal class ReachableSchemaCollector : IClientBuilder
         {
             var current = paramQueue.Dequeue();
 
-            // Union types dependencies
-            if (current.Info() == SchemaKind.Union)
+            // Object types dependencies
+            if (current.Info == SchemaKind.Object)
             {
-                if (current.Example()?.Variants() != null)
-                    foreach (var variant in current.Example().Variants().Values)
+                if (current.Example?.Sections != null)
+                    foreach (var variant in current.Example.Sections.Values)
                     {
-                        if (variant.OnEnter() != null && !usedSchemas.Contains(variant.OnEnter()))
+                        if (variant.OnEnter != null && !usedSchemas.Contains(variant.OnEnter))
                         {
-                            paramQueue.Enqueue(variant.OnEnter());
-                            usedSchemas.Add(variant.OnEnter());
+                            paramQueue.Enqueue(variant.OnEnter);
+                            usedSchemas.Add(variant.OnEnter);
                         }
-                        if (variant.OnExit() != null && !usedSchemas.Contains(variant.OnExit()))
+                        if (variant.OnExit != null && !usedSchemas.Contains(variant.OnExit))
                         {
-                            paramQueue.Enqueue(variant.OnExit());
-                            usedSchemas.Add(variant.OnExit());
+                            paramQueue.Enqueue(variant.OnExit);
+                            usedSchemas.Add(variant.OnExit);
                         }
-                        if (variant.Validator() != null && !usedSchemas.Contains(variant.Validator()))
+                        if (variant.Validator != null && !usedSchemas.Contains(variant.Validator))
                         {
-                            paramQueue.Enqueue(variant.Validator());
-                            usedSchemas.Add(variant.Validator());
+                            paramQueue.Enqueue(variant.Validator);
+                            usedSchemas.Add(variant.Validator);
                         }
                     }
             }
 
             // Array types dependencies
-            if (current.Info() == SchemaKind.Array)
+            if (current.Info == SchemaKind.Array)
             {
                 // Each kind follows a single edge type. A schema whose kind is not one of the five
                 // listed adds nothing further.
-                if (current.Schema()?.Element() != null && !usedSchemas.Contains(current.Schema().Element()))
+                if (current.Schema?.Condition != null && !usedSchemas.Contains(current.Schema.Condition))
                 {
-                    paramQueue.Enqueue(current.Schema().Element());
-                    usedSchemas.Add(current.Schema().Element());
+                    paramQueue.Enqueue(current.Schema.Condition);
+                    usedSchemas.Add(current.Schema.Condition);
                 }
             }
 
-            // Object types dependencies
-            if (current.Info() == SchemaKind.Object)
+            // Union types dependencies
+            if (current.Info == SchemaKind.Union)
             {
-                if (current.Extensions()?.Properties() != null)
+                if (current.Extensions?.Rules != null)
                 {
-                    foreach (var prop in current.Extensions().Properties())
+                    foreach (var prop in current.Extensions.Rules)
                     {
                         if (prop != null && !usedSchemas.Contains(prop))
                         {
@@ -195,22 +196,22 @@ internal class ReachableSchemaCollector : IClientBuilder
             }
 
             // Iterable type dependencies
-            if (current.Info() == SchemaKind.Iterable)
+            if (current.Info == SchemaKind.Iterable)
             {
-                if (current.Items()?.Inner() != null && !usedSchemas.Contains(current.Items().Inner()))
+                if (current.Items?.ElementType != null && !usedSchemas.Contains(current.Items.ElementType))
                 {
-                    paramQueue.Enqueue(current.Items().Inner());
-                    usedSchemas.Add(current.Items().Inner());
+                    paramQueue.Enqueue(current.Items.ElementType);
+                    usedSchemas.Add(current.Items.ElementType);
                 }
             }
 
             // Intersection type dependencies
-            if (current.Info() == SchemaKind.Intersection)
+            if (current.Info == SchemaKind.Intersection)
             {
-                if (current.Content()?.Base() != null && !usedSchemas.Contains(current.Content().Base()))
+                if (current.Content?.Handler != null && !usedSchemas.Contains(current.Content.Handler))
                 {
-                    paramQueue.Enqueue(current.Content().Base());
-                    usedSchemas.Add(current.Content().Base());
+                    paramQueue.Enqueue(current.Content.Handler);
+                    usedSchemas.Add(current.Content.Handler);
                 }
             }
         }
@@ -225,10 +226,10 @@ internal class ReachableSchemaCollector : IClientBuilder
     /// </summary>
     /// <param name="operation">Operation to check.</param>
     /// <returns>True if operation should be kept; otherwise, false.</returns>
-    private bool FilterOperation(OperationContext operation)
+    private bool FilterOperation(App.OpenApi.OperationContext operation)
     {
         // The filter gets the operation through the IOperationContext interface, and an exception
         // it throws ends the whole build.
-        return _typeScriptOptions.OperationFilter().Invoke((IOperationContext)operation);
+        return _typeScriptOptions.OperationFilter.Invoke((IOperationContext)operation);
     }
 }

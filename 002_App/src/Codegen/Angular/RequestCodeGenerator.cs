@@ -1,6 +1,7 @@
 using Codegen.Core;
 using System.Linq;
 using System;
+using OutputFormat = Abstractions.ParamKind;
 
 namespace Codegen.Angular
 {
@@ -150,7 +151,7 @@ namespace Codegen.Angular
             var content = _statementBuilder.BuildCreateRequestStatement(
                 optionsObject,
                 operation.GetId(),
-                options.Enabled()
+                options.Enabled
             );
 
             builder.Append(content);

@@ -19,7 +19,7 @@ namespace Codegen.Angular
                 return "void";
             }
 
-            if (operation.GetReturn().TypeName == "void")
+            if (operation.GetReturn().GetTypeName() == "void")
             {
                 return "void";
             }
@@ -91,7 +91,7 @@ namespace Codegen.Angular
                 {
                     // A plain name with no schema or CLR type is used as written; a null name
                     // becomes "void".
-                    return operation.GetReturn().TypeName ?? "void";
+                    return operation.GetReturn().GetTypeName() ?? "void";
                 }
             }
 

@@ -5,6 +5,9 @@ using Codegen.Core;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using ITokenFileHeader = App.Reflection.Proxies.IPathSelector;
+using OutputFile = App.OpenApi.EmittedNode;
+using ServiceResponse = App.Documents.IEntitySchema;
 
 namespace Codegen.Angular;
 

@@ -24,7 +24,7 @@ namespace Codegen.Angular
             _typeKindDetermination = InputTypeKindDetermination ?? throw new ArgumentNullException("typeKindDetermination");
             // Rules are tried from highest to lowest priority, so a more specific rule must report
             // a higher Priority than a general one that would also accept the schema.
-            _rules = (InputRules ?? throw new ArgumentNullException("rules")).OrderByDescending(i => i.Priority()).ToList();
+            _rules = (InputRules ?? throw new ArgumentNullException("rules")).OrderByDescending(i => i.Priority).ToList();
         }
 
         public void ProcessSchema(string InputKey, OpenApiSchema InputSchema)

@@ -546,7 +546,7 @@ namespace Codegen.Angular
                 var unionTypeDetails = new TableLayout
                 {
                     Columns = unionSchemaNames,
-                    Enums = new List<PathEntry>(),
+                    Rules = new List<PathEntry>(),
                     Heading = unionKind,
                     IsLocked = schema.Nullable,
                     Title = schema.Description,
@@ -761,7 +761,7 @@ namespace Codegen.Angular
             {
                 Name = itemTypeName,
                 IsVisible = arraySchema.Nullable,
-                MinItems = arraySchema.MinItems,
+                MinLength = arraySchema.MinItems,
                 MaxLength = arraySchema.MaxItems,
                 IsOptional = arraySchema.UniqueItems,
                 DefaultValue = ConvertDefaultValue(arraySchema.Default)
@@ -960,7 +960,7 @@ namespace Codegen.Angular
                 {
                     Name = itemTypeName,
                     IsVisible = arraySchema.Nullable,
-                    MinItems = arraySchema.MinItems,
+                    MinLength = arraySchema.MinItems,
                     MaxLength = arraySchema.MaxItems,
                     IsOptional = arraySchema.UniqueItems
                 }

@@ -148,9 +148,9 @@ internal class SchemaResolver : ITypeSanitizer
 					if ( schema.Info == SchemaKind.Dictionary )
 					{
 						// Generic map/dictionary references are dynamic.
-						if ( schema.Content?.AdditionalProperties != null )
+						if ( schema.Items?.ElementType != null )
 						{
-							ExtractedValue propertyImportedType = BuildSchema( schema.Content!.AdditionalProperties! );
+							ExtractedValue propertyImportedType = BuildSchema( schema.Items!.ElementType! );
 							dependency.SetBinding( propertyImportedType.GetBinding() );
 							dependency.SetClrType( propertyImportedType.GetClrType() );
 							dependency.SetName( propertyImportedType.GetName() );
@@ -299,9 +299,9 @@ internal class SchemaResolver : ITypeSanitizer
 		}
 
 		// Process inheritance (allOf)
-		if ( schema.Extensions?.AllOf != null )
+		if ( schema.Extensions?.Rules != null )
 		{
-			foreach ( PathEntry allOfSchema in schema.Extensions!.AllOf! )
+			foreach ( PathEntry allOfSchema in schema.Extensions!.Rules! )
 			{
 				if ( allOfSchema != null )
 				{
@@ -311,15 +311,15 @@ internal class SchemaResolver : ITypeSanitizer
 		}
 
 		// Process item schemas for arrays
-		if ( schema.Items?.ItemSchema != null )
+		if ( schema.Items?.ElementType != null )
 		{
-			ResolveRecursive( schema.Items!.ItemSchema!, visited );
+			ResolveRecursive( schema.Items!.ElementType!, visited );
 		}
 
-		// Process additional properties
-		if ( schema.Content?.AdditionalProperties != null )
+		// Process the referenced type
+		if ( schema.Content?.Handler != null )
 		{
-			ResolveRecursive( schema.Content!.AdditionalProperties!, visited );
+			ResolveRecursive( schema.Content!.Handler!, visited );
 		}
 	}
 }

@@ -74,21 +74,21 @@ namespace Codegen.Angular
             var expandableFields = GetExpandableFields(schema);
             var properties = ExtractProperties(schema, definitionName, expandableFields);
             var document = new Document();
-            document.Sections(properties);
+            document.Sections = properties;
             // A null required list becomes an empty list, so the document never holds null keys.
-            document.Keys(schema.Required?.ToList() ?? new List<string>());
-            document.IsActive(GetAdditionalPropertiesAllowed(schema));
-            document.Label(GetAdditionalPropertiesType(schema));
-            document.IsActive(schema.MinProperties);
-            document.Priority(schema.MaxProperties);
-            document.Payload(ConvertDefaultValue(schema.Default));
-            document.IsLocked(schema.Nullable);
-            document.Binding(BuildDiscriminator(schema));
+            document.Keys = schema.Required?.ToList() ?? new List<string>();
+            document.IsActive = GetAdditionalPropertiesAllowed(schema);
+            document.Label = GetAdditionalPropertiesType(schema);
+            document.MinProperties = schema.MinProperties;
+            document.Priority = schema.MaxProperties;
+            document.Payload = ConvertDefaultValue(schema.Default);
+            document.IsLocked = schema.Nullable;
+            document.Binding = BuildDiscriminator(schema);
             var definition = new PathEntry();
-            definition.Name(definitionName);
-            definition.Description(name);
-            definition.Info(SchemaKind.Object);
-            definition.Example(document);
+            definition.Name = definitionName;
+            definition.Description = name;
+            definition.Info = SchemaKind.Object;
+            definition.Example = document;
             typeRegistry.Register(name, definition, schema);
         }
         /// <summary>
@@ -131,21 +131,21 @@ namespace Codegen.Angular
                 }
             }
             var document = new Document();
-            document.Sections(properties);
-            document.Keys(schema.Required?.ToList() ?? new List<string>());
-            document.IsActive(GetAdditionalPropertiesAllowed(schema));
-            document.Label(GetAdditionalPropertiesType(schema));
-            document.IsActive(schema.MinProperties);
-            document.Priority(schema.MaxProperties);
-            document.Payload(ConvertDefaultValue(schema.Default));
-            document.IsLocked(schema.Nullable);
-            document.Binding(BuildDiscriminator(schema));
-            document.Aliases(baseTypes);
+            document.Sections = properties;
+            document.Keys = schema.Required?.ToList() ?? new List<string>();
+            document.IsActive = GetAdditionalPropertiesAllowed(schema);
+            document.Label = GetAdditionalPropertiesType(schema);
+            document.MinProperties = schema.MinProperties;
+            document.Priority = schema.MaxProperties;
+            document.Payload = ConvertDefaultValue(schema.Default);
+            document.IsLocked = schema.Nullable;
+            document.Binding = BuildDiscriminator(schema);
+            document.Aliases = baseTypes;
             var definition = new PathEntry();
-            definition.Name(definitionName);
-            definition.Description(name);
-            definition.Info(SchemaKind.Object);
-            definition.Example(document);
+            definition.Name = definitionName;
+            definition.Description = name;
+            definition.Info = SchemaKind.Object;
+            definition.Example = document;
             typeRegistry.Register(name, definition, schema);
         }
         private bool HasComposition(OpenApiSchema schema)
@@ -182,16 +182,16 @@ namespace Codegen.Angular
                 itemType = ExtractPropertyTypeName(schema.Items, name + "Item", name);
             }
             var definition = new PathEntry();
-            definition.Name(NameHelper.ToTypeName(name));
-            definition.Description(name);
-            definition.Info(SchemaKind.Array);
+            definition.Name = NameHelper.ToTypeName(name);
+            definition.Description = name;
+            definition.Info = SchemaKind.Array;
             var rule = new ValidationRule();
-            rule.Name(itemType);
-            rule.IsVisible(schema.Nullable);
-            rule.IsOptional(schema.MinItems);
-            rule.MaxLength(schema.MaxItems);
-            rule.IsOptional(schema.UniqueItems);
-            definition.Schema(rule);
+            rule.Name = itemType;
+            rule.IsVisible = schema.Nullable;
+            rule.MinLength = schema.MinItems;
+            rule.MaxLength = schema.MaxItems;
+            rule.IsOptional = schema.UniqueItems;
+            definition.Schema = rule;
             return definition;
         }
         /// <summary>
@@ -209,18 +209,18 @@ namespace Codegen.Angular
                 var isRequired = schema.Required?.Contains(propertyName) ?? false;
                 var isExpandable = expandableFields?.Contains(propertyName) ?? false;
                 var section = new Section();
-                section.IsExpanded(isRequired);
-                section.IsCollapsed(propertySchema.Nullable);
-                section.IsHighlighted(isExpandable);
-                section.Value(ConvertDefaultValue(propertySchema.Default));
-                section.Header(propertySchema.Description);
-                section.Footer(propertySchema.Format);
+                section.IsExpanded = isRequired;
+                section.IsCollapsed = propertySchema.Nullable;
+                section.IsHighlighted = isExpandable;
+                section.Value = ConvertDefaultValue(propertySchema.Default);
+                section.Header = propertySchema.Description;
+                section.Footer = propertySchema.Format;
                 // Only inline arrays take this path. A referenced array keeps the reference as its
                 // Name and is still flagged read-only further down.
                 if (propertySchema.Type == "array" && propertySchema.Reference == null)
                 {
-                    section.IsReadOnly(true);
-                    section.Name(null);
+                    section.IsReadOnly = true;
+                    section.Name = null;
                     if (propertySchema.Items != null)
                     {
                         // This is called even for nested arrays, whose result is then unused, so
@@ -240,43 +240,43 @@ namespace Codegen.Angular
                             {
                                 typeRegistry.Register(nestedName, nestedDefinition, propertySchema.Items);
                             }
-                            section.Prefix(nestedName);
+                            section.Prefix = nestedName;
                         }
                         else if (itemType == "array")
                         {
-                            section.Prefix("object");
+                            section.Prefix = "object";
                         }
                         else if (string.IsNullOrEmpty(itemType))
                         {
-                            section.Prefix("object");
+                            section.Prefix = "object";
                         }
                         else
                         {
-                            section.Prefix(itemType);
+                            section.Prefix = itemType;
                         }
                     }
                     else
                     {
-                        section.Prefix("object");
+                        section.Prefix = "object";
                     }
-                    if (string.IsNullOrEmpty(section.Prefix()))
+                    if (string.IsNullOrEmpty(section.Prefix))
                     {
-                        section.Prefix("object");
+                        section.Prefix = "object";
                     }
                 }
                 else
                 {
                     var typeName = ExtractPropertyTypeName(propertySchema, propertyName, parentName);
-                    section.Name(typeName);
-                    if (string.IsNullOrEmpty(section.Name()))
+                    section.Name = typeName;
+                    if (string.IsNullOrEmpty(section.Name))
                     {
                         throw new InvalidOperationException($"Property '{propertyName}' in '{parentName}' has null/empty TypeName. Could not determine property type from schema.");
                     }
-                    section.IsReadOnly(false);
-                    section.Prefix(null);
+                    section.IsReadOnly = false;
+                    section.Prefix = null;
                     if (propertySchema.Reference != null && propertySchema.Type == "array")
                     {
-                        section.IsReadOnly(true);
+                        section.IsReadOnly = true;
                     }
                 }
                 // A schema that is an object with additionalProperties, no properties and no
@@ -284,16 +284,16 @@ namespace Codegen.Angular
                 // cleared.
                 if (propertySchema.Type == "object" && propertySchema.AdditionalProperties != null && propertySchema.Properties == null && propertySchema.Reference == null)
                 {
-                    section.IsVisible(true);
-                    section.Name(null);
-                    section.Description(ExtractPropertyTypeName(propertySchema.AdditionalProperties, propertyName + "Value", parentName));
+                    section.IsVisible = true;
+                    section.Name = null;
+                    section.Description = ExtractPropertyTypeName(propertySchema.AdditionalProperties, propertyName + "Value", parentName);
                 }
-                else if (section.Name() == "dictionary")
+                else if (section.Name == "dictionary")
                 {
-                    section.IsVisible(true);
+                    section.IsVisible = true;
                     if (propertySchema.AdditionalProperties != null)
                     {
-                        section.Description(ExtractPropertyTypeName(propertySchema.AdditionalProperties, propertyName + "Value", parentName));
+                        section.Description = ExtractPropertyTypeName(propertySchema.AdditionalProperties, propertyName + "Value", parentName);
                     }
                     else if (propertySchema.AllOf?.Count > 0)
                     {
@@ -301,24 +301,24 @@ namespace Codegen.Angular
                         {
                             if (part.AdditionalProperties != null)
                             {
-                                section.Description(ExtractPropertyTypeName(part.AdditionalProperties, propertyName + "Value", parentName));
+                                section.Description = ExtractPropertyTypeName(part.AdditionalProperties, propertyName + "Value", parentName);
                                 break;
                             }
                         }
-                        if (string.IsNullOrEmpty(section.Description()))
+                        if (string.IsNullOrEmpty(section.Description))
                         {
-                            section.Description("object");
+                            section.Description = "object";
                         }
                     }
                     else
                     {
-                        section.Description("object");
+                        section.Description = "object";
                     }
                 }
                 else
                 {
-                    section.IsVisible(false);
-                    section.Description(null);
+                    section.IsVisible = false;
+                    section.Description = null;
                 }
                 result[propertyName] = section;
             }
@@ -517,20 +517,19 @@ namespace Codegen.Angular
                 }
             }
             var layout = new TableLayout();
-            layout.Columns(memberNames);
-            // The second Columns call passes an empty list of entries, distinct from the member
-            // names.
-            layout.Columns(new List<PathEntry>());
-            layout.Heading(compositionKind);
-            layout.IsLocked(schema.Nullable);
-            layout.Title(schema.Description);
-            layout.Extra(schema.Default?.ToString());
+            layout.Columns = memberNames;
+            // The member entries start as an empty list, distinct from the member names.
+            layout.Rules = new List<PathEntry>();
+            layout.Heading = compositionKind;
+            layout.IsLocked = schema.Nullable;
+            layout.Title = schema.Description;
+            layout.Extra = schema.Default?.ToString();
             var definition = new PathEntry();
-            definition.Name(NameHelper.ToTypeName(unionName));
-            definition.Description(unionName);
-            definition.Info(SchemaKind.UnionType);
-            definition.Extensions(layout);
-            definition.Format(parentName);
+            definition.Name = NameHelper.ToTypeName(unionName);
+            definition.Description = unionName;
+            definition.Info = SchemaKind.UnionType;
+            definition.Extensions = layout;
+            definition.Format = parentName;
             typeRegistry.Register(unionName, definition, schema);
             return unionName;
         }
@@ -768,17 +767,17 @@ namespace Codegen.Angular
                 throw new InvalidOperationException($"Array type '{name}' has no items schema. Cannot determine array element type.");
             }
             var rule = new ValidationRule();
-            rule.Name(itemType);
-            rule.IsVisible(schema.Nullable);
-            rule.IsOptional(schema.MinItems);
-            rule.MaxLength(schema.MaxItems);
-            rule.IsOptional(schema.UniqueItems);
-            rule.DefaultValue(ConvertDefaultValue(schema.Default));
+            rule.Name = itemType;
+            rule.IsVisible = schema.Nullable;
+            rule.MinLength = schema.MinItems;
+            rule.MaxLength = schema.MaxItems;
+            rule.IsOptional = schema.UniqueItems;
+            rule.DefaultValue = ConvertDefaultValue(schema.Default);
             var definition = new PathEntry();
-            definition.Name(NameHelper.ToTypeName(name));
-            definition.Description(name);
-            definition.Info(SchemaKind.Array);
-            definition.Schema(rule);
+            definition.Name = NameHelper.ToTypeName(name);
+            definition.Description = name;
+            definition.Info = SchemaKind.Array;
+            definition.Schema = rule;
             typeRegistry.Register(name, definition, schema);
         }
         DiscriminatorDefinition BuildDiscriminator(OpenApiSchema schema)
@@ -788,13 +787,13 @@ namespace Codegen.Angular
                 return null;
             }
             var discriminator = new DiscriminatorDefinition();
-            discriminator.PropertyName(schema.Discriminator.PropertyName);
-            discriminator.Mapping(new Dictionary<string, string>());
+            discriminator.PropertyName = schema.Discriminator.PropertyName;
+            discriminator.Mapping = new Dictionary<string, string>();
             if (schema.Discriminator.Mapping != null)
             {
                 foreach (var entry in schema.Discriminator.Mapping)
                 {
-                    discriminator.Mapping()[entry.Key] = entry.Value;
+                    discriminator.Mapping[entry.Key] = entry.Value;
                 }
             }
             return discriminator;
@@ -871,20 +870,20 @@ namespace Codegen.Angular
             {
             }
             var document = new Document();
-            document.Sections(ExtractProperties(schema, name, null));
-            document.Keys(schema.Required?.ToList() ?? new List<string>());
-            document.IsActive(GetAdditionalPropertiesAllowed(schema));
-            document.Label(GetAdditionalPropertiesType(schema));
-            document.IsActive(schema.MinProperties);
-            document.Priority(schema.MaxProperties);
-            document.Payload(ConvertDefaultValue(schema.Default));
-            document.IsLocked(schema.Nullable);
-            document.Binding(BuildDiscriminator(schema));
+            document.Sections = ExtractProperties(schema, name, null);
+            document.Keys = schema.Required?.ToList() ?? new List<string>();
+            document.IsActive = GetAdditionalPropertiesAllowed(schema);
+            document.Label = GetAdditionalPropertiesType(schema);
+            document.MinProperties = schema.MinProperties;
+            document.Priority = schema.MaxProperties;
+            document.Payload = ConvertDefaultValue(schema.Default);
+            document.IsLocked = schema.Nullable;
+            document.Binding = BuildDiscriminator(schema);
             var definition = new PathEntry();
-            definition.Name(NameHelper.ToTypeName(name));
-            definition.Description(name);
-            definition.Info(SchemaKind.Object);
-            definition.Example(document);
+            definition.Name = NameHelper.ToTypeName(name);
+            definition.Description = name;
+            definition.Info = SchemaKind.Object;
+            definition.Example = document;
             typeRegistry.Register(name, definition, schema);
         }
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Abstractions;
 using Codegen.Core;
+using OutputFormat = Abstractions.ParamKind;
 
 namespace Codegen.Angular
 {
@@ -282,10 +283,10 @@ namespace Codegen.Angular
 
         private bool IsUnionType(IOperationReturn operationReturn)
         {
-            return !string.IsNullOrEmpty(operationReturn.TypeName)
+            return !string.IsNullOrEmpty(operationReturn.GetTypeName())
                    && operationReturn.GetSchema() == null
                    && operationReturn.GetClrType() == null
-                   && operationReturn.TypeName.Contains(" | ");
+                   && operationReturn.GetTypeName().Contains(" | ");
         }
 
         private bool IsUnionType(ResponseModel model)

@@ -119,19 +119,19 @@ namespace Codegen.Angular
           // Title and tag are cleared so the alias carries no label of its own. Only the
           // nullability flag is kept.
           FieldOptions options = new FieldOptions();
-          options.Title(null);
-          options.Tag(null);
-          options.IsEnabled(schema.Nullable);
+          options.Title = null;
+          options.Tag = null;
+          options.IsEnabled = schema.Nullable;
 
           // Create a new inline definition (not a reference)
           PathEntry descriptor = new PathEntry();
           // Clean up the name
-          descriptor.Name(NameHelper.SimplifyName(name));
+          descriptor.Name = NameHelper.SimplifyName(name);
           // Description keeps the full original name while Name holds the simplified one, so the
           // original key stays recoverable.
-          descriptor.Description(name);
-          descriptor.Info(SchemaKind.Alias);
-          descriptor.Style(options);
+          descriptor.Description = name;
+          descriptor.Info = SchemaKind.Alias;
+          descriptor.Style = options;
 
           // Replace the original definition
           this.registry.Register(name, descriptor, schema);
@@ -144,25 +144,25 @@ namespace Codegen.Angular
         {
           // Convert to primitive type with preserved constraints
           ValidationRules rules = new ValidationRules();
-          rules.Pattern(schema.Type);
-          rules.Format(schema.Format);
-          rules.Required(schema.Nullable);
-          rules.MinLength(schema.MinLength);
-          rules.MaxLength(schema.MaxLength);
-          rules.Title(schema.Pattern);
-          rules.MinLength(schema.Minimum);
-          rules.MaxLength(schema.Maximum);
-          rules.MinLength(schema.ExclusiveMinimum);
-          rules.MaxLength(schema.ExclusiveMaximum);
+          rules.Pattern = schema.Type;
+          rules.Format = schema.Format;
+          rules.Required = schema.Nullable;
+          rules.MinLength = schema.MinLength;
+          rules.MaxLength = schema.MaxLength;
+          rules.Title = schema.Pattern;
+          rules.Minimum = schema.Minimum;
+          rules.Maximum = schema.Maximum;
+          rules.ReadOnly = schema.ExclusiveMinimum;
+          rules.WriteOnly = schema.ExclusiveMaximum;
           // The default is stored as a plain value rather than a Microsoft.OpenApi wrapper.
-          rules.DefaultValue(this.ConvertDefaultValue(schema.Default));
-          rules.Description(schema.Description);
+          rules.DefaultValue = this.ConvertDefaultValue(schema.Default);
+          rules.Description = schema.Description;
 
           PathEntry descriptor = new PathEntry();
-          descriptor.Name(NameHelper.SimplifyName(name));
-          descriptor.Description(name);
-          descriptor.Info(SchemaKind.Primitive);
-          descriptor.Encoding(rules);
+          descriptor.Name = NameHelper.SimplifyName(name);
+          descriptor.Description = name;
+          descriptor.Info = SchemaKind.Primitive;
+          descriptor.Encoding = rules;
 
           // Replace the original definition
           this.registry.Register(name, descriptor, schema);

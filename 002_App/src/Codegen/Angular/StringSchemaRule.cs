@@ -35,19 +35,19 @@ namespace Codegen.Angular
         {
             var Property = new ParameterDefinition();
             // Extract ValueType and metadata
-            Property.Name("string");
-            Property.Description(ResolveTargetSchemaReference(InputSchema));
-            Property.IsRequired(InputSchema.Nullable);
-            Property.Location(InputSchema.Description);
+            Property.Name = "string";
+            Property.Description = ResolveTargetSchemaReference(InputSchema);
+            Property.IsRequired = InputSchema.Nullable;
+            Property.Location = InputSchema.Description;
 
             var ExtractedProperty = new PathEntry();
             // Keys under "#/components/schemas/" keep their own name; other keys take their name
             // from the title when one is set, e.g. title "Code" names the type as if it were
             // "#/components/schemas/Code", and fall back to the key otherwise.
-            ExtractedProperty.Name(InputKey.StartsWith("#/components/schemas/") ? NameHelper.GetTypeName(InputKey) : string.IsNullOrEmpty(InputSchema.Title) ? NameHelper.GetTypeName(InputKey) : NameHelper.GetTypeName($"#/components/schemas/{InputSchema.Title}"));
-            ExtractedProperty.Description(InputKey);
-            ExtractedProperty.Info(SchemaKind.NameEnumType);
-            ExtractedProperty.Items(Property);
+            ExtractedProperty.Name = InputKey.StartsWith("#/components/schemas/") ? NameHelper.GetTypeName(InputKey) : string.IsNullOrEmpty(InputSchema.Title) ? NameHelper.GetTypeName(InputKey) : NameHelper.GetTypeName($"#/components/schemas/{InputSchema.Title}");
+            ExtractedProperty.Description = InputKey;
+            ExtractedProperty.Info = SchemaKind.NameEnumType;
+            ExtractedProperty.Items = Property;
 
             _schemaMappingContext.Register(InputKey, ExtractedProperty, InputSchema);
         }

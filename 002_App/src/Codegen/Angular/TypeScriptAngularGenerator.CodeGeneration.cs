@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using Abstractions;
 using Codegen.Core;
+using OutputFormat = Abstractions.ParamKind;
 
 namespace Codegen.Angular;
 

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Codegen.Core;
+using OutputFormat = Abstractions.ParamKind;
 
 namespace Codegen.Angular;
 

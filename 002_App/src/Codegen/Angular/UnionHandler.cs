@@ -50,14 +50,14 @@ namespace Codegen.Angular
         {
             // An object schema that also has a union is marked explicit, and only its oneOf
             // variants are visited.
-            if (context.GetDescriptor().Info() == SchemaKind.Object)
+            if (context.GetDescriptor().Info == SchemaKind.Object)
             {
-                context.GetDescriptor().IsExplicit(true);
+                context.GetDescriptor().IsExplicit = true;
 
                 // Make sure the union definition exists
-                if (context.GetDescriptor().Extensions() == null)
+                if (context.GetDescriptor().Extensions == null)
                 {
-                    context.GetDescriptor().Extensions(new TableLayout());
+                    context.GetDescriptor().Extensions = new TableLayout();
                 }
 
                 // Handle oneOf
@@ -69,12 +69,12 @@ namespace Codegen.Angular
                     this.typeMapper.DetermineKind(variant);
                 }
             }
-            else if (context.GetDescriptor().Info() == SchemaKind.Union)
+            else if (context.GetDescriptor().Info == SchemaKind.Union)
             {
                 // Make sure the union definition exists
-                if (context.GetDescriptor().Extensions() == null)
+                if (context.GetDescriptor().Extensions == null)
                 {
-                    context.GetDescriptor().Extensions(new TableLayout());
+                    context.GetDescriptor().Extensions = new TableLayout();
                 }
 
                 // Handle oneOf first

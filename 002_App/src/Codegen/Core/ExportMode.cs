@@ -9,4 +9,5 @@ internal enum ExportMode
     Named = 1,
     Default = 2,
     Barrel = 3,
+    Return4xx_Null_5xx_Throw = 4,
 }

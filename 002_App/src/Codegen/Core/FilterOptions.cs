@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using EvteNia.OpenApi.Models;
 
 namespace Codegen.Core
@@ -22,5 +23,10 @@ namespace Codegen.Core
         /// Header filter function
         /// </summary>
         public Func<IHeaderFilterContext, bool> HeaderFilter { get; set; }
+
+        /// <summary>
+        /// CLR type to generate for each (OpenAPI type, format) pair
+        /// </summary>
+        public Dictionary<(string OpenApiType, string Format), Type> TypeMappings { get; set; } = new Dictionary<(string OpenApiType, string Format), Type>();
     }
 }

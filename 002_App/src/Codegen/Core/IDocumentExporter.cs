@@ -5,5 +5,5 @@ namespace Codegen.Core;
 /// </summary>
 internal interface IDocumentExporter
 {
-    void Export(global::Microsoft.OpenApi.Models.OpenApiDocument document);
+    void Process(global::Microsoft.OpenApi.Models.OpenApiDocument document);
 }

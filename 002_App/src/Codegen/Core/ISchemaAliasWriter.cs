@@ -5,5 +5,5 @@ namespace Codegen.Core;
 /// </summary>
 internal interface ISchemaAliasWriter
 {
-    void WriteAlias(string name, global::Microsoft.OpenApi.Models.OpenApiSchema schema);
+    void ProcessArraySchema(string name, global::Microsoft.OpenApi.Models.OpenApiSchema schema);
 }

@@ -9,4 +9,8 @@ internal enum ImportMode
     Absolute = 1,
     Alias = 2,
     Barrel = 3,
+    ReturnNull = 4,
+    ReturnEmptyObject = 5,
+    ReturnDefaultValue = 6,
+    Throw = 7,
 }

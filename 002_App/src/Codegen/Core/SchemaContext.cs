@@ -127,8 +127,8 @@ class SchemaContext
     // The descriptor starts with the name in both Name and Description and no kind set. The base
     // type handler fills the kind in later.
     PathEntry entry = new PathEntry();
-    entry.Name(name);
-    entry.Description(name);
+    entry.Name = name;
+    entry.Description = name;
     this.SetDescriptor(entry);
   }
 }

@@ -5,7 +5,7 @@ namespace App.Reflection.Bindings {
     /// A metadata holder bound to a single type node. Its many interfaces let it be passed wherever
     /// the generator expects nodes, classes, methods or properties.
     /// </summary>
-    internal class BindingContext : global::App.OpenApi.EmittedNode, global::App.Reflection.Proxies.IMetadataBag, global::App.OpenApi.EmittedClass, global::Builders.Properties.PropertyDefinition, global::Builders.Properties.SchemaDefinition, global::App.OpenApi.EmittedMethod, global::Builders.Properties.ResolvedDefinition, global::App.OpenApi.EmittedProperty {
+    internal class BindingContext : global::App.OpenApi.EmittedNode, global::App.Reflection.Proxies.IMetadataBag, global::App.OpenApi.EmittedClass, global::Builders.Properties.OptionalDefinition, global::Builders.Properties.SchemaDefinition, global::App.OpenApi.EmittedMethod, global::Builders.Properties.ResolvedDefinition, global::App.OpenApi.EmittedProperty {
         readonly global::App.Contracts.TypeMetadata                           typeNode;
         #nullable disable
         #pragma warning restore
@@ -18,11 +18,10 @@ namespace App.Reflection.Bindings {
         public BindingContext(global::App.Contracts.TypeMetadata node) {
             typeNode = node;
         }
-        public global::System.Collections.Generic.IDictionary<global::System.String, global::System.Object> Extensions() => metadata;
         /// <summary>
-        /// Replaces the dictionary by reference instead of copying it, so later changes made by the
-        /// caller are visible here.
+        /// Setting replaces the dictionary by reference instead of copying it, so later changes
+        /// made by the caller are visible here.
         /// </summary>
-        public                  void                                                       Metadata(global::System.Collections.Generic.IDictionary<global::System.String, global::System.Object> values) => metadata = values;
+        public global::System.Collections.Generic.IDictionary<global::System.String, global::System.Object> Extensions { get => metadata; set => metadata = value; }
     }
 }

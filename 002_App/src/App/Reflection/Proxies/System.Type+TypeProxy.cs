@@ -128,27 +128,27 @@ namespace App.Reflection.Proxies {
                 if (Node.ExcludedProperties().Any(excluded => excluded.Name.Equals(property.Name))) {
                     continue;
                 }
-                if (Node.PropertyReplacements.Any(pair => pair.PrimaryInfo().Name.Equals(property.Name))) {
+                if (Node.PropertyReplacements.Any(pair => pair.PrimaryInfo.Name.Equals(property.Name))) {
                     // Single throws if two replacements share a name. Any has already ruled out
                     // zero.
-                    var replacement = Node.PropertyReplacements.Single(pair => pair.PrimaryInfo().Name.Equals(property.Name));
-                    properties.Add(replacement.SecondaryInfo());
+                    var replacement = Node.PropertyReplacements.Single(pair => pair.PrimaryInfo.Name.Equals(property.Name));
+                    properties.Add(replacement.SecondaryInfo);
                 }
-                else if (Node.RenamedProperties.Any(renamed => renamed.Info().Name.Equals(property.Name))) {
-                    var renamedProperty = Node.RenamedProperties.Single(renamed => renamed.Info().Name.Equals(property.Name));
+                else if (Node.RenamedProperties.Any(renamed => renamed.Info.Name.Equals(property.Name))) {
+                    var renamedProperty = Node.RenamedProperties.Single(renamed => renamed.Info.Name.Equals(property.Name));
                     // The type of a renamed property comes from its renamed entry, not from the
                     // inner property.
-                    var renamedType = this.ResolveType(Node.KnownTypes(), renamedProperty.Info().PropertyType);
-                    properties.Add(new global::App.Contracts.DerivedProperty(this, renamedType, renamedProperty.Label()));
+                    var renamedType = this.ResolveType(Node.KnownTypes(), renamedProperty.Info.PropertyType);
+                    properties.Add(new global::App.Contracts.DerivedProperty(this, renamedType, renamedProperty.Label));
                 }
                 else {
                     var propertyType = this.ResolveType(Node.KnownTypes(), property.PropertyType);
                     properties.Add(new global::App.Contracts.DerivedProperty(this, propertyType, property.Name));
                 }
             }
-            properties.AddRange(Node.ExtraProperties.Select(extra => extra.Info()));
-            properties.AddRange(Node.BoundProperties.Select(bound => bound.Info()));
-            properties.AddRange(Node.MappedProperties.Select(mapped => mapped.Info()));
+            properties.AddRange(Node.ExtraProperties.Select(extra => extra.Info));
+            properties.AddRange(Node.BoundProperties.Select(bound => bound.Info));
+            properties.AddRange(Node.MappedProperties.Select(mapped => mapped.Info));
             // A class inherits members from its interfaces here, but only under names not already
             // in the list, so entries added earlier take priority.
             if (IsClass) {
@@ -322,8 +322,8 @@ namespace App.Reflection.Proxies {
                     arguments.Add(this.ResolveType(knownTypes, argument));
                 }
                 var wrapped = new WrappedType(type);
-                // The metadata is given the wrapper, but it is never assigned to wrapped.Node. The
-                // argument lists are filled through the metadata object.
+                // The metadata links itself to the wrapper as its Node, so the argument lists
+                // filled here are the ones the wrapper reports.
                 var metadata = new global::App.Contracts.TypeMetadata(knownTypes, wrapped);
                 metadata.GenericArguments().AddRange(arguments);
                 metadata.GenericTypeArguments().AddRange(arguments);

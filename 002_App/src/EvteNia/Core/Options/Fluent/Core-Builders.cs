@@ -1,4 +1,5 @@
 using System;
+using EvteNia.TypeScript.Options.Fluent;
 
 namespace EvteNia.Core.Options.Fluent
 {

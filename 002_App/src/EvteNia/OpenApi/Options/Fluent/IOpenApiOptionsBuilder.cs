@@ -19,4 +19,10 @@ public interface IOpenApiOptionsBuilder
     IOpenApiOptionsBuilder WithOperationFilter(Func<IOperationContext, bool> filter);
 
     IOpenApiOptionsBuilder WithHeaderFilter(Func<IHeaderFilterContext, bool> filter);
+
+    /// <summary>
+    /// Schemas of this OpenAPI type and format are generated as clrType; a later call for the same
+    /// pair replaces the earlier one.
+    /// </summary>
+    IOpenApiOptionsBuilder WithTypeMapping(string openApiType, string format, Type clrType);
 }

@@ -12,18 +12,19 @@ namespace EvteNia.OpenApi.Options.Fluent {
             _options = options ?? throw new ArgumentNullException(nameof(options));
         }
         public IOpenApiOptionsBuilder WithStrictValidation() {
-            _options.Enabled(true);
+            _options.Enabled = true;
             return this;
         }
-        /// <summary>
-        /// Stores the operation filter through the same HeaderFilter setter used for headers.
-        /// </summary>
         public IOpenApiOptionsBuilder WithOperationFilter(Func<IOperationContext, bool> filter) {
-            _options.HeaderFilter(filter);
+            _options.OperationFilter = filter;
             return this;
         }
         public IOpenApiOptionsBuilder WithHeaderFilter(Func<IHeaderFilterContext, bool> filter) {
-            _options.HeaderFilter(filter);
+            _options.HeaderFilter = filter;
+            return this;
+        }
+        public IOpenApiOptionsBuilder WithTypeMapping(string openApiType, string format, Type clrType) {
+            _options.TypeMappings[(openApiType, format)] = clrType;
             return this;
         }
     }

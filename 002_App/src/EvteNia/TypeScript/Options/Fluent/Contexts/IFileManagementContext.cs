@@ -1,5 +1,4 @@
 using System;
-using EvteNia.TypeScript.Options.Fluent.Builders;
 
 namespace EvteNia.TypeScript.Options.Fluent.Contexts;
 

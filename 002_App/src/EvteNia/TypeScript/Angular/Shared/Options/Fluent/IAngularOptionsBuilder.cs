@@ -1,4 +1,5 @@
 using System;
+using EvteNia.TypeScript.Angular.Shared.Options.Fluent.Capabilities;
 using EvteNia.TypeScript.Http.Shared.Options.Fluent;
 
 namespace EvteNia.TypeScript.Angular.Shared.Options.Fluent;
@@ -6,7 +7,12 @@ namespace EvteNia.TypeScript.Angular.Shared.Options.Fluent;
 /// <summary>
 /// Builder for Angular-specific client options
 /// </summary>
-public interface IAngularOptionsBuilder : IHttpOptionsBuilder<IAngularOptionsBuilder>
+public interface IAngularOptionsBuilder : IHttpOptionsBuilder<IAngularOptionsBuilder>,
+    ISupportsHttpResources<IAngularOptionsBuilder>,
+    ISupportsObserveResponse<IAngularOptionsBuilder>,
+    ISupportsResponseDateTransformation<IAngularOptionsBuilder>,
+    ISupportsInterceptors<IAngularOptionsBuilder>,
+    ISupportsServiceDecorator<IAngularOptionsBuilder>
 {
     /// <summary>
     /// The token name defaults to "BASE_URL".
