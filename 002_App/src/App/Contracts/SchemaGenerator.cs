@@ -5,14 +5,26 @@ namespace App.Contracts
 	internal partial class SchemaGenerator : global::Abstractions.OpenApiBuilder<global::Codegen.Angular.InjectableBuilder>
 	{
 		/// <summary>
-		/// Starts with an empty list so Schemas never returns null before InitializeModel runs.
+		/// The operations built from the document; Schemas returns this list itself.
+		/// </summary>
+		private global::System.Collections.Generic.List<global::Codegen.Core.IOperation> _operations;
+
+		private global::Codegen.Angular.TypeNameAnnotator _annotator;
+
+		/// <summary>
+		/// Writes the operation types and imports of each service; GetRegistrar returns it.
+		/// </summary>
+		private global::Codegen.Angular.ReferenceTemplateRegistrar _registrar;
+
+		/// <summary>
+		/// Starts with an empty list so Schemas never returns null before RegisterExtraction runs.
 		/// </summary>
 		public SchemaGenerator()
 		{
-			ajs = new global::System.Collections.Generic.List<global::Codegen.Core.IOperation>();
+			_operations = new global::System.Collections.Generic.List<global::Codegen.Core.IOperation>();
 		}
 
-		protected override global::Codegen.Angular.InjectableBuilder CreateModel()
+		protected override global::Codegen.Angular.InjectableBuilder CreateDefaultOptions()
 		{
 			return new global::Codegen.Angular.InjectableBuilder();
 		}
@@ -21,7 +33,7 @@ namespace App.Contracts
 		/// The same builder instance is registered under two types so both resolve to one shared
 		/// object.
 		/// </summary>
-		protected override void RegisterServices(global::Abstractions.ServiceContainer services, global::Codegen.Angular.InjectableBuilder conversion)
+		protected override void ConfigureContainer(global::Abstractions.ServiceContainer services, global::Codegen.Angular.InjectableBuilder conversion)
 		{
 			services.Register<global::Abstractions.IFileWriter, global::Codegen.Angular.ModelGenerator>();
 			services.RegisterInstance<global::Codegen.Angular.InjectableBuilder>(conversion);
@@ -32,12 +44,12 @@ namespace App.Contracts
 		/// The registrar must be created and registered before operations load, since loading
 		/// resolves services from the container.
 		/// </summary>
-		protected override void InitializeModel(global::App.Documents.ApiDescription document)
+		protected override void RegisterExtraction(global::App.Documents.ApiDescription document)
 		{
-			ajq = new global::Codegen.Angular.TypeNameAnnotator();
+			_annotator = new global::Codegen.Angular.TypeNameAnnotator();
 			global::Abstractions.SchemaTypeGenerator messageEmitterFactory = Container.Resolve<global::Abstractions.SchemaTypeGenerator>();
-			ajr = new global::Codegen.Angular.ReferenceTemplateRegistrar(ajq, messageEmitterFactory, ModelTypes, ServiceTypes, OperationTypes);
-			Container.RegisterInstance<global::Codegen.Core.IPropertyFilter>(ajr);
+			_registrar = new global::Codegen.Angular.ReferenceTemplateRegistrar(_annotator, messageEmitterFactory, ModelTypes, ServiceTypes, OperationTypes);
+			Container.RegisterInstance<global::Codegen.Core.IPropertyFilter>(_registrar);
 			LoadOperations(document.Operations());
 		}
 
@@ -45,18 +57,18 @@ namespace App.Contracts
 		{
 			global::Abstractions.OperationModelBuilder validator = Container.Resolve<global::Abstractions.OperationModelBuilder>();
 			// Replaces any earlier list with the freshly built operations.
-			ajs = validator.BuildOperations(extensions).ToList();
+			_operations = validator.BuildOperations(extensions).ToList();
 		}
 
-		protected override void GenerateOutput(global::App.Documents.ApiDescription document)
+		protected override void ProcessExtraction(global::App.Documents.ApiDescription document)
 		{
 			// Nothing is written when no operations were collected.
-			if (ajs == null || !ajs.Any())
+			if (_operations == null || !_operations.Any())
 			{
 				return;
 			}
 			global::Codegen.Angular.SchemaEmitter refinement = new global::Codegen.Angular.SchemaEmitter(new global::Codegen.Angular.ServiceMethodGenerator(), new global::Codegen.Angular.OperationNameResolver());
-			refinement.__nabfbd10daf8965c8860b3582(Document, ajs, Options, ajr);
+			refinement.Generate(Document, _operations, Options, _registrar);
 		}
 
 		/// <summary>
@@ -64,12 +76,12 @@ namespace App.Contracts
 		/// </summary>
 		public global::System.Collections.Generic.List<global::Codegen.Core.IOperation> Schemas()
 		{
-			return ajs;
+			return _operations;
 		}
 
 		public global::Codegen.Core.IPropertyFilter GetRegistrar()
 		{
-			return ajr;
+			return _registrar;
 		}
 	}
 }

@@ -68,7 +68,7 @@ namespace App.Contracts
 
         global::System.Collections.Generic.List<global::System.Type> Types { get; set; }
 
-        global::System.Collections.Generic.List<string> Patterns { get; set; }
+        global::System.Collections.Generic.List<string> ExcludedTypeNames { get; set; }
 
         global::System.Func<global::System.Type, bool> TypeFilter { get; set; }
 
@@ -328,7 +328,9 @@ namespace App.Contracts
 
         void Watch(string path);
 
-        event global::System.EventHandler Changed;
+        void AddChanged(global::System.EventHandler handler);
+
+        void RemoveChanged(global::System.EventHandler handler);
     }
 }
 
@@ -343,12 +345,19 @@ namespace App.Reflection.Proxies
         /// A subscribed handler stays referenced by the source until removed, which keeps its
         /// target alive as long as the source.
         /// </summary>
-        event global::System.EventHandler ExitHandler;
+        void AddExitHandler(global::System.EventHandler handler);
+
+        void RemoveExitHandler(global::System.EventHandler handler);
     }
     internal interface IFlushable
     {
 
         void ClearCache();
+
+        /// <summary>
+        /// Built on first use and kept until ClearCache.
+        /// </summary>
+        global::System.Collections.Generic.List<App.Contracts.TypeNameParts> GetNameParts();
     }
     internal interface ITypeTitleProvider
     {

@@ -2,7 +2,7 @@ namespace App.Documents
 {
     internal interface SchemaNodeVisitor
     {
-        void Subscribe(string name, System.Action<App.Reflection.Proxies.ExpressionWriter> handler);
+        void Configure(string name, System.Action<App.Reflection.Proxies.ExpressionWriter> handler);
     }
     
     /// <summary>
@@ -38,7 +38,7 @@ namespace Codegen.Core
 {
     internal interface IReferenceHandler
     {
-        void WriteSchema(string name, Microsoft.OpenApi.Models.OpenApiSchema schema);
+        void RegisterReference(string name, Microsoft.OpenApi.Models.OpenApiSchema schema);
     }
     
     internal interface SimpleExtractor
@@ -48,18 +48,18 @@ namespace Codegen.Core
     
     internal interface IBodyParameterProvider
     {
-        IParameter Build(IOperation operation);
-        string Format(IParameter parameter, GeneratorOptions2 options);
+        IParameter GetBodyParameter(IOperation operation);
+        string ResolveBodyValue(IParameter parameter, GeneratorOptions2 options);
     }
     
     internal interface IFetchBuilder
     {
         /// <summary>
-        /// Query and body default to null, so callers can omit either. C# bakes these defaults into
+        /// Body and options default to null, so callers can omit either. C# bakes these defaults into
         /// each call when it compiles, so changing them needs the callers rebuilt.
         /// </summary>
-        string BuildUrl(string baseUrl, string path, string method, string query = null, string body = null);
-        bool IsValid(IOperation operation);
+        string BuildHttpCallExpression(string httpMethod, string returnType, string url, string body = null, string options = null);
+        bool HasRequestBody(IOperation operation);
     }
     
     internal interface IServiceGenerator

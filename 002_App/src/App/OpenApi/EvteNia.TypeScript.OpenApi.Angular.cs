@@ -948,7 +948,7 @@ namespace App.OpenApi
             switch (kind)
             {
                 case SchemaKind.Reference:
-                    _referenceHandler.Handle(name, schema);
+                    _referenceHandler.RegisterReference(name, schema);
                     break;
                 case SchemaKind.Array:
                     _aliasWriter.ProcessArraySchema(name, schema);

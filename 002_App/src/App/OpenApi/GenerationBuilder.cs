@@ -80,10 +80,10 @@ namespace App.OpenApi
         }
 
         /// <summary>
-        /// This overload feeds ConstructorSelector; the Func&lt;Type, bool&gt; overload feeds
+        /// This feeds ConstructorSelector; FilterTypes feeds
         /// TypeFilter, which decides whether a constructor is looked up at all.
         /// </summary>
-        public IGenerationBuilder FilterTypes(Func<Type, ConstructorInfo> selector)
+        public IGenerationBuilder SelectConstructors(Func<Type, ConstructorInfo> selector)
         {
             _configuration.ConstructorSelector = selector;
             return this;

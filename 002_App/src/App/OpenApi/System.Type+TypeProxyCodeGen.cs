@@ -69,9 +69,9 @@ namespace App.OpenApi {
             }
         }
         #pragma warning disable
-        public global::App.Sync.ScriptTypeList  Builder() {
+        public global::App.Sync.ScriptTypeList  Builder { get {
                             #pragma warning restore
                             return typeList;
-        }
+        } }
     }
 }

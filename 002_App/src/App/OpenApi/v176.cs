@@ -622,12 +622,12 @@ namespace App.OpenApi {
             return this;
         }
 
-        public ISourceWriter AddUsing(string import) {
+        public ISourceWriter WithName(string import) {
             model.Decorators.Add(import);
             return this;
         }
 
-        public ISourceWriter AddTypeList(string path, IEnumerable<Type> types) {
+        public ISourceWriter Include(string path, IEnumerable<Type> types) {
             var list = model.LeadingElements;
             var namespaceImport = new ElementMetadata();
             namespaceImport.Pattern = path;
@@ -636,7 +636,7 @@ namespace App.OpenApi {
             return this;
         }
 
-        public ISourceWriter AddTypeList(string path, IEnumerable<IMetadataBag> types) {
+        public ISourceWriter Include(string path, IEnumerable<IMetadataBag> types) {
             var namespaceImport = new ElementMetadata();
             namespaceImport.Pattern = path;
             // The cast throws InvalidCastException if any element is not a BindingContext. Each
@@ -647,7 +647,7 @@ namespace App.OpenApi {
         }
 
         /// <summary>
-        /// Unlike the other AddTypeList overloads, this one writes to Elements, not
+        /// Unlike the Include overloads, this one writes to Elements, not
         /// LeadingElements, and carries a path with no types.
         /// </summary>
         public ISourceWriter AddTypeList(string path) {

@@ -16,12 +16,12 @@ namespace App.Sync
             stopwatch.Start();
         }
 
-        public void Stop()
+        public void UpdateSuccessStatus()
         {
-            // Calling Stop before Start throws, since the stopwatch is created only in Start.
+            // Calling this before Start throws, since the stopwatch is created only in Start.
             stopwatch.Stop();
         }
 
-        public long GetElapsedMilliseconds => stopwatch?.ElapsedMilliseconds ?? 0;
+        public long ElapsedMilliseconds => stopwatch?.ElapsedMilliseconds ?? 0;
     }
 }

@@ -484,7 +484,7 @@ namespace App.Sync
                 {
                     // LoadOrder.All keeps every non-excluded interface. Otherwise an interface is
                     // kept only if it, or its generic definition, is among the generated types.
-                    return options.LoadOrder == LoadOrder.All || (System.Linq.Enumerable.Any<System.Type>(knownTypes, known => App.Reflection.Proxies.TypeExtensions.IsEquivalentTo(known, candidate)) || candidate.IsGenericType && knownTypes.Contains(candidate.GetGenericTypeDefinition()));
+                    return options.Writer == LoadOrder.All || (System.Linq.Enumerable.Any<System.Type>(knownTypes, known => App.Reflection.Proxies.TypeExtensions.IsEquivalentTo(known, candidate)) || candidate.IsGenericType && knownTypes.Contains(candidate.GetGenericTypeDefinition()));
                 }), candidate => !System.Linq.Enumerable.Contains<System.Type>(baseInterfaces, candidate)));
                 if (System.Linq.Enumerable.Any<System.Type>(interfaces))
                 {

@@ -20,7 +20,7 @@ namespace App.Sync
             // A generic type is excluded when its open definition is listed. Name matching ignores
             // the namespace.
             return _options.Types.Any(x => TypeExtensions.IsEquivalentTo(x, type))
-                   || _options.ExcludedExports.Contains(type.Name)
+                   || _options.ExcludedTypeNames.Contains(type.Name)
                    || (type.IsGenericType && _options.Types.Contains(type.GetGenericTypeDefinition()));
         }
     }

@@ -25,7 +25,7 @@ namespace App.Sync
                     rawAssembly)
         {
             if (options.TypeFilter != null ||
-                options.MemberFilter() !=
+                options.ExcludeFilter !=
                 null)
                 return loader.LoadFromBytes(rawAssembly);
             try

@@ -27,7 +27,7 @@ namespace App.Sync
   public List<TypeRule> Rules { get; set; } = new List<TypeRule>();
   public List<ScanOptions> Aliases { get; set; } = new List<ScanOptions>();
   public List<Type> Types { get; set; } = new List<Type>();
-  public List<string> NamePatterns { get; set; } = new List<string>();
+  public List<string> ExcludedTypeNames { get; set; } = new List<string>();
   public Func<Type, bool> TypeFilter { get; set; }
   public Func<Type, ConstructorInfo> ConstructorSelector { get; set; }
   public string OutputPath { get; set; }
@@ -37,7 +37,7 @@ namespace App.Sync
   /// </summary>
   public bool? ForceOverwrite { get; set; }
   public List<Assembly> Assemblies { get; set; } = new List<Assembly>();
-  public Func<Type, bool> TraversalFilter { get; set; }
+  public Func<Type, bool> ExcludeFilter { get; set; }
   public Action<string> Logger { get; set; }
   public OutputCasing Format { get; set; }
   public List<Type> RequiredTypes { get; set; }

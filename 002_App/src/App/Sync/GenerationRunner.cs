@@ -72,7 +72,7 @@ namespace App.Sync
         /// </summary>
         void Validate(IEnumerable<TypeDescriptor> fileContents, IEnumerable<Type> customTypes)
         {
-            var missingTypes = typeGraphBuilder.FindMissingTypes(fileContents, customTypes);
+            var missingTypes = typeGraphBuilder.BuildDependencyGraph(fileContents, customTypes);
 
             if (missingTypes.Any())
             {

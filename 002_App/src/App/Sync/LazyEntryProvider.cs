@@ -28,7 +28,7 @@ namespace App.Sync
             _propertyNamer = propertyNamer;
         }
 
-        public List<TypeNameParts> GetEntries()
+        public List<TypeNameParts> GetNameParts()
         {
             return _generatedTypes ?? (_generatedTypes = GenerateEntries().ToList());
         }

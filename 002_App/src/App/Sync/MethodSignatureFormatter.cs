@@ -81,7 +81,7 @@ namespace App.Sync
                 return FormatList(serviceSource);
             }
 
-            return _typeNameBuilder.BuildName(type);
+            return _typeNameBuilder.ToTypeScriptName(type);
         }
 
         private string FormatList(IServiceSource serviceSource)
@@ -123,7 +123,7 @@ namespace App.Sync
                         }
 
                         var type = _typeService.ResolveDefinition(replacement.TargetType)?.BaseType() ?? replacement.TargetType;
-                        value = _typeNameBuilder.BuildName(type);
+                        value = _typeNameBuilder.ToTypeScriptName(type);
                     }
 
                     text = text.Replace(replacement.Key, value);

@@ -31,7 +31,7 @@ namespace App.Sync
         {
             var path = (_injectOutlets.Select(t => t.GetContainer()).SingleOrDefault(t => App.Reflection.Proxies.TypeExtensions.IsEquivalentTo(t, type)) ?? type).Namespace;
             // Path rules are regular expressions applied in sequence, each to the previous result.
-            path = _settings.PathRules.Aggregate(path, (current, entry) => current == null ? null : Regex.Replace(current, entry.Name, entry.Path));
+            path = _settings.ExcludedImports.Aggregate(path, (current, entry) => current == null ? null : Regex.Replace(current, entry.Name, entry.Path));
             // Rules without a predicate apply to every type.
             path = _settings.Rules.Where(t => t.Predicate == null || t.Predicate(type)).SelectMany(t => t.NamespaceMappings).Aggregate(path, (current, entry) => current == null ? null : Regex.Replace(current, entry.Name, entry.Path));
             // Empty segments are dropped, so "A..B" gives "/a/b/" and a null namespace gives just

@@ -25,7 +25,7 @@ namespace App.Sync
             generationStatus.UpdateSuccessStatus();
 
             // Read after the success update, so the timestamp reflects the completed run.
-            generationHistory.Timestamp = generationStatus.GetTimestamp();
+            generationHistory.Timestamp = generationStatus.ElapsedMilliseconds;
 
             var resultSummary = new TypeMappingSet(generationHistory.TypeMappings, generationHistory.Timestamp);
 

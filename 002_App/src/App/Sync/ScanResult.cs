@@ -6,28 +6,19 @@ namespace App.Sync
     /// </summary>
     internal class ScanResult : App.Contracts.ICounterState
     {
-        public long Timestamp()
+        public long Timestamp
         {
-            return timestamp;
-        }
-
-        public void Timestamp(long value)
-        {
-            timestamp = value;
+            get { return timestamp; }
+            set { timestamp = value; }
         }
 
         private long timestamp;
 
 
-        public System.Collections.Generic.List<App.Contracts.TypeMapping3> TypeMappings()
+        public System.Collections.Generic.List<App.Contracts.TypeMapping3> TypeMappings
         {
-            return typeMappings;
-        }
-
-        public void TypeMappings(
-            System.Collections.Generic.List<App.Contracts.TypeMapping3> value)
-        {
-            typeMappings = value;
+            get { return typeMappings; }
+            set { typeMappings = value; }
         }
 
         private System.Collections.Generic.List<App.Contracts.TypeMapping3> typeMappings =

@@ -45,7 +45,7 @@ namespace App.Sync
 
             // In module load order, types reached only through dependencies are added until no new
             // ones appear.
-            if (_options.LoadOrder == LoadOrder.Modules)
+            if (_options.Writer == LoadOrder.Modules)
             {
                 var addImportsRecursively = genericArgTypes.ToList();
                 var recursiveImports = new System.Collections.Generic.List<Type>();

@@ -196,7 +196,7 @@ namespace Codegen.Angular
 			string text = WriteTypeExpression(descriptor, dictionary);
 			definition.Build(delegate(SchemaNodeVisitor visitor)
 			{
-				visitor.Expression(text, delegate(ExpressionWriter writer)
+				visitor.Configure(text, delegate(ExpressionWriter writer)
 				{
 					// Values of any type other than the four matched here are skipped without
 					// being bound.
@@ -282,7 +282,7 @@ namespace Codegen.Angular
 		{
 			definition.Build(delegate(SchemaNodeVisitor visitor)
 			{
-				visitor.Expression(name, delegate
+				visitor.Configure(name, delegate
 				{
 				});
 			}, out var owner);

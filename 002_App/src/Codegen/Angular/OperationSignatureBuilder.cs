@@ -149,7 +149,7 @@ namespace Codegen.Angular
 
         private string GenerateParameterDeclaration(IParameter parameter, bool isOptional, List<ExtraSetting> importedTypes)
         {
-            var name = !string.IsNullOrEmpty(parameter.Name) ? parameter.Name : parameter.OriginalName;
+            var name = parameter.VariableName;
             var optionalModifier = isOptional ? "?" : "";
             var paramTypeName = GenerateParameterType(parameter, importedTypes);
             if (parameter.IsArray() && !paramTypeName.Contains("[]") && !paramTypeName.StartsWith("Array<"))

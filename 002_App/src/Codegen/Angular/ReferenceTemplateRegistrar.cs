@@ -52,7 +52,7 @@ internal class ReferenceTemplateRegistrar : IPropertyFilter
 	/// <summary>
 	/// Registers a file reference for Angular.
 	/// </summary>
-	public void CollectOperationTypes( IOperation node, ExpressionWriter context )
+	public void WriteBody( IOperation node, ExpressionWriter context )
 	{
 		templateReferenceService.CollectOperationTypes( node, context );
 	}
@@ -60,7 +60,7 @@ internal class ReferenceTemplateRegistrar : IPropertyFilter
 	/// <summary>
 	/// Checks if a component node is global.
 	/// </summary>
-	public bool IsComponentGlobal( IOperation node )
+	public bool CanWrite( IOperation node )
 	{
 		// Always true, so no node is treated as local.
 		return true; // All components are global for Angular
@@ -69,7 +69,7 @@ internal class ReferenceTemplateRegistrar : IPropertyFilter
 	/// <summary>
 	/// Checks if a service is global.
 	/// </summary>
-	public bool IsServiceGlobal( IOperation node )
+	public bool RequiresCustomBody( IOperation node )
 	{
 		return true; // All services are global for Angular
 	}
@@ -77,7 +77,7 @@ internal class ReferenceTemplateRegistrar : IPropertyFilter
 	/// <summary>
 	/// Extracts additional reference paths.
 	/// </summary>
-	public void AddReferences( IOperation node, ISourceWriter source )
+	public void Write( IOperation node, ISourceWriter source )
 	{
 		// Add references to Angular-specific templates
 		if ( layersTypesTemplatePath != null )

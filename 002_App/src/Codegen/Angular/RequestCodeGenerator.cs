@@ -266,10 +266,10 @@ namespace Codegen.Angular
                 var variableExpression = param.VariableName;
                 
                 // With the options prefix enabled, the value is read from the options object by
-                // the original name rather than a local variable.
+                // its property name rather than a local variable.
                 if (parametersResult.GetUseOptionsPrefix())
                 {
-                    variableExpression = OptionsConditionHelper.BuildOptionAccess(param.OriginalName, parametersResult);
+                    variableExpression = OptionsConditionHelper.BuildOptionAccess(param.OptionsPropertyName, parametersResult);
                 }
 
                 // For headers, we need to convert each value explicitly to string
@@ -406,7 +406,7 @@ namespace Codegen.Angular
                 }
             }
 
-            if (response.GetSchema() != null || response.GetTypeName() != null || response.GetClrType() != null)
+            if (response.GetInlineType() != null || response.GetSchema() != null || response.GetTypeName() != null || response.GetClrType() != null)
             {
                 return "$returnType";
             }

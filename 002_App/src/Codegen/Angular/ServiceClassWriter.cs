@@ -25,12 +25,12 @@ internal class ServiceClassWriter : IImportCollector
                 $"Service generation context validation failed: {string.Join(", ", validationErrors)}"
             );
         }
-        var generationOptions = context.BuildGenerationOptions();
+        var generationOptions = context.GetOptions();
         context.GetImportManager().WriteImports(content, generationOptions);
         // When no providedIn value is set, the decorator is emitted as @Injectable() with empty
         // arguments.
-        var providedIn = context.GetOptions()?.GetProvidedIn() != null ? $"{{ providedIn: '{context.GetOptions().GetProvidedIn()}' }}" : "";
-        content.WriteLine($"@Injectable({providedIn})");
+        var providedIn = context.GetOptions()?.ProvidedIn != null ? $"{{ providedIn: '{context.GetOptions().ProvidedIn}' }}" : "";
+        content.WithName($"@Injectable({providedIn})");
         WriteConstructor(content, context);
         WriteOperations(content, context.GetOperations(), context);
     }
@@ -42,7 +42,7 @@ internal class ServiceClassWriter : IImportCollector
             throw new ArgumentNullException(nameof(context));
         // With inject(), the field is emitted only when there is no metadata source; otherwise
         // nothing is added here.
-        if (context.GetOptions()?.GetUseInject() == true)
+        if (context.GetOptions()?.Standalone == true)
         {
             if (!context.HasMetadataSource())
                 content.AddTypeList("  private readonly http = inject(HttpClient);");
@@ -94,9 +94,10 @@ internal class ServiceClassWriter : IImportCollector
 
         // GetOptions() is dereferenced without a null check here, unlike WriteService and
         // WriteConstructor, so options must be present when parameter objects are requested.
-        if (context.GetOptions().GetEmitParamObjects() && context.DocumentationGenerator != null)
+        var (methodNameStr, _, parametersResult) = context.GetSignatureGenerator().BuildOperationSignature(operation, context.GetOptions());
+        if (context.GetOptions().GetIndentSize() > 0 && context.DocumentationGenerator != null)
         {
-            string paramObjCode = context.DocumentationGenerator.GetParamsCode(operation, context.GetOptions());
+            string paramObjCode = context.DocumentationGenerator.GetParamsCode(operation, parametersResult);
             if (!string.IsNullOrWhiteSpace(paramObjCode))
             {
                 // Each line of the generated code is indented two spaces; the trailing newline
@@ -108,9 +109,7 @@ internal class ServiceClassWriter : IImportCollector
                 }
             }
         }
-        string methodNameStr = context.GetSignatureGenerator().BuildSignature(operation, context.GetOptions());
-        GeneratorOptions2 parametersResult = context.GetSignatureGenerator().BuildParameters(operation);
-        string body = context.GetHttpCallGenerator().BuildBody(operation, context.GetOptions(), parametersResult);
+        string body = context.GetHttpCallGenerator().GenerateRequestWithParameters(operation, context.GetOptions(), parametersResult);
 
         content.AddTypeList($"  {methodNameStr} {{");
         var bodyLines = body.Split('\n');

@@ -96,7 +96,7 @@ internal class ServiceParamsWriter : IParameterNamer
         foreach (var p in queryParams)
         {
             var orginalName = p.OriginalName;
-            var name = p.Name;
+            var name = p.VariableName;
             // Required parameters are assigned unconditionally; optional ones only when defined,
             // keeping undefined keys out of the query.
             if (p.IsRequired())

@@ -14,7 +14,7 @@ internal interface IImportWriter
     /// </summary>
     void WriteBaseImports(global::App.Reflection.Proxies.ISourceWriter writer, string[]? additionalImports);
     /// <summary>
-    /// Writes imports driven by GenerationOptions rather than by a list of files.
+    /// Writes imports driven by GeneratorOptions rather than by a list of files.
     /// </summary>
-    void WriteFileImports(global::App.Reflection.Proxies.ISourceWriter writer, global::Codegen.Core.GenerationOptions options);
+    void WriteImports(global::App.Reflection.Proxies.ISourceWriter writer, global::Codegen.Core.GeneratorOptions options);
 }

@@ -5,7 +5,7 @@ namespace Codegen.Core;
 /// </summary>
 internal interface IPropertyCollection
 {
-    int Count { get; }
+    int Count();
     bool CanApply(global::Codegen.Core.SchemaContext context);
     void Apply(global::Codegen.Core.SchemaContext context);
 }

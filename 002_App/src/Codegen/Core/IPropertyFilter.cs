@@ -2,12 +2,12 @@
 namespace Codegen.Core;
 
 /// <summary>
-/// Matches selects operations; RequiresCustomBody decides whether WriteBody should be used.
+/// CanWrite selects operations; RequiresCustomBody decides whether WriteBody should be used.
 /// </summary>
 internal interface IPropertyFilter
 {
     void WriteBody(global::Codegen.Core.IOperation operation, global::App.Reflection.Proxies.ExpressionWriter writer);
-    bool Matches(global::Codegen.Core.IOperation operation);
+    bool CanWrite(global::Codegen.Core.IOperation operation);
     bool RequiresCustomBody(global::Codegen.Core.IOperation operation);
-    void WriteImports(global::Codegen.Core.IOperation operation, global::App.Reflection.Proxies.ISourceWriter writer);
+    void Write(global::Codegen.Core.IOperation operation, global::App.Reflection.Proxies.ISourceWriter writer);
 }

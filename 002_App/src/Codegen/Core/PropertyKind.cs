@@ -16,9 +16,9 @@ public enum PropertyKind
     Trace = 7,
 }
 /// <summary>
-/// GetName is a property despite its name and may be null.
+/// GetName may return null.
 /// </summary>
 public interface INamed
 {
-    string? GetName { get; }
+    string? GetName();
 }

@@ -2,13 +2,13 @@ namespace App.Reflection.Proxies;
 
 interface ICompletionNotifier
 {
-    void Initialize();
+    void Start();
 
-    void Flush();
+    void UpdateSuccessStatus();
 
     /// <summary>
-    /// Returns long so sizes beyond the int range stay representable.
+    /// Returns long so durations beyond the int range stay representable.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
-    long Size();
+    long ElapsedMilliseconds { get; }
 }

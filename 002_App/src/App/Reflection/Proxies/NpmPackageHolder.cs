@@ -10,5 +10,5 @@ interface INameFormatter
 
 interface ITypeNameBuilder
 {
-    string FormatTypeName(System.Type type);
+    string ToTypeScriptName(System.Type type);
 }

@@ -8,13 +8,13 @@ public interface IHeaderFilterContext
     /// <summary>
     /// Name of the header being filtered.
     /// </summary>
-    string HeaderName();
+    string HeaderName { get; }
 
-    bool IsRequired();
+    bool IsRequired { get; }
 
-    string? Description { get; }
+    string? ServiceTag { get; }
 
-    string ResolveTypeName();
+    string ResolveTypeName { get; }
 
-    string ToDisplayString();
+    string ToDisplayString { get; }
 }
