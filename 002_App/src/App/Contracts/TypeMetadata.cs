@@ -59,7 +59,7 @@ namespace App.Contracts
 
         public bool IsNullableEnum() => ClassType != null && Nullable.GetUnderlyingType(ClassType.Inner)?.IsEnum == true;
 
-        public bool IsEnum() => ClassType != null && ClassType.IsEnum;
+        public bool IsEnum() => ClassType != null && (IsNullableEnum() || ClassType.IsEnum);
 
         /// <summary>
         /// The type this model extends. Setting it, even to null, makes it override the wrapped

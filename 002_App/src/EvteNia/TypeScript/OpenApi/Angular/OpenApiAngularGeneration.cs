@@ -23,8 +23,10 @@ public static class OpenApiAngularGeneration
         GenerationOptions options = new GenerationOptions();
         // A trailing separator is stripped first, so "out/" and "out" give the same folder.
         options.OutputDirectory = new DirectoryInfo(Path.TrimEndingDirectorySeparator(output));
-        IOpenApiAngularFluentOptions fluentOptions = new TypeScriptGeneration.OpenApiAngularFluentOptions(new OptionsBuilder(options), new InjectableBuilder(), new OperationFilterOptions());
-        configure?.Invoke(fluentOptions);
-        return new AngularGenerator(new ProviderBootstrap(options), input);
+        options.Format = App.Reflection.Proxies.OutputCasing.CamelCase;
+        InjectableBuilder angularOptions = new InjectableBuilder();
+        OperationFilterOptions openApiOptions = new OperationFilterOptions();
+        configure?.Invoke(new TypeScriptGeneration.OpenApiAngularFluentOptions(new OptionsBuilder(options), angularOptions, openApiOptions));
+        return new AngularGenerator(new OpenApiBootstrap(options, input, angularOptions, openApiOptions), input);
     }
 }
