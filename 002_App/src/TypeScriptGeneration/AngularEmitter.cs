@@ -50,13 +50,15 @@ namespace TypeScriptGeneration
             // String and unknown-typed enums are written with string values; integer enums are not.
             bool isNullable = type.Location == ModelKind.String || type.Location == ModelKind.Unknown;
 
-            definition.CreateEnum(
+            // Enums are written beside the other models.
+            EmittedClass enumClass = null;
+            definition.AddDirectory(ConfigKeys.ModelsFolder, models => models.CreateEnum(
                 className,
                 delegate(IEnumSchema enumSchema)
                 {
                     WriteEnumMembers(enumSchema, type, isNullable);
                 },
-                out EmittedClass enumClass);
+                out enumClass));
 
             _context.GeneratedTypes[type.Description] = enumClass;
             _context.GetExtractedValue(type).SetBinding(enumClass);

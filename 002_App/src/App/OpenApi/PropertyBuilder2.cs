@@ -131,7 +131,7 @@ namespace App.OpenApi
         /// Refers to the property type by name only, so no Type has to exist yet. required is
         /// passed to the model as well as recorded as a resolution.
         /// </summary>
-        public IParameterRuleBuilder AddNamedProperty(string propertyName, string typeName, bool? required = null, bool isArray = false)
+        public IParameterRuleBuilder AddNamedProperty(string typeName, string propertyName, bool? required = null, bool isArray = false)
         {
             var model = new ForeignKeyModel(modelBuilder.ClassType, propertyName, typeName, required);
             modelBuilder.BoundProperties.Add(new PropertyBinding

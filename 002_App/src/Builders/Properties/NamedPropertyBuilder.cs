@@ -74,7 +74,7 @@ namespace Builders.Properties
         /// </summary>
         public IPropertyBuilder WithIndex(string propertyName, string typeName, bool? required = null, bool isArray = false)
         {
-            AddNamedProperty(propertyName, typeName, required, isArray);
+            AddNamedProperty(typeName, propertyName, required, isArray);
             return this;
         }
 

@@ -26,7 +26,9 @@ internal class ModelGenerator : IFileWriter
 		if ( string.IsNullOrEmpty( typeName ) )
 			throw new ArgumentException( @"Type name cannot be null or empty", nameof( typeName ) );
 
-		definition.AddType( typeName, ( ExtractionSelector d ) => childCallback?.Invoke( d ), out definitionPath );
+		EmittedMethod? path = null;
+		definition.AddDirectory( GetDirectory( typeName, false, options ), ( SchemaDefinition dir ) => dir.AddType( typeName, ( ExtractionSelector d ) => childCallback?.Invoke( d ), out path ) );
+		definitionPath = path;
 	}
 
 	/// <summary>
@@ -39,7 +41,9 @@ internal class ModelGenerator : IFileWriter
 		if ( enumType == null )
 			throw new ArgumentNullException( nameof( enumType ) );
 
-		definition.AddEnum( enumType, ( EnumBuilder d ) => childCallback?.Invoke( d ), out definitionPath );
+		EmittedClass? path = null;
+		definition.AddDirectory( GetDirectory( enumType.Name, false, options ), ( SchemaDefinition dir ) => dir.AddEnum( enumType, ( EnumBuilder d ) => childCallback?.Invoke( d ), out path ) );
+		definitionPath = path;
 	}
 
 	/// <summary>
@@ -52,7 +56,9 @@ internal class ModelGenerator : IFileWriter
 		if ( classType == null )
 			throw new ArgumentNullException( nameof( classType ) );
 
-		definition.AddClass( classType, ( ClassBuilder d ) => childCallback?.Invoke( d ), out definitionPath );
+		EmittedModel? path = null;
+		definition.AddDirectory( GetDirectory( classType.Name, false, options ), ( SchemaDefinition dir ) => dir.AddClass( classType, ( ClassBuilder d ) => childCallback?.Invoke( d ), out path ) );
+		definitionPath = path;
 	}
 
 	/// <summary>
