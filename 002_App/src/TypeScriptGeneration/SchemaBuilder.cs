@@ -7,7 +7,7 @@ using App.Documents;
 namespace TypeScriptGeneration
 {
     /// <summary>
-    /// Groups object schemas into named type nodes and collects the helper types they need.
+    /// Groups union schemas into named type nodes and collects the helper types they need.
     /// </summary>
     internal class SchemaBuilder : IInterfaceBuilder
     {
@@ -40,7 +40,7 @@ namespace TypeScriptGeneration
             // resolved union name puts schemas that resolve to the same name into one node;
             // schemas whose name resolves to null or empty are dropped.
             var groups = schemas
-                .Where(schema => schema.Info == SchemaKind.Object)
+                .Where(schema => schema.Info == SchemaKind.Union)
                 .Where(schema => !Abstractions.SchemaTypeMapper.IsResponseBodySchema(schema))
                 .ToList()
                 .Select(schema => new KeyedValue<PathEntry, string>(schema, _nameSanitizer.ResolveUnionName(schema)))
