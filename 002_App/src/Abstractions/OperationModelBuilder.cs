@@ -162,6 +162,12 @@ internal class OperationModelBuilder(
     {
         // Handle nested arrays/dictionaries FIRST (before checking tsType)
         var tsTypeInfo = openApiReturnType?.Details?.DataType;
+        // A response array whose items are a reference comes as the item entry with the array
+        // flag (IsNullable) set; it is wrapped as an array of that item for the branch below.
+        if (openApiReturnType?.Details?.IsNullable == true && tsTypeInfo is not null && tsTypeInfo.Info != SchemaKind.Array)
+        {
+            tsTypeInfo = new PathEntry { Info = SchemaKind.Array, Schema = new ValidationRule { Condition = tsTypeInfo } };
+        }
         
         // This branch runs before the null and void checks. A non-null tsTypeInfo implies that
         // both openApiReturnType and Details are non-null, which is why the null-forgiving

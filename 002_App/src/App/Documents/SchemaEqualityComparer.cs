@@ -46,6 +46,7 @@ internal class SchemaEqualityComparer : IEqualityComparer<OpenApiSchema> {
 
         // Compare items
         if (!Equals(x.Items, y.Items)) return false;
+        if (!Equals(x.AdditionalProperties, y.AdditionalProperties)) return false;
 
         // Compare oneOf/anyOf/allOf
         if (!CompareList(x.OneOf, y.OneOf)) return false;

@@ -153,7 +153,7 @@ namespace App.OpenApi
                         property.Prefix = "object";
                     }
                     property.OnExit = ResolveType(property.Prefix);
-                    if (!IsPrimitive(property.Prefix))
+                    if (property.OnExit != null && !IsPrimitive(property.Prefix))
                     {
                         // When the registry does not know the name, the KeyNotFoundException is
                         // swallowed and the name stays as written. This applies to every Resolve
