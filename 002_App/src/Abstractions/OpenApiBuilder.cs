@@ -79,13 +79,14 @@ internal abstract class OpenApiBuilder<T0 >
 		}
 
 		bool openApiGeneratorMode;
-		// An operation filter selects the FilterOptions overload; without one, only the enabled
-		// flag is passed and a missing provider counts as disabled.
-		if ( ( openApiOptions != null ) && ( openApiOptions.OperationFilter != null ) )
+		// An operation or header filter selects the FilterOptions overload; without one, only the
+		// enabled flag is passed and a missing provider counts as disabled.
+		if ( ( openApiOptions != null ) && ( ( openApiOptions.OperationFilter != null ) || ( openApiOptions.HeaderFilter != null ) ) )
 		{
 			FilterOptions composedReferenceContext = new();
 			composedReferenceContext.Enabled = openApiOptions.IsEnabled;
 			composedReferenceContext.OperationFilter = openApiOptions.OperationFilter;
+			composedReferenceContext.HeaderFilter = openApiOptions.HeaderFilter;
 			return OpenApiDocumentLoader.LoadFromSource( openApiSource, composedReferenceContext );
 		}
 		openApiGeneratorMode = openApiOptions?.IsEnabled == true;

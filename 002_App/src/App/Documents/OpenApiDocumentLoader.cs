@@ -36,11 +36,14 @@ namespace App.Documents {
         public static ApiDescription LoadFromSource(string source) {
             return LoadFromSource(source, false);
         }
+        public static ApiDescription LoadFromSource(string source, bool strictValidation) {
+            return ParseContent(ReadSource(source), strictValidation);
+        }
         /// <summary>
         /// Source is tried in order: absolute http or https address, spec file by extension or
         /// rooted path, relative path, and finally raw text.
         /// </summary>
-        public static ApiDescription LoadFromSource(string source, bool strictValidation) {
+        private static string ReadSource(string source) {
             if (string.IsNullOrEmpty(source)) {
                 throw new ArgumentException("OpenAPI source cannot be null or empty", nameof(source));
             }
@@ -49,8 +52,7 @@ namespace App.Documents {
                 if (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps) {
                     // Blocks on the async fetch; a fresh container is built only to get the text
                     // reader.
-                    string content = CreateContainer().Resolve<IAsyncTextReader>().FetchTextAsync(uri.ToString()).GetAwaiter().GetResult();
-                    return ParseContent(content, strictValidation);
+                    return CreateContainer().Resolve<IAsyncTextReader>().FetchTextAsync(uri.ToString()).GetAwaiter().GetResult();
                 }
             }
             bool hasSpecExtension = source.EndsWith(".json", StringComparison.OrdinalIgnoreCase) ||
@@ -60,8 +62,7 @@ namespace App.Documents {
             // as raw text.
             if (hasSpecExtension || Path.IsPathRooted(source)) {
                 if (File.Exists(source)) {
-                    string content = File.ReadAllText(source);
-                    return ParseContent(content, strictValidation);
+                    return File.ReadAllText(source);
                 } else if (hasSpecExtension || Path.IsPathRooted(source)) {
                     throw new FileNotFoundException($"OpenAPI file not found: {source}", source);
                 }
@@ -73,14 +74,13 @@ namespace App.Documents {
                 // separator.
                 if (!source.Contains("{") && !source.Contains("\"")) {
                     if (File.Exists(source)) {
-                        string content = File.ReadAllText(source);
-                        return ParseContent(content, strictValidation);
+                        return File.ReadAllText(source);
                     }
                 }
             }
             // Anything left, including a relative path to a missing file, is parsed as document
             // text.
-            return ParseContent(source, strictValidation);
+            return source;
         }
         public static ApiDescription ParseContent(string openApiContent) {
             return ParseContent(openApiContent, false);
@@ -120,13 +120,12 @@ namespace App.Documents {
             }
         }
 
-        internal static ApiDescription LoadFromSource(string openApiContent, FilterOptions options) {
-            if (string.IsNullOrEmpty(openApiContent)) {
-                throw new ArgumentException("OpenAPI content cannot be null or empty", "openApiContent");
-            }
-            // Here options must be non-null; it drives both strict reading and the container
-            // registration.
-            OpenApiDocument document = ReadDocument(openApiContent, options.Enabled);
+        /// <summary>
+        /// The source is read as the other overload reads it; options must be non-null, and drive
+        /// both strict reading and the container registration.
+        /// </summary>
+        internal static ApiDescription LoadFromSource(string source, FilterOptions options) {
+            OpenApiDocument document = ReadDocument(ReadSource(source), options.Enabled);
             return CreateContainer(options).Resolve<IClientFactory>().Generate(document);
         }
     }

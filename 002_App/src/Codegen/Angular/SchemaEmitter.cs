@@ -251,6 +251,13 @@ internal class SchemaEmitter : IServiceWriter
              ? $"{{ providedIn: '{config.ProvidedIn}' }}"
              : "";
 
+        // With documentation on, the class comment is written before its decorator.
+        if (config.GetEmitDocumentation())
+        {
+            var serviceNameFormatter = new ServiceNameFormatter();
+            writer.WithName(new JsDocGenerator(serviceNameFormatter).BuildServiceComment(serviceNameFormatter.BuildServiceDefinition(endpointsList), config));
+        }
+
         writer.WithName($"@Injectable({decoratorArgs})");
 
         // In standalone mode no constructor is written, because the base service obtains http and
