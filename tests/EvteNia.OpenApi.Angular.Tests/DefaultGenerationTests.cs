@@ -1,0 +1,171 @@
+using System.Net;
+using App.Documents;
+
+namespace EvteNia.OpenApi.Angular.Tests;
+
+public class DefaultGenerationTests
+{
+    [Fact]
+    public void WritesModelsAndOneServicePerTag()
+    {
+        var files = Generator.Run(Generator.TestData("petstore.yaml"));
+
+        Assert.Equal(new[]
+        {
+            "models/cat.ts", "models/category.ts", "models/dog.ts", "models/new-pet.ts", "models/order.ts",
+            "models/pet-status.enum.ts", "models/pet.ts", "services/base-api-service.ts",
+            "services/injection-tokens.ts", "services/orders-service.ts", "services/pets-service.ts", "union-types.ts",
+        }, files.Keys.Order());
+        Assert.Contains("export interface Pet extends NewPet {", files["models/pet.ts"]);
+        Assert.Contains("import { NewPet } from './new-pet';", files["models/pet.ts"]);
+        Assert.Contains("export const BASE_URL = new InjectionToken<string>('BASE_URL');", files["services/injection-tokens.ts"]);
+        var pets = files["services/pets-service.ts"];
+        Assert.Contains("export class PetsService extends BaseApiService {", pets);
+        Assert.Contains("import { Pet } from '../models/pet';", pets);
+        Assert.Contains("listPets(limit?: number, status?: PetStatus, xRequestId?: string): Observable<Array<Pet>> {", pets);
+        Assert.Contains("if (typeof limit !== 'undefined') paramObj['limit'] = limit;", pets);
+        Assert.Contains("'X-Request-Id': String(xRequestId)", pets);
+        Assert.Contains("createPet(body: NewPet): Observable<Pet> {", pets);
+        Assert.Contains("this.buildUrl(`/pets/${petId}`)", pets);
+        Assert.Contains("deletePet(petId: number): Observable<void> {", pets);
+        Assert.Contains("this.http.put<Order>(", files["services/orders-service.ts"]);
+    }
+
+    [Fact]
+    public void ReadsTheDocumentFromItsTextAndFromAUrl()
+    {
+        var path = Generator.TestData("petstore.yaml");
+        var expected = Generator.Run(path);
+
+        Assert.Equal(expected, Generator.Run(File.ReadAllText(path)));
+
+        using var listener = new HttpListener();
+        var port = 0;
+        for (var attempt = 0; port == 0; attempt++)
+        {
+            var candidate = Random.Shared.Next(20000, 60000);
+            try
+            {
+                listener.Prefixes.Add($"http://localhost:{candidate}/");
+                listener.Start();
+                port = candidate;
+            }
+            catch (HttpListenerException) when (attempt < 10)
+            {
+                listener.Prefixes.Clear();
+            }
+        }
+        var serve = Task.Run(() =>
+        {
+            var context = listener.GetContext();
+            var body = File.ReadAllBytes(path);
+            context.Response.OutputStream.Write(body);
+            context.Response.Close();
+        });
+        Assert.Equal(expected, Generator.Run($"http://localhost:{port}/petstore.yaml"));
+        serve.Wait();
+    }
+
+    [Fact]
+    public void AMissingFileIsRefusedWithExitCodeOne()
+    {
+        var output = Generator.NewFolder();
+        var (exitCode, _, error) = Generator.RunProgram("missing.yaml", output);
+
+        Assert.Equal(1, exitCode);
+        Assert.StartsWith("Error: OpenAPI file not found: missing.yaml", error);
+        Assert.Empty(Directory.GetFileSystemEntries(output));
+    }
+
+    [Fact]
+    public void TheSourceIsAFileByItsExtensionOrRootAndOtherwiseText()
+    {
+        Assert.Throws<FileNotFoundException>(() => OpenApiDocumentLoader.LoadFromSource("specs/absent.json"));
+        Assert.Throws<FileNotFoundException>(() => OpenApiDocumentLoader.LoadFromSource(Path.Combine(Path.GetTempPath(), "absent-spec")));
+        Assert.Throws<ArgumentException>(() => OpenApiDocumentLoader.LoadFromSource(""));
+
+        var text = "{\"openapi\":\"3.0.1\",\"info\":{\"title\":\"T\",\"version\":\"1\"},\"paths\":{\"/a\":{\"get\":{\"responses\":{\"200\":{\"description\":\"ok\"}}}}}}";
+        Assert.Single(OpenApiDocumentLoader.LoadFromSource(text).Operations());
+        var error = Assert.Throws<InvalidOperationException>(() => OpenApiDocumentLoader.LoadFromSource("openapi: 3.0.1\ncomponents: { schemas: { N: { type: integer, minimum: x } } }"));
+        Assert.StartsWith("Failed to parse OpenAPI content", error.Message);
+    }
+
+    [Fact]
+    public void OperationsAreNamedAndGroupedByTheirFirstTag()
+    {
+        var files = Generator.Run("""
+            openapi: 3.0.3
+            info: { title: N, version: "1" }
+            paths:
+              /things:
+                get: { tags: [Things, Other], operationId: Things_List, responses: { '200': { description: ok } } }
+                post: { tags: [other], operationId: create-thing, responses: { '200': { description: ok } } }
+              /things/{id}:
+                put:
+                  tags: [Things]
+                  operationId: Things_List
+                  parameters: [ { name: id, in: path, required: true, schema: { type: integer } } ]
+                  responses: { '200': { description: ok } }
+              /untagged:
+                get: { operationId: ping, responses: { '200': { description: ok } } }
+            """);
+
+        var things = files["services/things-service.ts"];
+        Assert.Contains("  list(): Observable<void> {", things);
+        Assert.Contains("  list2(id: number): Observable<void> {", things);
+        Assert.Contains("export class OtherService", files["services/other-service.ts"]);
+        Assert.Contains("  createThing(): Observable<void> {", files["services/other-service.ts"]);
+        Assert.DoesNotContain("list", files["services/other-service.ts"]);
+        Assert.Contains("  ping(): Observable<void> {", files["services/default-service.ts"]);
+    }
+
+    [Fact]
+    public void SchemaKindsBecomeTypeScriptTypes()
+    {
+        var files = Generator.Run("""
+            openapi: 3.0.3
+            info: { title: K, version: "1" }
+            paths:
+              /k:
+                get:
+                  tags: [K]
+                  operationId: getK
+                  responses:
+                    '200': { description: ok, content: { application/json: { schema: { $ref: '#/components/schemas/Holder' } } } }
+            components:
+              schemas:
+                Level: { type: integer, enum: [1, 2] }
+                Color: { type: string, enum: [red, dark-blue] }
+                A: { type: object, properties: { a: { type: string } } }
+                B: { type: object, properties: { b: { type: number } } }
+                Holder:
+                  type: object
+                  required: [id]
+                  properties:
+                    id: { type: string }
+                    nick: { type: string, nullable: true }
+                    level: { $ref: '#/components/schemas/Level' }
+                    colors: { type: array, items: { $ref: '#/components/schemas/Color' } }
+                    labels: { type: object, additionalProperties: { type: integer } }
+                    at: { type: string, format: date-time }
+                    either: { oneOf: [ { $ref: '#/components/schemas/A' }, { $ref: '#/components/schemas/B' } ] }
+            """);
+
+        Assert.Equal("""
+            export enum Level {
+                Value0 = 1,
+                Value1 = 2
+            }
+            """, files["models/level.enum.ts"].Trim());
+        Assert.Contains("DarkBlue = \"dark-blue\"", files["models/color.enum.ts"]);
+        var holder = files["models/holder.ts"];
+        Assert.Contains("    id: string;", holder);
+        Assert.Contains("    nick?: string | null;", holder);
+        Assert.Contains("    level?: Level;", holder);
+        Assert.Contains("    colors?: Array<Color>;", holder);
+        Assert.Contains("    labels?: Record<string, number>;", holder);
+        Assert.Contains("    at?: Date;", holder);
+        Assert.Contains("    either?: EitherUnion;", holder);
+        Assert.Contains("export type EitherUnion = A | B;", files["union-types.ts"]);
+    }
+}
