@@ -24,6 +24,13 @@ namespace App.Sync
             // totals.
             var results = generationResults.ToList();
 
+            // Barrels join the results before writing, so they are logged, counted and kept by
+            // the cleaner like every other file.
+            if (generationParameters.TypesBarrel)
+            {
+                results.AddRange(CreateBarrels(results));
+            }
+
             foreach (var generationResult in results)
             {
                 var generationAction = generationResult.DependencyInfo;
@@ -98,6 +105,50 @@ namespace App.Sync
             }
 
             generationStatus.UpdateSuccessStatus();
+        }
+
+        /// <summary>
+        /// An index.ts per folder of generated files, exporting each file of that folder, and a
+        /// root index.ts exporting the root files and each folder's index.
+        /// </summary>
+        private List<TypeDescriptor> CreateBarrels(List<TypeDescriptor> results)
+        {
+            var root = generationParameters.OutputDirectory.FullName;
+            var barrels = new List<TypeDescriptor>();
+            var rootExports = new List<string>();
+
+            foreach (var folder in results.GroupBy(result => Path.GetDirectoryName(result.SourceFile)))
+            {
+                var exports = folder.Select(result => "./" + Path.GetFileNameWithoutExtension(result.SourceFile)).ToList();
+                var relativeFolder = Path.GetRelativePath(root, folder.Key).Replace('\\', '/');
+
+                if (relativeFolder == ".")
+                {
+                    rootExports.AddRange(exports);
+                    continue;
+                }
+
+                barrels.Add(CreateBarrel(Path.Combine(folder.Key, "index.ts"), exports));
+                rootExports.Add("./" + relativeFolder);
+            }
+
+            barrels.Add(CreateBarrel(Path.Combine(root, "index.ts"), rootExports));
+            return barrels;
+        }
+
+        /// <summary>
+        /// Barrels are always written; Recursive only tells the log whether the file existed.
+        /// </summary>
+        private TypeDescriptor CreateBarrel(string fileName, List<string> exports)
+        {
+            var content = string.Concat(exports.Order(StringComparer.Ordinal).Select(export => $"export * from '{export}';\n"));
+
+            return new TypeDescriptor
+            {
+                FullName = content,
+                SourceFile = fileName,
+                DependencyInfo = new ScanFlags { Verbose = true, Recursive = generationRegistrarService.FileExists(fileName) },
+            };
         }
 
         /// <summary>

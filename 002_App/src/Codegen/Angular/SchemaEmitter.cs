@@ -76,6 +76,10 @@ internal class SchemaEmitter : IServiceWriter
         // type.
         var injectionTokensFile = GenerateInjectionTokensFile(context, config, tokensPath);
         var baseApiServiceFile = WriteBaseApiService(context, config, baseServicePath, injectionTokensFile);
+        if (config.Interceptors)
+        {
+            GenerateInterceptorsFile(context, config, injectionTokensFile);
+        }
 
         // Generate API files - one per tag
         foreach (var group in endpointsList.GroupBy(e => e.OperationTag))
@@ -212,6 +216,50 @@ internal class SchemaEmitter : IServiceWriter
         return file;
     }
 
+    /// <summary>
+    /// Generates the interceptors file with functional interceptors that an application registers
+    /// with provideHttpClient(withInterceptors([...]))
+    /// </summary>
+    private void GenerateInterceptorsFile(
+        SchemaDefinition context,
+        InjectableBuilder config,
+        IResolverSource injectionTokensFile)
+    {
+        context.AddFile("api-interceptors", (DeclarationSet interceptors) => interceptors
+            .Configure((ITokenFileHeader header) => header.SetPath("interceptors"))
+            .Configure((DeclarationWriter sw) =>
+            {
+                sw.AddImport("import { InjectionToken, inject } from '@angular/core';");
+                sw.AddImport("import { HttpInterceptorFn } from '@angular/common/http';");
+                sw.AddImport(injectionTokensFile);
+
+                // The services never send their defaultHeaders (createHeaders has no caller), so
+                // the default headers are added here only, and only to requests to the API.
+                sw.AddTypeList(
+@"/** Headers added to every request to the API that does not set them itself. */
+export const DEFAULT_HEADERS = new InjectionToken<Record<string, string>>('DEFAULT_HEADERS', { factory: () => ({}) });
+
+/** Adds the DEFAULT_HEADERS to requests whose URL starts with " + config.BaseUrlVariableName + @"; headers set by the call win. */
+export const defaultHeadersInterceptor: HttpInterceptorFn = (req, next) => {
+  if (!req.url.startsWith(inject(" + config.BaseUrlVariableName + @"))) {
+    return next(req);
+  }
+  const headers = Object.entries(inject(DEFAULT_HEADERS)).filter(([name]) => !req.headers.has(name));
+  return next(req.clone({ setHeaders: Object.fromEntries(headers) }));
+};");
+
+                // With error handling on, the services' handleError already logs each failure.
+                if (!config.Enabled)
+                {
+                    sw.AddImport("import { tap } from 'rxjs';");
+                    sw.AddTypeList(
+@"/** Logs each failed request, then passes the error on. */
+export const errorLoggingInterceptor: HttpInterceptorFn = (req, next) =>
+  next(req).pipe(tap({ error: (error: unknown) => console.error(`Error in ${req.method} ${req.urlWithParams}:`, error) }));");
+                }
+            }), out IResolverSource _);
+    }
+
     #region Private Generate Methods
 
     /// <summary>
@@ -225,7 +273,7 @@ internal class SchemaEmitter : IServiceWriter
         IResolverSource? injectionTokensFile = null)
     {
         // Add Angular imports
-        writer.AddImport("import { Injectable } from '@angular/core';");
+        writer.AddImport(config.ServiceDecorator ? "import { Service } from '@angular/core';" : "import { Injectable } from '@angular/core';");
         writer.AddImport("import { Observable } from 'rxjs';");
 
         // Only the first operation the type writer accepts is written, once per class.
@@ -258,7 +306,7 @@ internal class SchemaEmitter : IServiceWriter
             writer.WithName(new JsDocGenerator(serviceNameFormatter).BuildServiceComment(serviceNameFormatter.BuildServiceDefinition(endpointsList), config));
         }
 
-        writer.WithName($"@Injectable({decoratorArgs})");
+        writer.WithName(config.ServiceDecorator ? ServiceDecorator(config) : $"@Injectable({decoratorArgs})");
 
         // In standalone mode no constructor is written, because the base service obtains http and
         // baseUrl through inject() and subclasses inherit them.
@@ -332,7 +380,7 @@ internal class SchemaEmitter : IServiceWriter
         {
             // Standalone mode uses inject(); otherwise the token is injected with the @Inject
             // decorator on a constructor parameter.
-            _ = writer.AddImport("import { Injectable, inject } from '@angular/core';");
+            _ = writer.AddImport($"import {{ {(config.ServiceDecorator ? "Service" : "Injectable")}, inject }} from '@angular/core';");
         }
         else
         {
@@ -353,7 +401,7 @@ internal class SchemaEmitter : IServiceWriter
 
         _ = writer.AddImport(injectionTokensFile);
 
-        _ = writer.WithName("@Injectable()");
+        _ = writer.WithName(config.ServiceDecorator ? ServiceDecorator(config) : "@Injectable()");
 
         if (config.Standalone)
         {
@@ -384,6 +432,15 @@ protected defaultHeaders: Record<string, string> = {};"
         {
             _ = writer.AddTypeList(method);
         }
+    }
+
+    /// <summary>
+    /// Angular 22's @Service() decorator; a component-scoped service is not provided automatically.
+    /// The service decorator setting turns Standalone on, so these services use inject().
+    /// </summary>
+    private static string ServiceDecorator(InjectableBuilder config)
+    {
+        return config.ServiceAutoProvided ? "@Service()" : "@Service({ autoProvided: false })";
     }
 
     /// <summary>
