@@ -5,6 +5,7 @@ using App.Documents;
 using App.OpenApi;
 using App.Reflection.Proxies;
 using Codegen.Core;
+using Microsoft.OpenApi.Models;
 using ResponseKind = Codegen.Core.PropertyKind;
 using ParameterLocation3 = Abstractions.ParamKind;
 using OutputFormat = Abstractions.ParamKind;
@@ -100,6 +101,7 @@ internal class OperationModelBuilder(
         
         // Convert response to model
         methodModel.Returns = BuildReturnModel(operation.Body(), typeImports, unionTypeImports, typeAliasImports);
+        methodModel.Returns.HoldsDates = HoldsDates(operation.Body()?.Details?.Schema, new HashSet<OpenApiSchema>());
         
         // Store import information
         methodModel.ImportMetadata = new Dictionary<string, object>
@@ -982,6 +984,26 @@ internal class OperationModelBuilder(
             ResponseKind.Trace => "Trace",
             _ => "Get"
         };
+    }
+
+    /// <summary>
+    /// Whether the schema holds a date or date-time string at any depth; each schema is visited
+    /// once, so recursive schemas end.
+    /// </summary>
+    private static bool HoldsDates(OpenApiSchema? schema, HashSet<OpenApiSchema> visited)
+    {
+        if (schema is null || !visited.Add(schema))
+        {
+            return false;
+        }
+
+        if (schema.Type == "string" && (schema.Format == "date" || schema.Format == "date-time"))
+        {
+            return true;
+        }
+
+        return HoldsDates(schema.Items, visited) || HoldsDates(schema.AdditionalProperties, visited) ||
+            schema.Properties.Values.Concat(schema.AllOf).Concat(schema.OneOf).Concat(schema.AnyOf).Any(s => HoldsDates(s, visited));
     }
 
     /// <summary>

@@ -85,9 +85,20 @@ namespace Codegen.Angular
 
         public bool HttpResourceTrigger { get; set; }
 
+        /// <summary>
+        /// With HttpResources, read operations (GET) are written as httpResource methods.
+        /// </summary>
+        public bool WritesResource(IOperation operation) => HttpResources && operation.GetMethod() == "GET";
+
         public bool ObserveResponse { get; set; }
 
         public bool ResponseDateTransformation { get; set; }
+
+        /// <summary>
+        /// With ResponseDateTransformation, the operations whose response holds dates map them to
+        /// Date objects.
+        /// </summary>
+        public bool TransformsDates(IOperation operation) => ResponseDateTransformation && operation.GetReturn()?.HoldsDates == true;
 
         public bool Interceptors { get; set; }
 

@@ -99,6 +99,7 @@ namespace Codegen.Angular
             paramInfo.SetIncludeOperations(operation.GetParameters().Any(p => !string.IsNullOrWhiteSpace(p.TypeName) && p.GetModelType() == null && p.GetSystemType() == null && p.TypeName.Contains(" | ")));
             var typeDeclaration = string.Join(", ", typeDeclarations);
             paramInfo.SetClientName(typeDeclaration);
+            paramInfo.Declarations = typeDeclarations;
             paramInfo.SetExtraSettings(importedTypes);
             importTypes = null;
 

@@ -130,6 +130,18 @@ namespace Codegen.Angular
                 }
             }
 
+            // An httpResource method's request function returns the request itself.
+            if (options.WritesResource(operation))
+            {
+                builder.Append($"return {{ url: {string.Join(", ", optionsParts.Prepend(urlSource))} }};");
+                return builder.ToString();
+            }
+
+            if (options.ObserveResponse)
+            {
+                optionsParts.Add("observe: 'response'");
+            }
+
             // Build the options expression
             string? optionsExpression = null;
             // With neither params nor headers the options expression stays null.
@@ -146,6 +158,14 @@ namespace Codegen.Angular
                 bodyExpression,
                 optionsExpression
             );
+
+            // Date strings become Date objects; with observe the body is read from the response.
+            if (options.TransformsDates(operation))
+            {
+                optionsObject += options.ObserveResponse
+                    ? ".pipe(map(response => response.clone({ body: this.transformDates(response.body) })))"
+                    : ".pipe(map(value => this.transformDates(value)))";
+            }
 
             // Emit the request statement
             var content = _statementBuilder.BuildCreateRequestStatement(

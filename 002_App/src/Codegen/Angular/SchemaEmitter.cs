@@ -1,3 +1,4 @@
+using Abstractions;
 using App.Documents;
 using App.OpenApi;
 using App.Reflection.Proxies;
@@ -349,6 +350,23 @@ export const errorLoggingInterceptor: HttpInterceptorFn = (req, next) =>
             usedMethodNames.Add(finalMethodName);
         }
 
+        // The imports that the options below add to the methods, each only where a method uses it.
+        if (endpoints.Any(e => config.WritesResource(e)))
+        {
+            writer.AddImport("import { Signal } from '@angular/core';");
+            writer.AddImport("import { httpResource, HttpResourceRef } from '@angular/common/http';");
+        }
+
+        if (config.ObserveResponse && endpoints.Any(e => !config.WritesResource(e)))
+        {
+            writer.AddImport($"import {{ {TypeScriptKeywords.HttpResponse} }} from '@angular/common/http';");
+        }
+
+        if (endpoints.Any(e => !config.WritesResource(e) && config.TransformsDates(e)))
+        {
+            writer.AddImport("import { map } from 'rxjs';");
+        }
+
         // Second pass: generate code with the predetermined names
         foreach (var endpoint in endpoints)
         {
@@ -529,6 +547,30 @@ protected defaultHeaders: Record<string, string> = {};"
         {
             methods.Add("/**\n* Creates a request with error handling\n* @param requestFactory Function that returns the HTTP observable\n* @param operationId Identifier for the operation (for logging/debugging)\n* @returns Observable with error handling applied\n*/\nprotected createRequest<T>(\n  requestFactory: () => Observable<T>,\n  operationId: string\n): Observable<T | null> {\n  return requestFactory().pipe(\n    this.handleError<T>(operationId)\n  );\n}");
             methods.Add(GenerateHandleErrorMethod(config));
+        }
+
+        // Date helper, applied by the methods whose response holds dates
+        if (config.ResponseDateTransformation)
+        {
+            methods.Add(
+@"  /**
+  * Turns ISO date and date-time strings into Date objects, at any depth
+  */
+  protected transformDates<T>(value: T): T {
+    if (typeof value === 'string' && /^\d{4}-\d{2}-\d{2}(T\d{2}:\d{2}(:\d{2}(\.\d+)?)?(Z|[+-]\d{2}:?\d{2})?)?$/.test(value)) {
+      return new Date(value) as T;
+    }
+    if (Array.isArray(value)) {
+      return value.map(item => this.transformDates(item)) as T;
+    }
+    if (value !== null && typeof value === 'object') {
+      const record = value as Record<string, unknown>;
+      for (const key of Object.keys(record)) {
+        record[key] = this.transformDates(record[key]);
+      }
+    }
+    return value;
+  }");
         }
 
         return methods;

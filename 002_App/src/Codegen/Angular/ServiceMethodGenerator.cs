@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Abstractions;
 using App.Reflection.Proxies;
 using Codegen.Core;
 
@@ -104,6 +106,16 @@ internal class ServiceMethodGenerator : IServiceGenerator
     public string Decode(IOperation operation, InjectableBuilder builder)
     {
         var returnType = returnTypeResolver.ResolveReturnType(operation);
+        if (builder.WritesResource(operation))
+        {
+            return $"HttpResourceRef<{returnType} | undefined>";
+        }
+
+        if (builder.ObserveResponse)
+        {
+            returnType = $"{TypeScriptKeywords.HttpResponse}<{returnType}>";
+        }
+
         if (builder.Enabled)
         {
             returnType += " | null";
@@ -124,6 +136,12 @@ internal class ServiceMethodGenerator : IServiceGenerator
         }
 
         var name = nameFormatter.OperationName(operation, builder);
+        if (builder.WritesResource(operation))
+        {
+            AppendResourceMethod(method, name, operation, builder, parameters, parametersResult);
+            return method.ToString();
+        }
+
         method.AppendLine($"{name}({parameters}): {Decode(operation, builder)} {{");
 
         // The body is indented one level; blank lines are dropped.
@@ -135,5 +153,55 @@ internal class ServiceMethodGenerator : IServiceGenerator
 
         method.Append('}');
         return method.ToString();
+    }
+
+    /// <summary>
+    /// The httpResource form: each parameter is taken as a signal, and a request function with
+    /// the plain parameters builds the request from their values. With a trigger, no request is
+    /// made until the trigger is true.
+    /// </summary>
+    private void AppendResourceMethod(StringBuilder method, string name, IOperation operation, InjectableBuilder builder, string parameters, GeneratorOptions2 parametersResult)
+    {
+        var signals = new List<string>();
+        var values = new List<string>();
+        if (builder.HttpResourceTrigger)
+        {
+            signals.Add("trigger: Signal<boolean>");
+        }
+
+        // "page?: number" becomes "page?: Signal<number | undefined>", read as "page?.()".
+        foreach (var declaration in parametersResult.Declarations)
+        {
+            var colon = declaration.IndexOf(':');
+            var parameter = declaration.Substring(0, colon);
+            var type = declaration.Substring(colon + 2);
+            var optional = parameter.EndsWith("?");
+            signals.Add($"{parameter}: Signal<{type}{(optional ? " | undefined" : "")}>");
+            values.Add(parameter + (optional ? ".()" : "()"));
+        }
+
+        var returnType = returnTypeResolver.ResolveReturnType(operation);
+        var request = $"request({string.Join(", ", values)})";
+        if (builder.HttpResourceTrigger)
+        {
+            request = $"trigger() ? {request} : undefined";
+        }
+
+        // Date strings become Date objects through the resource's parse.
+        var parse = builder.TransformsDates(operation)
+            ? $", {{ parse: value => this.transformDates(value as {returnType}) }}"
+            : "";
+
+        method.AppendLine($"{name}({string.Join(", ", signals)}): {Decode(operation, builder)} {{");
+        method.AppendLine($"  const request = ({parameters}) => {{");
+        var body = requestGenerator.GenerateRequestWithParameters(operation, builder, parametersResult);
+        foreach (var line in body.Split('\n').Select(l => l.TrimEnd()).Where(l => l.Length > 0))
+        {
+            method.AppendLine("    " + line);
+        }
+
+        method.AppendLine("  }");
+        method.AppendLine($"  return httpResource<{returnType}>(() => {request}{parse});");
+        method.Append('}');
     }
 }

@@ -71,5 +71,11 @@ namespace Codegen.Core
         public List<IParameter> GetParameters() => parameters;
 
         public void SetParameters(List<IParameter> value) => parameters = value;
+
+        /// <summary>
+        /// The parameter declarations that the client name joins, one per parameter, e.g.
+        /// "page?: number".
+        /// </summary>
+        public List<string> Declarations { get; set; } = new List<string>();
     }
 }

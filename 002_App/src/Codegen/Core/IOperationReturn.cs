@@ -33,6 +33,11 @@ internal class IOperationReturn
     public Type? ResolvedClrType { get; set; }
     public List<UnionMember>? ResolvedUnionMembers { get; set; }
 
+    /// <summary>
+    /// The response schema holds date or date-time strings somewhere, arrays included.
+    /// </summary>
+    public bool HoldsDates { get; set; }
+
     public List<UnionMember>? UnionMembers => ResolvedUnionMembers;
 
     public List<UnionMember>? OriginalUnionTypes => ResolvedUnionMembers;
