@@ -81,12 +81,14 @@ internal abstract class OpenApiBuilder<T0 >
 		bool openApiGeneratorMode;
 		// An operation or header filter selects the FilterOptions overload; without one, only the
 		// enabled flag is passed and a missing provider counts as disabled.
-		if ( ( openApiOptions != null ) && ( ( openApiOptions.OperationFilter != null ) || ( openApiOptions.HeaderFilter != null ) ) )
+		// Type mappings select it too, since only FilterOptions carries them to the loader.
+		if ( ( openApiOptions != null ) && ( ( openApiOptions.OperationFilter != null ) || ( openApiOptions.HeaderFilter != null ) || ( openApiOptions.TypeMappings.Count > 0 ) ) )
 		{
 			FilterOptions composedReferenceContext = new();
 			composedReferenceContext.Enabled = openApiOptions.IsEnabled;
 			composedReferenceContext.OperationFilter = openApiOptions.OperationFilter;
 			composedReferenceContext.HeaderFilter = openApiOptions.HeaderFilter;
+			composedReferenceContext.TypeMappings = openApiOptions.TypeMappings;
 			return OpenApiDocumentLoader.LoadFromSource( openApiSource, composedReferenceContext );
 		}
 		openApiGeneratorMode = openApiOptions?.IsEnabled == true;

@@ -425,7 +425,8 @@ internal class SchemaTypeGenerator
     {
         // A narrower list than ResolveSchemaTypeToTypeScriptType: format names such as "int64" or
         // "float" do not count.
-        return typeName == "string" || typeName == "number" || typeName == "integer" || typeName == "boolean" || typeName == "any";
+        return typeName == "string" || typeName == "number" || typeName == "integer" || typeName == "boolean" || typeName == "any"
+            || typeName == "bigint"; // what a type mapping to long names
     }
 
     /// <summary>

@@ -43,6 +43,11 @@ namespace Abstractions
 		global::System.Func<global::EvteNia.OpenApi.Models.IOperationContext, bool> OperationFilter { get; }
 
 		global::System.Func<global::EvteNia.OpenApi.Models.IHeaderFilterContext, bool> HeaderFilter { get; }
+
+		/// <summary>
+		/// CLR type to generate for each (OpenAPI type, format) pair
+		/// </summary>
+		global::System.Collections.Generic.Dictionary<(string OpenApiType, string Format), global::System.Type> TypeMappings { get; }
 	}
 
 	/// <summary>

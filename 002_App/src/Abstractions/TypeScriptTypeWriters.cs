@@ -133,6 +133,9 @@ internal static class TypeScriptTypeWriters
         if (type == typeof(bool))
             return "boolean";
 
+        if (type == typeof(System.Numerics.BigInteger))
+            return "bigint";
+
         // Any CLR type not listed here, including bool? and DateTime, is written as "any".
         return "any";
     }

@@ -190,6 +190,8 @@ namespace TypeScriptGeneration
                     return schema.Style.Format == "int64" ? typeof(long) : typeof(int);
                 case "boolean":
                     return typeof(bool);
+                case "bigint":
+                    return typeof(System.Numerics.BigInteger);
                 default:
                     return null;
             }

@@ -233,6 +233,12 @@ namespace App.Contracts
             },
             new MappingEntry
             {
+                ClrType = typeof(System.Numerics.BigInteger),
+                TypeScriptName = "bigint",
+                IsDate = false
+            },
+            new MappingEntry
+            {
                 ClrType = typeof(object),
                 TypeScriptName = "unknown",
                 IsDate = false

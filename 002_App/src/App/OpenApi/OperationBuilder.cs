@@ -12,10 +12,12 @@ namespace App.OpenApi;
 internal class OperationBuilder : ISchemaListSource
 {
     private readonly ISchemaRegistry registry;
+    private readonly Codegen.Core.FilterOptions options;
 
-    public OperationBuilder(ISchemaRegistry registry)
+    public OperationBuilder(ISchemaRegistry registry, Codegen.Core.FilterOptions options)
     {
         this.registry = registry;
+        this.options = options;
     }
 
     public List<OperationContext> BuildOperations(OpenApiDocument document)
@@ -446,6 +448,12 @@ internal class OperationBuilder : ISchemaListSource
             details.Name = schema.Type;
             if (this.IsPrimitive(schema.Type))
                 details.DataType = this.FindPrimitive(schema.Type);
+            // A type mapping for the type and format replaces the primitive.
+            if (this.options.TypeMappings.TryGetValue((schema.Type, schema.Format), out Type mapped))
+            {
+                details.Name = Codegen.Angular.SchemaNameHelper.MappedTypeName(mapped);
+                details.DataType = this.FindPrimitive(details.Name);
+            }
         }
         else if (!string.IsNullOrEmpty(schema.Title))
         {

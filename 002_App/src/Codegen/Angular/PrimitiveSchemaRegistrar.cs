@@ -32,6 +32,8 @@ internal class PrimitiveSchemaRegistrar : Codegen.Core.IStartable
         InitializePrimitiveType("boolean");
         InitializePrimitiveType("null");
         InitializePrimitiveType("Date");
+        // What a type mapping to long resolves to (SchemaNameHelper.MappedTypeName)
+        InitializePrimitiveType("bigint");
 
         // TypeScript generic types
         InitializeGenericType();

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
+using Abstractions;
+using App.Contracts;
 using Codegen.Core;
 using Microsoft.OpenApi.Models;
 
@@ -11,6 +14,25 @@ namespace Codegen.Angular
     /// </summary>
     internal class SchemaNameHelper : IReferenceNamer
     {
+        private readonly FilterOptions options;
+
+        /// <summary>
+        /// options brings the type mappings; the helpers that make their own instance pass none.
+        /// </summary>
+        public SchemaNameHelper(FilterOptions options = null)
+        {
+            this.options = options;
+        }
+
+        /// <summary>
+        /// The registered primitive a mapped CLR type is written as: its TypeScript name, except that
+        /// long becomes bigint, since a JavaScript number cannot hold every 64-bit integer.
+        /// </summary>
+        public static string MappedTypeName(Type clrType)
+        {
+            return clrType == typeof(long) ? TypeScriptKeywords.BigInt : TypeMapping2.GetMappings().First(mapping => mapping.ClrType == clrType).TypeScriptName;
+        }
+
         /// <summary>
         /// 从引用路径或带前缀的名称中取出最后一段作为名称
         /// </summary>
@@ -49,6 +71,11 @@ namespace Codegen.Angular
         /// </summary>
         public string MapSchemaType(string type, string format = null)
         {
+            // A type mapping for the pair comes before the defaults below.
+            if (options != null && options.TypeMappings.TryGetValue((type, format), out Type mapped))
+            {
+                return MappedTypeName(mapped);
+            }
             switch (type)
             {
                 case "string":

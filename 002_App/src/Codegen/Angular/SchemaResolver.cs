@@ -261,6 +261,7 @@ internal class SchemaResolver : ITypeSanitizer
 			"number" => "number",
 			"integer" => "number",
 			"boolean" => "boolean",
+			"bigint" => "bigint",
 			"object" => null,
 			_ => null
 		};

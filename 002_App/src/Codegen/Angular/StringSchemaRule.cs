@@ -11,11 +11,13 @@ namespace Codegen.Angular
     {
         readonly ISchemaRegistry _schemaMappingContext;
         readonly ISchemaTypeMapper _typeKindDetermination;
+        readonly FilterOptions _options;
 
-        public StringSchemaRule(ISchemaRegistry InputSchemaMappingContext, ISchemaTypeMapper InputTypeKindDetermination)
+        public StringSchemaRule(ISchemaRegistry InputSchemaMappingContext, ISchemaTypeMapper InputTypeKindDetermination, FilterOptions InputOptions)
         {
             _schemaMappingContext = InputSchemaMappingContext;
             _typeKindDetermination = InputTypeKindDetermination;
+            _options = InputOptions;
         }
 
         public void Handle(string InputKey, OpenApiSchema InputSchema)
@@ -62,6 +64,9 @@ namespace Codegen.Angular
             if (InputSchema.AdditionalProperties != null)
             {
                 var DictValueSchema = InputSchema.AdditionalProperties;
+                // A type mapping for the value's type and format names the primitive it maps to.
+                if (_options.TypeMappings.TryGetValue((DictValueSchema.Type, DictValueSchema.Format), out System.Type Mapped))
+                    return SchemaNameHelper.MappedTypeName(Mapped);
                 if (!string.IsNullOrEmpty(DictValueSchema.Type))
                     return DictValueSchema.Type;
                 if (DictValueSchema.Reference != null)
