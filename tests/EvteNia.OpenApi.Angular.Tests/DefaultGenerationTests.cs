@@ -132,6 +132,11 @@ public class DefaultGenerationTests
                   operationId: getK
                   responses:
                     '200': { description: ok, content: { application/json: { schema: { $ref: '#/components/schemas/Holder' } } } }
+              /rows:
+                get:
+                  tags: [K]
+                  responses:
+                    '200': { description: ok, content: { application/json: { schema: { type: array, items: { type: object, properties: { id: { type: integer }, label: { type: string } } } } } } }
             components:
               schemas:
                 Level: { type: integer, enum: [1, 2] }
@@ -167,5 +172,8 @@ public class DefaultGenerationTests
         Assert.Contains("    at?: Date;", holder);
         Assert.Contains("    either?: EitherUnion;", holder);
         Assert.Contains("export type EitherUnion = A | B;", files["union-types.ts"]);
+        var row = files["models/rows-get-success-response-item.ts"];
+        Assert.Contains("    id?: number;", row);
+        Assert.Contains("    label?: string;", row);
     }
 }

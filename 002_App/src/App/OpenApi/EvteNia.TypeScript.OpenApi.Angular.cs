@@ -122,10 +122,10 @@ namespace App.OpenApi
             {
                 throw new InvalidOperationException("Object type '" + type.Name + "' has null ObjectInfo");
             }
-            // An array-item object registered with no sections gets its properties filled from the
-            // source schema stored under its Description key. This only happens when that source
-            // actually has properties.
-            if (type.Example.Sections.Count == 0 && type.Description.StartsWith("ArrayItemObject_"))
+            // An object registered with no sections, such as an array item, gets its properties
+            // filled from the source schema stored under its Description key. This only happens
+            // when that source actually has properties.
+            if (type.Example.Sections.Count == 0)
             {
                 OpenApiSchema source = _typeRegistry.Lookup(type.Description);
                 if (source != null && source.Properties != null && source.Properties.Count > 0)
