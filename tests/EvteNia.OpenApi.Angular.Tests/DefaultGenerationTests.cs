@@ -143,6 +143,7 @@ public class DefaultGenerationTests
                 Color: { type: string, enum: [red, dark-blue] }
                 A: { type: object, properties: { a: { type: string } } }
                 B: { type: object, properties: { b: { type: number } } }
+                Code: { type: integer, format: int64 }
                 Holder:
                   type: object
                   required: [id]
@@ -154,6 +155,9 @@ public class DefaultGenerationTests
                     labels: { type: object, additionalProperties: { type: integer } }
                     at: { type: string, format: date-time }
                     either: { oneOf: [ { $ref: '#/components/schemas/A' }, { $ref: '#/components/schemas/B' } ] }
+                    code: { $ref: '#/components/schemas/Code' }
+                    meta: { type: object }
+                    anything: {}
             """);
 
         Assert.Equal("""
@@ -175,5 +179,9 @@ public class DefaultGenerationTests
         var row = files["models/rows-get-success-response-item.ts"];
         Assert.Contains("    id?: number;", row);
         Assert.Contains("    label?: string;", row);
+        Assert.Contains("    code?: Code;", holder);
+        Assert.Contains("export type Code = number;", files["alias-types.ts"]);
+        Assert.Contains("    meta?: unknown;", holder);
+        Assert.Contains("    anything?: unknown;", holder);
     }
 }

@@ -544,6 +544,12 @@ namespace TypeScriptGeneration
                             return;
                         }
                     }
+                    // Free-form and untyped schemas (the generic "object") are written as object.
+                    if (reference.Info == SchemaKind.Any)
+                    {
+                        TypeScriptTypeWriters.WriteTypeProperty(builder, propertyName, typeof(object), property.IsCollapsed, optional);
+                        return;
+                    }
                 }
             }
             else

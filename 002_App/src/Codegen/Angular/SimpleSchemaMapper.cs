@@ -142,7 +142,7 @@ namespace Codegen.Angular
         /// </summary>
         private void InlineAsPrimitive(System.String name, Microsoft.OpenApi.Models.OpenApiSchema schema)
         {
-          // Convert to primitive type with preserved constraints
+          // Convert to an alias of the primitive type with preserved constraints
           ValidationRules rules = new ValidationRules();
           rules.Pattern = schema.Type;
           rules.Format = schema.Format;
@@ -161,7 +161,7 @@ namespace Codegen.Angular
           PathEntry descriptor = new PathEntry();
           descriptor.Name = NameHelper.SimplifyName(name);
           descriptor.Description = name;
-          descriptor.Info = SchemaKind.Primitive;
+          descriptor.Info = SchemaKind.Alias;
           descriptor.Encoding = rules;
 
           // Replace the original definition
