@@ -130,8 +130,16 @@ public class DefaultGenerationTests
                 get:
                   tags: [K]
                   operationId: getK
+                  parameters:
+                    - { in: query, name: size, required: true, schema: { $ref: '#/components/schemas/Long' } }
                   responses:
                     '200': { description: ok, content: { application/json: { schema: { $ref: '#/components/schemas/Holder' } } } }
+              /size:
+                get:
+                  tags: [K]
+                  operationId: getSize
+                  responses:
+                    '200': { description: ok, content: { application/json: { schema: { $ref: '#/components/schemas/Long' } } } }
               /rows:
                 get:
                   tags: [K]
@@ -144,6 +152,8 @@ public class DefaultGenerationTests
                 A: { type: object, properties: { a: { type: string } } }
                 B: { type: object, properties: { b: { type: number } } }
                 Code: { type: integer, format: int64 }
+                Long: { type: integer }
+                Meta: { type: object }
                 Holder:
                   type: object
                   required: [id]
@@ -158,6 +168,9 @@ public class DefaultGenerationTests
                     code: { $ref: '#/components/schemas/Code' }
                     meta: { type: object }
                     anything: {}
+                    size: { $ref: '#/components/schemas/Long' }
+                    info: { $ref: '#/components/schemas/Meta' }
+                    tags: { type: array, items: {} }
             """);
 
         Assert.Equal("""
@@ -183,5 +196,12 @@ public class DefaultGenerationTests
         Assert.Contains("export type Code = number;", files["alias-types.ts"]);
         Assert.Contains("    meta?: unknown;", holder);
         Assert.Contains("    anything?: unknown;", holder);
+        Assert.Contains("    size?: number;", holder);
+        Assert.DoesNotContain("Long", files["alias-types.ts"]);
+        Assert.Contains("getK(size: number): Observable<Holder> {", files["services/k-service.ts"]);
+        Assert.Contains("getSize(): Observable<number> {", files["services/k-service.ts"]);
+        Assert.Contains("    info?: unknown;", holder);
+        Assert.False(files.ContainsKey("models/meta.ts"));
+        Assert.Contains("    tags?: Array<unknown>;", holder);
     }
 }

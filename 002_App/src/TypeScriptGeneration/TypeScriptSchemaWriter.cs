@@ -268,6 +268,12 @@ namespace TypeScriptGeneration
                             return;
                         }
                     }
+                    // Free-form and untyped items (the generic "object") are written as object.
+                    if (items.Info == SchemaKind.Any)
+                    {
+                        TypeScriptTypeWriters.WriteArrayTypeProperty(builder, propertyName, typeof(object), property.IsCollapsed, optional);
+                        return;
+                    }
                 }
                 else
                 {

@@ -55,7 +55,7 @@ namespace Codegen.Angular
         /// </summary>
         private bool IsBareObject(OpenApiSchema schema)
         {
-            if (schema.Properties != null)
+            if (schema.Properties?.Count > 0)
             {
                 return false;
             }

@@ -35,7 +35,7 @@ namespace Codegen.Angular
           }
 
           // When the name and the type agree and no constraint is set, the schema is registered as
-          // an alias that keeps only its nullability. Otherwise every constraint is copied over.
+          // a primitive that keeps only its nullability. Otherwise every constraint is copied over.
           if (this.ShouldInlineAsPrimitive(name, schema))
           {
             this.InlineAsAlias(name, schema);
@@ -112,7 +112,7 @@ namespace Codegen.Angular
       }
 
         /// <summary>
-        /// Registers the schema as an inline alias that keeps only its nullability.
+        /// Registers the schema as its inline primitive type that keeps only its nullability.
         /// </summary>
         private void InlineAsAlias(System.String name, Microsoft.OpenApi.Models.OpenApiSchema schema)
         {
@@ -125,12 +125,12 @@ namespace Codegen.Angular
 
           // Create a new inline definition (not a reference)
           PathEntry descriptor = new PathEntry();
-          // Clean up the name
-          descriptor.Name = NameHelper.SimplifyName(name);
-          // Description keeps the full original name while Name holds the simplified one, so the
+          // Named by its type, like the built-in primitives that every primitive reader expects
+          descriptor.Name = schema.Type;
+          // Description keeps the full original name while Name holds the type, so the
           // original key stays recoverable.
           descriptor.Description = name;
-          descriptor.Info = SchemaKind.Alias;
+          descriptor.Info = SchemaKind.Primitive;
           descriptor.Style = options;
 
           // Replace the original definition
