@@ -12,7 +12,7 @@ public class DefaultGenerationTests
 
         Assert.Equal(new[]
         {
-            "models/cat.ts", "models/category.ts", "models/dog.ts", "models/new-pet.ts", "models/order.ts",
+            "models/cat.ts", "models/category.ts", "models/dog.ts", "models/items-item-withpet-id.ts", "models/new-pet.ts", "models/order.ts",
             "models/pet-status.enum.ts", "models/pet.ts", "services/base-api-service.ts",
             "services/injection-tokens.ts", "services/orders-service.ts", "services/pets-service.ts", "union-types.ts",
         }, files.Keys.Order());
@@ -203,5 +203,34 @@ public class DefaultGenerationTests
         Assert.Contains("    info?: unknown;", holder);
         Assert.False(files.ContainsKey("models/meta.ts"));
         Assert.Contains("    tags?: Array<unknown>;", holder);
+    }
+
+    [Fact]
+    public void CommonSchemaShapesGetTheirOwnTypes()
+    {
+        var path = Generator.TestData("shapes.yaml");
+        var files = Generator.Run(path);
+
+        var person = files["models/person.ts"];
+        Assert.Contains("    address?: AddressWithstreet;\n    parts?: Array<PartsItemWithname>;\n    born?: Date | null;\n    day?: Date | null;\n"
+            + "    shapes?: ShapeUnion[];\n    notes?: { [key: string]: PersonNotesValueArrayType };", person);
+        Assert.Contains("    name?: string;", files["models/parts-item-withname.ts"]);
+        Assert.Contains("    address?: AddressWithvatNumber;", files["models/company.ts"]);
+        Assert.Contains("    vatNumber?: string;\n    country?: string;", files["models/address-withvat-number.ts"]);
+        var dictionaries = files["dictionary-types.ts"];
+        Assert.Contains("import { Code } from './alias-types';\nimport { Count } from './models/count';", dictionaries);
+        Assert.Contains("export type CountMap = Record<string, Count>;", dictionaries);
+        Assert.Contains("export type CodeMap = Record<string, Code>;", dictionaries);
+        var service = files["services/people-service.ts"];
+        Assert.Contains("getTallies(): Observable<Record<string, Count>>", service);
+        Assert.Contains("import { Code } from '../alias-types';", service);
+        Assert.Contains("getCodes(): Observable<Record<string, Code>>", service);
+        Assert.Contains("    at?: Date;\n    day?: Date;", files["models/events-get-success-response-item.ts"]);
+
+        var mapped = Generator.Run(path, options => options.WithOpenApiOptions(openApi => openApi
+            .WithTypeMapping("string", "date-time", typeof(string))
+            .WithTypeMapping("string", "date", typeof(string))));
+        Assert.Contains("    born?: string | null;\n    day?: string | null;", mapped["models/person.ts"]);
+        Assert.Contains("    at?: string;\n    day?: string;", mapped["models/events-get-success-response-item.ts"]);
     }
 }

@@ -16,8 +16,8 @@ public class ProgramOptionTests
 
         Assert.Equal(new[]
         {
-            "models/cat.ts", "models/dog.ts", "models/order.ts", "services/base-api-service.ts",
-            "services/injection-tokens.ts", "services/orders-service.ts", "union-types.ts",
+            "models/cat.ts", "models/dog.ts", "models/items-item-withpet-id.ts", "models/order.ts",
+            "services/base-api-service.ts", "services/injection-tokens.ts", "services/orders-service.ts", "union-types.ts",
         }, files.Keys.Order());
     }
 

@@ -18,7 +18,8 @@ public class TypesBarrelTests
         }, output);
 
         Assert.Equal("export * from './models';\nexport * from './services';\nexport * from './union-types';\n", files["index.ts"]);
-        Assert.Equal("export * from './cat';\nexport * from './category';\nexport * from './dog';\nexport * from './new-pet';\n"
+        Assert.Equal("export * from './cat';\nexport * from './category';\nexport * from './dog';\nexport * from './items-item-withpet-id';\n"
+            + "export * from './new-pet';\n"
             + "export * from './order';\nexport * from './pet';\nexport * from './pet-status.enum';\n", files["models/index.ts"]);
         Assert.Equal("export * from './base-api-service';\nexport * from './injection-tokens';\nexport * from './orders-service';\n"
             + "export * from './pets-service';\n", files["services/index.ts"]);

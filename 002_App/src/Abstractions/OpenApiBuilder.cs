@@ -207,6 +207,12 @@ internal abstract class OpenApiBuilder<T0 >
 			(( IGenericBuilder<DeclarationSet>)OperationTypes.Context).Configure( AddModelTypesImport );
 		}
 
+		// Dictionary values may name alias types
+		if ( ( OperationTypes != null ) && ( ServiceTypes != null ) )
+		{
+			(( IGenericBuilder<DeclarationSet>)OperationTypes.Context).Configure( callback => callback.AddImport( ServiceTypes ) );
+		}
+
 		// Register the dictionary types
 		if ( OperationTypes != null )
 		{

@@ -136,7 +136,10 @@ internal static class TypeScriptTypeWriters
         if (type == typeof(System.Numerics.BigInteger))
             return "bigint";
 
-        // Any CLR type not listed here, including bool? and DateTime, is written as "any".
+        if (type == typeof(DateTime))
+            return "Date";
+
+        // Any CLR type not listed here, including bool?, is written as "any".
         return "any";
     }
 }

@@ -225,21 +225,19 @@ namespace TypeScriptGeneration
                     if (items.Info == SchemaKind.Union && !string.IsNullOrEmpty(items.Description) && components.UnionTypes.ContainsKey(items.Description))
                     {
                         var unionType = components.UnionTypes[items.Description];
-                        // Union, alias and map lists are always written as non-optional, unlike
-                        // the reference and plain-type lists above.
-                        builder.AddTemplatedProperty(propertyName, "$unionType[]", writer => BindType(writer, "$unionType", primitiveMapper.ResolveTypeReference(unionType.Item1)), null, false);
+                        builder.AddTemplatedProperty(propertyName, "$unionType[]", writer => BindType(writer, "$unionType", primitiveMapper.ResolveTypeReference(unionType.Item1)), null, optional);
                         return;
                     }
                     if (items.Info == SchemaKind.Alias && !string.IsNullOrEmpty(items.Description) && components.AliasTypes.ContainsKey(items.Description))
                     {
                         var aliasType = components.AliasTypes[items.Description];
-                        builder.AddTemplatedProperty(propertyName, "$aliasType[]", writer => BindType(writer, "$aliasType", primitiveMapper.ResolveTypeReference(aliasType.Item1)), null, false);
+                        builder.AddTemplatedProperty(propertyName, "$aliasType[]", writer => BindType(writer, "$aliasType", primitiveMapper.ResolveTypeReference(aliasType.Item1)), null, optional);
                         return;
                     }
                     if (items.Info == SchemaKind.Dictionary && !string.IsNullOrEmpty(items.Description) && components.DictionaryTypes.ContainsKey(items.Description))
                     {
                         var dictionaryType = components.DictionaryTypes[items.Description];
-                        builder.AddTemplatedProperty(propertyName, "$dictType[]", writer => BindType(writer, "$dictType", primitiveMapper.ResolveTypeReference(dictionaryType.Item1)), null, false);
+                        builder.AddTemplatedProperty(propertyName, "$dictType[]", writer => BindType(writer, "$dictType", primitiveMapper.ResolveTypeReference(dictionaryType.Item1)), null, optional);
                         return;
                     }
                     if (items.Info == SchemaKind.Dictionary && items.Items != null)
@@ -249,7 +247,7 @@ namespace TypeScriptGeneration
                         {
                             writer.Bind("$keyType", typeof(string));
                             BindType(writer, "$valueType", primitiveMapper.ResolveTypeReference(valueTypeName));
-                        }, null, false);
+                        }, null, optional);
                         return;
                     }
                     // An object item with its own schema is treated as a nested list, the same as
@@ -283,7 +281,7 @@ namespace TypeScriptGeneration
                         // list of untyped records.
                         if (property.Prefix.Equals("dictionary", StringComparison.OrdinalIgnoreCase))
                         {
-                            builder.AddNamedProperty("Record<string, any>[]", propertyName, null, false);
+                            builder.AddNamedProperty("Record<string, any>[]", propertyName, null, optional);
                             return;
                         }
                         string itemTypeName = typeMapper.ToTypeScriptName(property.Prefix);
@@ -297,7 +295,7 @@ namespace TypeScriptGeneration
                         string resolvedItemName = resolvedItem as string;
                         if (resolvedItemName != null)
                         {
-                            builder.AddTemplatedProperty(propertyName, "$itemType[]", writer => writer.Bind("$itemType", resolvedItemName, Array.Empty<IResolverSource>()), null, false);
+                            builder.AddTemplatedProperty(propertyName, "$itemType[]", writer => writer.Bind("$itemType", resolvedItemName, Array.Empty<IResolverSource>()), null, optional);
                             return;
                         }
                         // When the prefix resolves to neither a Type nor a name, the list falls
@@ -331,7 +329,7 @@ namespace TypeScriptGeneration
                         {
                             writer.Bind("$keyType", typeof(string));
                             BindType(writer, "$valueType", primitiveMapper.ResolveTypeReference(unionValue.Item1));
-                        }, null, false);
+                        }, null, optional);
                         return;
                     }
                     if (values.Info == SchemaKind.Alias && !string.IsNullOrEmpty(values.Description) && components.AliasTypes.ContainsKey(values.Description))
@@ -341,7 +339,7 @@ namespace TypeScriptGeneration
                         {
                             writer.Bind("$keyType", typeof(string));
                             BindType(writer, "$valueType", primitiveMapper.ResolveTypeReference(aliasValue.Item1));
-                        }, null, false);
+                        }, null, optional);
                         return;
                     }
                     if (values.Info == SchemaKind.Primitive)
@@ -373,7 +371,7 @@ namespace TypeScriptGeneration
                                     {
                                         writer.Bind("$keyType", typeof(string));
                                         BindType(writer, "$valueType", primitiveMapper.ResolveTypeReference(matchedUnion.Item1));
-                                    }, null, false);
+                                    }, null, optional);
                                     return;
                                 }
                             }
@@ -384,7 +382,7 @@ namespace TypeScriptGeneration
                                 {
                                     writer.Bind("$keyType", typeof(string));
                                     BindType(writer, "$valueType", primitiveMapper.ResolveTypeReference(knownUnion.Item1));
-                                }, null, false);
+                                }, null, optional);
                                 return;
                             }
                             // With no registered union found, the formatted tag name is written as
@@ -394,7 +392,7 @@ namespace TypeScriptGeneration
                             {
                                 writer.Bind("$keyType", typeof(string));
                                 BindType(writer, "$valueType", primitiveMapper.ResolveTypeReference(unionValueName));
-                            }, null, false);
+                            }, null, optional);
                             return;
                         }
                         if (values.Info == SchemaKind.Object)
@@ -403,7 +401,7 @@ namespace TypeScriptGeneration
                             {
                                 writer.Bind("$keyType", typeof(string));
                                 writer.Bind("$valueType", typeof(object));
-                            }, null, false);
+                            }, null, optional);
                             return;
                         }
                         string valueSchemaName = nameFormatter.FormatSchemaName(values.Name);
@@ -411,7 +409,7 @@ namespace TypeScriptGeneration
                         {
                             writer.Bind("$keyType", typeof(string));
                             BindType(writer, "$valueType", primitiveMapper.ResolveTypeReference(valueSchemaName));
-                        }, null, false);
+                        }, null, optional);
                         return;
                     }
                 }
@@ -420,7 +418,7 @@ namespace TypeScriptGeneration
                     if (!string.IsNullOrEmpty(property.Description))
                     {
                         string valueTypeName = typeMapper.ToTypeScriptName(property.Description);
-                        builder.AddNamedProperty("Record<string, " + valueTypeName + ">", propertyName, null, false);
+                        builder.AddNamedProperty("Record<string, " + valueTypeName + ">", propertyName, null, optional);
                         return;
                     }
                     // A map field without a value schema or a description cannot be written, so

@@ -49,11 +49,13 @@ namespace App.OpenApi
         private readonly ISchemaRegistry _typeRegistry;
         private readonly ISchemaTypeMapper _typeKindDetermination;
         private readonly Dictionary<string, PathEntry> _primitiveCache;
+        private readonly IReferenceNamer _referenceNamer;
 
-        public SchemaHydrator(ISchemaRegistry typeRegistry, ISchemaTypeMapper typeKindDetermination)
+        public SchemaHydrator(ISchemaRegistry typeRegistry, ISchemaTypeMapper typeKindDetermination, IReferenceNamer referenceNamer)
         {
             _typeRegistry = typeRegistry ?? throw new ArgumentNullException(nameof(typeRegistry));
             _typeKindDetermination = typeKindDetermination ?? throw new ArgumentNullException(nameof(typeKindDetermination));
+            _referenceNamer = referenceNamer ?? throw new ArgumentNullException(nameof(referenceNamer));
             _primitiveCache = new Dictionary<string, PathEntry>();
         }
 
@@ -854,11 +856,11 @@ namespace App.OpenApi
                 switch (schema.Type)
                 {
                     case "string":
-                        return "string";
                     case "integer":
-                        return "integer";
                     case "number":
-                        return "number";
+                        // Formats are typed as in model properties: dates become Date, and a type
+                        // mapping names its target.
+                        return _referenceNamer.MapSchemaType(schema.Type, schema.Format);
                     case "boolean":
                         return "boolean";
                     case "array":

@@ -39,8 +39,8 @@ namespace App.OpenApi
                      && type.Extensions.TryGetValue("TypeName", out var typeNameObj)
                      && typeNameObj is string typeName)
             {
-                // Refers to the type by name, with no extra resolver sources.
-                placeholders.Add(new TemplateConfig(placeholder, typeName, Array.Empty<IResolverSource>()));
+                // Refers to the type by name, importing the file that declares it when one is known.
+                placeholders.Add(new TemplateConfig(placeholder, typeName, type is Codegen.Angular.TypeReferenceMetadata { Schema: not null } reference ? new[] { reference.Schema } : Array.Empty<IResolverSource>()));
             }
             else if (type.Extensions?.ContainsKey("IsUnionType") == true
                      && type.Extensions.TryGetValue("TypeName", out var unionNameObj)

@@ -653,8 +653,8 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
             return MakeContextName(context) + string.Join("", propNames);
         }
 
-        // An object without properties that allows extra keys is named as a dictionary.
-        if (schema.AdditionalPropertiesAllowed || schema.AdditionalProperties != null)
+        // An object without properties whose extra keys have a schema is named as a dictionary.
+        if (schema.AdditionalProperties != null)
         {
             return MakeContextName(context) + "Dictionary";
         }

@@ -117,8 +117,6 @@ namespace Codegen.Angular
                     // Extract element type from Items
                     if (propertySchema.Items != null)
                     {
-                        // The "Item" suffix makes GetPropertyTypeName return "dictionary" for an
-                        // inline object element instead of registering a named type.
                         var elementType = GetPropertyTypeName(propertySchema.Items, propertyName + "Item", parentTypeName);
                         
                         // Handle nested arrays
@@ -402,12 +400,6 @@ namespace Codegen.Angular
                     {
                         return "dictionary";
                     }
-                }
-                
-                // Item objects are treated as dictionaries
-                if (propertyName?.EndsWith("Item") == true)
-                {
-                    return "dictionary";
                 }
                 
                 // For object properties, create scoped type name and register the inline type
@@ -792,8 +784,8 @@ namespace Codegen.Angular
                 return NameHelper.SanitizeTypeName("#/components/schemas/" + schema.Title);
             }
 
-            // Objects allowing additional properties are dictionaries
-            if (schema.AdditionalPropertiesAllowed || schema.AdditionalProperties != null)
+            // Objects with an additionalProperties schema are dictionaries
+            if (schema.AdditionalProperties != null)
             {
                 if (schema.AdditionalProperties != null)
                 {

@@ -829,7 +829,7 @@ namespace Codegen.Angular
             }
             // The value type is resolved only to register any inline types it contains; the result
             // is dropped.
-            if (schema.AdditionalPropertiesAllowed || schema.AdditionalProperties != null)
+            if (schema.AdditionalProperties != null)
             {
                 if (schema.AdditionalProperties != null)
                 {

@@ -55,8 +55,8 @@ namespace Codegen.Angular
         }
 
         /// <summary>
-        /// An inline value type wins over a reference; a reference without a V3 string is rebuilt
-        /// from its id.
+        /// A reference wins over the value's type, which the reader copies from the referenced
+        /// schema; a reference without a V3 string is rebuilt from its id.
         /// </summary>
         string ResolveTargetSchemaReference(OpenApiSchema InputSchema)
         {
@@ -67,10 +67,10 @@ namespace Codegen.Angular
                 // A type mapping for the value's type and format names the primitive it maps to.
                 if (_options.TypeMappings.TryGetValue((DictValueSchema.Type, DictValueSchema.Format), out System.Type Mapped))
                     return SchemaNameHelper.MappedTypeName(Mapped);
-                if (!string.IsNullOrEmpty(DictValueSchema.Type))
-                    return DictValueSchema.Type;
                 if (DictValueSchema.Reference != null)
                     return DictValueSchema.Reference.ReferenceV3 ?? $"#/components/schemas/{DictValueSchema.Reference.Id}";
+                if (!string.IsNullOrEmpty(DictValueSchema.Type))
+                    return DictValueSchema.Type;
             }
 
             // Fallback: unknown target
