@@ -145,6 +145,12 @@ public class DefaultGenerationTests
                   tags: [K]
                   responses:
                     '200': { description: ok, content: { application/json: { schema: { type: array, items: { type: object, properties: { id: { type: integer }, label: { type: string } } } } } } }
+              /eithers:
+                get:
+                  tags: [K]
+                  operationId: listPicks
+                  responses:
+                    '200': { description: ok, content: { application/json: { schema: { type: array, items: { $ref: '#/components/schemas/Pick' } } } } }
             components:
               schemas:
                 Level: { type: integer, enum: [1, 2] }
@@ -154,6 +160,8 @@ public class DefaultGenerationTests
                 Code: { type: integer, format: int64 }
                 Long: { type: integer }
                 Meta: { type: object }
+                Pick: { oneOf: [ { $ref: '#/components/schemas/B' }, { $ref: '#/components/schemas/A' } ] }
+                Key: { oneOf: [ { type: integer, format: int64 }, { type: string, format: uuid } ] }
                 Holder:
                   type: object
                   required: [id]
@@ -171,6 +179,7 @@ public class DefaultGenerationTests
                     size: { $ref: '#/components/schemas/Long' }
                     info: { $ref: '#/components/schemas/Meta' }
                     tags: { type: array, items: {} }
+                    key: { $ref: '#/components/schemas/Key' }
             """);
 
         Assert.Equal("""
@@ -203,6 +212,11 @@ public class DefaultGenerationTests
         Assert.Contains("    info?: unknown;", holder);
         Assert.False(files.ContainsKey("models/meta.ts"));
         Assert.Contains("    tags?: Array<unknown>;", holder);
+        Assert.Contains("    key?: KeyUnion;", holder);
+        Assert.Contains("export type KeyUnion = number | string;", files["union-types.ts"]);
+        Assert.Equal("export type Code = number;", files["alias-types.ts"].Trim());
+        Assert.Contains("listPicks(): Observable<Array<PickUnion>> {", files["services/k-service.ts"]);
+        Assert.Contains("import { PickUnion } from '../union-types';", files["services/k-service.ts"]);
     }
 
     [Fact]

@@ -53,5 +53,14 @@ public class ServiceMethodOptionTests
         Assert.Contains("import { map } from 'rxjs';", pets);
         Assert.Contains("this.buildUrl(`/pets/${petId}`)\n    ).pipe(map(value => this.transformDates(value))));", pets);
         Assert.Contains("this.http.delete<void>(\n    this.buildUrl(`/pets/${petId}`)\n    ));", pets);
+
+        var mapped = Generator.Run(Petstore, options =>
+        {
+            options.WithAngularOptions(angular => angular.WithResponseDateTransformation());
+            options.WithOpenApiOptions(openApi => openApi
+                .WithTypeMapping("string", "date-time", typeof(string))
+                .WithTypeMapping("string", "date", typeof(string)));
+        });
+        Assert.DoesNotContain(".pipe(map(", mapped["services/pets-service.ts"] + mapped["services/orders-service.ts"]);
     }
 }

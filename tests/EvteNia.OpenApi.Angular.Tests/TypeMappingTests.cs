@@ -38,10 +38,14 @@ public class TypeMappingTests
           },
           "components": {
             "schemas": {
+              "Id": { "type": "integer", "format": "int64" },
+              "Key": { "oneOf": [{ "type": "integer", "format": "int64" }, { "type": "string" }] },
               "Ledger": {
                 "type": "object",
                 "properties": {
                   "id": { "type": "integer", "format": "int64" },
+                  "ref": { "$ref": "#/components/schemas/Id" },
+                  "key": { "$ref": "#/components/schemas/Key" },
                   "balance": { "type": "number", "format": "decimal" },
                   "createdAt": { "type": "string", "format": "date-time" },
                   "day": { "type": "string", "format": "date" }
@@ -62,6 +66,8 @@ public class TypeMappingTests
             .WithTypeMapping("string", "date", typeof(string))));
 
         Assert.Contains("id?: bigint;\n    balance?: string;\n    createdAt?: string;\n    day?: string;", files["models/ledger.ts"]);
+        Assert.Contains("export type Id = bigint;", files["alias-types.ts"]);
+        Assert.Contains("export type KeyUnion = bigint | string;", files["union-types.ts"]);
         var service = files["services/ledgers-service.ts"];
         Assert.Contains("ledgers(options?: { limit?: bigint; min?: string; since?: string; day?: string; }): Observable<Ledger>", service);
         Assert.Contains("count(): Observable<bigint>", service);

@@ -55,6 +55,10 @@ internal abstract class OpenApiBuilder<T0 >
 
 		// ComponentRegistry is resolved before GenerateServices, which adds the alias index to it.
 		ComponentRegistry = Container.Resolve<ComponentsModel>(); // Register hierarchy registry
+		if ( openApiOptions != null )
+		{
+			ComponentRegistry.TypeMappings = openApiOptions.TypeMappings;
+		}
 
 		// Register Angular services
 		GenerateServices( extractionResult );

@@ -168,6 +168,20 @@ internal class OperationModelBuilder(
         // flag (IsNullable) set; it is wrapped as an array of that item for the branch below.
         if (openApiReturnType?.Details?.IsNullable == true && tsTypeInfo is not null && tsTypeInfo.Info != SchemaKind.Array)
         {
+            // A union item keeps its registered name, as a union response does below.
+            if (tsTypeInfo.Info == SchemaKind.Union && !string.IsNullOrEmpty(tsTypeInfo.Description) &&
+                componentsModel.SchemaToTypeSymbol.TryGetValue(tsTypeInfo.Description, out var itemUnion))
+            {
+                typeReferences.Add(itemUnion.Item2);
+                unionTypeImports.Add(itemUnion.Item1);
+                return new IOperationReturn
+                {
+                    ResolvedTypeName = "Array<" + itemUnion.Item1 + ">",
+                    IsNullable = openApiReturnType.Details.IsDeprecated,
+                    IsNeedAllowNulls = true,
+                    TypeName = openApiReturnType.Details.Location ?? string.Empty
+                };
+            }
             tsTypeInfo = new PathEntry { Info = SchemaKind.Array, Schema = new ValidationRule { Condition = tsTypeInfo } };
         }
         
@@ -987,17 +1001,18 @@ internal class OperationModelBuilder(
     }
 
     /// <summary>
-    /// Whether the schema holds a date or date-time string at any depth; each schema is visited
-    /// once, so recursive schemas end.
+    /// Whether the schema holds a date or date-time string, still typed Date, at any depth; each
+    /// schema is visited once, so recursive schemas end.
     /// </summary>
-    private static bool HoldsDates(OpenApiSchema? schema, HashSet<OpenApiSchema> visited)
+    private bool HoldsDates(OpenApiSchema? schema, HashSet<OpenApiSchema> visited)
     {
         if (schema is null || !visited.Add(schema))
         {
             return false;
         }
 
-        if (schema.Type == "string" && (schema.Format == "date" || schema.Format == "date-time"))
+        if (schema.Type == "string" && (schema.Format == "date" || schema.Format == "date-time") &&
+            !componentsModel.TypeMappings.ContainsKey((schema.Type, schema.Format)))
         {
             return true;
         }

@@ -11,7 +11,7 @@ namespace App.OpenApi;
 /// <summary>
 /// Builds type models from OpenAPI schemas and registers them
 /// </summary>
-internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper nameGenerator) : ISchemaCollector
+internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper nameGenerator, Codegen.Core.FilterOptions options) : ISchemaCollector
 {
     public void EmitSchema(string name, OpenApiSchema schema)
     {
@@ -249,7 +249,8 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
         // Check if it's a primitive type
         if (!string.IsNullOrEmpty(member.Type) && IsPrimitiveOrKnownType(member.Type))
         {
-            return member.Type;
+            // A type mapping for the type and format names the primitive the member stands for.
+            return options.TypeMappings.TryGetValue((member.Type, member.Format), out var mapped) ? Codegen.Angular.SchemaNameHelper.MappedTypeName(mapped) : member.Type;
         }
 
         // Empty object types map to plain object

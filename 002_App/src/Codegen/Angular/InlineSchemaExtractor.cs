@@ -135,6 +135,12 @@ namespace Codegen.Angular
         /// <returns>True if the schema appears to be inlinable</returns>
         private bool IsInlineable(OpenApiSchema schema)
         {
+            // A primitive member is written into the union as its type, and is no alias of its own
+            if (schema.Type is "string" or "integer" or "number" or "boolean")
+            {
+                return true;
+            }
+
             // Check if it's an allOf with references only (allOf/$ref pattern)
             if (schema.AllOf != null && schema.AllOf.Count > 0)
             {
@@ -163,7 +169,7 @@ namespace Codegen.Angular
                 return true;
             }
 
-            // Schemas without allOf, including an empty allOf list, are never treated as
+            // Other schemas without allOf, including an empty allOf list, are never treated as
             // inlineable here.
             return false;
         }

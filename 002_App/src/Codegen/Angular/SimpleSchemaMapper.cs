@@ -14,12 +14,14 @@ namespace Codegen.Angular
         /// </summary>
         readonly ISchemaRegistry registry;
         readonly ISchemaTypeMapper typeMapper;
+        readonly FilterOptions options;
         /// <summary>
         /// Initializes the mapper.
         /// </summary>
-        public SimpleSchemaMapper(ISchemaRegistry registry, ISchemaTypeMapper typeMapper) {
+        public SimpleSchemaMapper(ISchemaRegistry registry, ISchemaTypeMapper typeMapper, FilterOptions options) {
           this.registry = registry;
           this.typeMapper = typeMapper;
+          this.options = options;
         }
 
         /// <summary>
@@ -144,7 +146,8 @@ namespace Codegen.Angular
         {
           // Convert to an alias of the primitive type with preserved constraints
           ValidationRules rules = new ValidationRules();
-          rules.Pattern = schema.Type;
+          // A type mapping for the type and format names the primitive the alias stands for.
+          rules.Pattern = this.options.TypeMappings.TryGetValue((schema.Type, schema.Format), out Type mapped) ? SchemaNameHelper.MappedTypeName(mapped) : schema.Type;
           rules.Format = schema.Format;
           rules.Required = schema.Nullable;
           rules.MinLength = schema.MinLength;
