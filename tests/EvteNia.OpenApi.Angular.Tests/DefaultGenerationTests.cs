@@ -145,7 +145,7 @@ public class DefaultGenerationTests
                   tags: [K]
                   responses:
                     '200': { description: ok, content: { application/json: { schema: { type: array, items: { type: object, properties: { id: { type: integer }, label: { type: string } } } } } } }
-              /eithers:
+              /picks:
                 get:
                   tags: [K]
                   operationId: listPicks

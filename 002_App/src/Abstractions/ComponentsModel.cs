@@ -38,14 +38,14 @@ internal class ComponentsModel
     public Dictionary<string, IMetadataBag> SchemaToSharedSchemaDefinition => TypeDefinitions;
 
     /// <summary>
-    /// Generic definitions of the parameter groups, keyed by the description of the group's
-    /// parent schema.
-    /// </summary>
-    /// <summary>
     /// The type mappings of the run: each (OpenAPI type, format) pair is typed as its CLR type.
     /// </summary>
     public Dictionary<(string OpenApiType, string Format), System.Type> TypeMappings { get; set; } = new Dictionary<(string OpenApiType, string Format), System.Type>();
 
+    /// <summary>
+    /// Generic definitions of the parameter groups, keyed by the description of the group's
+    /// parent schema.
+    /// </summary>
     public Dictionary<string, Builders.Properties.SchemaDefinition> GroupDefinitions { get; } = new Dictionary<string, Builders.Properties.SchemaDefinition>();
 
     public Dictionary<string, Builders.Properties.SchemaDefinition> SchemaDefinitions => GroupDefinitions;

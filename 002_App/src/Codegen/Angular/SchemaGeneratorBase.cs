@@ -787,12 +787,9 @@ namespace Codegen.Angular
             // Objects with an additionalProperties schema are dictionaries
             if (schema.AdditionalProperties != null)
             {
-                if (schema.AdditionalProperties != null)
-                {
-                    // This call is made for its registration side effect only; its return value is
-                    // not used.
-                    GetPropertyTypeName(schema.AdditionalProperties, null, null);
-                }
+                // This call is made for its registration side effect only; its return value is
+                // not used.
+                GetPropertyTypeName(schema.AdditionalProperties, null, null);
                 // For example, context "UnionMember" gives "UnionMemberDictionary".
                 return (parentTypeName ?? "Inline") + "Dictionary";
             }

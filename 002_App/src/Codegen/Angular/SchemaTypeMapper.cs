@@ -831,10 +831,7 @@ namespace Codegen.Angular
             // is dropped.
             if (schema.AdditionalProperties != null)
             {
-                if (schema.AdditionalProperties != null)
-                {
-                    ExtractPropertyTypeName(schema.AdditionalProperties);
-                }
+                ExtractPropertyTypeName(schema.AdditionalProperties);
                 return $"{prefix ?? "Inline"}Dictionary";
             }
             if (schema.Properties?.Count > 0)
