@@ -449,9 +449,10 @@ internal class OperationBuilder : ISchemaListSource
             if (this.IsPrimitive(schema.Type))
                 details.DataType = this.FindPrimitive(schema.Type);
             // A type mapping for the type and format replaces the primitive.
-            if (this.options.TypeMappings.TryGetValue((schema.Type, schema.Format), out Type mapped))
+            string mapped = this.options.MappedTypeName(schema.Type, schema.Format);
+            if (mapped != null)
             {
-                details.Name = Codegen.Angular.SchemaNameHelper.MappedTypeName(mapped);
+                details.Name = mapped;
                 details.DataType = this.FindPrimitive(details.Name);
             }
         }

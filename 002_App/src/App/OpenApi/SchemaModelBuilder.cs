@@ -250,7 +250,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
         if (!string.IsNullOrEmpty(member.Type) && IsPrimitiveOrKnownType(member.Type))
         {
             // A type mapping for the type and format names the primitive the member stands for.
-            return options.TypeMappings.TryGetValue((member.Type, member.Format), out var mapped) ? Codegen.Angular.SchemaNameHelper.MappedTypeName(mapped) : member.Type;
+            return options.MappedTypeName(member.Type, member.Format) ?? member.Type;
         }
 
         // Empty object types map to plain object

@@ -72,9 +72,10 @@ namespace Codegen.Angular
         public string MapSchemaType(string type, string format = null)
         {
             // A type mapping for the pair comes before the defaults below.
-            if (options != null && options.TypeMappings.TryGetValue((type, format), out Type mapped))
+            string mapped = options?.MappedTypeName(type, format);
+            if (mapped != null)
             {
-                return MappedTypeName(mapped);
+                return mapped;
             }
             switch (type)
             {

@@ -147,7 +147,7 @@ namespace Codegen.Angular
           // Convert to an alias of the primitive type with preserved constraints
           ValidationRules rules = new ValidationRules();
           // A type mapping for the type and format names the primitive the alias stands for.
-          rules.Pattern = this.options.TypeMappings.TryGetValue((schema.Type, schema.Format), out Type mapped) ? SchemaNameHelper.MappedTypeName(mapped) : schema.Type;
+          rules.Pattern = this.options.MappedTypeName(schema.Type, schema.Format) ?? schema.Type;
           rules.Format = schema.Format;
           rules.Required = schema.Nullable;
           rules.MinLength = schema.MinLength;

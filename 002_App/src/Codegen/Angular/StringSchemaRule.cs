@@ -65,8 +65,9 @@ namespace Codegen.Angular
             {
                 var DictValueSchema = InputSchema.AdditionalProperties;
                 // A type mapping for the value's type and format names the primitive it maps to.
-                if (_options.TypeMappings.TryGetValue((DictValueSchema.Type, DictValueSchema.Format), out System.Type Mapped))
-                    return SchemaNameHelper.MappedTypeName(Mapped);
+                var Mapped = _options.MappedTypeName(DictValueSchema.Type, DictValueSchema.Format);
+                if (Mapped != null)
+                    return Mapped;
                 if (DictValueSchema.Reference != null)
                     return DictValueSchema.Reference.ReferenceV3 ?? $"#/components/schemas/{DictValueSchema.Reference.Id}";
                 if (!string.IsNullOrEmpty(DictValueSchema.Type))

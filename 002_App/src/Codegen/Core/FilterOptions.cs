@@ -28,5 +28,13 @@ namespace Codegen.Core
         /// CLR type to generate for each (OpenAPI type, format) pair
         /// </summary>
         public Dictionary<(string OpenApiType, string Format), Type> TypeMappings { get; set; } = new Dictionary<(string OpenApiType, string Format), Type>();
+
+        /// <summary>
+        /// The primitive a type mapping types the pair as, or null when no mapping names the pair
+        /// </summary>
+        public string MappedTypeName(string openApiType, string format)
+        {
+            return TypeMappings.TryGetValue((openApiType, format), out Type mapped) ? Codegen.Angular.SchemaNameHelper.MappedTypeName(mapped) : null;
+        }
     }
 }
