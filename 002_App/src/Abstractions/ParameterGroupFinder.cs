@@ -177,7 +177,8 @@ namespace Abstractions
             {
                 // Wrappers lacking the field are left out of Members rather than failing the
                 // group.
-                if (wrapper.Example.Properties.TryGetValue(dataFieldName, out Section dataField))
+                if (wrapper.Example?.Properties != null &&
+                    wrapper.Example.Properties.TryGetValue(dataFieldName, out Section dataField))
                 {
                     // Check if it's a reference or array of references
                     bool isReference = dataField.IsReadOnly;
