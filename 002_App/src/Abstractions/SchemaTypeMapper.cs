@@ -67,7 +67,7 @@ internal static class SchemaTypeMapper
 		return schemaType.ToLowerInvariant() switch
 		{
 			"string" => typeof(string),
-			"number" => typeof(int), // Default to int for numbers
+			"number" => typeof(double), // Default to double for numbers
 			"integer" => typeof(int),
 			"boolean" => typeof(bool),
 			"bool" => typeof(bool),
