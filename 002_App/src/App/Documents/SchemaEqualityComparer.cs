@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Microsoft.OpenApi;
 using Microsoft.OpenApi.Models;
+using Microsoft.OpenApi.Writers;
 
 namespace App.Documents;
 
@@ -164,7 +167,6 @@ internal class SchemaEqualityComparer : IEqualityComparer<OpenApiSchema> {
 
     /// <summary>
     /// Enum values are compared in order, so the same values in a different order count as unequal.
-    /// A null entry and an entry whose string form is empty compare as equal.
     /// </summary>
     private bool CompareList(IList<Microsoft.OpenApi.Any.IOpenApiAny>? list1, IList<Microsoft.OpenApi.Any.IOpenApiAny>? list2) {
         if (list1 == null && list2 == null)
@@ -177,8 +179,8 @@ internal class SchemaEqualityComparer : IEqualityComparer<OpenApiSchema> {
         // For enum values, compare the actual values
         for (int i = 0; i < list1.Count; i++) {
             // Compare OpenApi any values by their string representation
-            var val1 = list1[i]?.ToString() ?? "";
-            var val2 = list2[i]?.ToString() ?? "";
+            var val1 = AnyToString(list1[i]);
+            var val2 = AnyToString(list2[i]);
             if (val1 != val2)
                 return false;
         }
@@ -213,6 +215,16 @@ internal class SchemaEqualityComparer : IEqualityComparer<OpenApiSchema> {
             return false;
 
         // Compare OpenApi any values by their string representation
-        return val1.ToString() == val2.ToString();
+        return AnyToString(val1) == AnyToString(val2);
+    }
+
+    private static string AnyToString(Microsoft.OpenApi.Any.IOpenApiAny? any) {
+        if (any == null)
+            return "";
+        using var sw = new StringWriter();
+        var writer = new OpenApiJsonWriter(sw);
+        any.Write(writer, OpenApiSpecVersion.OpenApi3_0);
+        writer.Flush();
+        return sw.ToString();
     }
 }
