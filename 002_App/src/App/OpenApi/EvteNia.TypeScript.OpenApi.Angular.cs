@@ -452,9 +452,9 @@ namespace App.OpenApi
                 if (IsExternalReference(typeName))
                 {
                     PathEntry external = CreateExternalType(typeName);
-                    // The new external type is added to the registry's full map, so later lookups
-                    // of the same reference find it instead of building another one.
-                    _typeRegistry.All()[typeName] = external;
+                    // The new external type is registered, so later lookups of the same reference
+                    // find it instead of building another one.
+                    _typeRegistry.Register(typeName, external);
                     return external;
                 }
                 // Callers in the object, array, reference and dictionary paths do not catch this,
@@ -884,9 +884,9 @@ namespace App.OpenApi
                     RegisterInlineObject(inlineName, schema);
                     return inlineName;
                 }
-                // An object schema with neither properties nor additionalProperties cannot be
-                // named and stops the pass.
-                throw new InvalidOperationException("Object schema has no properties or additionalProperties. Cannot determine object structure.");
+                // An object schema with neither properties nor additionalProperties is a
+                // free-form object and is treated as a generic "object".
+                return "object";
             }
             return "object";
         }
