@@ -100,11 +100,11 @@ namespace App.OpenApi
                     {
                         if (_fileSystem.FileExists(_options.OutputPath))
                         {
-                            _generationExecutor.Run();
-
-                            // The flag is cleared only after a successful run; a missing file or
-                            // an exception keeps it set, so the next pass tries again.
+                            // The flag is cleared before the run, so a change during the run sets
+                            // it again; a missing file or an exception leaves it set, so the next
+                            // pass tries again.
                             changePending = false;
+                            _generationExecutor.Run();
                         }
                         else
                         {
@@ -113,6 +113,7 @@ namespace App.OpenApi
                     }
                     catch (Exception)
                     {
+                        changePending = true;
                         _notifier.LogInfo(loadErrorMessage, false);
                     }
                 }
