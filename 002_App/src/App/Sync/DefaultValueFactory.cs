@@ -19,6 +19,8 @@ namespace App.Sync
 
         private readonly Dictionary<Type, object> _objects = new Dictionary<Type, object>();
 
+        private readonly HashSet<Type> _inProgress = new HashSet<Type>();
+
         public DefaultValueFactory(IInstanceFactory instanceCreator, IInstanceProvider valueTypeDetector, IParameterProvider mostlySetConstructorResolver)
         {
             _instanceCreator = instanceCreator;
@@ -101,8 +103,13 @@ namespace App.Sync
                 return _objects[concreteType];
             }
 
-            // Parameters are built recursively, reusing cached instances; a constructor that needs
-            // its own type would recurse without end since caching happens only after
+            if (concreteType != null && _inProgress.Contains(concreteType))
+            {
+                return null;
+            }
+
+            // Parameters are built recursively, reusing cached instances; a type already under
+            // construction further up resolves to null since caching happens only after
             // construction.
             var constructorParameters = _mostlySetConstructorResolver.GetConstructorParameters(concreteType);
             if (!constructorParameters.Any())
@@ -111,10 +118,18 @@ namespace App.Sync
             }
 
             var parameters = new object[constructorParameters.Length];
-            for (var i = 0; i < constructorParameters.Length; i++)
+            _inProgress.Add(concreteType);
+            try
             {
-                var parameterType = constructorParameters[i].ParameterType;
-                parameters[i] = _objects.ContainsKey(parameterType) ? _objects[parameterType] : Construct_Internal(parameterType, false);
+                for (var i = 0; i < constructorParameters.Length; i++)
+                {
+                    var parameterType = constructorParameters[i].ParameterType;
+                    parameters[i] = _objects.ContainsKey(parameterType) ? _objects[parameterType] : Construct_Internal(parameterType, false);
+                }
+            }
+            finally
+            {
+                _inProgress.Remove(concreteType);
             }
 
             return Instantiate(concreteType, parameters);
