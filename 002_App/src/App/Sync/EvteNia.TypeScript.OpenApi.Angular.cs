@@ -683,10 +683,10 @@ namespace App.Sync
     internal class FileWatcher : INotifier
     {
         /// <summary>
-        /// One static watcher is shared by all instances, so each Watch call points it at a new
-        /// path and adds its handlers to the same watcher.
+        /// Each instance owns its watcher, so each Watch call points this instance's watcher at a
+        /// new path and adds its handlers to it.
         /// </summary>
-        private static readonly System.IO.FileSystemWatcher watcher = new System.IO.FileSystemWatcher();
+        private readonly System.IO.FileSystemWatcher watcher = new System.IO.FileSystemWatcher();
         private System.EventHandler changed;
 
         public void AddChanged(System.EventHandler handler)
