@@ -18,7 +18,10 @@ namespace App.Sync
         /// </summary>
         public void SyncFiles(IEnumerable<TypeDescriptor> generationResults)
         {            
-            generationRegistrarService.CreateDirectory(generationParameters.OutputDirectory.FullName);
+            if (generationParameters.OutputDirectory != null)
+            {
+                generationRegistrarService.CreateDirectory(generationParameters.OutputDirectory.FullName);
+            }
             
             // Materialized once because the results are enumerated again for cleanup and for the
             // totals.
