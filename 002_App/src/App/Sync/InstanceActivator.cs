@@ -11,7 +11,7 @@ namespace App.Sync
         {
             try
             {
-                // Abstract types and interfaces are replaced by the first class in any loaded
+                // Abstract types and interfaces are replaced by the first non-abstract class in any loaded
                 // assembly that is assignable to them. Which class that is depends on assembly and
                 // type order.
                 if (type.IsAbstract || type.IsInterface)
@@ -36,7 +36,7 @@ namespace App.Sync
         {
             return AppDomain.CurrentDomain.GetAssemblies()
                 .SelectMany(x => x.GetTypes())
-                .FirstOrDefault(x => x.IsClass && baseType.IsAssignableFrom(x));
+                .FirstOrDefault(x => x.IsClass && !x.IsAbstract && baseType.IsAssignableFrom(x));
         }
     }
 }
