@@ -98,7 +98,7 @@ namespace App.Sync
             // that branch emits an initialiser instead of an optional mark.
             if (App.Contracts.TypeExtensions.IsNullableType(propType))
             {
-                if (!IsNullableKnownType(knownType))
+                if (!IsNullableKnownType(knownType) && !propertyIsOptional)
                 {
                     stringBuilder.Append("?");
                 }
