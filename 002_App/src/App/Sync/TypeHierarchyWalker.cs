@@ -12,6 +12,8 @@ namespace App.Sync
     /// </summary>
     internal class TypeHierarchyWalker : ITypeMemberQuery
     {
+        private readonly HashSet<Type> _constraintsInProgress = new HashSet<Type>();
+
         public IEnumerable<MemberSpec> Walk(Type type)
         {
 
@@ -78,7 +80,16 @@ namespace App.Sync
                                 // ones are recorded.
                                 if (!TypeMapping2.GetMappings().All(mapping => mapping.ClrType != parameterConstraint))
                                     continue;
-                                Walk(parameterConstraint, nextConstraintTypePosition, i, genericsParameters);
+                                if (!_constraintsInProgress.Add(parameterConstraint))
+                                    continue;
+                                try
+                                {
+                                    Walk(parameterConstraint, nextConstraintTypePosition, i, genericsParameters);
+                                }
+                                finally
+                                {
+                                    _constraintsInProgress.Remove(parameterConstraint);
+                                }
                             }
                         }
                         else
