@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Abstractions;
@@ -103,7 +104,7 @@ namespace TypeScriptGeneration
                     {
                         values.AddValue(memberName, number);
                     }
-                    else if (double.TryParse(rawValue, out double real))
+                    else if (double.TryParse(rawValue, NumberStyles.Float, CultureInfo.InvariantCulture, out double real))
                     {
                         values.AddValue(memberName, (int)real);
                     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using App.Documents;
 using Codegen.Core;
 using Microsoft.OpenApi.Models;
@@ -120,11 +121,11 @@ internal class EnumSchemaHandler : SimpleExtractor
         {
             if (enumValue is Microsoft.OpenApi.Any.OpenApiDouble doubleValue)
             {
-                values.Add(doubleValue.Value.ToString());
+                values.Add(doubleValue.Value.ToString(CultureInfo.InvariantCulture));
             }
             else if (enumValue is Microsoft.OpenApi.Any.OpenApiFloat floatValue)
             {
-                values.Add(floatValue.Value.ToString());
+                values.Add(floatValue.Value.ToString(CultureInfo.InvariantCulture));
             }
         }
 
@@ -188,11 +189,11 @@ internal class EnumSchemaHandler : SimpleExtractor
             }
             else if (enumValue is Microsoft.OpenApi.Any.OpenApiDouble doubleValue)
             {
-                values.Add(doubleValue.Value.ToString());
+                values.Add(doubleValue.Value.ToString(CultureInfo.InvariantCulture));
             }
             else if (enumValue is Microsoft.OpenApi.Any.OpenApiFloat floatValue)
             {
-                values.Add(floatValue.Value.ToString());
+                values.Add(floatValue.Value.ToString(CultureInfo.InvariantCulture));
             }
             else if (enumValue is Microsoft.OpenApi.Any.OpenApiBoolean boolValue)
             {
