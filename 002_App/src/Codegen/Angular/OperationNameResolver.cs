@@ -229,10 +229,14 @@ namespace Codegen.Angular
             }
 
             var safe = Regex.Replace(identifier, @"[^a-zA-Z0-9_]", "");
+            if (safe.Length == 0)
+            {
+                return "execute";
+            }
 
             // An identifier that starts with a digit after stripping gets a leading underscore, so
-            // "2fa" becomes "_2fa". An input made only of removed characters leaves an empty
-            // string and fails at this index.
+            // "2fa" becomes "_2fa". An input made only of removed characters has already fallen
+            // back to the default name above.
             if (!char.IsLetter(safe[0]) && safe[0] != '_')
             {
                 safe = "_" + safe;
