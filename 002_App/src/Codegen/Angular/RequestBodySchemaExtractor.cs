@@ -121,7 +121,7 @@ namespace Codegen.Angular
                                        mediaTypeObj.Schema);
                                 }
                             }
-                            else
+                            else if (mediaTypeObj.Schema.Reference == null)
                             {
                                 var sourceTitle = this.ResolveSourceTitle(reference);
                                 if (!string.IsNullOrEmpty(sourceTitle))
