@@ -107,6 +107,7 @@ namespace Codegen.Angular
                     // Bare primitives and arrays of primitives or references stay inline and get
                     // no generated type.
                     if (mediaTypeObj.Schema != null &&
+                        mediaTypeObj.Schema.Reference == null &&
                         !this.IsInlineablePrimitive(mediaTypeObj.Schema) &&
                         !this.IsInlineableArray(mediaTypeObj.Schema))
                     {
@@ -130,17 +131,25 @@ namespace Codegen.Angular
                             var sourceTitle = this.ResolveSourceTitle(reference);
                             if (!string.IsNullOrEmpty(sourceTitle))
                             {
-                                // The title is written onto the schema before registering, so
-                                // later passes see it as already titled.
-                                mediaTypeObj.Schema.Title = sourceTitle;
                                 try
                                 {
                                     this.schemaService.Find(sourceTitle);
                                 }
                                 catch (KeyNotFoundException)
                                 {
+                                    // The title is written onto the schema before registering, so
+                                    // later passes see it as already titled.
+                                    mediaTypeObj.Schema.Title = sourceTitle;
                                     this.schemaRegistry.DispatchExtraction(
                                        sourceTitle,
+                                       mediaTypeObj.Schema);
+                                }
+
+                                if (mediaTypeObj.Schema.Title != sourceTitle)
+                                {
+                                    var takenMediaType = mediaTypeKey.Replace("/", "~1");
+                                    this.schemaRegistry.DispatchExtraction(
+                                       reference + "/content/" + takenMediaType + "/schema",
                                        mediaTypeObj.Schema);
                                 }
                             }
