@@ -660,10 +660,12 @@ namespace Codegen.Angular
             // For array types with context, create a scoped array type name
             if (powerset.Type == "array" && powerset.Items != null)
             {
-                // Every inline array member gets the same name "InlineMemberArray";
-                // CreateAndRegisterArrayType does not check the registry before registering.
-                var arrayTypeName = GenerateArrayTypeName(powerset, "InlineMember");
-                CreateAndRegisterArrayType(arrayTypeName, powerset);
+                // Inline array members are named after their element type, and an existing entry
+                // under that name is reused.
+                var elementTypeName = GetPropertyTypeName(powerset.Items);
+                var arrayTypeName = GenerateArrayTypeName(powerset, "InlineMember" + SchemaHelper.ToIdentifier(elementTypeName));
+                try { TypeRegistry.Find(arrayTypeName); }
+                catch (KeyNotFoundException) { CreateAndRegisterArrayType(arrayTypeName, powerset); }
                 return arrayTypeName;
             }
             

@@ -604,10 +604,18 @@ namespace Codegen.Angular
             }
             if (schema.Type == "array" && schema.Items != null)
             {
-                // Every inline array member gets the same name "InlineMemberArray", and
-                // RegisterArrayDefinition registers it without checking for an existing entry.
-                var arrayName = BuildArrayTypeName(schema, "InlineMember");
-                RegisterArrayDefinition(arrayName, schema);
+                // Inline array members are named after their element type, and an existing entry
+                // under that name is reused.
+                var elementTypeName = ExtractPropertyTypeName(schema.Items);
+                var arrayName = BuildArrayTypeName(schema, "InlineMember" + schemaUtility.ToIdentifier(elementTypeName));
+                try
+                {
+                    typeRegistry.Find(arrayName);
+                }
+                catch (KeyNotFoundException)
+                {
+                    RegisterArrayDefinition(arrayName, schema);
+                }
                 return arrayName;
             }
             if (schema.Type == "object" || schema.Properties?.Count > 0)
