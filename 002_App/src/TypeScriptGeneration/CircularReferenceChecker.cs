@@ -16,8 +16,8 @@ internal class CircularReferenceChecker : IRequiredChecker
 
     /// <summary>
     /// Each schema is tracked by its description. Primitives, enums and schemas with no description
-    /// never count as a cycle. The visited set is shared across sibling branches and never cleared,
-    /// so a description reached twice through different branches is also reported as circular.
+    /// never count as a cycle. The visited set holds only the descriptions on the current path,
+    /// so a description reached twice through different branches is not reported as circular.
     /// </summary>
     private bool IsCircular(PathEntry? schema, HashSet<string> visited)
     {
@@ -57,6 +57,7 @@ internal class CircularReferenceChecker : IRequiredChecker
             }
         }
 
+        visited.Remove(schema.Description);
         return false;
     }
 }
