@@ -178,8 +178,9 @@ namespace TypeScriptGeneration
 
             value = value.Trim('"', '\'');
             var cleaned = Regex.Replace(value, "[^a-zA-Z0-9_]", "_");
-            // Throws when the value was only quote characters, because trimming leaves an empty
-            // string.
+            // A value made only of quote characters is empty after trimming.
+            if (cleaned.Length == 0)
+                return "Empty";
             if (char.IsDigit(cleaned[0]))
             {
                 cleaned = "_" + cleaned;
