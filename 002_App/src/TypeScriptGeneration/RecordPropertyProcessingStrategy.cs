@@ -237,18 +237,16 @@ namespace TypeScriptGeneration
                     return;
                 }
             }
-            else
-            {
-                // Fallback to name-based resolution
-                var typeName = this.SanitizeTypeName(type.Name);
 
-                output.AddNamedProperty(
-                    "Record<string, " + typeName + ">",
-                    propertyName,
-                    null,
-                    false
-                );
-            }
+            // Fallback to name-based resolution
+            var typeName = this.SanitizeTypeName(type.Name);
+
+            output.AddNamedProperty(
+                "Record<string, " + typeName + ">",
+                propertyName,
+                null,
+                false
+            );
         }
 
         /// <summary>
