@@ -199,7 +199,7 @@ namespace TypeScriptGeneration
 
             // Without is written after XOR, which refers to it; TypeScript aliases may be declared
             // in any order.
-            if (batch.Modifiers.Contains(ParamKind.Xor))
+            if (batch.Modifiers.Contains(ParamKind.Xor) || batch.Modifiers.Contains(ParamKind.OneOf))
             {
                 writer.AddTypeList("// XOR type helper for exclusive unions");
                 writer.AddDefinition(
@@ -208,8 +208,7 @@ namespace TypeScriptGeneration
                 writer.AddTypeList("type Without<T, U> = { [P in Exclude<keyof T, keyof U>]?: never };");
             }
 
-            // OneOf is built on XOR, but is emitted only for its own modifier, not together with
-            // XOR.
+            // OneOf is built on XOR, so the XOR helpers above are also written for it.
             if (batch.Modifiers.Contains(ParamKind.OneOf))
             {
                 writer.AddTypeList("// OneOf helper for union types");
