@@ -112,6 +112,10 @@ namespace TypeScriptGeneration
             {
                 foreach (string baseName in schema.Example.BaseTypes)
                 {
+                    if (inlinedBaseTypes.Contains(baseName) || polymorphicBaseTypes.Contains(baseName))
+                    {
+                        continue;
+                    }
                     PathEntry baseSchema;
                     if (components.Schemas.TryGetValue(baseName, out baseSchema) && baseSchema.Example?.Properties != null)
                     {
@@ -358,7 +362,7 @@ namespace TypeScriptGeneration
                             // When the description is not a registered union key, the union is
                             // looked up by its formatted tag name among registered union names
                             // instead.
-                            if (!components.UnionTypes.ContainsKey(values.Description))
+                            if (values.Description == null || !components.UnionTypes.ContainsKey(values.Description))
                             {
                                 string tagName = nameFormatter.FormatTagName(values.Name);
                                 var match = components.UnionTypes.FirstOrDefault(pair => pair.Value.Item1 == tagName);
@@ -375,7 +379,7 @@ namespace TypeScriptGeneration
                                     return;
                                 }
                             }
-                            if (components.UnionTypes.ContainsKey(values.Description))
+                            if (values.Description != null && components.UnionTypes.ContainsKey(values.Description))
                             {
                                 var knownUnion = components.UnionTypes[values.Description];
                                 builder.AddTemplatedProperty(propertyName, "{ [key: $keyType]: $valueType }", writer =>
