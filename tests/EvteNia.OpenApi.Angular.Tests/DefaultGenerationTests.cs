@@ -108,6 +108,7 @@ public class DefaultGenerationTests
                   responses: { '200': { description: ok } }
               /untagged:
                 get: { operationId: ping, responses: { '200': { description: ok } } }
+                post: { operationId: 取得, responses: { '200': { description: ok } } }
             """);
 
         var things = files["services/things-service.ts"];
@@ -117,6 +118,7 @@ public class DefaultGenerationTests
         Assert.Contains("  createThing(): Observable<void> {", files["services/other-service.ts"]);
         Assert.DoesNotContain("list", files["services/other-service.ts"]);
         Assert.Contains("  ping(): Observable<void> {", files["services/default-service.ts"]);
+        Assert.Contains("  execute(): Observable<void> {", files["services/default-service.ts"]);
     }
 
     [Fact]
@@ -240,6 +242,13 @@ public class DefaultGenerationTests
         Assert.Contains("import { Code } from '../alias-types';", service);
         Assert.Contains("getCodes(): Observable<Record<string, Code>>", service);
         Assert.Contains("    at?: Date;\n    day?: Date;", files["models/events-get-success-response-item.ts"]);
+        Assert.Contains("getEvent(id: string): Observable<Schema> {", service);
+        Assert.Contains("    title?: string;", files["models/schema.ts"]);
+        var unions = files["union-types.ts"];
+        Assert.Contains("export type ListsUnion = Array<string> | Array<number>;", unions);
+        Assert.Contains("export type GroupsUnion = Array<Square> | Array<Circle>;", unions);
+        Assert.DoesNotContain("Circular reference", unions);
+        Assert.Contains("export interface Sized extends Circle {\n    side?: string;", files["models/sized.ts"]);
 
         var mapped = Generator.Run(path, options => options.WithOpenApiOptions(openApi => openApi
             .WithTypeMapping("string", "date-time", typeof(string))
