@@ -13,7 +13,7 @@ namespace Abstractions
         /// Set from the circularity check, so true means the schema refers back to itself and is
         /// emitted through the circular path.
         /// </summary>
-        public bool IsRequired { get; set; }
+        public bool IsCircular { get; set; }
 
         public List<TypeDescriptor> Members { get; set; } = new List<TypeDescriptor>();
     }

@@ -14,7 +14,7 @@ namespace TypeScriptGeneration
         private readonly ComponentsModel _components;
         private readonly INameFormatter _nameFormatter;
         private readonly IAngularTypeMapper _typeMapper;
-        private readonly IRequiredChecker _requiredChecker;
+        private readonly IRequiredChecker _circularChecker;
         private readonly INameSanitizer _nameSanitizer;
         private readonly HashSet<string> _circularNames = new HashSet<string>();
 
@@ -22,13 +22,13 @@ namespace TypeScriptGeneration
             ComponentsModel components,
             INameFormatter nameFormatter,
             IAngularTypeMapper typeMapper,
-            IRequiredChecker requiredChecker,
+            IRequiredChecker circularChecker,
             INameSanitizer nameSanitizer)
         {
             _components = components;
             _nameFormatter = nameFormatter;
             _typeMapper = typeMapper;
-            _requiredChecker = requiredChecker;
+            _circularChecker = circularChecker;
             _nameSanitizer = nameSanitizer;
         }
 
@@ -73,9 +73,9 @@ namespace TypeScriptGeneration
                 };
                 // Circular nodes are recorded by description before any members are built, so
                 // every node's flag is known by the second loop.
-                node.IsRequired = _requiredChecker.IsCircular(source);
+                node.IsCircular = _circularChecker.IsCircular(source);
 
-                if (node.IsRequired)
+                if (node.IsCircular)
                 {
                     _circularNames.Add(source.Description);
                 }
@@ -230,7 +230,7 @@ namespace TypeScriptGeneration
                 modifiers.Add(ParamKind.Intersection);
             }
 
-            if (node.IsRequired)
+            if (node.IsCircular)
             {
                 modifiers.Add(ParamKind.RecursiveUnion);
             }

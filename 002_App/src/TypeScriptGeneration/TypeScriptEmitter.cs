@@ -24,7 +24,7 @@ namespace TypeScriptGeneration
         {
             // Circular nodes are built from their source schema, not from the members collected
             // for them.
-            if (node.IsRequired)
+            if (node.IsCircular)
             {
                 return EmitCircularTypeAlias(writer, node);
             }
