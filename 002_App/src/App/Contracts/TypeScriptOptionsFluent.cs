@@ -24,7 +24,7 @@ namespace App.Contracts
 
         global::System.Collections.Generic.List<App.Sync.PathEntry> Imports { get; set; }
 
-        global::System.Collections.Generic.List<NamedEntry> ExcludedExports { get; set; }
+        global::System.Collections.Generic.List<NamedEntry> NamespacePatterns { get; set; }
 
         global::System.Collections.Generic.List<App.Sync.PathEntry> ExcludedImports { get; set; }
 

@@ -48,11 +48,11 @@ internal class FilterRulesBuilder(IEngineOptions configuration) : IFilterRulesBu
     }
 
     /// <summary>
-    /// Note that namespace patterns go to ExcludedExports, while type name patterns go to Exports.
+    /// Namespace patterns go to NamespacePatterns, while type name patterns go to Exports.
     /// </summary>
     public IFilterRulesBuilder MatchNamespaces(string pattern)
     {
-        configuration.ExcludedExports.Add(new(pattern));
+        configuration.NamespacePatterns.Add(new(pattern));
         return this;
         }
     }

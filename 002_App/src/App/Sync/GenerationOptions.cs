@@ -43,7 +43,7 @@ namespace App.Sync
   public List<Type> RequiredTypes { get; set; }
   public List<NamedEntry> Exports { get; set; } = new List<NamedEntry>();
   public List<PathEntry> Imports { get; set; } = new List<PathEntry>();
-  public List<NamedEntry> ExcludedExports { get; set; } = new List<NamedEntry>();
+  public List<NamedEntry> NamespacePatterns { get; set; } = new List<NamedEntry>();
   public List<PathEntry> ExcludedImports { get; set; } = new List<PathEntry>();
   public List<PathEntry> Sources { get; set; } = new List<PathEntry>();
   public List<Func<Type, bool>> Filters { get; set; } = new List<Func<Type, bool>>();

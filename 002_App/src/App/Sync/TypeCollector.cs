@@ -41,15 +41,15 @@ namespace App.Sync
             _generateTypes.Clear();
             var types = _typeSource.GetTypes().ToList();
             var selectedTypes = new List<Type>();
-            // With no exports, exclusions or filters configured, every source type is kept;
-            // otherwise a type is kept if any exclusion pattern matches its namespace, any export
+            // With no exports, namespace patterns or filters configured, every source type is kept;
+            // otherwise a type is kept if any namespace pattern matches its namespace, any export
             // pattern matches its name, or a filter accepts it.
             var publicTypes = !_config.Exports.Any() &&
-                              !_config.ExcludedExports.Any() &&
+                              !_config.NamespacePatterns.Any() &&
                               !_config.Filters.Any()
                 ? types
                 : types.Where(type =>
-                    _config.ExcludedExports.Any(
+                    _config.NamespacePatterns.Any(
                         x => type.Namespace != null && Regex.Match(type.Namespace, x.Name).Success)
                     || _config.Exports.Any(
                         x => Regex.Match(RemoveGeneric(type.Name), x.Name).Success)
