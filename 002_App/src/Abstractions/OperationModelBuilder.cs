@@ -86,8 +86,8 @@ internal class OperationModelBuilder(
             Path =
                 operation.Path,
             Summary =
-                operation.Tag() ?? string.Empty,
-            Description = operation.Group() ?? string.Empty,
+                operation.Summary() ?? string.Empty,
+            Description = operation.Description() ?? string.Empty,
             ServiceName = GenerateServiceName(operation.ServiceTag) ?? "Default",
             Deprecated = operation.Operation()?.Deprecated ?? false
         };
@@ -100,8 +100,8 @@ internal class OperationModelBuilder(
         methodModel.RequestBody = BuildResponse(operation);
         
         // Convert response to model
-        methodModel.Returns = BuildReturnModel(operation.Body(), typeImports, unionTypeImports, typeAliasImports);
-        methodModel.Returns.HoldsDates = HoldsDates(operation.Body()?.Details?.Schema, new HashSet<OpenApiSchema>());
+        methodModel.Returns = BuildReturnModel(operation.Response(), typeImports, unionTypeImports, typeAliasImports);
+        methodModel.Returns.HoldsDates = HoldsDates(operation.Response()?.Details?.Schema, new HashSet<OpenApiSchema>());
         
         // Store import information
         methodModel.ImportMetadata = new Dictionary<string, object>

@@ -47,8 +47,8 @@ internal class OperationBuilder : ISchemaListSource
                 context.Method(method);
                 context.Path = path;
                 context.ServiceTag = operation.Tags?.FirstOrDefault()?.Name ?? "";
-                context.Tag(operation.Summary ?? "");
-                context.Group(operation.Description ?? "");
+                context.Summary(operation.Summary ?? "");
+                context.Description(operation.Description ?? "");
                 context.Operation(operation);
                 int parameterIndex = 0;
                 if (pathItem.Parameters != null)
@@ -79,7 +79,7 @@ internal class OperationBuilder : ISchemaListSource
                     context.Parameters().AddRange(bodyParameters);
                 }
 
-                context.Body(BuildResponse(operation, path, operationPair.Key));
+                context.Response(BuildResponse(operation, path, operationPair.Key));
                 // Runs after the body is added so "body" clashes with other parameters are caught
                 // too.
                 DisambiguateNames(context.Parameters());

@@ -6,7 +6,7 @@ using ResponseKind = Codegen.Core.PropertyKind;
 
 namespace App.OpenApi {
     /// <summary>
-    /// One HTTP operation with its path, tags, parameters, body and source OpenAPI operation.
+    /// One HTTP operation with its path, tags, parameters, response and source OpenAPI operation.
     /// </summary>
     internal class OperationContext
         : IOperationContext {
@@ -22,20 +22,20 @@ namespace App.OpenApi {
 
         public string Path { get; set; } = string.Empty;
         public string ServiceTag { get; set; } = string.Empty;
-        public string Tag() {
-            return this.tag;
+        public string Summary() {
+            return this.summary;
         }
 
-        public void Tag(string value) {
-            this.tag = value;
+        public void Summary(string value) {
+            this.summary = value;
         }
 
-        public string Group() {
-            return this.group;
+        public string Description() {
+            return this.description;
         }
 
-        public void Group(string value) {
-            this.group = value;
+        public void Description(string value) {
+            this.description = value;
         }
         public System.Collections.Generic.List<ApiParameter> Parameters() {
             return this.parameters;
@@ -44,12 +44,12 @@ namespace App.OpenApi {
         public void Parameters(System.Collections.Generic.List<ApiParameter> value) {
             this.parameters = value;
         }
-        public ParameterHolder Body() {
-            return this.body;
+        public ParameterHolder Response() {
+            return this.response;
         }
 
-        public void Body(ParameterHolder value) {
-            this.body = value;
+        public void Response(ParameterHolder value) {
+            this.response = value;
         }
 
         public OpenApiOperation Operation() {
@@ -81,12 +81,12 @@ namespace App.OpenApi {
             }
         }
         private OpenApiOperation operation;
-        private string tag = "";
-        private string group = "";
+        private string summary = "";
+        private string description = "";
         private System.Collections.Generic.List<ApiParameter> parameters = new System.Collections.Generic.List<ApiParameter>();
         /// <summary>
-        /// Body defaults to an empty holder, so readers need not check for null.
+        /// Response defaults to an empty holder, so readers need not check for null.
         /// </summary>
-        private ParameterHolder body = new ParameterHolder();
+        private ParameterHolder response = new ParameterHolder();
     }
 }

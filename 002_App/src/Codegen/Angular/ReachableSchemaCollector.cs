@@ -93,9 +93,9 @@ internal class ReachableSchemaCollector : IClientBuilder
         // Initial collection from operations
         foreach (var operation in operations)
         {
-            if (operation.Body()?.Details?.DataType != null)
+            if (operation.Response()?.Details?.DataType != null)
             {
-                var schema = operation.Body().Details.DataType;
+                var schema = operation.Response().Details.DataType;
                 // A schema is marked as used at the moment it is queued, so each schema is queued
                 // at most once, and cycles between types still end.
                 if (!usedSchemas.Contains(schema))
@@ -104,9 +104,9 @@ internal class ReachableSchemaCollector : IClientBuilder
                     usedSchemas.Add(schema);
                 }
             }
-            if (operation.Body()?.Details?.ItemType != null)
+            if (operation.Response()?.Details?.ItemType != null)
             {
-                var schema = operation.Body().Details.ItemType;
+                var schema = operation.Response().Details.ItemType;
                 if (!usedSchemas.Contains(schema))
                 {
                     paramQueue.Enqueue(schema);
