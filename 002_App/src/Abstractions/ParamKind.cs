@@ -1,7 +1,7 @@
 namespace Abstractions;
 
 /// <summary>
-/// Body is a member here, unlike in ParameterLocation2.
+/// Body is a member here, unlike in CompositionKind.
 /// </summary>
 internal enum ParamKind
 {

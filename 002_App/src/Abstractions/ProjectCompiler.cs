@@ -36,7 +36,7 @@ internal static class ProjectCompiler
 
 		// Model emission
 		container.Register<IModelCollector, ExtractedTypeEmitter>();
-		container.Register<IStartable2, SchemaRegistrar>();
+		container.Register<ISchemaRegistrar, SchemaRegistrar>();
 		container.Register<IModelFileWriter, OperationParameterEmitter>();
 		container.Register<IAngularServiceWriter, AngularEmitter>();
 		container.Register<IServiceMethodBuilder, AliasTypeGenerator>();

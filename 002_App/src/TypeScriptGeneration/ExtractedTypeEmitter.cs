@@ -20,7 +20,7 @@ namespace TypeScriptGeneration
         private readonly GeneratorOptions _options;
         private readonly ParameterGroupFinder _groupFinder;
         private readonly IFileWriter _fileWriter;
-        private readonly IStartable2 _schemaRegistrar;
+        private readonly ISchemaRegistrar _schemaRegistrar;
         private readonly IModelFileWriter _operationEmitter;
 
         public ExtractedTypeEmitter(
@@ -29,7 +29,7 @@ namespace TypeScriptGeneration
             GeneratorOptions options,
             ParameterGroupFinder groupFinder,
             IFileWriter fileWriter,
-            IStartable2 schemaRegistrar,
+            ISchemaRegistrar schemaRegistrar,
             IModelFileWriter operationEmitter)
         {
             _formatter = formatter;

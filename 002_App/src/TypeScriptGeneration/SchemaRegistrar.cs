@@ -11,7 +11,7 @@ namespace TypeScriptGeneration
     /// <summary>
     /// Registers subtype schemas under the definitions of their base types.
     /// </summary>
-    internal class SchemaRegistrar : IStartable2
+    internal class SchemaRegistrar : ISchemaRegistrar
     {
         private ComponentsModel _components;
         private IFileWriter _fileWriter;

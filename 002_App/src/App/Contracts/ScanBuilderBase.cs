@@ -1,7 +1,7 @@
 namespace App.Contracts
 {
     /// <summary>
-    /// Base for generation runners. Holds the options and shares them through TypeMapping2 once
+    /// Base for generation runners. Holds the options and shares them through BuiltInTypeMappings once
     /// constructed.
     /// </summary>
     internal abstract class ScanBuilderBase
@@ -19,7 +19,7 @@ namespace App.Contracts
             this.options = options;
             // Runs on every construction, so the most recently built runner's options replace any
             // provider set before.
-            TypeMapping2.SetProvider((IEngineOptions)options);
+            BuiltInTypeMappings.SetProvider((IEngineOptions)options);
         }
     }
 }

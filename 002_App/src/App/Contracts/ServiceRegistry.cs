@@ -10,10 +10,8 @@ namespace App.Contracts
   /// <summary>
   /// Binds each contract to one implementation in a single container. The run is resolved through
   /// IStartable, which maps to GenerationRunner, so that binding must stay for
-  /// ProviderBootstrap.Start to work. Several types appear under more than one contract name
-  /// pattern, such as TypeCollector, TypeCollector2 and TypeCollector3, or DefaultValueFactory and
-  /// DefaultValueFactory2; each is bound to a different interface, so renaming or merging them
-  /// changes which contract gets which class. IEngineOptions is not bound here; the caller adds it
+  /// ProviderBootstrap.Start to work. Each class is bound to one interface, so merging two of
+  /// them changes which contract gets which class. IEngineOptions is not bound here; the caller adds it
   /// before calling this method, and anything that resolves options depends on that order.
   /// </summary>
   public static void RegisterServices(ServiceProvider serviceProvider)
@@ -30,7 +28,7 @@ namespace App.Contracts
    serviceProvider.Add<ITypeExpander, RelatedTypeResolver>();
    serviceProvider.Add<ITypeNameFormatter, RelativePathResolver>();
    serviceProvider.Add<IFileStore, FileSystem>();
-   serviceProvider.Add<ITypeSelection, TypeCollector3>();
+   serviceProvider.Add<ITypeSelection, CollectedTypeSet>();
    serviceProvider.Add<ICharSet, ReservedCharacterSet>();
    serviceProvider.Add<INotifier, FileWatcher>();
    serviceProvider.Add<ITypeNameBuilder, TypeNameBuilder>();
@@ -58,13 +56,13 @@ namespace App.Contracts
    serviceProvider.Add<IConventionResolver, CharacterSetValidator>();
    serviceProvider.Add<IStartable, GenerationRunner>();
    serviceProvider.Add<ITypeGraphBuilder, DependencyGraphBuilder>();
-   serviceProvider.Add<IMemberSource, TypeCollector2>();
+   serviceProvider.Add<IMemberSource, TypeDescriptorSource>();
    serviceProvider.Add<ITypeFilterList, TypeFilter>();
    serviceProvider.Add<IKindResolver, ConstructorDescriptorBuilder>();
    serviceProvider.Add<ITypePredicate, ExcludedTypeChecker>();
    serviceProvider.Add<ITypeCache, DefaultValueFactory>();
    serviceProvider.Add<IParameterProvider, ConstructorParameterProvider>();
-   serviceProvider.Add<IInstanceProvider, DefaultValueFactory2>();
+   serviceProvider.Add<IInstanceProvider, SampleValueProvider>();
    serviceProvider.Add<ITypeTitleProvider, ConstructorBodyGenerator>();
    serviceProvider.Add<IInstanceFactory, InstanceActivator>();
    serviceProvider.Add<ISignatureResolver, SuperCallBuilder>();

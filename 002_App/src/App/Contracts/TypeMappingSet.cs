@@ -6,10 +6,10 @@ namespace App.Contracts
     /// </summary>
     internal class TypeMappingSet
     {
-        private readonly System.Collections.Generic.IEnumerable<TypeMapping3> mappings;
+        private readonly System.Collections.Generic.IEnumerable<GeneratedTypeMapping> mappings;
         private readonly long timeout;
 
-        public System.Collections.Generic.IEnumerable<TypeMapping3> Mappings()
+        public System.Collections.Generic.IEnumerable<GeneratedTypeMapping> Mappings()
         {
             return mappings;
         }
@@ -20,7 +20,7 @@ namespace App.Contracts
         }
 
         internal TypeMappingSet(
-            System.Collections.Generic.IEnumerable<TypeMapping3>
+            System.Collections.Generic.IEnumerable<GeneratedTypeMapping>
                 mappings,
             long
                 timeout)

@@ -109,7 +109,7 @@ namespace App.Contracts
 
         long Timestamp { get; set; }
 
-        global::System.Collections.Generic.List<TypeMapping3> TypeMappings { get; set; }
+        global::System.Collections.Generic.List<GeneratedTypeMapping> TypeMappings { get; set; }
     }
     internal interface IInstanceFactory
     {

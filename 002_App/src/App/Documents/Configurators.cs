@@ -45,7 +45,7 @@ namespace App.Documents
 
         public TSchema Configure(Action<IParameterRuleBuilder> configure)
         {
-            var builder = new PropertyBuilder2(modelBuilder);
+            var builder = new MetadataPropertyBuilder(modelBuilder);
             configure(builder);
             return owner;
         }

@@ -25,7 +25,7 @@ namespace App.Documents
 		/// <summary>
 		/// A nullable reference left null when no heading is given.
 		/// </summary>
-		private ParameterLocation2 heading;
+		private CompositionKind heading;
 
 		private bool isLocked;
 
@@ -74,7 +74,7 @@ namespace App.Documents
 			}
 		}
 
-		public ParameterLocation2 Heading
+		public CompositionKind Heading
 		{
 			get
 			{

@@ -49,7 +49,7 @@ namespace Codegen.Core
     internal interface IBodyParameterProvider
     {
         IParameter GetBodyParameter(IOperation operation);
-        string ResolveBodyValue(IParameter parameter, GeneratorOptions2 options);
+        string ResolveBodyValue(IParameter parameter, ParametersParseResult options);
     }
     
     internal interface IFetchBuilder

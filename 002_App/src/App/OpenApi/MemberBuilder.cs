@@ -30,7 +30,7 @@ namespace App.OpenApi
             // Base-class matching is skipped when the base is a mapped built-in type or is
             // excluded.
             var hasPropertiesInBase = classType.BaseType != null &&
-                                        TypeMapping2.GetMappings().All((mapping) => mapping.ClrType != classType.BaseType)
+                                        BuiltInTypeMappings.GetMappings().All((mapping) => mapping.ClrType != classType.BaseType)
                                         && !typePredicate.IsExcludedType(classType.BaseType);
 
             var currentClassInfo = typeInfoProvider.ResolveDefinition(classType);

@@ -24,15 +24,15 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
             case SchemaKind.Union:
                 if (schema.OneOf?.Count > 0)
                 {
-                    ProcessUnionType(name, schema, schema.OneOf, ParameterLocation2.OneOf);
+                    ProcessUnionType(name, schema, schema.OneOf, CompositionKind.OneOf);
                 }
                 else if (schema.AnyOf?.Count > 0)
                 {
-                    ProcessUnionType(name, schema, schema.AnyOf, ParameterLocation2.AnyOf);
+                    ProcessUnionType(name, schema, schema.AnyOf, CompositionKind.AnyOf);
                 }
                 else if (schema.AllOf?.Count > 0)
                 {
-                    ProcessUnionType(name, schema, schema.AllOf, ParameterLocation2.AllOf);
+                    ProcessUnionType(name, schema, schema.AllOf, CompositionKind.AllOf);
                 }
                 break;
 
@@ -51,7 +51,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
     }
 
     private void ProcessUnionType(string typeName, OpenApiSchema schema, IList<OpenApiSchema> unionMembers,
-        ParameterLocation2 unionKind)
+        CompositionKind unionKind)
     {
         // An empty or missing member list registers nothing under this name.
         if (unionMembers == null || unionMembers.Count == 0)
@@ -60,7 +60,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
         }
 
         // Without a discriminator, try to exclude null types first
-        if (unionKind == ParameterLocation2.AnyOf || unionKind == ParameterLocation2.OneOf)
+        if (unionKind == CompositionKind.AnyOf || unionKind == CompositionKind.OneOf)
         {
             var hasDiscriminator = schema.Discriminator != null;
             if (!hasDiscriminator)
@@ -184,7 +184,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
         if (variantNames.Count == 1)
         {
             // Check if it's a primitive type that should be rendered directly
-            bool isPrimitiveOrSimpleType = (unionKind == ParameterLocation2.OneOf || unionKind == ParameterLocation2.AnyOf)
+            bool isPrimitiveOrSimpleType = (unionKind == CompositionKind.OneOf || unionKind == CompositionKind.AnyOf)
                                            && (variantNames[0].StartsWith("#/") || IsPrimitiveOrKnownType(variantNames[0]));
 
             if (isPrimitiveOrSimpleType)
@@ -504,7 +504,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
             }
 
             // Create union type definition
-            var unionKind = schema.OneOf != null ? ParameterLocation2.OneOf : (schema.AnyOf != null ? ParameterLocation2.AnyOf : ParameterLocation2.AllOf);
+            var unionKind = schema.OneOf != null ? CompositionKind.OneOf : (schema.AnyOf != null ? CompositionKind.AnyOf : CompositionKind.AllOf);
             var layout = new TableLayout
             {
                 Columns = unionTypes,

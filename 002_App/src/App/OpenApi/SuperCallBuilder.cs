@@ -26,7 +26,7 @@ namespace App.OpenApi
         public Tuple<string, IEnumerable<Type>> BuildSuperCall(Type derivedType)
         {
             var hasBaseType = derivedType.BaseType != null
-                && TypeMapping2.GetMappings().All((mapping) => mapping.ClrType != derivedType.BaseType)
+                && BuiltInTypeMappings.GetMappings().All((mapping) => mapping.ClrType != derivedType.BaseType)
                 && !typePredicate.IsExcludedType(derivedType.BaseType);
 
             var code = new StringBuilder();

@@ -52,7 +52,7 @@ namespace App.Sync
                 return byPassInterface ? null : new object();
             }
 
-            if (concreteType != null && (TypeMapping2.HasMapping(concreteType) || concreteType.IsEnum))
+            if (concreteType != null && (BuiltInTypeMappings.HasMapping(concreteType) || concreteType.IsEnum))
             {
                 if (concreteType is WrappedType wrappedType)
                 {

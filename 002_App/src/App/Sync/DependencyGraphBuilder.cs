@@ -59,7 +59,7 @@ namespace App.Sync
                 .Where(x => _typeInfoProvider.ResolveDefinition(x)?.IsIgnored != true
                             && !excludedTypes.Contains(x)
                             && !x.IsGenericParameter
-                            && TypeMapping2.GetMappings().All(m => m.ClrType != x))
+                            && BuiltInTypeMappings.GetMappings().All(m => m.ClrType != x))
                 .Distinct()
                 .ToList();
         }

@@ -23,7 +23,7 @@ namespace App.Sync
             // built-in mapping, then removes duplicates by the custom comparer.
             return typeSelection.GetCollectedTypes()
                 .Where((type) => typeInfoProvider.ResolveDefinition(type)?.IsDotNetCoreType != true)
-                .Where((type) => TypeMapping2.GetMappings().All((mapping) => mapping.ClrType != type))
+                .Where((type) => BuiltInTypeMappings.GetMappings().All((mapping) => mapping.ClrType != type))
                 .Distinct(new TypeEqualityComparer())
                 .ToList();
         }

@@ -90,7 +90,7 @@ namespace App.Sync
             var requiredPopertyIsAUsed = propertyPredicate.ShouldIncludeProperty(type, propertyInfo);
             // SingleOrDefault throws if two mappings are equivalent to the same CLR type, so the
             // mapping table must hold each CLR type once.
-            var knownType = TypeMapping2.GetMappings()
+            var knownType = BuiltInTypeMappings.GetMappings()
                     .SingleOrDefault(w => App.Reflection.Proxies.TypeExtensions.IsEquivalentTo(w.ClrType, propType));
 
             bool isGeneratedType;

@@ -54,7 +54,7 @@ namespace App.Sync
             if (modelType.IsInterface)
                 return false;
 
-            var definition = TypeMapping2.GetMappings().FirstOrDefault(o => App.Reflection.Proxies.TypeExtensions.IsEquivalentTo(o.ClrType, propertyType));
+            var definition = BuiltInTypeMappings.GetMappings().FirstOrDefault(o => App.Reflection.Proxies.TypeExtensions.IsEquivalentTo(o.ClrType, propertyType));
 
             // Without a mapping, a non-nullable collection qualifies, as does any type that is
             // neither an interface nor a generic parameter; a mapped primitive qualifies only when
@@ -88,7 +88,7 @@ namespace App.Sync
 
         public bool ShouldIncludeType(Type propertyType)
         {
-            var definition = TypeMapping2.GetMappings().FirstOrDefault(o => App.Reflection.Proxies.TypeExtensions.IsEquivalentTo(o.ClrType, propertyType));
+            var definition = BuiltInTypeMappings.GetMappings().FirstOrDefault(o => App.Reflection.Proxies.TypeExtensions.IsEquivalentTo(o.ClrType, propertyType));
 
             // Mapped non-date primitives and enums are excluded up front, before the option checks
             // below can include them.

@@ -19,7 +19,7 @@ namespace App.Sync
             foreach (var result in generationResults)
             {
                 generationHistory.TypeMappings.Add(
-                    new TypeMapping3(result.ClrType, result.OutputName, result.Name, result.FullName));
+                    new GeneratedTypeMapping(result.ClrType, result.OutputName, result.Name, result.FullName));
             }
 
             generationStatus.UpdateSuccessStatus();

@@ -15,14 +15,14 @@ namespace App.Sync
         private long timestamp;
 
 
-        public System.Collections.Generic.List<App.Contracts.TypeMapping3> TypeMappings
+        public System.Collections.Generic.List<App.Contracts.GeneratedTypeMapping> TypeMappings
         {
             get { return typeMappings; }
             set { typeMappings = value; }
         }
 
-        private System.Collections.Generic.List<App.Contracts.TypeMapping3> typeMappings =
+        private System.Collections.Generic.List<App.Contracts.GeneratedTypeMapping> typeMappings =
             new System.Collections.Generic.List<
-                App.Contracts.TypeMapping3>();
+                App.Contracts.GeneratedTypeMapping>();
     }
 }

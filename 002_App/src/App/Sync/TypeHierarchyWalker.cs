@@ -78,7 +78,7 @@ namespace App.Sync
                                 var parameterConstraint = parameterConstraints[x];
                                 // Constraints that are mapped types are skipped, so only unmapped
                                 // ones are recorded.
-                                if (!TypeMapping2.GetMappings().All(mapping => mapping.ClrType != parameterConstraint))
+                                if (!BuiltInTypeMappings.GetMappings().All(mapping => mapping.ClrType != parameterConstraint))
                                     continue;
                                 if (!_constraintsInProgress.Add(parameterConstraint))
                                     continue;

@@ -96,9 +96,9 @@ namespace App.Sync
             {
                 // Mapped CLR types use their TypeScript name; Single throws if a type is mapped
                 // twice.
-                if (TypeMapping2.GetMappings().Any(w => w.ClrType == type))
+                if (BuiltInTypeMappings.GetMappings().Any(w => w.ClrType == type))
                 {
-                    var sometype = TypeMapping2.GetMappings().Single(w => w.ClrType == type);
+                    var sometype = BuiltInTypeMappings.GetMappings().Single(w => w.ClrType == type);
 					builder.Append(sometype.TypeScriptName);
 					return;
 				}

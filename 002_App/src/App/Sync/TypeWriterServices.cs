@@ -472,7 +472,7 @@ namespace App.Sync
                 // interfaces get 4, 5 and so on.
                 int index = type.IsGenericType ? type.GenericTypeArguments.Length + 1 : 1;
                 // A base type that appears in the built-in mapping table gets no "extends" clause.
-                if (type.BaseType != (System.Type)null && System.Linq.Enumerable.All<MappingEntry>(TypeMapping2.GetMappings(), mapping => mapping.ClrType != type.BaseType))
+                if (type.BaseType != (System.Type)null && System.Linq.Enumerable.All<MappingEntry>(BuiltInTypeMappings.GetMappings(), mapping => mapping.ClrType != type.BaseType))
                 {
                     this.AppendBaseType(type, builder, index);
                 }
@@ -506,7 +506,7 @@ namespace App.Sync
 
         private void AppendBaseType(System.Type type, System.Text.StringBuilder builder, int index)
         {
-            if (type.BaseType != (System.Type)null && System.Linq.Enumerable.All<MappingEntry>(TypeMapping2.GetMappings(), mapping => mapping.ClrType != type.BaseType) && !typePredicate.IsExcludedType(type.BaseType))
+            if (type.BaseType != (System.Type)null && System.Linq.Enumerable.All<MappingEntry>(BuiltInTypeMappings.GetMappings(), mapping => mapping.ClrType != type.BaseType) && !typePredicate.IsExcludedType(type.BaseType))
             {
                 builder.Append(" ");
                 builder.Append("extends ");

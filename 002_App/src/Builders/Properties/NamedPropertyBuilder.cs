@@ -7,10 +7,10 @@ using App.Reflection.Proxies;
 namespace Builders.Properties
 {
     /// <summary>
-    /// Adds the IPropertyBuilder method names over PropertyBuilder2. Most With methods forward
+    /// Adds the IPropertyBuilder method names over MetadataPropertyBuilder. Most With methods forward
     /// directly and return this builder.
     /// </summary>
-    internal class NamedPropertyBuilder : PropertyBuilder2, IPropertyBuilder, IParameterRuleBuilder
+    internal class NamedPropertyBuilder : MetadataPropertyBuilder, IPropertyBuilder, IParameterRuleBuilder
     {
         public NamedPropertyBuilder(TypeMetadata modelBuilder)
             : base(modelBuilder)

@@ -20,7 +20,7 @@ namespace Builders.Properties
         /// </summary>
         public string BuildOperationWithCounts(IOperation operation, InjectableBuilder options)
         {
-            var parametersResult = new GeneratorOptions2();
+            var parametersResult = new ParametersParseResult();
             // A null operation or parameter list leaves both settings at their defaults rather
             // than throwing here.
             if (operation?.GetParameters() != null)
@@ -31,7 +31,7 @@ namespace Builders.Properties
             return base.BuildOperationComment(operation, options, parametersResult);
         }
 
-        public string BuildOperation(IOperation operation, InjectableBuilder options, GeneratorOptions2 parametersResult)
+        public string BuildOperation(IOperation operation, InjectableBuilder options, ParametersParseResult parametersResult)
         {
             return base.BuildOperationComment(operation, options, parametersResult);
         }

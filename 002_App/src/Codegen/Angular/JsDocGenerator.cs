@@ -21,7 +21,7 @@ internal class JsDocGenerator : ITypeExpressionBuilder
     /// Returns an empty string for a null operation or when documentation is off; options must not
     /// be null.
     /// </summary>
-    public virtual string BuildOperationComment(IOperation operation, GeneratorOptions options, GeneratorOptions2 parametersParseResult)
+    public virtual string BuildOperationComment(IOperation operation, GeneratorOptions options, ParametersParseResult parametersParseResult)
     {
         if (operation == null || !options.GetEmitDocumentation())
         {
@@ -183,7 +183,7 @@ internal class JsDocGenerator : ITypeExpressionBuilder
             : $"@returns {{{returnTypeName}}} {returnDescription}";
     }
 
-    protected virtual void AppendOptionsParameters(StringBuilder jsDoc, GeneratorOptions2 parametersResult)
+    protected virtual void AppendOptionsParameters(StringBuilder jsDoc, ParametersParseResult parametersResult)
     {
         // The options object itself is always documented as optional, even when
         // RequiresOptionsObject would make it required.

@@ -12,7 +12,7 @@ namespace Codegen.Angular
     /// </summary>
     internal class OperationSignatureBuilder : IPropertyTupleBuilder
     {
-        public (string, Action<ExpressionWriter>, GeneratorOptions2) BuildOperationSignature(IOperation operation, GeneratorOptions options)
+        public (string, Action<ExpressionWriter>, ParametersParseResult) BuildOperationSignature(IOperation operation, GeneratorOptions options)
         {
             if (operation == null)
             {
@@ -23,7 +23,7 @@ namespace Codegen.Angular
                 throw new ArgumentNullException(nameof(options));
             }
 
-            var paramInfo = new GeneratorOptions2();
+            var paramInfo = new ParametersParseResult();
 
             var typeDeclarations = new List<string>();
 

@@ -25,7 +25,7 @@ internal class ParameterObjectBuilder : IParameterTupleBuilder
     /// Returns the declaration code (empty when none is needed) and the params expression (null
     /// when the operation has no query parameters).
     /// </summary>
-    public (string Type, string DefaultValue) BuildParameters(IOperation operation, GeneratorOptions2 parametersResult, IParameterNamer parameterHandler)
+    public (string Type, string DefaultValue) BuildParameters(IOperation operation, ParametersParseResult parametersResult, IParameterNamer parameterHandler)
     {
         if (operation == null)
             throw new ArgumentNullException(nameof(operation));

@@ -9,7 +9,7 @@ namespace Codegen.Angular;
 
 internal class ParameterSetBuilder : IPropertyBuilder
 {
-    public ParameterSet Build(IOperation operation, GeneratorOptions2 parametersResult)
+    public ParameterSet Build(IOperation operation, ParametersParseResult parametersResult)
     {
         if (operation == null)
         {

@@ -12,7 +12,7 @@ namespace Codegen.Angular
     /// </summary>
     internal class PathTemplateRewriter : ITypeNamer
     {
-        public string RewritePathTemplate(IOperation operation, GeneratorOptions options, GeneratorOptions2 settings)
+        public string RewritePathTemplate(IOperation operation, GeneratorOptions options, ParametersParseResult settings)
         {
             if (operation == null)
             {

@@ -40,7 +40,7 @@ namespace Codegen.Angular
         public string GenerateRequest(IOperation operation, InjectableBuilder options)
         {
             // Create a default ParametersResult when not provided
-            var parametersResult = new GeneratorOptions2();
+            var parametersResult = new ParametersParseResult();
             return GenerateRequestWithParameters(operation, options, parametersResult);
         }
 
@@ -51,7 +51,7 @@ namespace Codegen.Angular
         /// <param name="options">Options for request generation</param>
         /// <param name="parametersResult">Result from parameters processing</param>
         /// <returns>Request code for the operation in Angular format</returns>
-        public string GenerateRequestWithParameters(IOperation operation, InjectableBuilder options, GeneratorOptions2 parametersResult)
+        public string GenerateRequestWithParameters(IOperation operation, InjectableBuilder options, ParametersParseResult parametersResult)
         {
             if (operation is null)
             {
@@ -184,7 +184,7 @@ namespace Codegen.Angular
         /// </summary>
         public string BuildUrlLiteral(IOperation operation, InjectableBuilder options)
         {
-            var parametersResult = new GeneratorOptions2();
+            var parametersResult = new ParametersParseResult();
             var urlExpression = _urlGenerator.RewritePathTemplate(operation, options, parametersResult);
             return "`" + urlExpression + "`";
         }
@@ -249,14 +249,14 @@ namespace Codegen.Angular
         /// </summary>
         public string BuildHeaders(IOperation operation, InjectableBuilder options)
         {
-            var parametersResult = new GeneratorOptions2();
+            var parametersResult = new ParametersParseResult();
             return BuildHeaders(operation, options, parametersResult);
         }
 
         /// <summary>
         /// Generates request headers for Angular with parameters result
         /// </summary>
-        private string BuildHeaders(IOperation operation, InjectableBuilder options, GeneratorOptions2 parametersResult)
+        private string BuildHeaders(IOperation operation, InjectableBuilder options, ParametersParseResult parametersResult)
         {
             // Filter parameters to only include header parameters
             var headerParams = operation.GetParameters()?

@@ -47,7 +47,7 @@ namespace Codegen.Angular {
             return System.Linq.Enumerable.FirstOrDefault<IParameter>(allParameters, p => p.GetFormat() == OutputFormat.Body);
         }
 
-        public string ResolveBodyValue(IParameter bodyParam, GeneratorOptions2 options) {
+        public string ResolveBodyValue(IParameter bodyParam, ParametersParseResult options) {
             if (bodyParam == null) {
                 throw new System.ArgumentNullException("bodyParam");
             }

@@ -430,22 +430,22 @@ namespace Codegen.Angular
         /// <returns>Generated scoped union type name</returns>
         private string GenerateUnionTypeName(OpenApiSchema schema, string propertyName = null, string parentTypeName = null)
         {
-            ParameterLocation2 unionKind;
+            CompositionKind unionKind;
             System.Collections.Generic.IList<OpenApiSchema> schemas;
 
             if (schema.OneOf?.Count > 0)
             {
-                unionKind = ParameterLocation2.OneOf;
+                unionKind = CompositionKind.OneOf;
                 schemas = schema.OneOf;
             }
             else if (schema.AnyOf?.Count > 0)
             {
-                unionKind = ParameterLocation2.AnyOf;
+                unionKind = CompositionKind.AnyOf;
                 schemas = schema.AnyOf;
             }
             else if (schema.AllOf?.Count > 0)
             {
-                unionKind = ParameterLocation2.AllOf;
+                unionKind = CompositionKind.AllOf;
                 schemas = schema.AllOf;
             }
             else
@@ -456,7 +456,7 @@ namespace Codegen.Angular
             }
             
             // Check for expansion pattern for AnyOf and OneOf
-            if (unionKind == ParameterLocation2.AnyOf || unionKind == ParameterLocation2.OneOf)
+            if (unionKind == CompositionKind.AnyOf || unionKind == CompositionKind.OneOf)
             {
                 // Single-schema unions resolve to the member type
                 if (schemas.Count == 1)
@@ -471,7 +471,7 @@ namespace Codegen.Angular
                 }
                 
                 // Check for ObjectSchema + ArraySchema expansion pattern
-                if ((unionKind == ParameterLocation2.AnyOf || unionKind == ParameterLocation2.OneOf) && schemas.Count == 2)
+                if ((unionKind == CompositionKind.AnyOf || unionKind == CompositionKind.OneOf) && schemas.Count == 2)
                 {
                     // Look for pattern: ObjectSchema + ArraySchema.Items expanded together
                     OpenApiSchema objectSchema = null;

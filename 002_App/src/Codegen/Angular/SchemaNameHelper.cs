@@ -30,7 +30,7 @@ namespace Codegen.Angular
         /// </summary>
         public static string MappedTypeName(Type clrType)
         {
-            return clrType == typeof(long) ? TypeScriptKeywords.BigInt : TypeMapping2.GetMappings().First(mapping => mapping.ClrType == clrType).TypeScriptName;
+            return clrType == typeof(long) ? TypeScriptKeywords.BigInt : BuiltInTypeMappings.GetMappings().First(mapping => mapping.ClrType == clrType).TypeScriptName;
         }
 
         /// <summary>

@@ -439,28 +439,28 @@ namespace Codegen.Angular
         /// </summary>
         private string RegisterUnionType(OpenApiSchema schema, string propertyName = null, string parentName = null)
         {
-            ParameterLocation2 compositionKind;
+            CompositionKind compositionKind;
             IList<OpenApiSchema> members;
             if (schema.OneOf?.Count > 0)
             {
-                compositionKind = ParameterLocation2.OneOf;
+                compositionKind = CompositionKind.OneOf;
                 members = schema.OneOf;
             }
             else if (schema.AnyOf?.Count > 0)
             {
-                compositionKind = ParameterLocation2.AnyOf;
+                compositionKind = CompositionKind.AnyOf;
                 members = schema.AnyOf;
             }
             else if (schema.AllOf?.Count > 0)
             {
-                compositionKind = ParameterLocation2.AllOf;
+                compositionKind = CompositionKind.AllOf;
                 members = schema.AllOf;
             }
             else
             {
                 throw new NotSupportedException("Union schema must have OneOf, AnyOf, or AllOf composition");
             }
-            if (compositionKind == ParameterLocation2.OneOf || compositionKind == ParameterLocation2.AnyOf)
+            if (compositionKind == CompositionKind.OneOf || compositionKind == CompositionKind.AnyOf)
             {
                 if (members.Count == 1)
                 {
@@ -470,7 +470,7 @@ namespace Codegen.Angular
             }
             // A pair made of one reference and one empty object, with no properties and no
             // additionalProperties, collapses to the reference.
-            if (compositionKind == ParameterLocation2.AnyOf || compositionKind == ParameterLocation2.OneOf)
+            if (compositionKind == CompositionKind.AnyOf || compositionKind == CompositionKind.OneOf)
             {
                 if (members.Count == 2)
                 {

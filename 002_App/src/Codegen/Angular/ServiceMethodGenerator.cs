@@ -125,7 +125,7 @@ internal class ServiceMethodGenerator : IServiceGenerator
         return string.IsNullOrEmpty(wrapper) ? returnType : $"{wrapper}<{returnType}>";
     }
 
-    private string BuildMethod(IOperation operation, InjectableBuilder builder, string parameters, GeneratorOptions2 parametersResult)
+    private string BuildMethod(IOperation operation, InjectableBuilder builder, string parameters, ParametersParseResult parametersResult)
     {
         var method = new StringBuilder();
 
@@ -160,7 +160,7 @@ internal class ServiceMethodGenerator : IServiceGenerator
     /// the plain parameters builds the request from their values. With a trigger, no request is
     /// made until the trigger is true.
     /// </summary>
-    private void AppendResourceMethod(StringBuilder method, string name, IOperation operation, InjectableBuilder builder, string parameters, GeneratorOptions2 parametersResult)
+    private void AppendResourceMethod(StringBuilder method, string name, IOperation operation, InjectableBuilder builder, string parameters, ParametersParseResult parametersResult)
     {
         var signals = new List<string>();
         var values = new List<string>();

@@ -13,7 +13,7 @@ namespace Codegen.Angular;
 /// </summary>
 internal class ServiceParamsWriter : IParameterNamer
 {
-    public string GetParamsCode(IOperation operation, GeneratorOptions2 parametersResult)
+    public string GetParamsCode(IOperation operation, ParametersParseResult parametersResult)
     {
         if (operation == null)
             throw new ArgumentNullException(nameof(operation));
@@ -54,7 +54,7 @@ internal class ServiceParamsWriter : IParameterNamer
     {
         return GetOptionsParams(optionsParameters, null);
     }
-    public string GetOptionsParams(List<IParameter> optionsParameters, GeneratorOptions2 parametersResult)
+    public string GetOptionsParams(List<IParameter> optionsParameters, ParametersParseResult parametersResult)
     {
         if (optionsParameters == null)
             throw new ArgumentNullException(nameof(optionsParameters));

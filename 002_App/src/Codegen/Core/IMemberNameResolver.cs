@@ -10,8 +10,8 @@ internal interface IMemberNameResolver
     /// <summary>
     /// GetStrategy uses only the operation, while ResolveStrategy also takes the builder.
     /// </summary>
-    global::Codegen.Core.GeneratorOptions2 GetStrategy(global::Codegen.Core.IOperation operation);
-    global::Codegen.Core.GeneratorOptions2 ResolveStrategy(global::Codegen.Core.IOperation operation, global::Codegen.Angular.InjectableBuilder builder);
+    global::Codegen.Core.ParametersParseResult GetStrategy(global::Codegen.Core.IOperation operation);
+    global::Codegen.Core.ParametersParseResult ResolveStrategy(global::Codegen.Core.IOperation operation, global::Codegen.Angular.InjectableBuilder builder);
     string GetMemberName(global::Codegen.Core.IOperation operation);
     /// <summary>
     /// Returns the resolved name and strategy together as a single ResolvedMember.

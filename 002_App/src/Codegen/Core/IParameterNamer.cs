@@ -6,7 +6,7 @@ namespace Codegen.Core;
 /// </summary>
 internal interface IParameterNamer
 {
-    string GetParamsCode(global::Codegen.Core.IOperation operation, global::Codegen.Core.GeneratorOptions2 strategy);
+    string GetParamsCode(global::Codegen.Core.IOperation operation, global::Codegen.Core.ParametersParseResult strategy);
     string GetOptionsParams(global::System.Collections.Generic.List<global::Codegen.Core.IParameter> parameters);
     string GetQueryParams(global::System.Collections.Generic.List<global::Codegen.Core.IParameter> parameters);
 }

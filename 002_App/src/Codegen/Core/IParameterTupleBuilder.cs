@@ -6,5 +6,5 @@ namespace Codegen.Core;
 /// </summary>
 internal interface IParameterTupleBuilder
 {
-    (string Type, string DefaultValue) BuildParameters(global::Codegen.Core.IOperation operation, global::Codegen.Core.GeneratorOptions2 strategy, global::Codegen.Core.IParameterNamer namer);
+    (string Type, string DefaultValue) BuildParameters(global::Codegen.Core.IOperation operation, global::Codegen.Core.ParametersParseResult strategy, global::Codegen.Core.IParameterNamer namer);
 }

@@ -6,5 +6,5 @@ namespace Codegen.Core;
 /// </summary>
 internal interface IPropertyTupleBuilder
 {
-    (string Type, global::System.Action<global::App.Reflection.Proxies.ExpressionWriter>? MethodBodySetup, global::Codegen.Core.GeneratorOptions2 Strategy) BuildOperationSignature(global::Codegen.Core.IOperation operation, global::Codegen.Core.GeneratorOptions options);
+    (string Type, global::System.Action<global::App.Reflection.Proxies.ExpressionWriter>? MethodBodySetup, global::Codegen.Core.ParametersParseResult Strategy) BuildOperationSignature(global::Codegen.Core.IOperation operation, global::Codegen.Core.GeneratorOptions options);
 }

@@ -6,7 +6,7 @@ namespace Codegen.Core;
 /// </summary>
 internal interface ITypeExpressionBuilder
 {
-    string BuildOperationComment(global::Codegen.Core.IOperation operation, global::Codegen.Core.GeneratorOptions options, global::Codegen.Core.GeneratorOptions2 strategy);
+    string BuildOperationComment(global::Codegen.Core.IOperation operation, global::Codegen.Core.GeneratorOptions options, global::Codegen.Core.ParametersParseResult strategy);
     /// <summary>
     /// frameworkSpecificInfo is optional and defaults to null.
     /// </summary>

@@ -7,7 +7,7 @@ namespace Codegen.Core;
 internal interface ITypeNameFormatter
 {
     string GenerateRequest(global::Codegen.Core.IOperation operation, global::Codegen.Angular.InjectableBuilder builder);
-    string GenerateRequestWithParameters(global::Codegen.Core.IOperation operation, global::Codegen.Angular.InjectableBuilder builder, global::Codegen.Core.GeneratorOptions2 strategy);
+    string GenerateRequestWithParameters(global::Codegen.Core.IOperation operation, global::Codegen.Angular.InjectableBuilder builder, global::Codegen.Core.ParametersParseResult strategy);
     string BuildUrlLiteral(global::Codegen.Core.IOperation operation, global::Codegen.Angular.InjectableBuilder builder);
     /// <summary>
     /// Unlike the URL builder, this member needs no InjectableBuilder.

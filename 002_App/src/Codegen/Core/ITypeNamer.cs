@@ -6,5 +6,5 @@ namespace Codegen.Core;
 /// </summary>
 internal interface ITypeNamer
 {
-    string RewritePathTemplate(global::Codegen.Core.IOperation operation, global::Codegen.Core.GeneratorOptions options, global::Codegen.Core.GeneratorOptions2 strategy);
+    string RewritePathTemplate(global::Codegen.Core.IOperation operation, global::Codegen.Core.GeneratorOptions options, global::Codegen.Core.ParametersParseResult strategy);
 }

@@ -13,7 +13,7 @@ internal static class OptionsConditionHelper
     /// </summary>
     /// <param name="parametersParseResult">The parameters parse result.</param>
     /// <returns>True if options are required, false otherwise.</returns>
-    public static bool RequiresOptionsObject(GeneratorOptions2? parametersParseResult)
+    public static bool RequiresOptionsObject(ParametersParseResult? parametersParseResult)
     {
         // Without the options-prefix mode there is never an options object, whatever the
         // parameters.
@@ -46,7 +46,7 @@ internal static class OptionsConditionHelper
     /// </summary>
     /// <param name="parametersParseResult">The parameters parse result.</param>
     /// <returns>The conditional access marker (? or empty).</returns>
-    public static string GetOptionalMarker(GeneratorOptions2? parametersParseResult)
+    public static string GetOptionalMarker(ParametersParseResult? parametersParseResult)
     {
         // "?" yields optional chaining, "options?.x", for an options object the caller may omit; a
         // required object is accessed as "options.x".
@@ -64,7 +64,7 @@ internal static class OptionsConditionHelper
     /// <param name="paramName">The parameter name.</param>
     /// <param name="parametersParseResult">The parameters parse result.</param>
     /// <returns>The formatted options parameter access.</returns>
-    public static string BuildOptionAccess(string paramName, GeneratorOptions2? parametersParseResult)
+    public static string BuildOptionAccess(string paramName, ParametersParseResult? parametersParseResult)
     {
         var options = GetOptionalMarker(parametersParseResult);
         return $"options{options}.{paramName}";
@@ -76,7 +76,7 @@ internal static class OptionsConditionHelper
     /// <param name="paramName">The parameter name.</param>
     /// <param name="parametersParseResult">The parameters parse result.</param>
     /// <returns>The formatted conditional check.</returns>
-    public static string BuildOptionDefinedCheck(string paramName, GeneratorOptions2? parametersParseResult)
+    public static string BuildOptionDefinedCheck(string paramName, ParametersParseResult? parametersParseResult)
     {
         var options = GetOptionalMarker(parametersParseResult);
         // Example with an optional object: "typeof options?.page !== 'undefined'".

@@ -7,6 +7,6 @@ namespace Codegen.Core;
 internal class ResolvedMember
 {
     public string Name { get; set; } = string.Empty;
-    public GeneratorOptions2 Strategy { get; set; } = new();
+    public ParametersParseResult Strategy { get; set; } = new();
 }
 #pragma warning restore CS1591

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace App.Sync
 {
-    class TypeCollector3 : ITypeSelection
+    class CollectedTypeSet : ITypeSelection
     {
         private readonly List<Type> collectedTypes = new List<Type>();
 

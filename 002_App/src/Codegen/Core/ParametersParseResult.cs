@@ -7,7 +7,7 @@ namespace Codegen.Core
     /// Mutable settings bag passed to the generators; collections start empty and strings empty,
     /// except ServiceTag, which starts null.
     /// </summary>
-    internal class GeneratorOptions2
+    internal class ParametersParseResult
     {
         private string clientName = "";
 

@@ -7,7 +7,7 @@ using System.Text;
 
 namespace App.Sync
 {
-    class DefaultValueFactory2 : IInstanceProvider
+    class SampleValueProvider : IInstanceProvider
     {
         private readonly List<DateTime> datesAlreadySupplied = new List<DateTime>();
         private readonly List<char> charactersAlreadySupplied = new List<char>();
@@ -39,7 +39,7 @@ namespace App.Sync
                 {
                     return null;
                 }
-                else if(TypeMapping2.IsNumeric(type))
+                else if(BuiltInTypeMappings.IsNumeric(type))
                 {
                     return GetNumber(type, 0);
                 }
@@ -56,8 +56,8 @@ namespace App.Sync
                     type = underlyingType;
                 }
 
-                var numericTypes = TypeMapping2.GetMappings()
-                    .Where((mapping) => TypeMapping2.IsNumeric(mapping.ClrType))
+                var numericTypes = BuiltInTypeMappings.GetMappings()
+                    .Where((mapping) => BuiltInTypeMappings.IsNumeric(mapping.ClrType))
                     .Select((mapping) => mapping.ClrType)
                     .ToArray();
 

@@ -4,14 +4,14 @@ namespace App.Contracts
     /// Immutable record pairing a target type with a method name, file name and suffix; all values
     /// are fixed at construction.
     /// </summary>
-    internal class TypeMapping3
+    internal class GeneratedTypeMapping
     {
         private readonly System.Type targetType;
         private readonly string methodName;
         private readonly string fileName;
         private readonly string suffix;
 
-        internal TypeMapping3(
+        internal GeneratedTypeMapping(
             System.Type
                 targetType,
             string

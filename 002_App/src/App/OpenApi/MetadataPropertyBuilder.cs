@@ -12,11 +12,11 @@ namespace App.OpenApi
     /// Adds properties to the type metadata. Each Add method appends without checking for
     /// duplicates, so repeated names give repeated entries.
     /// </summary>
-    internal class PropertyBuilder2 : IParameterRuleBuilder
+    internal class MetadataPropertyBuilder : IParameterRuleBuilder
     {
         protected readonly TypeMetadata modelBuilder;
 
-        public PropertyBuilder2(TypeMetadata modelBuilder)
+        public MetadataPropertyBuilder(TypeMetadata modelBuilder)
         {
             this.modelBuilder = modelBuilder;
         }

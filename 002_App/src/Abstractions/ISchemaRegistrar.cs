@@ -4,7 +4,7 @@ namespace Abstractions;
 /// <summary>
 /// Registers schemas into the definition.
 /// </summary>
-internal interface IStartable2
+internal interface ISchemaRegistrar
 {
     void RegisterSchemas(global::App.Reflection.Proxies.SchemaDefinition definition);
 }

@@ -5,7 +5,7 @@ using App.Reflection.Proxies;
 
 namespace App.Sync
 {
-    internal class TypeCollector2 : IMemberSource
+    internal class TypeDescriptorSource : IMemberSource
     {
         private readonly IFlushable _flushable;
         private readonly IEngineOptions _options;
@@ -15,7 +15,7 @@ namespace App.Sync
         private readonly IMemberResolver _memberResolver;
         private readonly IMemberListProvider _memberListProvider;
 
-        public TypeCollector2(
+        public TypeDescriptorSource(
             IFlushable flushable,
             IEngineOptions options,
             ITypeGraphBuilder graphBuilder,

@@ -13,7 +13,7 @@ namespace TypeScriptGeneration
     /// Emits one TypeScript alias per extracted schema of kind AliasType into a shared
     /// "alias-types" namespace, and returns that namespace's resolver, or null when there are none.
     /// </summary>
-    internal class AliasTypeGenerator2 : ITypeBuilder
+    internal class AliasTypeBuilder : ITypeBuilder
     {
         public IResolverSource BuildType(
             SchemaDefinition definition,

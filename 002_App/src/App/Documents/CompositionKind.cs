@@ -3,7 +3,7 @@ namespace App.Documents;
 /// <summary>
 /// Has no Cookie or Body member, unlike Abstractions.ParamKind.
 /// </summary>
-internal enum ParameterLocation2
+internal enum CompositionKind
 {
     Path = 0,
     Query = 1,

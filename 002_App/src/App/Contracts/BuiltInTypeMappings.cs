@@ -9,7 +9,7 @@ namespace App.Contracts
     /// Maps CLR types to script type names. The object entry's name depends on the options set
     /// through SetProvider.
     /// </summary>
-    internal static class TypeMapping2
+    internal static class BuiltInTypeMappings
     {
         /// <summary>
         /// Shared by every caller. It stays null until SetProvider is called.
