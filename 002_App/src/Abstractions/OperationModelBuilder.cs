@@ -7,8 +7,6 @@ using App.Reflection.Proxies;
 using Codegen.Core;
 using Microsoft.OpenApi.Models;
 using ResponseKind = Codegen.Core.PropertyKind;
-using ParameterLocation3 = Abstractions.ParamKind;
-using OutputFormat = Abstractions.ParamKind;
 
 namespace Abstractions;
 
@@ -135,7 +133,7 @@ internal class OperationModelBuilder(
     private ResponseModel? BuildResponse(OperationContext operation)
     {
         var bodyParameter = operation.Parameters()?
-            .FirstOrDefault(parameter => parameter.Location == ParameterLocation3.Body);
+            .FirstOrDefault(parameter => parameter.Location == ParamKind.Body);
 
         if (bodyParameter is not null)
         {
@@ -1026,16 +1024,16 @@ internal class OperationModelBuilder(
     /// </summary>
     /// <param name="location">OpenAPI parameter location</param>
     /// <returns>Generated parameter location</returns>
-    private OutputFormat ConvertParameterLocation(ParameterLocation3 location)
+    private ParamKind ConvertParameterLocation(ParamKind location)
     {
         // Unmapped locations, such as cookies or form data, are treated as query parameters.
         var result = location switch
         {
-            ParameterLocation3.Query => OutputFormat.Query,
-            ParameterLocation3.Path => OutputFormat.Path,
-            ParameterLocation3.Header => OutputFormat.Header,
-            ParameterLocation3.Body => OutputFormat.Body,
-            _ => OutputFormat.Query
+            ParamKind.Query => ParamKind.Query,
+            ParamKind.Path => ParamKind.Path,
+            ParamKind.Header => ParamKind.Header,
+            ParamKind.Body => ParamKind.Body,
+            _ => ParamKind.Query
         };
         return result;
     }

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using App.Documents;
 using Microsoft.OpenApi.Models;
 using ResponseKind = Codegen.Core.PropertyKind;
-using ParameterLocation3 = Abstractions.ParamKind;
+using ParamKind = Abstractions.ParamKind;
 
 namespace App.OpenApi;
 
@@ -152,25 +152,25 @@ internal class OperationBuilder : ISchemaListSource
         return result;
     }
 
-    private ParameterLocation3 MapLocation(ParameterLocation? location)
+    private ParamKind MapLocation(ParameterLocation? location)
     {
         if (location.HasValue)
         {
             switch (location.GetValueOrDefault())
             {
                 case ParameterLocation.Query:
-                    return ParameterLocation3.Query;
+                    return ParamKind.Query;
                 case ParameterLocation.Header:
-                    return ParameterLocation3.Header;
+                    return ParamKind.Header;
                 case ParameterLocation.Path:
-                    return ParameterLocation3.Path;
+                    return ParamKind.Path;
                 case ParameterLocation.Cookie:
-                    return ParameterLocation3.Cookie;
+                    return ParamKind.Cookie;
             }
         }
 
         // Parameters with no location default to query.
-        return ParameterLocation3.Query;
+        return ParamKind.Query;
     }
 
     private List<ApiParameter> CreateBodyParameters(OpenApiRequestBody requestBody, string path,
@@ -192,7 +192,7 @@ internal class OperationBuilder : ISchemaListSource
             ParameterDetails details = ResolveSchema(mediaType.Schema, path, operationType, "requestBody/content/" + mediaKey);
             ApiParameter body = new ApiParameter();
             body.Name = "body";
-            body.Location = ParameterLocation3.Body;
+            body.Location = ParamKind.Body;
             body.IsRequired = requestBody.Required;
             body.ReturnTypeAndSchema = details;
             body.Description = requestBody.Description ?? "";
@@ -207,7 +207,7 @@ internal class OperationBuilder : ISchemaListSource
             ParameterDetails details = ResolveSchema(emptySchema, path, operationType, "requestBody");
             ApiParameter body = new ApiParameter();
             body.Name = "body";
-            body.Location = ParameterLocation3.Body;
+            body.Location = ParamKind.Body;
             body.IsRequired = requestBody.Required;
             body.ReturnTypeAndSchema = details;
             body.Description = requestBody.Description ?? "";
@@ -880,38 +880,38 @@ internal class OperationBuilder : ISchemaListSource
         return name;
     }
 
-    private int GetLocationPriority(ParameterLocation3 location)
+    private int GetLocationPriority(ParamKind location)
     {
         switch (location)
         {
-            case ParameterLocation3.Path:
+            case ParamKind.Path:
                 return 0;
-            case ParameterLocation3.Body:
+            case ParamKind.Body:
                 return 1;
-            case ParameterLocation3.Query:
+            case ParamKind.Query:
                 return 2;
-            case ParameterLocation3.Header:
+            case ParamKind.Header:
                 return 3;
-            case ParameterLocation3.Cookie:
+            case ParamKind.Cookie:
                 return 4;
             default:
                 return 5;
         }
     }
 
-    private string GetLocationSuffix(ParameterLocation3 location)
+    private string GetLocationSuffix(ParamKind location)
     {
         switch (location)
         {
-            case ParameterLocation3.Query:
+            case ParamKind.Query:
                 return "Query";
-            case ParameterLocation3.Header:
+            case ParamKind.Header:
                 return "Header";
-            case ParameterLocation3.Body:
+            case ParamKind.Body:
                 return "Body";
-            case ParameterLocation3.Cookie:
+            case ParamKind.Cookie:
                 return "Cookie";
-            case ParameterLocation3.Path:
+            case ParamKind.Path:
                 return "Path";
             default:
                 return "Param";

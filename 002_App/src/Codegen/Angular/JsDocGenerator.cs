@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using Abstractions;
 using Codegen.Core;
-using OutputFormat = Abstractions.ParamKind;
+using ParamKind = Abstractions.ParamKind;
 
 namespace Codegen.Angular;
 
@@ -247,10 +247,10 @@ internal class JsDocGenerator : ITypeExpressionBuilder
             ? parameter.GetDescription()
             : parameter.GetLocation() switch
             {
-                OutputFormat.Path => $"Path parameter for {parameter.OriginalName}",
-                OutputFormat.Query => $"Query parameter for {parameter.OriginalName}",
-                OutputFormat.Header => $"Header parameter for {parameter.OriginalName}",
-                OutputFormat.Body => $"Request body parameter for {parameter.OriginalName}",
+                ParamKind.Path => $"Path parameter for {parameter.OriginalName}",
+                ParamKind.Query => $"Query parameter for {parameter.OriginalName}",
+                ParamKind.Header => $"Header parameter for {parameter.OriginalName}",
+                ParamKind.Body => $"Request body parameter for {parameter.OriginalName}",
                 _ => $"Parameter for {parameter.OriginalName}"
             };
 

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Codegen.Core;
-using OutputFormat = Abstractions.ParamKind;
+using ParamKind = Abstractions.ParamKind;
 
 namespace Codegen.Angular;
 
@@ -33,12 +33,12 @@ internal class ParameterSetBuilder : IPropertyBuilder
 
         // Analyze parameters to determine their types
         if (parametersResult.GetUseOptionsPrefix()
-            && parametersResult.GetParameters().Any(arg => arg.GetLocation() == OutputFormat.Query))
+            && parametersResult.GetParameters().Any(arg => arg.GetLocation() == ParamKind.Query))
         {
             parameterSet.SetUsesOptionsObject(true);
             // In options mode the list is replaced by the parsed parameters at query location, not
             // the operation's own.
-            parameterSet.SetQueryParameters(parametersResult.GetParameters().Where(arg => arg.GetLocation() == OutputFormat.Query).ToList());
+            parameterSet.SetQueryParameters(parametersResult.GetParameters().Where(arg => arg.GetLocation() == ParamKind.Query).ToList());
         }
         else if (parameterSet.GetQueryParameters().Count == 1 && !IsExcludedFromSingleParameter(parameterSet.GetQueryParameters()[0]))
         {
@@ -56,7 +56,7 @@ internal class ParameterSetBuilder : IPropertyBuilder
             return new List<IParameter>();
         }
 
-        return operation.GetParameters().Where(p => p.GetLocation() == OutputFormat.Query).ToList();
+        return operation.GetParameters().Where(p => p.GetLocation() == ParamKind.Query).ToList();
     }
 
     public List<IParameter> SelectHeaderParameters(IOperation operation, GeneratorOptions options)
@@ -65,7 +65,7 @@ internal class ParameterSetBuilder : IPropertyBuilder
         {
             return new List<IParameter>();
         }
-        return operation.GetParameters().Where(p => p.GetLocation() == OutputFormat.Header).ToList();
+        return operation.GetParameters().Where(p => p.GetLocation() == ParamKind.Header).ToList();
     }
 
     public bool IsExcludedFromSingleParameter(IParameter parameter)

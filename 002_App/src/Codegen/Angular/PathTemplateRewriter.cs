@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Codegen.Core;
-using OutputFormat = Abstractions.ParamKind;
+using ParamKind = Abstractions.ParamKind;
 
 namespace Codegen.Angular
 {
@@ -37,7 +37,7 @@ namespace Codegen.Angular
             if (operation.GetParameters() != null)
             {
                 foreach (var item in operation.GetParameters()
-                             .Where(x => x.GetLocation() == OutputFormat.Path))
+                             .Where(x => x.GetLocation() == ParamKind.Path))
                 {
                     // Names are ensured before use because VariableName and the original name are
                     // read right after.

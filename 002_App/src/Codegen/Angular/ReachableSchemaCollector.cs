@@ -4,7 +4,7 @@ using App.Documents;
 using App.OpenApi;
 using Codegen.Core;
 using EvteNia.OpenApi.Models;
-using ParameterLocation3 = Abstractions.ParamKind;
+using ParamKind = Abstractions.ParamKind;
 
 namespace Codegen.Angular;
 
@@ -49,7 +49,7 @@ internal class ReachableSchemaCollector : IClientBuilder
                 // parameters always stay.
                 var filteredParameters = operation.Parameters()
                     .Where(parameter =>
-                        parameter.Location != ParameterLocation3.Header || // Keep non-header parameters
+                        parameter.Location != ParamKind.Header || // Keep non-header parameters
                         _typeScriptOptions.HeaderFilter.Invoke(new HeaderFilterContext(parameter, operation))) // Filter header parameters
                     .ToList();
                 operation.Parameters(filteredParameters);

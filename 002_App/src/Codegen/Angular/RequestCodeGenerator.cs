@@ -1,7 +1,7 @@
 using Codegen.Core;
 using System.Linq;
 using System;
-using OutputFormat = Abstractions.ParamKind;
+using ParamKind = Abstractions.ParamKind;
 
 namespace Codegen.Angular
 {
@@ -197,7 +197,7 @@ namespace Codegen.Angular
             // A null parameter list is treated as empty, giving an empty string rather than an
             // empty params object.
             var pathParams = operation.GetParameters()?
-                .Where(p => p.GetLocation() == OutputFormat.Path)
+                .Where(p => p.GetLocation() == ParamKind.Path)
                 .ToList() ?? new System.Collections.Generic.List<IParameter>();
 
             if (!pathParams.Any())
@@ -260,7 +260,7 @@ namespace Codegen.Angular
         {
             // Filter parameters to only include header parameters
             var headerParams = operation.GetParameters()?
-                .Where(p => p.GetLocation() == OutputFormat.Header)
+                .Where(p => p.GetLocation() == ParamKind.Header)
                 .ToList() ?? new System.Collections.Generic.List<IParameter>();
 
             // No header parameters yields an empty string, which the request builder treats as no
@@ -353,7 +353,7 @@ namespace Codegen.Angular
         {
             // Selection uses the header location, the same as BuildHeaders.
             var formParams = operation.GetParameters()?
-                .Where(p => p.GetLocation() == OutputFormat.Header)
+                .Where(p => p.GetLocation() == ParamKind.Header)
                 .ToList() ?? new System.Collections.Generic.List<IParameter>();
 
             if (!formParams.Any())

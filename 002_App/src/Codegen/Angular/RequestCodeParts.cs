@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Codegen.Core;
-using OutputFormat = Abstractions.ParamKind;
+using ParamKind = Abstractions.ParamKind;
 
 namespace Codegen.Angular {
     /// <summary>
@@ -23,14 +23,14 @@ namespace Codegen.Angular {
                 if (parameters == null) {
                     found = null;
                 } else {
-                    found = System.Linq.Enumerable.FirstOrDefault<IParameter>(parameters, p => p.GetFormat() == OutputFormat.Body);
+                    found = System.Linq.Enumerable.FirstOrDefault<IParameter>(parameters, p => p.GetFormat() == ParamKind.Body);
                 }
                 IParameter bodyParam = found;
                 // With no type name nothing is synthesized, so a request body without a type
                 // yields null.
                 if (bodyParam == null && !string.IsNullOrEmpty(operation.RequestBody.TypeName)) {
                     IParameter created = new IParameter(){Name = "body"};
-                    created.SetFormat(OutputFormat.Body);
+                    created.SetFormat(ParamKind.Body);
                     created.TypeName = operation.RequestBody.TypeName;
                     created.SetSchema(operation.RequestBody.GetSchema());
                     created.VariableName = "body";
@@ -44,7 +44,7 @@ namespace Codegen.Angular {
             if (allParameters == null) {
                 return null;
             }
-            return System.Linq.Enumerable.FirstOrDefault<IParameter>(allParameters, p => p.GetFormat() == OutputFormat.Body);
+            return System.Linq.Enumerable.FirstOrDefault<IParameter>(allParameters, p => p.GetFormat() == ParamKind.Body);
         }
 
         public string ResolveBodyValue(IParameter bodyParam, ParametersParseResult options) {
@@ -63,7 +63,7 @@ namespace Codegen.Angular {
                 if (optionParameters == null) {
                     found = null;
                 } else {
-                    found = System.Linq.Enumerable.FirstOrDefault<IParameter>(optionParameters, p => p.GetFormat() == OutputFormat.Body);
+                    found = System.Linq.Enumerable.FirstOrDefault<IParameter>(optionParameters, p => p.GetFormat() == ParamKind.Body);
                 }
                 IParameter optionBody = found;
                 // If no option parameter has body format, the method falls back to the variable

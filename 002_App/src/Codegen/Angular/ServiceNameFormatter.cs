@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Abstractions;
 using Codegen.Core;
-using OutputFormat = Abstractions.ParamKind;
+using ParamKind = Abstractions.ParamKind;
 
 namespace Codegen.Angular
 {
@@ -300,7 +300,7 @@ namespace Codegen.Angular
             // More than one operation, any header parameter, or any method other than exactly
             // "GET" is enough; the comparison is case-sensitive.
             return operations.Count > 1
-                   || operations.Any(x => x.GetParameters().Any(y => y.GetLocation() == OutputFormat.Header))
+                   || operations.Any(x => x.GetParameters().Any(y => y.GetLocation() == ParamKind.Header))
                    || operations.Any(x => x.GetMethod() != "GET");
         }
 
@@ -317,7 +317,7 @@ namespace Codegen.Angular
             // "authorization" already contains "auth", so the first test adds nothing on its own;
             // any header containing "auth" or "token" counts.
             return operations.Any(x => x.GetParameters()
-                .Any(y => y.GetLocation() == OutputFormat.Header &&
+                .Any(y => y.GetLocation() == ParamKind.Header &&
                           (y.Name
                                .IndexOf("authorization",
                                    StringComparison.OrdinalIgnoreCase) >= 0 ||

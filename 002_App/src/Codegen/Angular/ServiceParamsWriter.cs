@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using OutputFormat = Abstractions.ParamKind;
+using ParamKind = Abstractions.ParamKind;
 
 namespace Codegen.Angular;
 
@@ -21,7 +21,7 @@ internal class ServiceParamsWriter : IParameterNamer
             throw new ArgumentNullException(nameof(parametersResult));
         var parameters = operation.GetParameters();
         var filtered = parameters != null
-            ? parameters.Where(t => t.GetLocation() == OutputFormat.Query).ToList()
+            ? parameters.Where(t => t.GetLocation() == ParamKind.Query).ToList()
             : null;
         // A null parameter list is treated as empty, so an operation without query parameters
         // yields an empty string rather than throwing.
@@ -34,7 +34,7 @@ internal class ServiceParamsWriter : IParameterNamer
         if (parametersResult.GetUseOptionsPrefix())
         {
             bool hasQueryParams = parametersResult.GetParameters()
-                .Any(u => u.GetLocation() == OutputFormat.Query);
+                .Any(u => u.GetLocation() == ParamKind.Query);
             if (hasQueryParams)
                 return GetOptionsParams(parametersResult.GetParameters(), parametersResult);
         }
@@ -63,7 +63,7 @@ internal class ServiceParamsWriter : IParameterNamer
         // interpolated.
         o.AppendLine("const paramObj: Record<string, $paramObjValueType> = {};");
         var qReal = optionsParameters
-            .Where(x => x.GetLocation() == OutputFormat.Query)
+            .Where(x => x.GetLocation() == ParamKind.Query)
             .ToList();
 
         foreach (var item in qReal)
