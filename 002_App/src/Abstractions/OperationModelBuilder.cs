@@ -180,7 +180,7 @@ internal class OperationModelBuilder(
                     TypeName = openApiReturnType.Details.Location ?? string.Empty
                 };
             }
-            tsTypeInfo = new PathEntry { Info = SchemaKind.Array, Schema = new ValidationRule { Condition = tsTypeInfo } };
+            tsTypeInfo = new PathEntry { Info = SchemaKind.Array, ArrayInfo = new ValidationRule { Condition = tsTypeInfo } };
         }
         
         // This branch runs before the null and void checks. A non-null tsTypeInfo implies that
@@ -189,7 +189,7 @@ internal class OperationModelBuilder(
         if (tsTypeInfo is not null &&
             (tsTypeInfo.Info == SchemaKind.Array ||
              tsTypeInfo.Info == SchemaKind.Dictionary ||
-             tsTypeInfo.Schema is not null))
+             tsTypeInfo.ArrayInfo is not null))
         {
             try
             {
@@ -209,7 +209,7 @@ internal class OperationModelBuilder(
                 // schema stops generation of the whole operation rather than yielding a partial
                 // type.
                 throw new InvalidOperationException($"Failed to convert nested array/dictionary return type '{tsTypeInfo.Name}' to ITemplateType. " +
-                    $"Kind: {tsTypeInfo.Info}, Has ArrayInfo: {tsTypeInfo.Schema is not null}", ex);
+                    $"Kind: {tsTypeInfo.Info}, Has ArrayInfo: {tsTypeInfo.ArrayInfo is not null}", ex);
             }
         }
 
@@ -251,19 +251,19 @@ internal class OperationModelBuilder(
 
         // Check if this is a union type response (from schema resolution)
         if (resolvedReferenceType?.DataType?.Info == SchemaKind.Union &&
-            resolvedReferenceType.DataType.Extensions?.NamedTypes is not null)
+            resolvedReferenceType.DataType.UnionInfo?.NamedTypes is not null)
         {
             // This is a union type response - collect union member types for imports
             var unionMemberTypes = new List<UnionMember>();
             // Each member is resolved on its own. Array, dictionary and schema-backed members
             // become template types and skip name resolution entirely.
-            foreach (var unionMember in resolvedReferenceType.DataType.Extensions.NamedTypes)
+            foreach (var unionMember in resolvedReferenceType.DataType.UnionInfo.NamedTypes)
             {
                 // Check for nested array/dictionary types
                 if (unionMember.Type is not null &&
                     (unionMember.Type.Info == SchemaKind.Array ||
                      unionMember.Type.Info == SchemaKind.Dictionary ||
-                     unionMember.Type.Schema is not null))
+                     unionMember.Type.ArrayInfo is not null))
                 {
                     try
                     {
@@ -274,7 +274,7 @@ internal class OperationModelBuilder(
                     catch (Exception ex)
                     {
                         throw new InvalidOperationException($"Failed to convert union member '{unionMember.Type.Name}' (array/dictionary) to type string. " +
-                            $"Kind: {unionMember.Type.Info}, Has ArrayInfo: {unionMember.Type.Schema is not null}", ex);
+                            $"Kind: {unionMember.Type.Info}, Has ArrayInfo: {unionMember.Type.ArrayInfo is not null}", ex);
                     }
                 }
                 
@@ -474,7 +474,7 @@ internal class OperationModelBuilder(
 
         // Handle collection-wrapper responses named "*CollectionResponse" -> use the item schema of the "value" property
         if (openApiReturnType.Details?.DataType?.Name?.EndsWith("CollectionResponse") == true &&
-            openApiReturnType.Details.DataType.Example?.Aliases?.Count > 0)
+            openApiReturnType.Details.DataType.ObjectInfo?.Aliases?.Count > 0)
         {
             var wrapperType = openApiReturnType.Details.DataType;
             var valueInfo = componentsModel.SchemaService.FindGroup(wrapperType, componentsModel.SchemaIndex);
@@ -485,7 +485,7 @@ internal class OperationModelBuilder(
                 if (componentsModel.TypeSchemaDefinitionMap.TryGetValue(referenceId, out var typeDefinition))
                 {
                     // Use the wrapper's "value" property to access the underlying collection type
-                    var valueProperty = wrapperType.Example?.Sections?
+                    var valueProperty = wrapperType.ObjectInfo?.Sections?
                         .FirstOrDefault(kvp => kvp.Key == "value").Value;
                     if (valueProperty?.IsReadOnly == true)
                     {
@@ -626,7 +626,7 @@ internal class OperationModelBuilder(
         {
             // An alias counts as non-declared only when its target is an enum. Other aliases fall
             // through to the remaining checks.
-            if (typeDefinition.Source?.Content?.Handler?.Info == SchemaKind.Enum)
+            if (typeDefinition.Source?.ReferenceInfo?.Handler?.Info == SchemaKind.Enum)
             {
                 return false;
             }
@@ -758,8 +758,8 @@ internal class OperationModelBuilder(
 
     private Type? GetElementTypeFromItemType(PathEntry tsType)
     {
-        // Without a Style no CLR type is derived, even for primitives.
-        if (tsType.Info != SchemaKind.Primitive || tsType.Style is null)
+        // Without a PrimitiveInfo no CLR type is derived, even for primitives.
+        if (tsType.Info != SchemaKind.Primitive || tsType.PrimitiveInfo is null)
         {
             return null;
         }
@@ -771,13 +771,13 @@ internal class OperationModelBuilder(
         return explicitType switch
         {
             "string" => typeof(string),
-            "number" => tsType.Style.Format switch
+            "number" => tsType.PrimitiveInfo.Format switch
             {
                 "float" => typeof(float),
                 "double" => typeof(double),
                 _ => typeof(double)
             },
-            "integer" => tsType.Style.Format switch
+            "integer" => tsType.PrimitiveInfo.Format switch
             {
                 "int32" => typeof(int),
                 "int64" => typeof(long),

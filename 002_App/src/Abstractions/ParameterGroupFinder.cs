@@ -27,7 +27,7 @@ namespace Abstractions
 
                 // Only models with an example body can be compared; request bodies and schemas
                 // under /paths/ are never treated as wrappers.
-                if (schema.Info != SchemaKind.Model || schema.Example == null)
+                if (schema.Info != SchemaKind.Model || schema.ObjectInfo == null)
                 {
                     continue;
                 }
@@ -39,15 +39,15 @@ namespace Abstractions
                 }
 
                 // Skip if this is a request body type
-                if (schema.Security == HttpMethodKind.OpenApiRequestBody)
+                if (schema.Scope == HttpMethodKind.OpenApiRequestBody)
                 {
                     continue;
                 }
 
                 // Check if this looks like a wrapper (has single reference property)
-                if (schema.Example.Aliases?.Count == 1)
+                if (schema.ObjectInfo.Aliases?.Count == 1)
                 {
-                    string referencedType = schema.Example.Aliases[0];
+                    string referencedType = schema.ObjectInfo.Aliases[0];
                     if (!commonStructures.ContainsKey(referencedType))
                     {
                         commonStructures[referencedType] = [];
@@ -82,23 +82,23 @@ namespace Abstractions
         private ParameterGroupFinder.ParameterGroup BuildGroup(PathEntry commonParent, List<PathEntry> wrappers)
         {
             // Check if the common parent has external reference properties - wrappers shouldn't
-            if (commonParent.Example?.Notes != null)
+            if (commonParent.ObjectInfo?.Notes != null)
             {
                 return null;
             }
 
             // Get all properties from commonParent (excluding reference properties since parent has none)
-            System.Collections.Generic.HashSet<string> parentProperties = commonParent.Example?.Properties != null
-                ? new HashSet<string>(commonParent.Example.Properties.Keys)
+            System.Collections.Generic.HashSet<string> parentProperties = commonParent.ObjectInfo?.Properties != null
+                ? new HashSet<string>(commonParent.ObjectInfo.Properties.Keys)
                 : new HashSet<string>();
 
             // Get additional required fields from parent's schema-level required
             System.Collections.Generic.HashSet<string> additionalParentRequired = new();
             // Required names absent from the parent's properties are tracked so a wrapper property
             // of the same name still counts as wrapper-specific.
-            if (commonParent.Example?.Required != null)
+            if (commonParent.ObjectInfo?.Required != null)
             {
-                foreach (string requiredField in commonParent.Example.Required)
+                foreach (string requiredField in commonParent.ObjectInfo.Required)
                 {
                     // Check if this required field exists in parent's properties
                     if (!parentProperties.Contains(requiredField))
@@ -116,13 +116,13 @@ namespace Abstractions
             {
                 // Wrappers with no properties are skipped here, so they never fail the
                 // single-field check below.
-                if (wrapper.Example?.Properties != null)
+                if (wrapper.ObjectInfo?.Properties != null)
                 {
                     // Calculate wrapper-specific properties (total - parent - parent-level-required)
                     System.Collections.Generic.HashSet<string>
                         wrapperSpecificProperties = new();
 
-                    foreach (string prop in wrapper.Example.Properties.Keys)
+                    foreach (string prop in wrapper.ObjectInfo.Properties.Keys)
                     {
                         // Property is wrapper-specific if:
                         // 1. It's not in parent at all, OR
@@ -177,8 +177,8 @@ namespace Abstractions
             {
                 // Wrappers lacking the field are left out of Members rather than failing the
                 // group.
-                if (wrapper.Example?.Properties != null &&
-                    wrapper.Example.Properties.TryGetValue(dataFieldName, out Section dataField))
+                if (wrapper.ObjectInfo?.Properties != null &&
+                    wrapper.ObjectInfo.Properties.TryGetValue(dataFieldName, out Section dataField))
                 {
                     // Check if it's a reference or array of references
                     bool isReference = dataField.IsReadOnly;

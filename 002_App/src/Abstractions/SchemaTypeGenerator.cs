@@ -115,13 +115,13 @@ internal class SchemaTypeGenerator
     private void GenerateDictionaryType(DeclarationWriter writer, PathEntry dictType, List<PathEntry> allTypes)
     {
         // A dictionary with no item schema produces no alias and is left out of the registry.
-        if (dictType.Items == null)
+        if (dictType.DictionaryInfo == null)
         {
             return;
         }
 
         var typeName = GenerateTypeVariableName(dictType.Name);
-        var itemType = dictType.Items.Description;
+        var itemType = dictType.DictionaryInfo.Description;
 
         // Handle array types
         if (itemType == "array")
@@ -343,7 +343,7 @@ internal class SchemaTypeGenerator
     /// <param name="arrayType">The array type information.</param>
     private void GenerateUnresolvedArrayType(DeclarationWriter writer, PathEntry arrayType)
     {
-        if (arrayType.Schema == null)
+        if (arrayType.ArrayInfo == null)
         {
             return;
         }
@@ -351,7 +351,7 @@ internal class SchemaTypeGenerator
         // Only string, number, integer, boolean and any reach this method, so the Type branch is
         // the one normally taken.
         var typeName = GenerateTypeVariableName(arrayType.Name);
-        var itemType = arrayType.Schema.Name;
+        var itemType = arrayType.ArrayInfo.Name;
         var resolvedType = ResolveSchemaTypeToTypeScriptType(itemType);
 
         if (resolvedType is Type elementType)
@@ -376,11 +376,11 @@ internal class SchemaTypeGenerator
     /// <returns>True if the item type is primitive.</returns>
     private bool HasPrimitiveItemType(PathEntry typeInfo)
     {
-        if (typeInfo.Schema == null)
+        if (typeInfo.ArrayInfo == null)
         {
             return false;
         }
-        var itemType = typeInfo.Schema.Name;
+        var itemType = typeInfo.ArrayInfo.Name;
         return IsPrimitiveType(itemType);
     }
 

@@ -96,8 +96,8 @@ internal static class SchemaTypeMapper
 		switch ( schema.Info )
 		{
 			case SchemaKind.Primitive:
-				// A primitive with no Style resolves to object rather than to its named type.
-				return schema.Style != null ? GetClrTypeForName( schema.Name ) : typeof(object);
+				// A primitive with no PrimitiveInfo resolves to object rather than to its named type.
+				return schema.PrimitiveInfo != null ? GetClrTypeForName( schema.Name ) : typeof(object);
 			case SchemaKind.Array:
 				return typeof(Array);
 			case SchemaKind.Union:

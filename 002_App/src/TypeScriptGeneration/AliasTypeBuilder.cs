@@ -84,9 +84,9 @@ namespace TypeScriptGeneration
 
             ((IGenericBuilder<DeclarationSet>)ns).Configure(writer =>
             {
-                if (definition.Encoding != null && !string.IsNullOrEmpty(definition.Encoding.Pattern))
+                if (definition.AliasInfo != null && !string.IsNullOrEmpty(definition.AliasInfo.Pattern))
                 {
-                    var referenceName = definition.Encoding.Pattern;
+                    var referenceName = definition.AliasInfo.Pattern;
                     // A pattern starting with "#/" is treated as a reference path rather than a
                     // primitive type name.
                     if (referenceName.StartsWith("#/"))
@@ -117,7 +117,7 @@ namespace TypeScriptGeneration
                     }
 
                     // הגדרת alias ממופה של טיפוס בסיסי
-                    var mappedType = this.MapSchemaToTypeScript(definition.Encoding);
+                    var mappedType = this.MapSchemaToTypeScript(definition.AliasInfo);
                     var mappedDefinition = $"export type {typeName} = {mappedType};";
                     writer.AddTypeList(mappedDefinition);
                 }

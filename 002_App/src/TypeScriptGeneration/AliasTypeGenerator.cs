@@ -85,12 +85,12 @@ namespace TypeScriptGeneration
             {
                 // Runs when the section writer invokes it; with no pattern nothing is declared,
                 // yet the alias is still registered below.
-                if (schema.Encoding == null || string.IsNullOrEmpty(schema.Encoding.Pattern))
+                if (schema.AliasInfo == null || string.IsNullOrEmpty(schema.AliasInfo.Pattern))
                 {
                     return;
                 }
 
-                string reference = schema.Encoding.Pattern;
+                string reference = schema.AliasInfo.Pattern;
 
                 // A pattern starting with "#/" is a reference path, bound to the referenced schema
                 // if it is known.
@@ -120,7 +120,7 @@ namespace TypeScriptGeneration
 
                 // Any other pattern is written as a literal script type, for example "integer"
                 // becomes "export type Id = number;".
-                string aliasedType = ToTypeScriptType(schema.Encoding);
+                string aliasedType = ToTypeScriptType(schema.AliasInfo);
                 writer.AddTypeList("export type " + typeName + " = " + aliasedType + ";");
                 _registrationData.AliasNames.Add(typeName);
             });

@@ -13,7 +13,7 @@ namespace TypeScriptGeneration
         {
             // A missing entry or one with no item schema yields an empty result at depth 0, so
             // callers can tell "nothing to analyse" apart from a bare array.
-            if (schema?.Schema == null)
+            if (schema?.ArrayInfo == null)
             {
                  return AnalysisResult.CreateEmpty();
             } 
@@ -28,7 +28,7 @@ namespace TypeScriptGeneration
         {
             // Reached from the recursive call only when the node has no item schema; the node
             // itself is then reported at the current depth.
-            if (schema?.Schema == null)
+            if (schema?.ArrayInfo == null)
             {
                 return new AnalysisResult
                 {
@@ -47,7 +47,7 @@ namespace TypeScriptGeneration
             }
 
             
-                var itemSchema = schema.Schema.Target;
+                var itemSchema = schema.ArrayInfo.Target;
                 // The item link exists but points nowhere, so the element is unknown one level
                 // deeper.
                 if (itemSchema == null)
@@ -71,7 +71,7 @@ namespace TypeScriptGeneration
                 
                     // Keep descending through arrays and composites that carry their own item
                     // schema; the result is always that of the innermost element.
-                    if (itemSchema.Info == SchemaKind.Array || (itemSchema.Info == SchemaKind.Composite && itemSchema.Schema != null))
+                    if (itemSchema.Info == SchemaKind.Array || (itemSchema.Info == SchemaKind.Composite && itemSchema.ArrayInfo != null))
                     {
                         return Analyze(itemSchema, components, depth + 1);
                     }

@@ -110,10 +110,10 @@ internal class ArrayPropertyWriter : IUnionSchemaWriter
             }
 
             // Item type is an inline dictionary
-            if (itemType.Info == SchemaKind.Dictionary && itemType.Items != null)
+            if (itemType.Info == SchemaKind.Dictionary && itemType.DictionaryInfo != null)
             {
                 // Inline dictionaries get no named alias and are not added to any used set.
-                var valueType = getDictionaryValueTypeExpression(itemType.Items, new Dictionary<string, object>());
+                var valueType = getDictionaryValueTypeExpression(itemType.DictionaryInfo, new Dictionary<string, object>());
                 builder.AddNamedProperty("Record<string, " + valueType + ">[]", propertyName);
                 return;
             }

@@ -33,24 +33,24 @@ internal class CircularReferenceChecker : IRequiredChecker
         if (!visited.Add(schema.Description))
             return true;
 
-        if (schema.Extensions?.Rules != null)
+        if (schema.UnionInfo?.Rules != null)
         {
-            foreach (var child in schema.Extensions.Rules)
+            foreach (var child in schema.UnionInfo.Rules)
             {
                 if (IsCircular(child, visited))
                     return true;
             }
         }
 
-        if (schema.Schema?.Condition != null && IsCircular(schema.Schema.Condition, visited))
+        if (schema.ArrayInfo?.Condition != null && IsCircular(schema.ArrayInfo.Condition, visited))
             return true;
 
-        if (schema.Items?.ElementType != null && IsCircular(schema.Items.ElementType, visited))
+        if (schema.DictionaryInfo?.ElementType != null && IsCircular(schema.DictionaryInfo.ElementType, visited))
             return true;
 
-        if (schema.Example?.Sections != null)
+        if (schema.ObjectInfo?.Sections != null)
         {
-            foreach (var section in schema.Example.Sections)
+            foreach (var section in schema.ObjectInfo.Sections)
             {
                 if (section.Value.OnEnter != null && IsCircular(section.Value.OnEnter, visited))
                     return true;

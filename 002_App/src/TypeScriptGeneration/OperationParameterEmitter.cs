@@ -61,7 +61,7 @@ namespace TypeScriptGeneration
                                 });
                         }
 
-                        if (type.Example?.Properties != null)
+                        if (type.ObjectInfo?.Properties != null)
                         {
                             node.Configure(
                                 delegate(IParameterRuleBuilder properties)
@@ -72,7 +72,7 @@ namespace TypeScriptGeneration
                                     foreach (System.Collections.Generic.KeyValuePair
                                              <
                                                  string, Section> property in
-                                             type.Example.Properties.Where(x =>
+                                             type.ObjectInfo.Properties.Where(x =>
                                                  x.Key !=
                                                  globalResponse.PropertyName)) // Skip the response type, it's already handled
                                     {

@@ -99,9 +99,9 @@ namespace TypeScriptGeneration
             var source = node.Source;
 
             // Rules take precedence; rows are used only when there are no rules, never both.
-            if (source.Extensions?.Rules?.Any() ?? false)
+            if (source.UnionInfo?.Rules?.Any() ?? false)
             {
-                foreach (var rule in source.Extensions.Rules)
+                foreach (var rule in source.UnionInfo.Rules)
                 {
                     if (rule == null)
                     {
@@ -124,9 +124,9 @@ namespace TypeScriptGeneration
                     node.Members.Add(descriptor);
                 }
             }
-            else if (source.Extensions?.Rows?.Any() ?? false)
+            else if (source.UnionInfo?.Rows?.Any() ?? false)
             {
-                foreach (var row in source.Extensions.Rows)
+                foreach (var row in source.UnionInfo.Rows)
                 {
                     var descriptor = _typeMapper.BuildDescriptor(row);
                     if (descriptor != null)
@@ -154,23 +154,23 @@ namespace TypeScriptGeneration
 
             foreach (var schema in schemas)
             {
-                if (schema.Extensions != null)
+                if (schema.UnionInfo != null)
                 {
-                    if (schema.Extensions.Rows != null)
+                    if (schema.UnionInfo.Rows != null)
                     {
-                        rows.AddRange(schema.Extensions.Rows);
+                        rows.AddRange(schema.UnionInfo.Rows);
                     }
 
-                    if (schema.Extensions.Rules != null)
+                    if (schema.UnionInfo.Rules != null)
                     {
-                        rules.AddRange(schema.Extensions.Rules);
+                        rules.AddRange(schema.UnionInfo.Rules);
                     }
                 }
             }
 
-            if (first.Extensions == null)
+            if (first.UnionInfo == null)
             {
-                first.Extensions = new TableLayout();
+                first.UnionInfo = new TableLayout();
             }
 
             // As in AddMembers, merged rules win and rows are written only when no schema had
@@ -179,7 +179,7 @@ namespace TypeScriptGeneration
             {
                 // Duplicates collapse by description, then name; an entry with neither gets a
                 // fresh GUID key, so it is never merged away.
-                first.Extensions.Rules = rules
+                first.UnionInfo.Rules = rules
                     .GroupBy(rule => rule?.Description ?? rule?.Name ?? Guid.NewGuid().ToString())
                     .Select(group => group.First())
                     .ToList();
@@ -187,7 +187,7 @@ namespace TypeScriptGeneration
             else if (rows.Any())
             {
                 // Rows are keyed by name first, then description, the reverse of rules.
-                first.Extensions.Rows = rows
+                first.UnionInfo.Rows = rows
                     .GroupBy(row => row?.Name ?? row?.Description ?? Guid.NewGuid().ToString())
                     .Select(group => group.First())
                     .ToList();

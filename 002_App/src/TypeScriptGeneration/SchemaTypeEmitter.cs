@@ -24,12 +24,12 @@ namespace TypeScriptGeneration
         /// </summary>
         public string ArrayTypeName(PathEntry schema, int depth)
         {
-            if (schema?.Schema == null)
+            if (schema?.ArrayInfo == null)
             {
                 return "$item" + depth;
             }
 
-            var itemSchema = schema.Schema.Target;
+            var itemSchema = schema.ArrayInfo.Target;
             if (itemSchema == null)
             {
                 return "$item" + depth;
@@ -50,12 +50,12 @@ namespace TypeScriptGeneration
         /// </summary>
         public string ArrayTypeNameOrAny(PathEntry schema, int depth)
         {
-            if (schema?.Schema == null)
+            if (schema?.ArrayInfo == null)
             {
                 return "any";
             }
 
-            var itemSchema = schema.Schema.Target;
+            var itemSchema = schema.ArrayInfo.Target;
             if (itemSchema == null)
             {
                 return "Array<any>";
@@ -76,12 +76,12 @@ namespace TypeScriptGeneration
         /// </summary>
         public void WriteItemType(ExpressionWriter writer, PathEntry schema, int depth)
         {
-            if (schema?.Schema == null)
+            if (schema?.ArrayInfo == null)
             {
                 return;
             }
 
-            var itemSchema = schema.Schema.Target;
+            var itemSchema = schema.ArrayInfo.Target;
             string placeholder = "$item" + depth;
 
             // An unresolved item link binds the placeholder to object rather than leaving it
@@ -118,12 +118,12 @@ namespace TypeScriptGeneration
         public void WriteFormattedItemType(ExpressionWriter writer, PathEntry schema, int depth)
         {
             // Unlike WriteItemType, an unresolved item link leaves the placeholder unbound.
-            if (schema?.Schema == null)
+            if (schema?.ArrayInfo == null)
             {
                 return;
             }
 
-            var itemSchema = schema.Schema.Target;
+            var itemSchema = schema.ArrayInfo.Target;
             if (itemSchema == null)
             {
                 return;
@@ -158,7 +158,7 @@ namespace TypeScriptGeneration
         /// </summary>
         private static bool IsArray(PathEntry schema)
         {
-            return schema.Info == SchemaKind.Array || (schema.Info == SchemaKind.Composite && schema.Schema != null);
+            return schema.Info == SchemaKind.Array || (schema.Info == SchemaKind.Composite && schema.ArrayInfo != null);
         }
 
         /// <summary>
@@ -166,7 +166,7 @@ namespace TypeScriptGeneration
         /// </summary>
         private Type ResolvePrimitiveType(PathEntry schema)
         {
-            if (schema.Info != SchemaKind.Primitive || schema.Style == null)
+            if (schema.Info != SchemaKind.Primitive || schema.PrimitiveInfo == null)
             {
                 return null;
             }
@@ -176,7 +176,7 @@ namespace TypeScriptGeneration
                 case "date":
                     return typeof(DateTime);
                 case "string":
-                    switch (schema.Style.Format)
+                    switch (schema.PrimitiveInfo.Format)
                     {
                         case "date":
                         case "date-time":
@@ -185,9 +185,9 @@ namespace TypeScriptGeneration
                             return typeof(string);
                     }
                 case "number":
-                    return schema.Style.Format == "float" ? typeof(float) : typeof(double);
+                    return schema.PrimitiveInfo.Format == "float" ? typeof(float) : typeof(double);
                 case "integer":
-                    return schema.Style.Format == "int64" ? typeof(long) : typeof(int);
+                    return schema.PrimitiveInfo.Format == "int64" ? typeof(long) : typeof(int);
                 case "boolean":
                     return typeof(bool);
                 case "bigint":

@@ -20,7 +20,7 @@ namespace TypeScriptGeneration
         {
             // Only primitive schemas with style information are mapped; everything else gives
             // null.
-            if (schema == null || schema.Info != SchemaKind.Primitive || schema.Style == null)
+            if (schema == null || schema.Info != SchemaKind.Primitive || schema.PrimitiveInfo == null)
             {
                 return null;
             }
@@ -31,7 +31,7 @@ namespace TypeScriptGeneration
                     return typeof(DateTime);
                 case "string":
                     // A string with a date or date-time format maps to DateTime.
-                    switch (schema.Style.Format)
+                    switch (schema.PrimitiveInfo.Format)
                     {
                         case "date":
                         case "date-time":
@@ -41,10 +41,10 @@ namespace TypeScriptGeneration
                     }
                 case "number":
                     // Only the float format narrows to float; any other format gives double.
-                    return schema.Style.Format == "float" ? typeof(float) : typeof(double);
+                    return schema.PrimitiveInfo.Format == "float" ? typeof(float) : typeof(double);
                 case "integer":
                     // Only the int64 format widens to long; any other format gives int.
-                    return schema.Style.Format == "int64" ? typeof(long) : typeof(int);
+                    return schema.PrimitiveInfo.Format == "int64" ? typeof(long) : typeof(int);
                 case "boolean":
                     return typeof(bool);
                 case "bigint":

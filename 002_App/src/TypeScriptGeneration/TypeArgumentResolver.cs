@@ -34,9 +34,9 @@ internal class TypeArgumentResolver : IDocumentFormatter
     public void AppendTypeArguments(PathEntry schema, List<string> arguments, Dictionary<string, object> placeholders)
     {
         // Union members take precedence. NamedTypes is read only when there are no union members.
-        if (schema.Extensions?.Rules != null && schema.Extensions.Rules.Any())
+        if (schema.UnionInfo?.Rules != null && schema.UnionInfo.Rules.Any())
         {
-            foreach (var member in schema.Extensions.Rules)
+            foreach (var member in schema.UnionInfo.Rules)
             {
                 // Null members are skipped, so the argument list can be shorter than the member
                 // list.
@@ -48,9 +48,9 @@ internal class TypeArgumentResolver : IDocumentFormatter
                 {
                     AddPlaceholder(arguments, placeholders, MapPrimitive(member.Name, typeof(object)));
                 }
-                else if (member.Info == SchemaKind.Array && member.Schema != null)
+                else if (member.Info == SchemaKind.Array && member.ArrayInfo != null)
                 {
-                    AppendArrayArgument(member.Schema.Condition, arguments, placeholders);
+                    AppendArrayArgument(member.ArrayInfo.Condition, arguments, placeholders);
                 }
                 else if (!string.IsNullOrEmpty(member.Description) && _components.SchemaReferences.ContainsKey(member.Description))
                 {
@@ -66,9 +66,9 @@ internal class TypeArgumentResolver : IDocumentFormatter
                 }
             }
         }
-        else if (schema.Extensions?.NamedTypes != null)
+        else if (schema.UnionInfo?.NamedTypes != null)
         {
-            foreach (var namedType in schema.Extensions.NamedTypes)
+            foreach (var namedType in schema.UnionInfo.NamedTypes)
             {
                 // Named types without a Description are dropped silently.
                 if (string.IsNullOrEmpty(namedType.Description))
@@ -158,7 +158,7 @@ internal class TypeArgumentResolver : IDocumentFormatter
         {
             AddArrayPlaceholder(arguments, placeholders, resolvedType);
         }
-        else if (itemType.Schema != null && itemType.Schema.Condition != null)
+        else if (itemType.ArrayInfo != null && itemType.ArrayInfo.Condition != null)
         {
             AddUnknownArrayPlaceholder(arguments, placeholders);
         }

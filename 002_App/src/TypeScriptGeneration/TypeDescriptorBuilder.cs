@@ -48,25 +48,25 @@ internal class TypeDescriptorBuilder : IAngularTypeMapper
 
         // An Array with no Schema and a Map with no Items are not handled here and fall through to
         // the sanitizer path below.
-        if (schema.Info == SchemaKind.Array && schema.Schema != null)
+        if (schema.Info == SchemaKind.Array && schema.ArrayInfo != null)
         {
             return new TypeDescriptor
             {
                 IsArray = true,
-                ElementType = schema.Schema.Condition != null
-                    ? BuildDescriptor(schema.Schema.Condition, visited)
+                ElementType = schema.ArrayInfo.Condition != null
+                    ? BuildDescriptor(schema.ArrayInfo.Condition, visited)
                     : CreateObjectDescriptor(),
                 Kind = ContentKind.Array
             };
         }
 
-        if (schema.Info == SchemaKind.Map && schema.Items != null)
+        if (schema.Info == SchemaKind.Map && schema.DictionaryInfo != null)
         {
             return new TypeDescriptor
             {
                 IsRecord = true,
-                ValueType = schema.Items.ElementType != null
-                    ? BuildDescriptor(schema.Items.ElementType, visited)
+                ValueType = schema.DictionaryInfo.ElementType != null
+                    ? BuildDescriptor(schema.DictionaryInfo.ElementType, visited)
                     : CreateObjectDescriptor(),
                 Kind = ContentKind.Record
             };

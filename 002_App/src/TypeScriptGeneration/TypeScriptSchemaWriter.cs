@@ -58,11 +58,11 @@ namespace TypeScriptGeneration
             List<string> inlinedBaseTypes = new List<string>();
             if (!mergeAllBaseTypes)
             {
-                if (schema.Example?.BaseTypes != null && schema.Example.BaseTypes.Any())
+                if (schema.ObjectInfo?.BaseTypes != null && schema.ObjectInfo.BaseTypes.Any())
                 {
                     selector.Configure((IInterfaceRegistrar registrar) =>
                     {
-                        List<string> baseTypes = schema.Example.BaseTypes;
+                        List<string> baseTypes = schema.ObjectInfo.BaseTypes;
                         if (baseTypes.Count > 1)
                         {
                             // A single parent with special fields stops the split, so every parent
@@ -108,18 +108,18 @@ namespace TypeScriptGeneration
             HashSet<string> inheritedNames = new HashSet<string>();
             // The set of inherited names is only needed when at least one interface was actually
             // registered.
-            if (interfaces.Any() && schema.Example?.BaseTypes != null)
+            if (interfaces.Any() && schema.ObjectInfo?.BaseTypes != null)
             {
-                foreach (string baseName in schema.Example.BaseTypes)
+                foreach (string baseName in schema.ObjectInfo.BaseTypes)
                 {
                     if (inlinedBaseTypes.Contains(baseName) || polymorphicBaseTypes.Contains(baseName))
                     {
                         continue;
                     }
                     PathEntry baseSchema;
-                    if (components.Schemas.TryGetValue(baseName, out baseSchema) && baseSchema.Example?.Properties != null)
+                    if (components.Schemas.TryGetValue(baseName, out baseSchema) && baseSchema.ObjectInfo?.Properties != null)
                     {
-                        foreach (string key in baseSchema.Example.Properties.Keys)
+                        foreach (string key in baseSchema.ObjectInfo.Properties.Keys)
                         {
                             inheritedNames.Add(key);
                         }
@@ -127,7 +127,7 @@ namespace TypeScriptGeneration
                 }
             }
 
-            Dictionary<string, Section> ownProperties = schema.Example?.Properties ?? new Dictionary<string, Section>();
+            Dictionary<string, Section> ownProperties = schema.ObjectInfo?.Properties ?? new Dictionary<string, Section>();
             Dictionary<string, Section> properties = new Dictionary<string, Section>();
             foreach (KeyValuePair<string, Section> pair in ownProperties)
             {
@@ -141,10 +141,10 @@ namespace TypeScriptGeneration
 
             // Required names from merged parents are added to this set, so a field stays required
             // even when its definition comes from a parent.
-            HashSet<string> required = new HashSet<string>(schema.Example?.Required ?? new List<string>());
-            if ((mergeAllBaseTypes || polymorphicBaseTypes.Any() || inlinedBaseTypes.Any()) && schema.Example?.BaseTypes != null)
+            HashSet<string> required = new HashSet<string>(schema.ObjectInfo?.Required ?? new List<string>());
+            if ((mergeAllBaseTypes || polymorphicBaseTypes.Any() || inlinedBaseTypes.Any()) && schema.ObjectInfo?.BaseTypes != null)
             {
-                foreach (string baseName in schema.Example.BaseTypes)
+                foreach (string baseName in schema.ObjectInfo.BaseTypes)
                 {
                     if (!mergeAllBaseTypes && !polymorphicBaseTypes.Contains(baseName) && !inlinedBaseTypes.Contains(baseName))
                     {
@@ -155,9 +155,9 @@ namespace TypeScriptGeneration
                     {
                         continue;
                     }
-                    if (baseSchema.Example?.Properties != null)
+                    if (baseSchema.ObjectInfo?.Properties != null)
                     {
-                        foreach (KeyValuePair<string, Section> pair in baseSchema.Example.Properties)
+                        foreach (KeyValuePair<string, Section> pair in baseSchema.ObjectInfo.Properties)
                         {
                             // Own fields win over merged parent fields with the same name, and
                             // among parents the first listed in BaseTypes wins.
@@ -167,9 +167,9 @@ namespace TypeScriptGeneration
                             }
                         }
                     }
-                    if (baseSchema.Example?.Required != null)
+                    if (baseSchema.ObjectInfo?.Required != null)
                     {
-                        foreach (string requiredName in baseSchema.Example.Required)
+                        foreach (string requiredName in baseSchema.ObjectInfo.Required)
                         {
                             required.Add(requiredName);
                         }
@@ -244,9 +244,9 @@ namespace TypeScriptGeneration
                         builder.AddTemplatedProperty(propertyName, "$dictType[]", writer => BindType(writer, "$dictType", primitiveMapper.ResolveTypeReference(dictionaryType.Item1)), null, optional);
                         return;
                     }
-                    if (items.Info == SchemaKind.Dictionary && items.Items != null)
+                    if (items.Info == SchemaKind.Dictionary && items.DictionaryInfo != null)
                     {
-                        string valueTypeName = templateRenderer.ResolveTypeName(items.Items, new Dictionary<string, object>());
+                        string valueTypeName = templateRenderer.ResolveTypeName(items.DictionaryInfo, new Dictionary<string, object>());
                         builder.AddTemplatedProperty(propertyName, "{ [key: $keyType]: $valueType }[]", writer =>
                         {
                             writer.Bind("$keyType", typeof(string));
@@ -256,7 +256,7 @@ namespace TypeScriptGeneration
                     }
                     // An object item with its own schema is treated as a nested list, the same as
                     // an array item.
-                    if (items.Info == SchemaKind.Array || (items.Info == SchemaKind.Object && items.Schema != null))
+                    if (items.Info == SchemaKind.Array || (items.Info == SchemaKind.Object && items.ArrayInfo != null))
                     {
                         WriteArrayItemProperty(builder, propertyName, items, property.IsCollapsed, optional);
                         return;
@@ -609,17 +609,17 @@ namespace TypeScriptGeneration
         /// </summary>
         private void WriteArrayItemProperty(IParameterRuleBuilder builder, string name, PathEntry items, bool nullable, bool optional)
         {
-            if (items == null || items.Schema == null)
+            if (items == null || items.ArrayInfo == null)
             {
                 builder.AddNamedProperty("Array<any>", name, null, optional);
                 return;
             }
-            PathEntry nested = items.Schema.Condition;
+            PathEntry nested = items.ArrayInfo.Condition;
             // A nested list given only by an item type name is written as Array of that resolved
             // type.
-            if (nested == null && !string.IsNullOrEmpty(items.Schema.Name))
+            if (nested == null && !string.IsNullOrEmpty(items.ArrayInfo.Name))
             {
-                string itemTypeName = typeMapper.ToTypeScriptName(items.Schema.Name);
+                string itemTypeName = typeMapper.ToTypeScriptName(items.ArrayInfo.Name);
                 object resolvedItem = primitiveMapper.ResolveTypeReference(itemTypeName);
                 builder.AddTemplatedProperty(name, "Array<$itemType>", writer => BindType(writer, "$itemType", resolvedItem), null, optional);
                 return;
@@ -629,7 +629,7 @@ namespace TypeScriptGeneration
                 builder.AddNamedProperty("Array<any>", name, null, optional);
                 return;
             }
-            if (nested.Info == SchemaKind.Array || (nested.Info == SchemaKind.Object && nested.Schema != null))
+            if (nested.Info == SchemaKind.Array || (nested.Info == SchemaKind.Object && nested.ArrayInfo != null))
             {
                 // Deeper nesting is handed to the parameter builder, starting at depth 0.
                 string nestedTypeName = parameterBuilder.ArrayTypeNameOrAny(items, 0);
@@ -694,11 +694,11 @@ namespace TypeScriptGeneration
             // The parent is found by matching its Description, and only the first match is
             // checked; an unknown parent counts as having no special fields.
             PathEntry baseSchema = components.AllSchemas.FirstOrDefault(candidate => candidate.Description == baseName);
-            if (baseSchema?.Example?.Properties != null)
+            if (baseSchema?.ObjectInfo?.Properties != null)
             {
                 // Fields that are generic, carry a Comment, or point to a grouped or polymorphic
                 // type make a parent special, which keeps all parents as interfaces.
-                return baseSchema.Example.Properties.Values.Any(candidate => candidate.IsDirty || !string.IsNullOrEmpty(candidate.Comment) || IsGroupedReference(candidate));
+                return baseSchema.ObjectInfo.Properties.Values.Any(candidate => candidate.IsDirty || !string.IsNullOrEmpty(candidate.Comment) || IsGroupedReference(candidate));
             }
             return false;
         }

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 
 namespace App.Documents {
     /// <summary>
-    /// Describes a single parameter-like entry; name and description start empty, tags and most
-    /// object fields start null.
+    /// Describes one schema type: its names, its kind and the info for that kind; name and
+    /// description start empty, tags and the info objects start null.
     /// </summary>
     internal class PathEntry {
         public string Name {
@@ -62,102 +62,102 @@ namespace App.Documents {
             }
         }
 
-        public FieldOptions Style {
+        public FieldOptions PrimitiveInfo {
             get {
-                return this.style;
+                return this.primitiveInfo;
             }
             set {
-                this.style = value;
+                this.primitiveInfo = value;
             }
         }
 
-        public ValidationRule Schema {
+        public ValidationRule ArrayInfo {
             get {
-                return this.schema;
+                return this.arrayInfo;
             }
             set {
-                this.schema = value;
+                this.arrayInfo = value;
             }
         }
 
-        public Document Example {
+        public Document ObjectInfo {
             get {
-                return this.example;
+                return this.objectInfo;
             }
             set {
-                this.example = value;
+                this.objectInfo = value;
             }
         }
 
-        public ChoiceItem Content {
+        public ChoiceItem ReferenceInfo {
             get {
-                return this.content;
+                return this.referenceInfo;
             }
             set {
-                this.content = value;
+                this.referenceInfo = value;
             }
         }
 
-        public TreeNode Links {
+        public TreeNode FreeFormInfo {
             get {
-                return this.links;
+                return this.freeFormInfo;
             }
             set {
-                this.links = value;
+                this.freeFormInfo = value;
             }
         }
 
-        public TableLayout Extensions {
+        public TableLayout UnionInfo {
             get {
-                return this.extensions;
+                return this.unionInfo;
             }
             set {
-                this.extensions = value;
+                this.unionInfo = value;
             }
         }
 
-        public ValidationRules Encoding {
+        public ValidationRules AliasInfo {
             get {
-                return this.encoding;
+                return this.aliasInfo;
             }
             set {
-                this.encoding = value;
+                this.aliasInfo = value;
             }
         }
 
-        public ParameterDefinition Items {
+        public ParameterDefinition DictionaryInfo {
             get {
-                return this.items;
+                return this.dictionaryInfo;
             }
             set {
-                this.items = value;
+                this.dictionaryInfo = value;
             }
         }
 
-        public bool AllowEmptyValue {
+        public bool IsLeaf {
             get {
-                return this.allowEmptyValue;
+                return this.isLeaf;
             }
             set {
-                this.allowEmptyValue = value;
+                this.isLeaf = value;
             }
         }
 
-        public HttpMethodKind Security {
+        public HttpMethodKind Scope {
             get {
-                return this.security;
+                return this.scope;
             }
             set {
-                this.security = value;
+                this.scope = value;
             }
         }
 
-        public bool AllowReserved {
+        public bool IsUsed {
             get {
-                return this.allowReserved;
+                return this.isUsed;
             }
             set {
-                this.allowReserved = value;
+                this.isUsed = value;
             }
         }
 
@@ -188,17 +188,17 @@ namespace App.Documents {
         /// </summary>
         private System.Collections.Generic.List<string> tags;
         private bool isRequired;
-        private FieldOptions style;
-        private ValidationRule schema;
-        private Document example;
-        private ChoiceItem content;
-        private TreeNode links;
-        private TableLayout extensions;
-        private ValidationRules encoding;
-        private ParameterDefinition items;
-        private bool allowEmptyValue;
-        private HttpMethodKind security;
-        private bool allowReserved;
+        private FieldOptions primitiveInfo;
+        private ValidationRule arrayInfo;
+        private Document objectInfo;
+        private ChoiceItem referenceInfo;
+        private TreeNode freeFormInfo;
+        private TableLayout unionInfo;
+        private ValidationRules aliasInfo;
+        private ParameterDefinition dictionaryInfo;
+        private bool isLeaf;
+        private HttpMethodKind scope;
+        private bool isUsed;
         private string format;
         private bool isExplicit;
     }

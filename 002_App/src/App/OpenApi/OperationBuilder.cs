@@ -292,7 +292,7 @@ internal class OperationBuilder : ISchemaListSource
                             valueSection.Name = itemName + "[]";
                             sections["value"] = valueSection;
                             collectionDocument.Sections = sections;
-                            collectionEntry.Example = collectionDocument;
+                            collectionEntry.ObjectInfo = collectionDocument;
                             // This collection entry is not passed to MarkUsed, unlike the Any
                             // entry below.
                             this.registry.All()[reference] = collectionEntry;
@@ -436,10 +436,10 @@ internal class OperationBuilder : ISchemaListSource
             if (entry.Info == SchemaKind.Array)
             {
                 details.IsNullable = true;
-                if (entry.Schema != null && entry.Schema.Condition != null)
+                if (entry.ArrayInfo != null && entry.ArrayInfo.Condition != null)
                 {
-                    details.Format = entry.Schema.Condition.Name;
-                    details.ItemType = entry.Schema.Condition;
+                    details.Format = entry.ArrayInfo.Condition.Name;
+                    details.ItemType = entry.ArrayInfo.Condition;
                 }
             }
         }
@@ -485,9 +485,9 @@ internal class OperationBuilder : ISchemaListSource
             node.Parent = ServiceKind.Unknown;
             node.Text = "Any type allowed";
             node.IsExpanded = true;
-            freeForm.Links = node;
-            freeForm.Security = HttpMethodKind.Property;
-            freeForm.AllowReserved = true;
+            freeForm.FreeFormInfo = node;
+            freeForm.Scope = HttpMethodKind.Property;
+            freeForm.IsUsed = true;
             details.Name = "any";
             details.DataType = freeForm;
         }
@@ -502,9 +502,9 @@ internal class OperationBuilder : ISchemaListSource
             node.Parent = ServiceKind.Unknown;
             node.Text = "Schema not defined in OpenAPI specification";
             node.IsExpanded = true;
-            synthetic.Links = node;
-            synthetic.Security = HttpMethodKind.Property;
-            synthetic.AllowReserved = true;
+            synthetic.FreeFormInfo = node;
+            synthetic.Scope = HttpMethodKind.Property;
+            synthetic.IsUsed = true;
             // The synthetic entry is stored twice, once straight into All() and once through
             // Register, both keyed by its "#/synthetic/" description.
             this.registry.All()[synthetic.Description] = synthetic;
@@ -557,8 +557,8 @@ internal class OperationBuilder : ISchemaListSource
                  PathEntry arrayEntry = new PathEntry();
                  arrayEntry.Name = $"Array<{itemSchemaRef}>";
                  arrayEntry.Info = SchemaKind.Array;
-                 arrayEntry.Schema = rule;
-                 arrayEntry.Security = HttpMethodKind.Property;
+                 arrayEntry.ArrayInfo = rule;
+                 arrayEntry.Scope = HttpMethodKind.Property;
                  details.DataType = arrayEntry;
                  details.Name = arrayEntry.Name;
             }
@@ -693,7 +693,7 @@ internal class OperationBuilder : ISchemaListSource
             try
             {
                 PathEntry existing = this.registry.Find(simpleName);
-                if (existing.Info == SchemaKind.Array && existing.Schema?.Name == itemName)
+                if (existing.Info == SchemaKind.Array && existing.ArrayInfo?.Name == itemName)
                     return existing;
             }
             catch (KeyNotFoundException)
@@ -732,8 +732,8 @@ internal class OperationBuilder : ISchemaListSource
         arrayEntry.Name = typeName;
         arrayEntry.Description = arrayName;
         arrayEntry.Info = SchemaKind.Array;
-        arrayEntry.Schema = rule;
-        arrayEntry.Security = HttpMethodKind.Property;
+        arrayEntry.ArrayInfo = rule;
+        arrayEntry.Scope = HttpMethodKind.Property;
         this.registry.Register(arrayName, arrayEntry, schema);
         return arrayEntry;
     }
@@ -770,15 +770,15 @@ internal class OperationBuilder : ISchemaListSource
     {
         // AllowReserved serves as the "used" flag; setting it before recursing stops cycles
         // between schemas from looping forever.
-        if (entry == null || entry.AllowReserved)
+        if (entry == null || entry.IsUsed)
             return;
-        entry.AllowReserved = true;
+        entry.IsUsed = true;
         switch (entry.Info)
         {
             case SchemaKind.Object:
-                if (entry.Example?.Sections != null)
+                if (entry.ObjectInfo?.Sections != null)
                 {
-                    foreach (Section section in entry.Example.Sections.Values)
+                    foreach (Section section in entry.ObjectInfo.Sections.Values)
                     {
                         if (section.OnEnter != null)
                             this.MarkUsed(section.OnEnter);
@@ -789,12 +789,12 @@ internal class OperationBuilder : ISchemaListSource
 
                 break;
             case SchemaKind.Array:
-                if (entry.Schema?.Condition != null)
-                    this.MarkUsed(entry.Schema.Condition);
+                if (entry.ArrayInfo?.Condition != null)
+                    this.MarkUsed(entry.ArrayInfo.Condition);
                 break;
             case SchemaKind.Any:
-                if (entry.Content?.Handler != null)
-                    this.MarkUsed(entry.Content.Handler);
+                if (entry.ReferenceInfo?.Handler != null)
+                    this.MarkUsed(entry.ReferenceInfo.Handler);
                 break;
         }
     }

@@ -120,14 +120,14 @@ namespace App.OpenApi
         /// </summary>
         private void HydrateObject(PathEntry type, Dictionary<string, PathEntry> types)
         {
-            if (type.Example == null)
+            if (type.ObjectInfo == null)
             {
                 throw new InvalidOperationException("Object type '" + type.Name + "' has null ObjectInfo");
             }
             // An object registered with no sections, such as an array item, gets its properties
             // filled from the source schema stored under its Description key. This only happens
             // when that source actually has properties.
-            if (type.Example.Sections.Count == 0)
+            if (type.ObjectInfo.Sections.Count == 0)
             {
                 OpenApiSchema source = _typeRegistry.Lookup(type.Description);
                 if (source != null && source.Properties != null && source.Properties.Count > 0)
@@ -135,11 +135,11 @@ namespace App.OpenApi
                     PopulateProperties(type, source);
                 }
             }
-            if (type.Example.Aliases != null && type.Example.Aliases.Count > 0)
+            if (type.ObjectInfo.Aliases != null && type.ObjectInfo.Aliases.Count > 0)
             {
                 MergeBaseProperties(type, types);
             }
-            foreach (KeyValuePair<string, Section> entry in type.Example.Sections)
+            foreach (KeyValuePair<string, Section> entry in type.ObjectInfo.Sections)
             {
                 string propertyName = entry.Key;
                 Section property = entry.Value;
@@ -224,23 +224,23 @@ namespace App.OpenApi
 
         private void HydrateArray(PathEntry type, Dictionary<string, PathEntry> types)
         {
-            if (type.Schema == null)
+            if (type.ArrayInfo == null)
             {
                 throw new InvalidOperationException("Array type '" + type.Name + "' has null ArrayInfo");
             }
-            if (string.IsNullOrEmpty(type.Schema.Name))
+            if (string.IsNullOrEmpty(type.ArrayInfo.Name))
             {
                 throw new InvalidOperationException("Array type '" + type.Name + "' has null or empty ItemTypeName");
             }
-            type.Schema.Condition = ResolveType(type.Schema.Name);
-            if (!IsPrimitive(type.Schema.Name))
+            type.ArrayInfo.Condition = ResolveType(type.ArrayInfo.Name);
+            if (!IsPrimitive(type.ArrayInfo.Name))
             {
                 try
                 {
-                    string resolvedName = _typeRegistry.Resolve(type.Schema.Name);
-                    if (resolvedName != type.Schema.Name)
+                    string resolvedName = _typeRegistry.Resolve(type.ArrayInfo.Name);
+                    if (resolvedName != type.ArrayInfo.Name)
                     {
-                        type.Schema.Name = resolvedName;
+                        type.ArrayInfo.Name = resolvedName;
                     }
                 }
                 catch (KeyNotFoundException)
@@ -255,23 +255,23 @@ namespace App.OpenApi
 
         private void HydrateReference(PathEntry type, Dictionary<string, PathEntry> types)
         {
-            if (type.Content == null)
+            if (type.ReferenceInfo == null)
             {
                 throw new InvalidOperationException("Reference type '" + type.Name + "' has null ReferenceInfo");
             }
-            if (string.IsNullOrEmpty(type.Content.ReferenceString))
+            if (string.IsNullOrEmpty(type.ReferenceInfo.ReferenceString))
             {
                 throw new InvalidOperationException("Reference type '" + type.Name + "' has null or empty ReferenceString");
             }
-            type.Content.Handler = ResolveType(type.Content.ReferenceString);
-            if (!IsPrimitive(type.Content.ReferenceString))
+            type.ReferenceInfo.Handler = ResolveType(type.ReferenceInfo.ReferenceString);
+            if (!IsPrimitive(type.ReferenceInfo.ReferenceString))
             {
                 try
                 {
-                    string resolvedName = _typeRegistry.Resolve(type.Content.ReferenceString);
-                    if (resolvedName != type.Content.ReferenceString)
+                    string resolvedName = _typeRegistry.Resolve(type.ReferenceInfo.ReferenceString);
+                    if (resolvedName != type.ReferenceInfo.ReferenceString)
                     {
-                        type.Content.ReferenceString = resolvedName;
+                        type.ReferenceInfo.ReferenceString = resolvedName;
                     }
                 }
                 catch (KeyNotFoundException)
@@ -285,27 +285,27 @@ namespace App.OpenApi
         /// </summary>
         private void HydrateUnion(PathEntry type, Dictionary<string, PathEntry> types)
         {
-            if (type.Extensions == null)
+            if (type.UnionInfo == null)
             {
                 return;
             }
-            if (type.Extensions.TypeNames == null || type.Extensions.TypeNames.Count == 0)
+            if (type.UnionInfo.TypeNames == null || type.UnionInfo.TypeNames.Count == 0)
             {
                 return;
             }
             List<string> resolvedNames = new List<string>();
-            type.Extensions.NamedTypes = new List<NamedTypeInfo>();
+            type.UnionInfo.NamedTypes = new List<NamedTypeInfo>();
             // TypeNames and ResolvedTypes stay index-aligned, with one entry each per member,
             // including empty ones. NamedTypes skips empty names, so it can be shorter.
             // ResolvedTypes must already exist, since entries are appended to it rather than
             // replacing it.
-            for (int index = 0; index < type.Extensions.TypeNames.Count; index++)
+            for (int index = 0; index < type.UnionInfo.TypeNames.Count; index++)
             {
-                string typeName = type.Extensions.TypeNames[index];
+                string typeName = type.UnionInfo.TypeNames[index];
                 if (string.IsNullOrEmpty(typeName))
                 {
                     resolvedNames.Add(typeName);
-                    type.Extensions.Rules.Add(null);
+                    type.UnionInfo.Rules.Add(null);
                 }
                 else
                 {
@@ -331,8 +331,8 @@ namespace App.OpenApi
                         // the whole union.
                         PathEntry resolvedType = ResolveType(resolvedName);
                         resolvedNames.Add(resolvedName);
-                        type.Extensions.Rules.Add(resolvedType);
-                        type.Extensions.NamedTypes.Add(new NamedTypeInfo
+                        type.UnionInfo.Rules.Add(resolvedType);
+                        type.UnionInfo.NamedTypes.Add(new NamedTypeInfo
                         {
                             Name = resolvedName,
                             Description = resolvedType?.Name ?? StripSchemaPrefix(resolvedName),
@@ -342,8 +342,8 @@ namespace App.OpenApi
                     catch (KeyNotFoundException)
                     {
                         resolvedNames.Add(typeName);
-                        type.Extensions.Rules.Add(null);
-                        type.Extensions.NamedTypes.Add(new NamedTypeInfo
+                        type.UnionInfo.Rules.Add(null);
+                        type.UnionInfo.NamedTypes.Add(new NamedTypeInfo
                         {
                             Name = typeName,
                             Description = StripSchemaPrefix(typeName),
@@ -352,7 +352,7 @@ namespace App.OpenApi
                     }
                 }
             }
-            type.Extensions.TypeNames = resolvedNames;
+            type.UnionInfo.TypeNames = resolvedNames;
         }
 
         /// <summary>
@@ -386,25 +386,25 @@ namespace App.OpenApi
         /// </summary>
         private void HydrateDictionary(PathEntry type, Dictionary<string, PathEntry> types)
         {
-            if (type.Items == null)
+            if (type.DictionaryInfo == null)
             {
                 throw new InvalidOperationException("Dictionary type '" + type.Name + "' has null DictionaryInfo");
             }
-            if (!string.IsNullOrEmpty(type.Items.Name))
+            if (!string.IsNullOrEmpty(type.DictionaryInfo.Name))
             {
-                type.Items.DataType = ResolveType(type.Items.Name);
+                type.DictionaryInfo.DataType = ResolveType(type.DictionaryInfo.Name);
             }
-            if (!string.IsNullOrEmpty(type.Items.ValueTypeName))
+            if (!string.IsNullOrEmpty(type.DictionaryInfo.ValueTypeName))
             {
-                type.Items.ElementType = ResolveType(type.Items.ValueTypeName);
-                if (!IsPrimitive(type.Items.ValueTypeName))
+                type.DictionaryInfo.ElementType = ResolveType(type.DictionaryInfo.ValueTypeName);
+                if (!IsPrimitive(type.DictionaryInfo.ValueTypeName))
                 {
                     try
                     {
-                        string resolvedName = _typeRegistry.Resolve(type.Items.ValueTypeName);
-                        if (resolvedName != type.Items.ValueTypeName)
+                        string resolvedName = _typeRegistry.Resolve(type.DictionaryInfo.ValueTypeName);
+                        if (resolvedName != type.DictionaryInfo.ValueTypeName)
                         {
-                            type.Items.ValueTypeName = resolvedName;
+                            type.DictionaryInfo.ValueTypeName = resolvedName;
                         }
                     }
                     catch (KeyNotFoundException)
@@ -494,15 +494,15 @@ namespace App.OpenApi
                 Name = GetExternalTypeName(reference),
                 Description = reference,
                 Info = SchemaKind.External,
-                Links = new TreeNode
+                FreeFormInfo = new TreeNode
                 {
                     Parent = ServiceKind.Unknown,
                     Text = "External type from '" + reference + "' (file not available)",
                     IsExpanded = true,
                     IsSelected = false
                 },
-                Security = HttpMethodKind.Inline,
-                AllowReserved = true
+                Scope = HttpMethodKind.Inline,
+                IsUsed = true
             };
         }
 
@@ -561,7 +561,7 @@ namespace App.OpenApi
             foreach (KeyValuePair<string, PathEntry> entry in types)
             {
                 PathEntry type = entry.Value;
-                type.AllowEmptyValue = IsLeafType(type, registeredNames);
+                type.IsLeaf = IsLeafType(type, registeredNames);
             }
         }
 
@@ -581,11 +581,11 @@ namespace App.OpenApi
                 case SchemaKind.Literal:
                     return true;
                 case SchemaKind.Object:
-                    if (type.Example?.Sections == null)
+                    if (type.ObjectInfo?.Sections == null)
                     {
                         return true;
                     }
-                    foreach (Section property in type.Example.Sections.Values)
+                    foreach (Section property in type.ObjectInfo.Sections.Values)
                     {
                         // Only Name is checked here. An array item type in Prefix or a dictionary
                         // value type in Description does not stop an object from being a leaf.
@@ -596,15 +596,15 @@ namespace App.OpenApi
                     }
                     return true;
                 case SchemaKind.Array:
-                    return !IsRegisteredType(type.Schema?.Name, registeredNames);
+                    return !IsRegisteredType(type.ArrayInfo?.Name, registeredNames);
                 case SchemaKind.Reference:
-                    return !IsRegisteredType(type.Content?.ReferenceString, registeredNames);
+                    return !IsRegisteredType(type.ReferenceInfo?.ReferenceString, registeredNames);
                 case SchemaKind.Union:
-                    if (type.Extensions?.TypeNames == null)
+                    if (type.UnionInfo?.TypeNames == null)
                     {
                         return true;
                     }
-                    foreach (string memberName in type.Extensions.TypeNames)
+                    foreach (string memberName in type.UnionInfo.TypeNames)
                     {
                         if (IsRegisteredType(memberName, registeredNames))
                         {
@@ -635,7 +635,7 @@ namespace App.OpenApi
             foreach (KeyValuePair<string, PathEntry> entry in types)
             {
                 PathEntry type = entry.Value;
-                type.Security = DetermineScope(type, entry.Key);
+                type.Scope = DetermineScope(type, entry.Key);
             }
         }
 
@@ -646,19 +646,19 @@ namespace App.OpenApi
         /// </summary>
         private void MergeBaseProperties(PathEntry type, Dictionary<string, PathEntry> types)
         {
-            if (type.Example == null || type.Example.Aliases == null)
+            if (type.ObjectInfo == null || type.ObjectInfo.Aliases == null)
             {
                 return;
             }
-            foreach (string baseName in type.Example.Aliases)
+            foreach (string baseName in type.ObjectInfo.Aliases)
             {
-                if (types.TryGetValue(baseName, out PathEntry baseType) && baseType.Info == SchemaKind.Object && baseType.Example != null)
+                if (types.TryGetValue(baseName, out PathEntry baseType) && baseType.Info == SchemaKind.Object && baseType.ObjectInfo != null)
                 {
-                    foreach (KeyValuePair<string, Section> inherited in baseType.Example.Sections)
+                    foreach (KeyValuePair<string, Section> inherited in baseType.ObjectInfo.Sections)
                     {
-                        if (!type.Example.Sections.ContainsKey(inherited.Key))
+                        if (!type.ObjectInfo.Sections.ContainsKey(inherited.Key))
                         {
-                            type.Example.Sections[inherited.Key] = new Section
+                            type.ObjectInfo.Sections[inherited.Key] = new Section
                             {
                                 Name = inherited.Value.Name,
                                 IsExpanded = inherited.Value.IsExpanded,
@@ -674,28 +674,28 @@ namespace App.OpenApi
                             };
                         }
                     }
-                    if (baseType.Example.Keys != null)
+                    if (baseType.ObjectInfo.Keys != null)
                     {
-                        foreach (string requiredName in baseType.Example.Keys)
+                        foreach (string requiredName in baseType.ObjectInfo.Keys)
                         {
                             // Keys must already be a list on the derived type, since required
                             // names are added to it.
-                            if (!type.Example.Keys.Contains(requiredName))
+                            if (!type.ObjectInfo.Keys.Contains(requiredName))
                             {
-                                type.Example.Keys.Add(requiredName);
+                                type.ObjectInfo.Keys.Add(requiredName);
                             }
                         }
                     }
                     // The base is merged with its own bases before its sections are copied again,
                     // so properties from deeper ancestors also reach this type.
-                    if (baseType.Example.Aliases != null && baseType.Example.Aliases.Count > 0)
+                    if (baseType.ObjectInfo.Aliases != null && baseType.ObjectInfo.Aliases.Count > 0)
                     {
                         MergeBaseProperties(baseType, types);
-                        foreach (KeyValuePair<string, Section> inherited in baseType.Example.Sections)
+                        foreach (KeyValuePair<string, Section> inherited in baseType.ObjectInfo.Sections)
                         {
-                            if (!type.Example.Sections.ContainsKey(inherited.Key))
+                            if (!type.ObjectInfo.Sections.ContainsKey(inherited.Key))
                             {
-                                type.Example.Sections[inherited.Key] = new Section
+                                type.ObjectInfo.Sections[inherited.Key] = new Section
                                 {
                                     Name = inherited.Value.Name,
                                     IsExpanded = inherited.Value.IsExpanded,
@@ -795,9 +795,9 @@ namespace App.OpenApi
                 {
                     property.Description = GetTypeName(entry.Value.AdditionalProperties);
                 }
-                type.Example.Sections[entry.Key] = property;
+                type.ObjectInfo.Sections[entry.Key] = property;
             }
-            type.Example.Keys = schema.Required?.ToList() ?? new List<string>();
+            type.ObjectInfo.Keys = schema.Required?.ToList() ?? new List<string>();
         }
 
         /// <summary>
@@ -830,7 +830,7 @@ namespace App.OpenApi
                 Name = NameHelper.ToTypeName(name),
                 Description = name,
                 Info = SchemaKind.Array,
-                Schema = new ValidationRule
+                ArrayInfo = new ValidationRule
                 {
                     Name = itemTypeName,
                     IsVisible = schema.Nullable,
@@ -902,7 +902,7 @@ namespace App.OpenApi
                 Name = NameHelper.ToTypeName(name),
                 Description = name,
                 Info = SchemaKind.Object,
-                Example = new Document
+                ObjectInfo = new Document
                 {
                     Sections = new Dictionary<string, Section>(),
                     Keys = new List<string>(),

@@ -121,7 +121,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
                                 Name = NameHelper.Normalize(refName),
                                 Description = typeName,
                                 Info = SchemaKind.TypeReference,
-                                Content = new ChoiceItem
+                                ReferenceInfo = new ChoiceItem
                                 {
                                     Code = refName,
                                     Label = singleType.Reference.Id,
@@ -201,7 +201,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
                     Name = NameHelper.Normalize(typeName),
                     Description = typeName,
                     Info = SchemaKind.UnionType,
-                    Encoding = rules
+                    AliasInfo = rules
                 };
                 typeGraph.Register(typeName, unionTypeDef, schema);
                 return;
@@ -226,7 +226,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
             Name = NameHelper.Normalize(typeName),
             Description = typeName,
             Info = SchemaKind.Union,
-            Extensions = layout
+            UnionInfo = layout
         };
 
         typeGraph.Register(typeName, def, schema);
@@ -432,7 +432,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
             Name = NameHelper.Normalize(typeName),
             Description = typeName,
             Info = SchemaKind.Interface,
-            Example = document
+            ObjectInfo = document
         };
 
         typeGraph.Register(typeName, def, schema);
@@ -519,7 +519,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
                 Name = inlineUnionName,
                 Description = inlineUnionName,
                 Info = SchemaKind.Union,
-                Extensions = layout
+                UnionInfo = layout
             };
 
             typeGraph.Register(inlineUnionName, unionDef, schema);
@@ -777,7 +777,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
             Name = NameHelper.Normalize(arrayTypeName),
             Description = arrayTypeName,
             Info = SchemaKind.Array,
-            Schema = rule
+            ArrayInfo = rule
         };
 
         typeGraph.Register(arrayTypeName, def, schema);
@@ -832,7 +832,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
             Name = NameHelper.Normalize(typeName),
             Description = typeName,
             Info = SchemaKind.Interface,
-            Example = document
+            ObjectInfo = document
         };
 
         typeGraph.Register(typeName, def, schema);
@@ -853,7 +853,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
             Name = typeName,
             Description = typeName,
             Info = SchemaKind.Dictionary,
-            Items = valueType
+            DictionaryInfo = valueType
         };
 
         typeGraph.Register(typeName, def, schema);
@@ -941,7 +941,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
             Name = NameHelper.Normalize(typeName),
             Description = typeName,
             Info = SchemaKind.Interface,
-            Example = document
+            ObjectInfo = document
         };
 
         typeGraph.Register(typeName, def, schema);

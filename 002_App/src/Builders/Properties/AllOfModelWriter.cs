@@ -112,7 +112,7 @@ namespace Builders.Properties
             entry.Name = typeName;
             entry.Description = name;
             entry.Info = SchemaKind.Object;
-            entry.Example = document;
+            entry.ObjectInfo = document;
             
             // Registered under the original schema name, while the entry's Name holds the resolved
             // type name.

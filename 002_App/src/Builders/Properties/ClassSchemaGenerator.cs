@@ -83,7 +83,7 @@ namespace Builders.Properties
                 Name = interfaceName,
                 Description = schemaRef,
                 Info = SchemaKind.Object,
-                Example = typeDetails,
+                ObjectInfo = typeDetails,
             };
             
             // The entry is keyed by the original schemaRef, not the sanitized name, so lookups

@@ -50,10 +50,10 @@ class AllOfHandler : IPropertyCollection
   public void Apply(SchemaContext context)
   {
     // Make sure the object definition exists
-    if (context.GetDescriptor().Example == null)
+    if (context.GetDescriptor().ObjectInfo == null)
     {
       // Created here when the base type handler did not classify the schema as an object.
-      context.GetDescriptor().Example = new Document();
+      context.GetDescriptor().ObjectInfo = new Document();
     }
 
     foreach (var subSchema in context.GetSchema()
@@ -67,22 +67,22 @@ class AllOfHandler : IPropertyCollection
             subSchema.Reference.Id;
 
         // The first reference becomes the base type, further ones are collected
-        if (context.GetDescriptor().Example.Description == null)
+        if (context.GetDescriptor().ObjectInfo.Description == null)
         {
           // For allOf [A, B, inline], A becomes the base, Notes ends up as [B], and the inline
           // part is ignored. The order of allOf therefore decides the base.
-          context.GetDescriptor().Example.Description = referenceId;
+          context.GetDescriptor().ObjectInfo.Description = referenceId;
         }
         else
         {
-          var document = context.GetDescriptor().Example;
+          var document = context.GetDescriptor().ObjectInfo;
           // The list is created lazily. With a single reference, Notes stays null.
           if (document.Notes == null)
           {
             document.Notes = new System.Collections.Generic.List<System.String>();
           }
 
-          context.GetDescriptor().Example.Notes
+          context.GetDescriptor().ObjectInfo.Notes
               .Add(referenceId);
         }
       }

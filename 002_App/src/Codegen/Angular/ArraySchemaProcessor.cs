@@ -66,7 +66,7 @@ namespace Codegen.Angular
                 Name = NameHelper.ToTypeName(schemaName),
                 Description = schemaName,
                 Info = SchemaKind.Array,
-                Schema = descriptor
+                ArrayInfo = descriptor
             };
 
             _types.Register(schemaName, form, schema);
@@ -95,7 +95,7 @@ namespace Codegen.Angular
                 Name = NameHelper.ToTypeName(schemaName),
                 Description = schemaName,
                 Info = SchemaKind.Array,
-                Schema = descriptor
+                ArrayInfo = descriptor
             };
 
             _types.Register(schemaName, form, schema);
@@ -162,7 +162,7 @@ namespace Codegen.Angular
                         Name = NameHelper.ToTypeName(singularName),
                         Description = singularName,
                         Info = SchemaKind.Object,
-                        Example = new Document
+                        ObjectInfo = new Document
                         {
                             Sections = new Dictionary<string, Section>(),
                             Keys = new List<string>(),
@@ -197,7 +197,7 @@ namespace Codegen.Angular
                     Name = NameHelper.ToTypeName(anyTypeName),
                     Description = anyTypeName,
                     Info = SchemaKind.Any,
-                    Links = new TreeNode
+                    FreeFormInfo = new TreeNode
                     {
                         Parent = ServiceKind.Object,
                         Text = "Array item with empty schema (any type allowed)",

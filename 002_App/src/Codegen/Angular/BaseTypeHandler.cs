@@ -55,13 +55,13 @@ class BaseTypeHandler : IPropertyCollection
     {
       case SchemaKind.Object:
         context.GetDescriptor()
-            .Example = new Document();
+            .ObjectInfo = new Document();
         break;
       case SchemaKind.Array:
-        context.GetDescriptor().Schema = new ValidationRule();
+        context.GetDescriptor().ArrayInfo = new ValidationRule();
         break;
       case SchemaKind.Union:
-        context.GetDescriptor().Extensions = new TableLayout();
+        context.GetDescriptor().UnionInfo = new TableLayout();
         break;
     }
 

@@ -53,7 +53,7 @@ namespace Codegen.Angular
             serviceSchema.Name = NameHelper.GetNameFromReference(reference);
             serviceSchema.Description = reference;
             serviceSchema.Info = SchemaKind.LightweightReference;
-            serviceSchema.Content = schemaRef;
+            serviceSchema.ReferenceInfo = schemaRef;
             // The entry is keyed by the path where the reference appears, not by its target, so
             // two uses of one component give two entries.
             this.schemaService.Register(reference, serviceSchema, schema);

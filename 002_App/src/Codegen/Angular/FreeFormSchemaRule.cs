@@ -76,7 +76,7 @@ namespace Codegen.Angular
             ExtractedProperty.Name = NameHelper.GetTypeName(InputKey);
             ExtractedProperty.Description = InputKey;
             ExtractedProperty.Info = SchemaKind.FreeFormObjectType;
-            ExtractedProperty.Links = Property;
+            ExtractedProperty.FreeFormInfo = Property;
 
             _schemaMappingContext.Register(InputKey, ExtractedProperty, InputSchema);
         }

@@ -52,10 +52,10 @@ class ObjectPropertiesHandler : IPropertyCollection
   public void Apply(SchemaContext context)
   {
     // Make sure the object definition exists
-    if (context.GetDescriptor().Example == null)
+    if (context.GetDescriptor().ObjectInfo == null)
     {
       // Needed when the schema was not classified as Object but has properties.
-      context.GetDescriptor().Example = new Document();
+      context.GetDescriptor().ObjectInfo = new Document();
     }
 
     if (context.GetSchema().Properties != null)
@@ -77,7 +77,7 @@ class ObjectPropertiesHandler : IPropertyCollection
 
         // The indexer overwrites any earlier section stored under the same property key instead of
         // throwing.
-        context.GetDescriptor().Example.Sections
+        context.GetDescriptor().ObjectInfo.Sections
             [property.Key] = section;
       }
     }
@@ -86,7 +86,7 @@ class ObjectPropertiesHandler : IPropertyCollection
     if (context.GetSchema().Required != null)
     {
       // The required names are copied as given, including names with no matching property.
-      context.GetDescriptor().Example
+      context.GetDescriptor().ObjectInfo
           .Keys = context.GetSchema().Required.ToList();
     }
 
@@ -94,7 +94,7 @@ class ObjectPropertiesHandler : IPropertyCollection
     if (context.GetSchema().AdditionalProperties != null)
     {
       // Any non-null AdditionalProperties sets the flag. Its content is not inspected.
-      context.GetDescriptor().Example.IsActive = true;
+      context.GetDescriptor().ObjectInfo.IsActive = true;
     }
 
     // Mark as processed

@@ -63,7 +63,7 @@ internal class PrimitiveSchemaRegistrar : Codegen.Core.IStartable
         metadata.Title = GetTypeScriptModelType(typeName);
         // Only the "null" primitive gets the enabled flag.
         metadata.IsEnabled = typeName == "null";
-        definition.Style = metadata;
+        definition.PrimitiveInfo = metadata;
 
         var openApiSchema = new OpenApiSchema
         {
@@ -92,7 +92,7 @@ internal class PrimitiveSchemaRegistrar : Codegen.Core.IStartable
         genericMetadata.Parent = ServiceKind.None;
         genericMetadata.IsSelected = false;
         genericMetadata.Text = "Generic object type";
-        definition.Links = genericMetadata;
+        definition.FreeFormInfo = genericMetadata;
 
         _schemaManager.Register("object", definition, new OpenApiSchema { Type = "object" });
     }
@@ -116,7 +116,7 @@ internal class PrimitiveSchemaRegistrar : Codegen.Core.IStartable
         genericMetadata.Parent = ServiceKind.None;
         genericMetadata.IsSelected = false;
         genericMetadata.Text = "Dictionary/map type";
-        definition.Links = genericMetadata;
+        definition.FreeFormInfo = genericMetadata;
 
         // The dictionary type shares the OpenAPI type "object" with the generic object type, so
         // the two are told apart only by their registered name.

@@ -146,8 +146,8 @@ internal class ReachableSchemaCollector : IClientBuilder
             // Object types dependencies
             if (current.Info == SchemaKind.Object)
             {
-                if (current.Example?.Sections != null)
-                    foreach (var variant in current.Example.Sections.Values)
+                if (current.ObjectInfo?.Sections != null)
+                    foreach (var variant in current.ObjectInfo.Sections.Values)
                     {
                         if (variant.OnEnter != null && !usedSchemas.Contains(variant.OnEnter))
                         {
@@ -172,19 +172,19 @@ internal class ReachableSchemaCollector : IClientBuilder
             {
                 // Each kind follows a single edge type. A schema whose kind is not one of the five
                 // listed adds nothing further.
-                if (current.Schema?.Condition != null && !usedSchemas.Contains(current.Schema.Condition))
+                if (current.ArrayInfo?.Condition != null && !usedSchemas.Contains(current.ArrayInfo.Condition))
                 {
-                    paramQueue.Enqueue(current.Schema.Condition);
-                    usedSchemas.Add(current.Schema.Condition);
+                    paramQueue.Enqueue(current.ArrayInfo.Condition);
+                    usedSchemas.Add(current.ArrayInfo.Condition);
                 }
             }
 
             // Union types dependencies
             if (current.Info == SchemaKind.Union)
             {
-                if (current.Extensions?.Rules != null)
+                if (current.UnionInfo?.Rules != null)
                 {
-                    foreach (var prop in current.Extensions.Rules)
+                    foreach (var prop in current.UnionInfo.Rules)
                     {
                         if (prop != null && !usedSchemas.Contains(prop))
                         {
@@ -198,20 +198,20 @@ internal class ReachableSchemaCollector : IClientBuilder
             // Iterable type dependencies
             if (current.Info == SchemaKind.Iterable)
             {
-                if (current.Items?.ElementType != null && !usedSchemas.Contains(current.Items.ElementType))
+                if (current.DictionaryInfo?.ElementType != null && !usedSchemas.Contains(current.DictionaryInfo.ElementType))
                 {
-                    paramQueue.Enqueue(current.Items.ElementType);
-                    usedSchemas.Add(current.Items.ElementType);
+                    paramQueue.Enqueue(current.DictionaryInfo.ElementType);
+                    usedSchemas.Add(current.DictionaryInfo.ElementType);
                 }
             }
 
             // Intersection type dependencies
             if (current.Info == SchemaKind.Intersection)
             {
-                if (current.Content?.Handler != null && !usedSchemas.Contains(current.Content.Handler))
+                if (current.ReferenceInfo?.Handler != null && !usedSchemas.Contains(current.ReferenceInfo.Handler))
                 {
-                    paramQueue.Enqueue(current.Content.Handler);
-                    usedSchemas.Add(current.Content.Handler);
+                    paramQueue.Enqueue(current.ReferenceInfo.Handler);
+                    usedSchemas.Add(current.ReferenceInfo.Handler);
                 }
             }
         }

@@ -550,7 +550,7 @@ namespace Codegen.Angular
                     Name = NameHelper.SanitizeTypeName(candidateName),
                     Description = candidateName,
                     Info = SchemaKind.Union,
-                    Extensions = unionTypeDetails,
+                    UnionInfo = unionTypeDetails,
                     Format = parentTypeName,
                 };
                 
@@ -766,7 +766,7 @@ namespace Codegen.Angular
                 Name = NameHelper.SanitizeTypeName(arrayTypeName),
                 Description = arrayTypeName,
                 Info = SchemaKind.Array,
-                Schema = arrayTypeDetails,
+                ArrayInfo = arrayTypeDetails,
             };
             
             TypeRegistry.Register(arrayTypeName, arrayRegistration, arraySchema);
@@ -861,7 +861,7 @@ namespace Codegen.Angular
                 Name = NameHelper.SanitizeTypeName(objectTypeName),
                 Description = objectTypeName,
                 Info = SchemaKind.Object,
-                Example = inlineTypeDetails,
+                ObjectInfo = inlineTypeDetails,
             };
 
             // Add the inline object type to registry
@@ -947,7 +947,7 @@ namespace Codegen.Angular
                 Name = NameHelper.SanitizeTypeName(arrayTypeName),
                 Description = arrayTypeName,
                 Info = SchemaKind.Array,
-                Schema = new ValidationRule
+                ArrayInfo = new ValidationRule
                 {
                     Name = itemTypeName,
                     IsVisible = arraySchema.Nullable,

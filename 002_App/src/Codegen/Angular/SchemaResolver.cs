@@ -132,12 +132,12 @@ internal class SchemaResolver : ITypeSanitizer
 					// Array and dictionary values copy the item type's data, so no collection
 					// wrapper appears in the result; the copy is made before a circular child has
 					// been filled in.
-					if ( schema.Schema != null )
+					if ( schema.ArrayInfo != null )
 					{
 						// Preserve direct array typing without collection wrappers.
-						if ( schema.Schema!.ItemSchema != null )
+						if ( schema.ArrayInfo!.ItemSchema != null )
 						{
-							ExtractedValue dependencyDependency = BuildSchema( schema.Schema!.ItemSchema! );
+							ExtractedValue dependencyDependency = BuildSchema( schema.ArrayInfo!.ItemSchema! );
 							dependency.SetBinding( dependencyDependency.GetBinding() );
 							dependency.SetClrType( dependencyDependency.GetClrType() );
 							dependency.SetName( dependencyDependency.GetName() );
@@ -148,9 +148,9 @@ internal class SchemaResolver : ITypeSanitizer
 					if ( schema.Info == SchemaKind.Dictionary )
 					{
 						// Generic map/dictionary references are dynamic.
-						if ( schema.Items?.ElementType != null )
+						if ( schema.DictionaryInfo?.ElementType != null )
 						{
-							ExtractedValue propertyImportedType = BuildSchema( schema.Items!.ElementType! );
+							ExtractedValue propertyImportedType = BuildSchema( schema.DictionaryInfo!.ElementType! );
 							dependency.SetBinding( propertyImportedType.GetBinding() );
 							dependency.SetClrType( propertyImportedType.GetClrType() );
 							dependency.SetName( propertyImportedType.GetName() );
@@ -227,7 +227,7 @@ internal class SchemaResolver : ITypeSanitizer
 		return schema.Name?.ToLowerInvariant() switch
 		{
 			"string" => typeof(string),
-			"number" => schema.Style?.Title switch
+			"number" => schema.PrimitiveInfo?.Title switch
 			{
 				"float" => typeof(float),
 				"double" => typeof(double),
@@ -235,7 +235,7 @@ internal class SchemaResolver : ITypeSanitizer
 				"int64" => typeof(long),
 				_ => typeof(double)
 			},
-			"integer" => schema.Style?.Title switch
+			"integer" => schema.PrimitiveInfo?.Title switch
 			{
 				"int32" => typeof(int),
 				"int64" => typeof(long),
@@ -273,16 +273,16 @@ internal class SchemaResolver : ITypeSanitizer
 	private void ProcessNestedTypes( PathEntry schema, HashSet<PathEntry> visited )
 	{
 		// Process array items
-		if ( schema.Schema?.ItemSchema != null )
+		if ( schema.ArrayInfo?.ItemSchema != null )
 		{
-			ResolveRecursive( schema.Schema!.ItemSchema!, visited );
+			ResolveRecursive( schema.ArrayInfo!.ItemSchema!, visited );
 		}
 
 		// Process properties
-		if ( schema.Example?.Properties != null )
+		if ( schema.ObjectInfo?.Properties != null )
 		{
 			// Every property is walked through each of its three linked schemas when present.
-			foreach ( Section propSchema in schema.Example!.Properties!.Values )
+			foreach ( Section propSchema in schema.ObjectInfo!.Properties!.Values )
 			{
 				if ( propSchema.OnEnter != null )
 				{
@@ -300,9 +300,9 @@ internal class SchemaResolver : ITypeSanitizer
 		}
 
 		// Process inheritance (allOf)
-		if ( schema.Extensions?.Rules != null )
+		if ( schema.UnionInfo?.Rules != null )
 		{
-			foreach ( PathEntry allOfSchema in schema.Extensions!.Rules! )
+			foreach ( PathEntry allOfSchema in schema.UnionInfo!.Rules! )
 			{
 				if ( allOfSchema != null )
 				{
@@ -312,15 +312,15 @@ internal class SchemaResolver : ITypeSanitizer
 		}
 
 		// Process item schemas for arrays
-		if ( schema.Items?.ElementType != null )
+		if ( schema.DictionaryInfo?.ElementType != null )
 		{
-			ResolveRecursive( schema.Items!.ElementType!, visited );
+			ResolveRecursive( schema.DictionaryInfo!.ElementType!, visited );
 		}
 
 		// Process the referenced type
-		if ( schema.Content?.Handler != null )
+		if ( schema.ReferenceInfo?.Handler != null )
 		{
-			ResolveRecursive( schema.Content!.Handler!, visited );
+			ResolveRecursive( schema.ReferenceInfo!.Handler!, visited );
 		}
 	}
 }

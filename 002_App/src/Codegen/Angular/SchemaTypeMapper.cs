@@ -88,7 +88,7 @@ namespace Codegen.Angular
             definition.Name = definitionName;
             definition.Description = name;
             definition.Info = SchemaKind.Object;
-            definition.Example = document;
+            definition.ObjectInfo = document;
             typeRegistry.Register(name, definition, schema);
         }
         /// <summary>
@@ -145,7 +145,7 @@ namespace Codegen.Angular
             definition.Name = definitionName;
             definition.Description = name;
             definition.Info = SchemaKind.Object;
-            definition.Example = document;
+            definition.ObjectInfo = document;
             typeRegistry.Register(name, definition, schema);
         }
         private bool HasComposition(OpenApiSchema schema)
@@ -191,7 +191,7 @@ namespace Codegen.Angular
             rule.MinLength = schema.MinItems;
             rule.MaxLength = schema.MaxItems;
             rule.IsOptional = schema.UniqueItems;
-            definition.Schema = rule;
+            definition.ArrayInfo = rule;
             return definition;
         }
         /// <summary>
@@ -528,7 +528,7 @@ namespace Codegen.Angular
             definition.Name = NameHelper.ToTypeName(unionName);
             definition.Description = unionName;
             definition.Info = SchemaKind.UnionType;
-            definition.Extensions = layout;
+            definition.UnionInfo = layout;
             definition.Format = parentName;
             typeRegistry.Register(unionName, definition, schema);
             return unionName;
@@ -785,7 +785,7 @@ namespace Codegen.Angular
             definition.Name = NameHelper.ToTypeName(name);
             definition.Description = name;
             definition.Info = SchemaKind.Array;
-            definition.Schema = rule;
+            definition.ArrayInfo = rule;
             typeRegistry.Register(name, definition, schema);
         }
         DiscriminatorDefinition BuildDiscriminator(OpenApiSchema schema)
@@ -888,7 +888,7 @@ namespace Codegen.Angular
             definition.Name = NameHelper.ToTypeName(name);
             definition.Description = name;
             definition.Info = SchemaKind.Object;
-            definition.Example = document;
+            definition.ObjectInfo = document;
             typeRegistry.Register(name, definition, schema);
         }
     }

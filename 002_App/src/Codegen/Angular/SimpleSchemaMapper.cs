@@ -133,7 +133,7 @@ namespace Codegen.Angular
           // original key stays recoverable.
           descriptor.Description = name;
           descriptor.Info = SchemaKind.Primitive;
-          descriptor.Style = options;
+          descriptor.PrimitiveInfo = options;
 
           // Replace the original definition
           this.registry.Register(name, descriptor, schema);
@@ -165,7 +165,7 @@ namespace Codegen.Angular
           descriptor.Name = NameHelper.SimplifyName(name);
           descriptor.Description = name;
           descriptor.Info = SchemaKind.Alias;
-          descriptor.Encoding = rules;
+          descriptor.AliasInfo = rules;
 
           // Replace the original definition
           this.registry.Register(name, descriptor, schema);

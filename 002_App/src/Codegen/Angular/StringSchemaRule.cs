@@ -49,7 +49,7 @@ namespace Codegen.Angular
             ExtractedProperty.Name = InputKey.StartsWith("#/components/schemas/") ? NameHelper.GetTypeName(InputKey) : string.IsNullOrEmpty(InputSchema.Title) ? NameHelper.GetTypeName(InputKey) : NameHelper.GetTypeName($"#/components/schemas/{InputSchema.Title}");
             ExtractedProperty.Description = InputKey;
             ExtractedProperty.Info = SchemaKind.NameEnumType;
-            ExtractedProperty.Items = Property;
+            ExtractedProperty.DictionaryInfo = Property;
 
             _schemaMappingContext.Register(InputKey, ExtractedProperty, InputSchema);
         }

@@ -55,9 +55,9 @@ namespace Codegen.Angular
                 context.GetDescriptor().IsExplicit = true;
 
                 // Make sure the union definition exists
-                if (context.GetDescriptor().Extensions == null)
+                if (context.GetDescriptor().UnionInfo == null)
                 {
-                    context.GetDescriptor().Extensions = new TableLayout();
+                    context.GetDescriptor().UnionInfo = new TableLayout();
                 }
 
                 // Handle oneOf
@@ -72,9 +72,9 @@ namespace Codegen.Angular
             else if (context.GetDescriptor().Info == SchemaKind.Union)
             {
                 // Make sure the union definition exists
-                if (context.GetDescriptor().Extensions == null)
+                if (context.GetDescriptor().UnionInfo == null)
                 {
-                    context.GetDescriptor().Extensions = new TableLayout();
+                    context.GetDescriptor().UnionInfo = new TableLayout();
                 }
 
                 // Handle oneOf first

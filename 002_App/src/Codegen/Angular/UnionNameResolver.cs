@@ -55,9 +55,9 @@ namespace Codegen.Angular
 			}
 			// With no name, the union is named from up to three described rows joined by "Or",
 			// e.g. "CatOrDogUnion"; rows without a description are skipped.
-			if (entry.Extensions?.Rows?.Any() == true)
+			if (entry.UnionInfo?.Rows?.Any() == true)
 			{
-				string text4 = string.Join("Or", entry.Extensions.Rows
+				string text4 = string.Join("Or", entry.UnionInfo.Rows
 					.Where(row => !string.IsNullOrEmpty(row.Description))
 					.Take(3)
 					.Select(FormatMemberName)) + "Union";
