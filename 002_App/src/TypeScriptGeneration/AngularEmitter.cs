@@ -49,7 +49,7 @@ namespace TypeScriptGeneration
         {
             string className = _formatter.FormatTagName(type.Name);
             // String and unknown-typed enums are written with string values; integer enums are not.
-            bool isNullable = type.Location == ModelKind.String || type.Location == ModelKind.Unknown;
+            bool isNullable = type.EnumKind == ModelKind.String || type.EnumKind == ModelKind.Unknown;
 
             // Enums are written beside the other models.
             EmittedClass enumClass = null;
@@ -80,13 +80,13 @@ namespace TypeScriptGeneration
 
         private void WriteValues(IIndexedBuilder values, IEnumSchema enumSchema, PathEntry type)
         {
-            // Null tags give an enum with no members.
-            if (type.Tags == null)
+            // Null enum values give an enum with no members.
+            if (type.EnumValues == null)
             {
                 return;
             }
 
-            if (type.Location == ModelKind.String)
+            if (type.EnumKind == ModelKind.String)
             {
                 WriteNamedValues(values, enumSchema, type);
                 return;
@@ -94,11 +94,11 @@ namespace TypeScriptGeneration
 
             // Integer members are named Value0, Value1...; values parse as int, else as double
             // truncated toward zero (e.g. "2.9" gives 2), else fall back to the index.
-            if (type.Location == ModelKind.Integer)
+            if (type.EnumKind == ModelKind.Integer)
             {
-                for (int index = 0; index < type.Tags.Count; index++)
+                for (int index = 0; index < type.EnumValues.Count; index++)
                 {
-                    string rawValue = type.Tags[index];
+                    string rawValue = type.EnumValues[index];
                     string memberName = SanitizeMemberName(string.Format("Value{0}", index));
                     if (int.TryParse(rawValue, out int number))
                     {
@@ -123,9 +123,9 @@ namespace TypeScriptGeneration
         private void WriteNamedValues(IIndexedBuilder values, IEnumSchema enumSchema, PathEntry type)
         {
             HashSet<string> usedNames = new HashSet<string>();
-            for (int index = 0; index < type.Tags.Count; index++)
+            for (int index = 0; index < type.EnumValues.Count; index++)
             {
-                string rawValue = type.Tags[index];
+                string rawValue = type.EnumValues[index];
                 string baseName = SanitizeMemberName(rawValue);
                 string memberName = baseName;
                 int suffix = 1;

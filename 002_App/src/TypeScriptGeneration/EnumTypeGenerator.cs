@@ -42,7 +42,7 @@ namespace TypeScriptGeneration
         {
             var typeName = this.NormalizeTypeName(definition.Name);
             // Explicit values are requested for String and Mixed locations.
-            var useNumericValues = definition.Location == ModelKind.String || definition.Location == ModelKind.Mixed;
+            var useNumericValues = definition.EnumKind == ModelKind.String || definition.EnumKind == ModelKind.Mixed;
 
             schema.CreateEnum(typeName, e => this.EmitEnumMembers(e, definition, useNumericValues), out EmittedClass emitted);
             registeredTypes[definition.Description] = (IMetadataBag)emitted;
@@ -60,16 +60,16 @@ namespace TypeScriptGeneration
 
         private void WriteMembers(IIndexedBuilder members, IEnumSchema enumSchema, PathEntry definition)
         {
-            if (definition.Tags == null)
+            if (definition.EnumValues == null)
                 return;
 
             // Integer enums get positional names Value0, Value1, ...; values that do not parse as
             // int use the double truncated toward zero, else the index.
-            if (definition.Location == ModelKind.Integer)
+            if (definition.EnumKind == ModelKind.Integer)
             {
-                for (int i = 0; i < definition.Tags.Count; i++)
+                for (int i = 0; i < definition.EnumValues.Count; i++)
                 {
-                    var rawValue = definition.Tags[i];
+                    var rawValue = definition.EnumValues[i];
                     var memberName = this.FormatMemberName($"Value{i}");
                     if (int.TryParse(rawValue, out var intValue))
                     {
@@ -89,9 +89,9 @@ namespace TypeScriptGeneration
 
             // Member names are made unique by appending a counter
             var usedNames = new HashSet<string>();
-            for (int i = 0; i < definition.Tags.Count; i++)
+            for (int i = 0; i < definition.EnumValues.Count; i++)
             {
-                var rawValue = definition.Tags[i];
+                var rawValue = definition.EnumValues[i];
                 var baseName = this.FormatMemberName(rawValue);
                 var memberName = baseName;
                 var counter = 1;

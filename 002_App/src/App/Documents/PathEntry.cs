@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace App.Documents {
     /// <summary>
     /// Describes one schema type: its names, its kind and the info for that kind; name and
-    /// description start empty, tags and the info objects start null.
+    /// description start empty, the enum values and the info objects start null.
     /// </summary>
     internal class PathEntry {
         public string Name {
@@ -34,31 +34,31 @@ namespace App.Documents {
         }
 
         /// <summary>
-        /// Null means no location was set.
+        /// Null means no enum kind was set.
         /// </summary>
-        public ModelKind? Location {
+        public ModelKind? EnumKind {
             get {
-                return this.location;
+                return this.enumKind;
             }
             set {
-                this.location = value;
+                this.enumKind = value;
             }
         }
-        public System.Collections.Generic.List<string> Tags {
+        public System.Collections.Generic.List<string> EnumValues {
             get {
-                return this.tags;
+                return this.enumValues;
             }
             set {
-                this.tags = value;
+                this.enumValues = value;
             }
         }
 
-        public bool IsRequired {
+        public bool IsNullable {
             get {
-                return this.isRequired;
+                return this.isNullable;
             }
             set {
-                this.isRequired = value;
+                this.isNullable = value;
             }
         }
 
@@ -161,12 +161,12 @@ namespace App.Documents {
             }
         }
 
-        public string Format {
+        public string ParentTypeName {
             get {
-                return this.format;
+                return this.parentTypeName;
             }
             set {
-                this.format = value;
+                this.parentTypeName = value;
             }
         }
 
@@ -182,12 +182,12 @@ namespace App.Documents {
         private string name = string.Empty;
         private string description = string.Empty;
         private SchemaKind info;
-        private ModelKind? location;
+        private ModelKind? enumKind;
         /// <summary>
-        /// Stays null until Tags is assigned.
+        /// Stays null until EnumValues is assigned.
         /// </summary>
-        private System.Collections.Generic.List<string> tags;
-        private bool isRequired;
+        private System.Collections.Generic.List<string> enumValues;
+        private bool isNullable;
         private FieldOptions primitiveInfo;
         private ValidationRule arrayInfo;
         private Document objectInfo;
@@ -199,7 +199,7 @@ namespace App.Documents {
         private bool isLeaf;
         private HttpMethodKind scope;
         private bool isUsed;
-        private string format;
+        private string parentTypeName;
         private bool isExplicit;
     }
 }

@@ -77,9 +77,9 @@ internal class EnumSchemaHandler : SimpleExtractor
             Name = !string.IsNullOrEmpty(schema.Title) ? NameHelper.ToTypeReference("#/components/schemas/" + schema.Title) : NameHelper.ToTypeReference(key),
             Description = key,
             Info = SchemaKind.StringEnum,
-            Location = ModelKind.String,
-            Tags = values,
-            IsRequired = schema.Nullable
+            EnumKind = ModelKind.String,
+            EnumValues = values,
+            IsNullable = schema.Nullable
         };
 
         schemaManager.Register(key, modelToProcess, schema);
@@ -104,9 +104,9 @@ internal class EnumSchemaHandler : SimpleExtractor
             Name = !string.IsNullOrEmpty(schema.Title) ? NameHelper.ToTypeReference("#/components/schemas/" + schema.Title) : NameHelper.ToTypeReference(key),
             Description = key,
             Info = SchemaKind.StringEnum,
-            Location = ModelKind.Number,
-            Tags = values,
-            IsRequired = schema.Nullable
+            EnumKind = ModelKind.Number,
+            EnumValues = values,
+            IsNullable = schema.Nullable
         };
 
         schemaManager.Register(key, modelToProcess, schema);
@@ -134,9 +134,9 @@ internal class EnumSchemaHandler : SimpleExtractor
             Name = !string.IsNullOrEmpty(schema.Title) ? NameHelper.ToTypeReference("#/components/schemas/" + schema.Title) : NameHelper.ToTypeReference(key),
             Description = key,
             Info = SchemaKind.StringEnum,
-            Location = ModelKind.Number,
-            Tags = values,
-            IsRequired = schema.Nullable
+            EnumKind = ModelKind.Number,
+            EnumValues = values,
+            IsNullable = schema.Nullable
         };
 
         schemaManager.Register(key, modelToProcess, schema);
@@ -162,9 +162,9 @@ internal class EnumSchemaHandler : SimpleExtractor
             Name = !string.IsNullOrEmpty(schema.Title) ? NameHelper.ToTypeReference("#/components/schemas/" + schema.Title) : NameHelper.ToTypeReference(key),
             Description = key,
             Info = SchemaKind.StringEnum,
-            Location = ModelKind.Boolean,
-            Tags = values,
-            IsRequired = schema.Nullable
+            EnumKind = ModelKind.Boolean,
+            EnumValues = values,
+            IsNullable = schema.Nullable
         };
 
         schemaManager.Register(key, modelToProcess, schema);
@@ -210,9 +210,9 @@ internal class EnumSchemaHandler : SimpleExtractor
             Name = !string.IsNullOrEmpty(schema.Title) ? NameHelper.ToTypeReference("#/components/schemas/" + schema.Title) : NameHelper.ToTypeReference(key),
             Description = key,
             Info = SchemaKind.StringEnum,
-            Location = ModelKind.ConstObject,
-            Tags = values,
-            IsRequired = schema.Nullable
+            EnumKind = ModelKind.ConstObject,
+            EnumValues = values,
+            IsNullable = schema.Nullable
         };
 
         schemaManager.Register(key, modelToProcess, schema);

@@ -551,7 +551,7 @@ namespace Codegen.Angular
                     Description = candidateName,
                     Info = SchemaKind.Union,
                     UnionInfo = unionTypeDetails,
-                    Format = parentTypeName,
+                    ParentTypeName = parentTypeName,
                 };
                 
                 // Registration is keyed by the raw candidate name, while Name holds the sanitized

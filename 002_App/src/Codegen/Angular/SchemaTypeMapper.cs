@@ -529,7 +529,7 @@ namespace Codegen.Angular
             definition.Description = unionName;
             definition.Info = SchemaKind.UnionType;
             definition.UnionInfo = layout;
-            definition.Format = parentName;
+            definition.ParentTypeName = parentName;
             typeRegistry.Register(unionName, definition, schema);
             return unionName;
         }
