@@ -110,7 +110,7 @@ namespace Abstractions
 		{
 			get
 			{
-				return Source?.Description ?? string.Empty;
+				return Source?.FullReference ?? string.Empty;
 			}
 		}
 

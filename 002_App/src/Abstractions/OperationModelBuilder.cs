@@ -167,8 +167,8 @@ internal class OperationModelBuilder(
         if (openApiReturnType?.Details?.IsNullable == true && tsTypeInfo is not null && tsTypeInfo.Info != SchemaKind.Array)
         {
             // A union item keeps its registered name, as a union response does below.
-            if (tsTypeInfo.Info == SchemaKind.Union && !string.IsNullOrEmpty(tsTypeInfo.Description) &&
-                componentsModel.SchemaToTypeSymbol.TryGetValue(tsTypeInfo.Description, out var itemUnion))
+            if (tsTypeInfo.Info == SchemaKind.Union && !string.IsNullOrEmpty(tsTypeInfo.FullReference) &&
+                componentsModel.SchemaToTypeSymbol.TryGetValue(tsTypeInfo.FullReference, out var itemUnion))
             {
                 typeReferences.Add(itemUnion.Item2);
                 unionTypeImports.Add(itemUnion.Item1);
@@ -227,13 +227,13 @@ internal class OperationModelBuilder(
 
         // Prefer a union that is already registered under its schema name
         var resolvedReferenceType = openApiReturnType.Details;
-        // A union whose Description is a key in SchemaToTypeSymbol is emitted by its registered
+        // A union whose FullReference is a key in SchemaToTypeSymbol is emitted by its registered
         // name rather than expanded into members. The reference goes to the imports and the name
         // goes to the union import list.
         if (resolvedReferenceType?.DataType?.Info == SchemaKind.Union &&
-            !string.IsNullOrEmpty(openApiReturnType.Details.DataType.Description) &&
+            !string.IsNullOrEmpty(openApiReturnType.Details.DataType.FullReference) &&
             componentsModel.SchemaToTypeSymbol.TryGetValue(
-                openApiReturnType.Details.DataType.Description,
+                openApiReturnType.Details.DataType.FullReference,
                 out var referenceTuple))
         {
             // Use the schema reference for imports, then type name for declaration
@@ -501,7 +501,7 @@ internal class OperationModelBuilder(
                             var itemReferenceId = $"#/components/schemas/{valueProperty.Prefix}";
                             foreach (var schema in componentsModel.AllSchemas)
                             {
-                                if (schema.Description == itemReferenceId || schema.Name == valueProperty.Prefix)
+                                if (schema.FullReference == itemReferenceId || schema.Name == valueProperty.Prefix)
                                 {
                                     itemSchema = schema;
                                     break;
@@ -673,8 +673,8 @@ internal class OperationModelBuilder(
         var tsType = returnType.DataType;
 
         // Look up the shared definition first; continue with the referenced schema when it is one.
-        if (!string.IsNullOrEmpty(tsType.Description) &&
-            componentsModel.SchemaToSharedSchemaDefinition.TryGetValue(tsType.Description, out var sharedDefinition))
+        if (!string.IsNullOrEmpty(tsType.FullReference) &&
+            componentsModel.SchemaToSharedSchemaDefinition.TryGetValue(tsType.FullReference, out var sharedDefinition))
         {
             // A shared definition that is not a PathEntry is returned as the structure directly. A
             // PathEntry instead replaces tsType, so every later check examines the referenced

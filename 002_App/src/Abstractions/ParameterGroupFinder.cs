@@ -33,7 +33,7 @@ namespace Abstractions
                 }
 
                 // Skip request body schemas
-                if (schema.Description != null && schema.Description.Contains("/paths/") )
+                if (schema.FullReference != null && schema.FullReference.Contains("/paths/") )
                 {
                     continue;
                 }
@@ -190,7 +190,7 @@ namespace Abstractions
                     }
 
                     // Extract the referenced type name
-                    string typeName = dataField.OnExit?.Description ?? dataField.Prefix;
+                    string typeName = dataField.OnExit?.FullReference ?? dataField.Prefix;
 
                     if (string.IsNullOrEmpty(typeName))
                     {

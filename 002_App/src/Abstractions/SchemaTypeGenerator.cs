@@ -18,7 +18,7 @@ internal class SchemaTypeGenerator
     /// </summary>
     private ComponentsModel components;
     /// <summary>
-    /// Keyed by schema Description; holds the generated alias name and, after Build, the module
+    /// Keyed by schema FullReference; holds the generated alias name and, after Build, the module
     /// that declares it.
     /// </summary>
     private readonly Dictionary<string, (string, IResolverSource)> dictionaryTypes;
@@ -147,13 +147,13 @@ internal class SchemaTypeGenerator
             else if (resolvedType is string key && key.StartsWith("#/"))
             {
                 // Type is referenced by reference
-                var referencedType = allTypes.FirstOrDefault(t => t.Description == key);
+                var referencedType = allTypes.FirstOrDefault(t => t.FullReference == key);
                 if (referencedType == null)
                 {
-                    // Retries with the leading '#' removed, for entries whose Description is
+                    // Retries with the leading '#' removed, for entries whose FullReference is
                     // stored as "/components/schemas/Pet".
                     var trimmedKey = key.TrimStart('#');
-                    referencedType = allTypes.FirstOrDefault(t => t.Description == trimmedKey);
+                    referencedType = allTypes.FirstOrDefault(t => t.FullReference == trimmedKey);
                 }
 
                 ExtractedValue? resolvedValue = null;
@@ -229,7 +229,7 @@ internal class SchemaTypeGenerator
         }
         // Registration happens even on the object fallback paths, so GetTypeName finds every alias
         // this method wrote.
-        this.dictionaryTypes[dictType.Description] = (typeName, null!);
+        this.dictionaryTypes[dictType.FullReference] = (typeName, null!);
     }
 
     /// <summary>
@@ -366,7 +366,7 @@ internal class SchemaTypeGenerator
             writer.AddTypeList(string.Format("export type {0} = {1}[];", typeName, resolvedType));
             components.DictionaryTypeNames.Add(typeName);
         }
-        this.dictionaryTypes[arrayType.Description] = (typeName, null!);
+        this.dictionaryTypes[arrayType.FullReference] = (typeName, null!);
     }
 
     /// <summary>
@@ -391,13 +391,13 @@ internal class SchemaTypeGenerator
     /// <returns>True if the type should be generated.</returns>
     private bool IsInUse(PathEntry typeInfo)
     {
-        if (string.IsNullOrEmpty(typeInfo.Description))
+        if (string.IsNullOrEmpty(typeInfo.FullReference))
         {
             return false;
         }
         // Component schemas are always generated; the name checks below apply only to other
         // references.
-        if (typeInfo.Description.StartsWith("#/components/schemas/"))
+        if (typeInfo.FullReference.StartsWith("#/components/schemas/"))
         {
             return true;
         }

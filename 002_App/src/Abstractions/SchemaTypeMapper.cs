@@ -38,9 +38,9 @@ internal static class SchemaTypeMapper
 	public static bool IsResponseBodySchema( PathEntry schema )
 	{
 		// Check if it's a response wrapper schema by looking at the title pattern
-		if ( schema.Description.Contains( "/responses/" ) &&
-			 schema.Description.Contains( "/content/" ) &&
-			 schema.Description.Contains( "/schema" ) )
+		if ( schema.FullReference.Contains( "/responses/" ) &&
+			 schema.FullReference.Contains( "/content/" ) &&
+			 schema.FullReference.Contains( "/schema" ) )
 		{
 			string title = schema.Name;
 			if ( Regex.IsMatch( title, @"Response\d{3}$" ) )

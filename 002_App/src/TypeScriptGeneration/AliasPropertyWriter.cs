@@ -15,7 +15,7 @@ internal class AliasPropertyWriter : IAliasSchemaWriter
     {
         // Must stay in step with the guard in WriteAliasSchema, which throws for sections this
         // check rejects.
-        return section.OnEnter != null && section.OnEnter.Info == SchemaKind.Alias && !string.IsNullOrEmpty(section.OnEnter.Description);
+        return section.OnEnter != null && section.OnEnter.Info == SchemaKind.Alias && !string.IsNullOrEmpty(section.OnEnter.FullReference);
     }
 
     public void WriteAliasSchema(
@@ -26,7 +26,7 @@ internal class AliasPropertyWriter : IAliasSchemaWriter
         IDictionary<string, IMetadataBag> aliasTypeReferences,
         HashSet<string> usedAliasTypes)
     {
-        if (section.OnEnter == null || string.IsNullOrEmpty(section.OnEnter.Description))
+        if (section.OnEnter == null || string.IsNullOrEmpty(section.OnEnter.FullReference))
         {
             throw new InvalidOperationException("Alias property '" + propertyName + "' has no resolved type information.");
         }
@@ -34,9 +34,9 @@ internal class AliasPropertyWriter : IAliasSchemaWriter
         var aliasSchema = section.OnEnter;
         // Only registered aliases are added to usedAliasTypes; the fallback below writes the bare
         // schema name with no import.
-        if (aliasTypes.ContainsKey(aliasSchema.Description))
+        if (aliasTypes.ContainsKey(aliasSchema.FullReference))
         {
-            var aliasType = aliasTypes[aliasSchema.Description];
+            var aliasType = aliasTypes[aliasSchema.FullReference];
             if (aliasTypeReferences.ContainsKey(aliasType.Item1))
             {
                 var aliasReference = aliasTypeReferences[aliasType.Item1];
@@ -59,7 +59,7 @@ internal class AliasPropertyWriter : IAliasSchemaWriter
             {
                 builder.AddTemplatedProperty(propertyName, "$aliasType", expression => expression.SetPlaceholder("$aliasType", aliasType.Item1));
             }
-            usedAliasTypes.Add(aliasSchema.Description);
+            usedAliasTypes.Add(aliasSchema.FullReference);
             return;
         }
 

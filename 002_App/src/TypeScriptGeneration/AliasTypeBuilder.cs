@@ -57,7 +57,7 @@ namespace TypeScriptGeneration
             return nm;
         }
         /// <summary>
-        /// Records each emitted alias under its schema description in aliasTypes, and under its
+        /// Records each emitted alias under its schema's full reference in aliasTypes, and under its
         /// type name in aliasTypeReferences.
         /// </summary>
         private void EmitAliasTypeDefinition(
@@ -68,8 +68,8 @@ namespace TypeScriptGeneration
             IDictionary<string, (string, IResolverSource)> aliasTypes,
             IDictionary<string, IMetadataBag> aliasTypeReferences)
         {
-            // A description already mapped is skipped, so the same schema is never emitted twice.
-            if (aliasTypes.ContainsKey(definition.Description))
+            // A full reference already mapped is skipped, so the same schema is never emitted twice.
+            if (aliasTypes.ContainsKey(definition.FullReference))
                 return;
 
             var typeName = this.NormalizeTypeName(definition.Name);
@@ -78,7 +78,7 @@ namespace TypeScriptGeneration
             // is only mapped to the existing name, so no duplicate "export type" is written.
             if (aliasTypes.Any(kvp => kvp.Value.Item1 == typeName))
             {
-                aliasTypes[definition.Description] = (typeName, nsTypes);
+                aliasTypes[definition.FullReference] = (typeName, nsTypes);
                 return;
             }
 
@@ -125,7 +125,7 @@ namespace TypeScriptGeneration
 
             // Runs even when no pattern was present and the writer added nothing, so the name is
             // still recorded.
-            aliasTypes[definition.Description] = (typeName, nsTypes);
+            aliasTypes[definition.FullReference] = (typeName, nsTypes);
             aliasTypeReferences[typeName] = new TypeReference(typeName, nsTypes);
         }
         /// <summary>

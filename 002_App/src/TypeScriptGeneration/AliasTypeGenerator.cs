@@ -54,12 +54,12 @@ namespace TypeScriptGeneration
         }
 
         /// <summary>
-        /// Registers one alias; each schema Description is handled at most once.
+        /// Registers one alias; each schema FullReference is handled at most once.
         /// </summary>
         private void GenerateAliasType(DeclarationSet declarations, PathEntry schema, IResolverSource source)
         {
-            // Already registered under this Description, so nothing is written a second time.
-            if (_registrationData.AliasDefinitions.ContainsKey(schema.Description))
+            // Already registered under this FullReference, so nothing is written a second time.
+            if (_registrationData.AliasDefinitions.ContainsKey(schema.FullReference))
             {
                 return;
             }
@@ -70,7 +70,7 @@ namespace TypeScriptGeneration
             // it, but write no second declaration.
             if (_registrationData.AliasDefinitions.Any(kvp => kvp.Value.Item1 == typeName))
             {
-                _registrationData.AliasDefinitions[schema.Description] = (typeName, source);
+                _registrationData.AliasDefinitions[schema.FullReference] = (typeName, source);
 
                 var dictionaryIdentifier = _registrationData.Enqueue(schema);
 
@@ -107,7 +107,7 @@ namespace TypeScriptGeneration
 
                     // Unknown reference: register and queue the alias so it can be settled later,
                     // without declaring it now.
-                    _registrationData.AliasDefinitions[schema.Description] = (typeName, source);
+                    _registrationData.AliasDefinitions[schema.FullReference] = (typeName, source);
 
                     var pendingIdentifier = _registrationData.Enqueue(schema);
 
@@ -127,7 +127,7 @@ namespace TypeScriptGeneration
 
             // Recorded right away, before the callback runs, so later aliases see this name as
             // taken.
-            _registrationData.AliasDefinitions[schema.Description] = (typeName, source);
+            _registrationData.AliasDefinitions[schema.FullReference] = (typeName, source);
 
             var metadata = new TypeReferenceMetadata(typeName, source);
 

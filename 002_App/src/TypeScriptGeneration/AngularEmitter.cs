@@ -61,7 +61,7 @@ namespace TypeScriptGeneration
                 },
                 out enumClass));
 
-            _context.GeneratedTypes[type.Description] = enumClass;
+            _context.GeneratedTypes[type.FullReference] = enumClass;
             _context.GetExtractedValue(type).SetBinding(enumClass);
         }
 

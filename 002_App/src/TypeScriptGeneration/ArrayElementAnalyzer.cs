@@ -78,14 +78,14 @@ namespace TypeScriptGeneration
 
                     bool isScalar = itemSchema.Info == SchemaKind.Primitive;
 
-                    // The three lookups all key on Description; an empty or null one means none of
+                    // The three lookups all key on FullReference; an empty or null one means none of
                     // them can match.
-                    bool isResolved = !string.IsNullOrEmpty(itemSchema.Description) && 
-                            components.SchemaReferences.ContainsKey(itemSchema.Description);
-                    bool isDefined = !string.IsNullOrEmpty(itemSchema.Description) && 
-                             components.EnumDefinitions.ContainsKey(itemSchema.Description);
-                    bool isAliased = !string.IsNullOrEmpty(itemSchema.Description) && 
-                             components.AliasDefinitions.ContainsKey(itemSchema.Description);
+                    bool isResolved = !string.IsNullOrEmpty(itemSchema.FullReference) && 
+                            components.SchemaReferences.ContainsKey(itemSchema.FullReference);
+                    bool isDefined = !string.IsNullOrEmpty(itemSchema.FullReference) && 
+                             components.EnumDefinitions.ContainsKey(itemSchema.FullReference);
+                    bool isAliased = !string.IsNullOrEmpty(itemSchema.FullReference) && 
+                             components.AliasDefinitions.ContainsKey(itemSchema.FullReference);
                     // IsObject is set from the Enum kind here, not from an object kind.
                     bool isObject = itemSchema.Info == SchemaKind.Enum;
 

@@ -53,17 +53,17 @@ internal class ArrayPropertyWriter : IUnionSchemaWriter
         if (itemType != null)
         {
             // Item type refers to a known model
-            if (!string.IsNullOrEmpty(itemType.Description) && typeReferences.ContainsKey(itemType.Description))
+            if (!string.IsNullOrEmpty(itemType.FullReference) && typeReferences.ContainsKey(itemType.FullReference))
             {
-                var reference = typeReferences[itemType.Description];
+                var reference = typeReferences[itemType.FullReference];
                 TypeScriptTypeWriters.WriteArrayReferenceProperty(builder, propertyName, reference, section.IsCollapsed, false);
                 return;
             }
 
             // Item type is a union type
-            if (itemType.Info == SchemaKind.UnionType && !string.IsNullOrEmpty(itemType.Description) && unionTypes.ContainsKey(itemType.Description))
+            if (itemType.Info == SchemaKind.UnionType && !string.IsNullOrEmpty(itemType.FullReference) && unionTypes.ContainsKey(itemType.FullReference))
             {
-                var unionType = unionTypes[itemType.Description];
+                var unionType = unionTypes[itemType.FullReference];
                 // A metadata reference is preferred so the import is resolved; otherwise the bare
                 // union name is written as text.
                 if (unionTypeReferences.ContainsKey(unionType.Item1))
@@ -75,16 +75,16 @@ internal class ArrayPropertyWriter : IUnionSchemaWriter
                 {
                     builder.AddTemplatedProperty(propertyName, "$unionType[]", expression => expression.SetPlaceholder("$unionType", unionType.Item1));
                 }
-                // Recorded by Description so the caller can emit imports only for unions that were
+                // Recorded by FullReference so the caller can emit imports only for unions that were
                 // used.
-                usedUnionTypes.Add(itemType.Description);
+                usedUnionTypes.Add(itemType.FullReference);
                 return;
             }
 
             // Item type is an alias type
-            if (itemType.Info == SchemaKind.Alias && !string.IsNullOrEmpty(itemType.Description) && aliasTypes.ContainsKey(itemType.Description))
+            if (itemType.Info == SchemaKind.Alias && !string.IsNullOrEmpty(itemType.FullReference) && aliasTypes.ContainsKey(itemType.FullReference))
             {
-                var aliasType = aliasTypes[itemType.Description];
+                var aliasType = aliasTypes[itemType.FullReference];
                 if (aliasTypeReferences.ContainsKey(aliasType.Item1))
                 {
                     var aliasReference = aliasTypeReferences[aliasType.Item1];
@@ -94,18 +94,18 @@ internal class ArrayPropertyWriter : IUnionSchemaWriter
                 {
                     builder.AddTemplatedProperty(propertyName, "$aliasType[]", expression => expression.SetPlaceholder("$aliasType", aliasType.Item1));
                 }
-                usedAliasTypes.Add(itemType.Description);
+                usedAliasTypes.Add(itemType.FullReference);
                 return;
             }
 
             // Item type is a generated dictionary type
-            if (itemType.Info == SchemaKind.Dictionary && !string.IsNullOrEmpty(itemType.Description) && dictionaryTypeTable.ContainsType(itemType.Description))
+            if (itemType.Info == SchemaKind.Dictionary && !string.IsNullOrEmpty(itemType.FullReference) && dictionaryTypeTable.ContainsType(itemType.FullReference))
             {
                 // Safe to ignore the result because ContainsType was checked just before; the
                 // value carries the alias name.
-                dictionaryTypeTable.TryGetType(itemType.Description, out var dictionaryType);
+                dictionaryTypeTable.TryGetType(itemType.FullReference, out var dictionaryType);
                 builder.AddTemplatedProperty(propertyName, "$dictType[]", expression => expression.SetPlaceholder("$dictType", dictionaryType.Item1));
-                usedDictionaryTypes.Add(itemType.Description);
+                usedDictionaryTypes.Add(itemType.FullReference);
                 return;
             }
 

@@ -15,9 +15,9 @@ internal class CircularReferenceChecker : IRequiredChecker
     }
 
     /// <summary>
-    /// Each schema is tracked by its description. Primitives, enums and schemas with no description
-    /// never count as a cycle. The visited set holds only the descriptions on the current path,
-    /// so a description reached twice through different branches is not reported as circular.
+    /// Each schema is tracked by its full reference. Primitives, enums and schemas with no full reference
+    /// never count as a cycle. The visited set holds only the full references on the current path,
+    /// so a full reference reached twice through different branches is not reported as circular.
     /// </summary>
     private bool IsCircular(PathEntry? schema, HashSet<string> visited)
     {
@@ -27,10 +27,10 @@ internal class CircularReferenceChecker : IRequiredChecker
         if (schema.Info == SchemaKind.Primitive || schema.Info == SchemaKind.Enum)
             return false;
 
-        if (string.IsNullOrEmpty(schema.Description))
+        if (string.IsNullOrEmpty(schema.FullReference))
             return false;
 
-        if (!visited.Add(schema.Description))
+        if (!visited.Add(schema.FullReference))
             return true;
 
         if (schema.UnionInfo?.Rules != null)
@@ -57,7 +57,7 @@ internal class CircularReferenceChecker : IRequiredChecker
             }
         }
 
-        visited.Remove(schema.Description);
+        visited.Remove(schema.FullReference);
         return false;
     }
 }

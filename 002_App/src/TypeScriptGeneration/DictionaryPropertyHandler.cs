@@ -162,9 +162,9 @@ namespace TypeScriptGeneration
             }
 
             // Handle references to generated types
-            if (!string.IsNullOrEmpty(type.Description) && generatedTypes.ContainsKey(type.Description))
+            if (!string.IsNullOrEmpty(type.FullReference) && generatedTypes.ContainsKey(type.FullReference))
             {
-                var typeOutput = generatedTypes[type.Description];
+                var typeOutput = generatedTypes[type.FullReference];
                 output.AddDictionaryProperty(
                     typeof(String),
                     typeOutput,
@@ -175,9 +175,9 @@ namespace TypeScriptGeneration
                 return;
             }
 
-            if (type.Info == SchemaKind.UnionType && !string.IsNullOrEmpty(type.Description) && unionTypes.ContainsKey(type.Description))
+            if (type.Info == SchemaKind.UnionType && !string.IsNullOrEmpty(type.FullReference) && unionTypes.ContainsKey(type.FullReference))
             {
-                var unionType = unionTypes[type.Description];
+                var unionType = unionTypes[type.FullReference];
                 // Union lookups here use the constructor-supplied references, not a per-call map
                 // as the other handlers do.
                 if (this._unionTypeReferences.ContainsKey(unionType.Item1))
@@ -193,17 +193,17 @@ namespace TypeScriptGeneration
                         r.WriteProperty("$unionType", unionType.Item1, System.Array.Empty<IResolverSource>());
                     }), null, false);
                 }
-                // Referenced sets record the Description key, matching the other handlers'
+                // Referenced sets record the FullReference key, matching the other handlers'
                 // tracking.
-                referencedUnionTypes.Add(type.Description);
+                referencedUnionTypes.Add(type.FullReference);
                 return;
             }
 
             // Alias values follow the same pattern as unions: the generated reference if present,
             // otherwise the bare alias name with no resolver sources.
-            if (type.Info == SchemaKind.AliasType && !string.IsNullOrEmpty(type.Description) && aliasTypes.ContainsKey(type.Description))
+            if (type.Info == SchemaKind.AliasType && !string.IsNullOrEmpty(type.FullReference) && aliasTypes.ContainsKey(type.FullReference))
             {
-                var aliasType = aliasTypes[type.Description];
+                var aliasType = aliasTypes[type.FullReference];
                 if (this._aliasTypeReferences.ContainsKey(aliasType.Item1))
                 {
                     var aliasTypeOutput = this._aliasTypeReferences[aliasType.Item1];
@@ -217,7 +217,7 @@ namespace TypeScriptGeneration
                         a.WriteProperty("$aliasType", aliasType.Item1, System.Array.Empty<IResolverSource>());
                     }), null, false);
                 }
-                referencedAliasTypes.Add(type.Description);
+                referencedAliasTypes.Add(type.FullReference);
                 return;
             }
 

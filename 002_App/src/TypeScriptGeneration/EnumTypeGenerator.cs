@@ -11,7 +11,7 @@ using System.Text.RegularExpressions;
 namespace TypeScriptGeneration
 {
     /// <summary>
-    /// Registers every extracted schema of kind Enum, keyed by the schema description.
+    /// Registers every extracted schema of kind Enum, keyed by the schema's full reference.
     /// </summary>
     internal class EnumTypeGenerator : ITypeRegistrar
     {
@@ -45,7 +45,7 @@ namespace TypeScriptGeneration
             var useNumericValues = definition.EnumKind == ModelKind.String || definition.EnumKind == ModelKind.Mixed;
 
             schema.CreateEnum(typeName, e => this.EmitEnumMembers(e, definition, useNumericValues), out EmittedClass emitted);
-            registeredTypes[definition.Description] = (IMetadataBag)emitted;
+            registeredTypes[definition.FullReference] = (IMetadataBag)emitted;
         }
 
         private void EmitEnumMembers(IEnumSchema enumSchema, PathEntry definition, bool useNumericValues)

@@ -129,9 +129,9 @@ namespace TypeScriptGeneration
             var typeInfo = property.OnEnter;
 
             // Check if the expandable field resolved to a union type
-            if (typeInfo.Info == SchemaKind.UnionType && !string.IsNullOrEmpty(typeInfo.Description) && unionTypes.ContainsKey(typeInfo.Description))
+            if (typeInfo.Info == SchemaKind.UnionType && !string.IsNullOrEmpty(typeInfo.FullReference) && unionTypes.ContainsKey(typeInfo.FullReference))
             {
-                var unionType = unionTypes[typeInfo.Description];
+                var unionType = unionTypes[typeInfo.FullReference];
                 if (unionTypeReferences.ContainsKey(unionType.Item1))
                 {
                     var unionTypeOutput = unionTypeReferences[unionType.Item1];
@@ -143,15 +143,15 @@ namespace TypeScriptGeneration
                 {
                     output.AddTemplatedProperty(propertyName, "$unionType", w => w.WriteProperty("$unionType", unionType.Item1, Array.Empty<IResolverSource>()), null, false);
                 }
-                referencedUnionTypes.Add(typeInfo.Description);
+                referencedUnionTypes.Add(typeInfo.FullReference);
                 return;
             }
 
             // Check if the expandable field resolved to a generated type
-            if (!string.IsNullOrEmpty(typeInfo.Description) && generatedTypes.ContainsKey(typeInfo.Description))
+            if (!string.IsNullOrEmpty(typeInfo.FullReference) && generatedTypes.ContainsKey(typeInfo.FullReference))
             {
-                var typeReference = generatedTypes[typeInfo.Description];
-                // The deleted-variant lookup runs on the PascalCased Name, not on the Description
+                var typeReference = generatedTypes[typeInfo.FullReference];
+                // The deleted-variant lookup runs on the PascalCased Name, not on the FullReference
                 // used to find the generated type.
                 var generatedTypeName = this._toPascalCase(typeInfo.Name);
                 var deletedTypeName = this._getDeletedTypeName(generatedTypeName);

@@ -55,7 +55,7 @@ namespace TypeScriptGeneration
 
             // Create a lookup dictionary for referenced schemas using model names
             System.Collections.Generic.Dictionary<string, PathEntry> referencedSchemas =
-                extractedTypes.Where(t => t.Info == SchemaKind.Model).ToDictionary(t => t.Description, t => t);
+                extractedTypes.Where(t => t.Info == SchemaKind.Model).ToDictionary(t => t.FullReference, t => t);
 
             // Groups must be found before any type is emitted, because EmitType looks each type up
             // in _context.ParameterGroups.
@@ -75,7 +75,7 @@ namespace TypeScriptGeneration
             EmitType(SchemaDefinition definition, PathEntry type, GeneratorOptions options)
         {
             // Check if already generated
-            if (_context.GeneratedTypes.ContainsKey(type.Description))
+            if (_context.GeneratedTypes.ContainsKey(type.FullReference))
             {
                 return;
             }
@@ -97,7 +97,7 @@ namespace TypeScriptGeneration
             // references to it can resolve through the generic parent.
             if (detectResponseStructure != null && detectResponseStructure.Members.Any(x => x.SchemaName == type.Name))
             {
-                _context.SourceTypes[type.Description] = type;
+                _context.SourceTypes[type.FullReference] = type;
                 return;
             }
 
@@ -118,10 +118,10 @@ namespace TypeScriptGeneration
                 delegate(ExtractionSelector selector)
                 {
                     property = selector;
-                    _context.Selections[type.Description] = selector;
+                    _context.Selections[type.FullReference] = selector;
                 }, out EmittedMethod generatedInterface);
-            _context.GeneratedTypes[type.Description] = generatedInterface;
-            _context.SourceTypes[type.Description] = type;
+            _context.GeneratedTypes[type.FullReference] = generatedInterface;
+            _context.SourceTypes[type.FullReference] = type;
             ExtractedValue extractedValue = _context.GetExtractedValue(type);
             extractedValue.SetBinding(generatedInterface);
             extractedValue.SetSelection(property);

@@ -25,7 +25,7 @@ namespace TypeScriptGeneration
         }
 
         /// <summary>
-        /// Registers the result under type.Description in GroupDefinitions, GeneratedTypes and
+        /// Registers the result under type.FullReference in GroupDefinitions, GeneratedTypes and
         /// SourceTypes, so a later EmitType call for the same schema returns early.
         /// </summary>
         public void EmitOperation(SchemaDefinition definition, PathEntry type,
@@ -108,9 +108,9 @@ namespace TypeScriptGeneration
                                 });
                         }
                     }, out value);
-            _context.GroupDefinitions[type.Description] = value;
-            _context.GeneratedTypes[type.Description] = value;
-            _context.SourceTypes[type.Description] = type;
+            _context.GroupDefinitions[type.FullReference] = value;
+            _context.GeneratedTypes[type.FullReference] = value;
+            _context.SourceTypes[type.FullReference] = type;
         }
 
         /// <summary>

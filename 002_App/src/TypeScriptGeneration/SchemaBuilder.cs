@@ -71,13 +71,13 @@ namespace TypeScriptGeneration
                     Name = name,
                     Members = new List<TypeDescriptor>()
                 };
-                // Circular nodes are recorded by description before any members are built, so
+                // Circular nodes are recorded by full reference before any members are built, so
                 // every node's flag is known by the second loop.
                 node.IsCircular = _circularChecker.IsCircular(source);
 
                 if (node.IsCircular)
                 {
-                    _circularNames.Add(source.Description);
+                    _circularNames.Add(source.FullReference);
                 }
 
                 nodes.Add(node);
@@ -114,9 +114,9 @@ namespace TypeScriptGeneration
                         continue;
                     }
 
-                    // A rule whose description starts with "intersection:" marks its member
+                    // A rule whose full reference starts with "intersection:" marks its member
                     // optional, which later adds the intersection helper type.
-                    if (!string.IsNullOrEmpty(rule.Description) && rule.Description.StartsWith("intersection:"))
+                    if (!string.IsNullOrEmpty(rule.FullReference) && rule.FullReference.StartsWith("intersection:"))
                     {
                         descriptor.IsOptional = true;
                     }
@@ -177,10 +177,10 @@ namespace TypeScriptGeneration
             // rules.
             if (rules.Any())
             {
-                // Duplicates collapse by description, then name; an entry with neither gets a
+                // Duplicates collapse by full reference, then name; an entry with neither gets a
                 // fresh GUID key, so it is never merged away.
                 first.UnionInfo.Rules = rules
-                    .GroupBy(rule => rule?.Description ?? rule?.Name ?? Guid.NewGuid().ToString())
+                    .GroupBy(rule => rule?.FullReference ?? rule?.Name ?? Guid.NewGuid().ToString())
                     .Select(group => group.First())
                     .ToList();
             }

@@ -73,9 +73,9 @@ namespace TypeScriptGeneration
                     }
 
                     definition.ResolveDefinition(baseDefinition, new[] { baseType }, out var resolved);
-                    // The resolved type is stored under the subtype's description so later lookups
+                    // The resolved type is stored under the subtype's full reference so later lookups
                     // by that key find it.
-                    _components.TypeMetadata[member.Schema.Description] = resolved;
+                    _components.TypeMetadata[member.Schema.FullReference] = resolved;
                 }
             }
 
@@ -97,17 +97,17 @@ namespace TypeScriptGeneration
         {
             var typeName = _nameFormatter.FormatTagName(schema.Name);
 
-            // The selector callback stores the selector under the schema's description, alongside
+            // The selector callback stores the selector under the schema's full reference, alongside
             // the metadata and schema written below.
             _fileWriter.GenerateNamedType(
                 definition,
                 typeName,
                 options,
-                selector => _components.Selectors[schema.Description] = selector,
+                selector => _components.Selectors[schema.FullReference] = selector,
                 out var method);
 
-            _components.TypeMetadata[schema.Description] = method;
-            _components.SchemasByName[schema.Description] = schema;
+            _components.TypeMetadata[schema.FullReference] = method;
+            _components.SchemasByName[schema.FullReference] = schema;
         }
     }
 }

@@ -106,9 +106,9 @@ namespace TypeScriptGeneration
 
             // Referenced schemas bind to the registered reference; anything unmatched falls back
             // to object.
-            if (!string.IsNullOrEmpty(itemSchema.Description) && _registrationData.SchemaReferences.ContainsKey(itemSchema.Description))
+            if (!string.IsNullOrEmpty(itemSchema.FullReference) && _registrationData.SchemaReferences.ContainsKey(itemSchema.FullReference))
             {
-                writer.Bind(placeholder, _registrationData.SchemaReferences[itemSchema.Description]);
+                writer.Bind(placeholder, _registrationData.SchemaReferences[itemSchema.FullReference]);
                 return;
             }
 
@@ -143,9 +143,9 @@ namespace TypeScriptGeneration
                 return;
             }
 
-            if (!string.IsNullOrEmpty(itemSchema.Description) && _registrationData.SchemaReferences.ContainsKey(itemSchema.Description))
+            if (!string.IsNullOrEmpty(itemSchema.FullReference) && _registrationData.SchemaReferences.ContainsKey(itemSchema.FullReference))
             {
-                writer.Bind(placeholder, _registrationData.SchemaReferences[itemSchema.Description]);
+                writer.Bind(placeholder, _registrationData.SchemaReferences[itemSchema.FullReference]);
                 return;
             }
 

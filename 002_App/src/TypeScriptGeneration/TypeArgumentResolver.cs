@@ -52,11 +52,11 @@ internal class TypeArgumentResolver : IDocumentFormatter
                 {
                     AppendArrayArgument(member.ArrayInfo.Condition, arguments, placeholders);
                 }
-                else if (!string.IsNullOrEmpty(member.Description) && _components.SchemaReferences.ContainsKey(member.Description))
+                else if (!string.IsNullOrEmpty(member.FullReference) && _components.SchemaReferences.ContainsKey(member.FullReference))
                 {
-                    AddPlaceholder(arguments, placeholders, _components.SchemaReferences[member.Description]);
+                    AddPlaceholder(arguments, placeholders, _components.SchemaReferences[member.FullReference]);
                 }
-                else if (!string.IsNullOrEmpty(member.Name) || !string.IsNullOrEmpty(member.Description))
+                else if (!string.IsNullOrEmpty(member.Name) || !string.IsNullOrEmpty(member.FullReference))
                 {
                     AppendNamedArgument(member, arguments, placeholders);
                 }
@@ -126,9 +126,9 @@ internal class TypeArgumentResolver : IDocumentFormatter
         }
 
         IMetadataBag? resolvedType = null;
-        if (!string.IsNullOrEmpty(itemType.Description) && _components.SchemaReferences.ContainsKey(itemType.Description))
+        if (!string.IsNullOrEmpty(itemType.FullReference) && _components.SchemaReferences.ContainsKey(itemType.FullReference))
         {
-            resolvedType = _components.SchemaReferences[itemType.Description];
+            resolvedType = _components.SchemaReferences[itemType.FullReference];
         }
         else
         {
@@ -178,7 +178,7 @@ internal class TypeArgumentResolver : IDocumentFormatter
     private void AppendNamedArgument(PathEntry member, List<string> arguments, Dictionary<string, object> placeholders)
     {
         IMetadataBag? matchedType = null;
-        if (!string.IsNullOrEmpty(member.Description))
+        if (!string.IsNullOrEmpty(member.FullReference))
         {
             // The first type definition whose ExtractedType has the same Description wins.
             // Dictionary order decides between duplicates.
@@ -187,7 +187,7 @@ internal class TypeArgumentResolver : IDocumentFormatter
                 var candidate = entry.Value;
                 if (candidate != null && entry.Value.Extensions != null && entry.Value.Extensions.TryGetValue("ExtractedType", out var extracted))
                 {
-                    if (extracted is PathEntry extractedEntry && extractedEntry.Description == member.Description)
+                    if (extracted is PathEntry extractedEntry && extractedEntry.FullReference == member.FullReference)
                     {
                         matchedType = candidate;
                         break;
@@ -204,9 +204,9 @@ internal class TypeArgumentResolver : IDocumentFormatter
 
         var formattedName = !string.IsNullOrEmpty(member.Name) ? _nameFormatter.FormatTagName(member.Name) : null;
         IMetadataBag? resolvedType = null;
-        if (!string.IsNullOrEmpty(member.Description) && _components.SchemaReferences.ContainsKey(member.Description))
+        if (!string.IsNullOrEmpty(member.FullReference) && _components.SchemaReferences.ContainsKey(member.FullReference))
         {
-            resolvedType = _components.SchemaReferences[member.Description];
+            resolvedType = _components.SchemaReferences[member.FullReference];
         }
 
         if (resolvedType == null && !string.IsNullOrEmpty(member.Name))

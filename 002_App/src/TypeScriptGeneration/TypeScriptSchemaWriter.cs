@@ -221,26 +221,26 @@ namespace TypeScriptGeneration
                 PathEntry items = property.OnExit;
                 if (items != null)
                 {
-                    if (!string.IsNullOrEmpty(items.Description) && components.TypeDefinitions.ContainsKey(items.Description))
+                    if (!string.IsNullOrEmpty(items.FullReference) && components.TypeDefinitions.ContainsKey(items.FullReference))
                     {
-                        TypeScriptTypeWriters.WriteArrayReferenceProperty(builder, propertyName, components.TypeDefinitions[items.Description], property.IsCollapsed, optional);
+                        TypeScriptTypeWriters.WriteArrayReferenceProperty(builder, propertyName, components.TypeDefinitions[items.FullReference], property.IsCollapsed, optional);
                         return;
                     }
-                    if (items.Info == SchemaKind.Union && !string.IsNullOrEmpty(items.Description) && components.UnionTypes.ContainsKey(items.Description))
+                    if (items.Info == SchemaKind.Union && !string.IsNullOrEmpty(items.FullReference) && components.UnionTypes.ContainsKey(items.FullReference))
                     {
-                        var unionType = components.UnionTypes[items.Description];
+                        var unionType = components.UnionTypes[items.FullReference];
                         builder.AddTemplatedProperty(propertyName, "$unionType[]", writer => BindType(writer, "$unionType", primitiveMapper.ResolveTypeReference(unionType.Item1)), null, optional);
                         return;
                     }
-                    if (items.Info == SchemaKind.Alias && !string.IsNullOrEmpty(items.Description) && components.AliasTypes.ContainsKey(items.Description))
+                    if (items.Info == SchemaKind.Alias && !string.IsNullOrEmpty(items.FullReference) && components.AliasTypes.ContainsKey(items.FullReference))
                     {
-                        var aliasType = components.AliasTypes[items.Description];
+                        var aliasType = components.AliasTypes[items.FullReference];
                         builder.AddTemplatedProperty(propertyName, "$aliasType[]", writer => BindType(writer, "$aliasType", primitiveMapper.ResolveTypeReference(aliasType.Item1)), null, optional);
                         return;
                     }
-                    if (items.Info == SchemaKind.Dictionary && !string.IsNullOrEmpty(items.Description) && components.DictionaryTypes.ContainsKey(items.Description))
+                    if (items.Info == SchemaKind.Dictionary && !string.IsNullOrEmpty(items.FullReference) && components.DictionaryTypes.ContainsKey(items.FullReference))
                     {
-                        var dictionaryType = components.DictionaryTypes[items.Description];
+                        var dictionaryType = components.DictionaryTypes[items.FullReference];
                         builder.AddTemplatedProperty(propertyName, "$dictType[]", writer => BindType(writer, "$dictType", primitiveMapper.ResolveTypeReference(dictionaryType.Item1)), null, optional);
                         return;
                     }
@@ -320,15 +320,15 @@ namespace TypeScriptGeneration
                 PathEntry values = property.Validator;
                 if (values != null)
                 {
-                    if (!string.IsNullOrEmpty(values.Description) && components.TypeDefinitions.ContainsKey(values.Description))
+                    if (!string.IsNullOrEmpty(values.FullReference) && components.TypeDefinitions.ContainsKey(values.FullReference))
                     {
-                        IMetadataBag valueDefinition = components.TypeDefinitions[values.Description];
+                        IMetadataBag valueDefinition = components.TypeDefinitions[values.FullReference];
                         TypeScriptTypeWriters.WriteRecordReferenceProperty(builder, propertyName, typeof(string), valueDefinition, property.IsCollapsed, optional);
                         return;
                     }
-                    if (values.Info == SchemaKind.Union && !string.IsNullOrEmpty(values.Description) && components.UnionTypes.ContainsKey(values.Description))
+                    if (values.Info == SchemaKind.Union && !string.IsNullOrEmpty(values.FullReference) && components.UnionTypes.ContainsKey(values.FullReference))
                     {
-                        var unionValue = components.UnionTypes[values.Description];
+                        var unionValue = components.UnionTypes[values.FullReference];
                         builder.AddTemplatedProperty(propertyName, "{ [key: $keyType]: $valueType }", writer =>
                         {
                             writer.Bind("$keyType", typeof(string));
@@ -336,9 +336,9 @@ namespace TypeScriptGeneration
                         }, null, optional);
                         return;
                     }
-                    if (values.Info == SchemaKind.Alias && !string.IsNullOrEmpty(values.Description) && components.AliasTypes.ContainsKey(values.Description))
+                    if (values.Info == SchemaKind.Alias && !string.IsNullOrEmpty(values.FullReference) && components.AliasTypes.ContainsKey(values.FullReference))
                     {
-                        var aliasValue = components.AliasTypes[values.Description];
+                        var aliasValue = components.AliasTypes[values.FullReference];
                         builder.AddTemplatedProperty(propertyName, "{ [key: $keyType]: $valueType }", writer =>
                         {
                             writer.Bind("$keyType", typeof(string));
@@ -362,7 +362,7 @@ namespace TypeScriptGeneration
                             // When the description is not a registered union key, the union is
                             // looked up by its formatted tag name among registered union names
                             // instead.
-                            if (values.Description == null || !components.UnionTypes.ContainsKey(values.Description))
+                            if (values.FullReference == null || !components.UnionTypes.ContainsKey(values.FullReference))
                             {
                                 string tagName = nameFormatter.FormatTagName(values.Name);
                                 var match = components.UnionTypes.FirstOrDefault(pair => pair.Value.Item1 == tagName);
@@ -379,9 +379,9 @@ namespace TypeScriptGeneration
                                     return;
                                 }
                             }
-                            if (values.Description != null && components.UnionTypes.ContainsKey(values.Description))
+                            if (values.FullReference != null && components.UnionTypes.ContainsKey(values.FullReference))
                             {
-                                var knownUnion = components.UnionTypes[values.Description];
+                                var knownUnion = components.UnionTypes[values.FullReference];
                                 builder.AddTemplatedProperty(propertyName, "{ [key: $keyType]: $valueType }", writer =>
                                 {
                                     writer.Bind("$keyType", typeof(string));
@@ -439,15 +439,15 @@ namespace TypeScriptGeneration
                 // written as "string | Type", plus the Deleted variant when one exists.
                 if (property.IsHighlighted)
                 {
-                    if (reference.Info == SchemaKind.Union && !string.IsNullOrEmpty(reference.Description) && components.UnionTypes.ContainsKey(reference.Description))
+                    if (reference.Info == SchemaKind.Union && !string.IsNullOrEmpty(reference.FullReference) && components.UnionTypes.ContainsKey(reference.FullReference))
                     {
-                        var unionReference = components.UnionTypes[reference.Description];
+                        var unionReference = components.UnionTypes[reference.FullReference];
                         builder.AddTemplatedProperty(propertyName, "$unionType", writer => BindType(writer, "$unionType", primitiveMapper.ResolveTypeReference(unionReference.Item1)), null, false);
                         return;
                     }
-                    if (!string.IsNullOrEmpty(reference.Description) && components.TypeDefinitions.ContainsKey(reference.Description))
+                    if (!string.IsNullOrEmpty(reference.FullReference) && components.TypeDefinitions.ContainsKey(reference.FullReference))
                     {
-                        IMetadataBag referenceDefinition = components.TypeDefinitions[reference.Description];
+                        IMetadataBag referenceDefinition = components.TypeDefinitions[reference.FullReference];
                         string referenceSchemaName = nameFormatter.FormatSchemaName(reference.Name);
                         string deletedReferenceName = GetDeletedName(referenceSchemaName);
                         if (DeletedTypeExists(deletedReferenceName))
@@ -474,9 +474,9 @@ namespace TypeScriptGeneration
                     return;
                 }
 
-                if (!string.IsNullOrEmpty(reference.Description) && components.TypeDefinitions.ContainsKey(reference.Description))
+                if (!string.IsNullOrEmpty(reference.FullReference) && components.TypeDefinitions.ContainsKey(reference.FullReference))
                 {
-                    IMetadataBag definition = components.TypeDefinitions[reference.Description];
+                    IMetadataBag definition = components.TypeDefinitions[reference.FullReference];
                     // A generic reference is only resolved when the generic definition and every
                     // type argument are found; if any argument is missing the counts differ and
                     // the plain definition is used.
@@ -522,24 +522,24 @@ namespace TypeScriptGeneration
                 // this field.
                 if (reference.Info == SchemaKind.Union)
                 {
-                    if (!string.IsNullOrEmpty(reference.Description) && components.UnionTypes.ContainsKey(reference.Description))
+                    if (!string.IsNullOrEmpty(reference.FullReference) && components.UnionTypes.ContainsKey(reference.FullReference))
                     {
-                        var unionType = components.UnionTypes[reference.Description];
+                        var unionType = components.UnionTypes[reference.FullReference];
                         TypeScriptTypeWriters.WriteCustomProperty(builder, propertyName, "$unionType", property.IsCollapsed, writer => BindType(writer, "$unionType", primitiveMapper.ResolveTypeReference(unionType.Item1)), optional);
                         return;
                     }
                 }
                 else
                 {
-                    if (reference.Info == SchemaKind.Alias && !string.IsNullOrEmpty(reference.Description) && components.AliasTypes.ContainsKey(reference.Description))
+                    if (reference.Info == SchemaKind.Alias && !string.IsNullOrEmpty(reference.FullReference) && components.AliasTypes.ContainsKey(reference.FullReference))
                     {
-                        var aliasType = components.AliasTypes[reference.Description];
+                        var aliasType = components.AliasTypes[reference.FullReference];
                         TypeScriptTypeWriters.WriteCustomProperty(builder, propertyName, "$aliasType", property.IsCollapsed, writer => BindType(writer, "$aliasType", primitiveMapper.ResolveTypeReference(aliasType.Item1)), optional);
                         return;
                     }
-                    if (reference.Info == SchemaKind.Dictionary && !string.IsNullOrEmpty(reference.Description) && components.DictionaryTypes.ContainsKey(reference.Description))
+                    if (reference.Info == SchemaKind.Dictionary && !string.IsNullOrEmpty(reference.FullReference) && components.DictionaryTypes.ContainsKey(reference.FullReference))
                     {
-                        var dictionaryType = components.DictionaryTypes[reference.Description];
+                        var dictionaryType = components.DictionaryTypes[reference.FullReference];
                         TypeScriptTypeWriters.WriteCustomProperty(builder, propertyName, "$dictType", property.IsCollapsed, writer => BindType(writer, "$dictType", primitiveMapper.ResolveTypeReference(dictionaryType.Item1)), optional);
                         return;
                     }
@@ -647,9 +647,9 @@ namespace TypeScriptGeneration
                 builder.AddNamedProperty("Array<Array<any>>", name, null, optional);
                 return;
             }
-            if (!string.IsNullOrEmpty(nested.Description) && components.TypeDefinitions.ContainsKey(nested.Description))
+            if (!string.IsNullOrEmpty(nested.FullReference) && components.TypeDefinitions.ContainsKey(nested.FullReference))
             {
-                IMetadataBag itemDefinition = components.TypeDefinitions[nested.Description];
+                IMetadataBag itemDefinition = components.TypeDefinitions[nested.FullReference];
                 builder.AddTemplatedProperty(name, "Array<Array<$itemType>>", writer => writer.Bind("$itemType", itemDefinition), null, optional);
                 return;
             }
@@ -693,7 +693,7 @@ namespace TypeScriptGeneration
         {
             // The parent is found by matching its Description, and only the first match is
             // checked; an unknown parent counts as having no special fields.
-            PathEntry baseSchema = components.AllSchemas.FirstOrDefault(candidate => candidate.Description == baseName);
+            PathEntry baseSchema = components.AllSchemas.FirstOrDefault(candidate => candidate.FullReference == baseName);
             if (baseSchema?.ObjectInfo?.Properties != null)
             {
                 // Fields that are generic, carry a Comment, or point to a grouped or polymorphic
@@ -720,7 +720,7 @@ namespace TypeScriptGeneration
             {
                 return true;
             }
-            return !string.IsNullOrEmpty(property.OnEnter.Description) && components.PolymorphicTypes.ContainsKey(property.OnEnter.Description);
+            return !string.IsNullOrEmpty(property.OnEnter.FullReference) && components.PolymorphicTypes.ContainsKey(property.OnEnter.FullReference);
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace TypeScriptGeneration
         {
             // Only named unions qualify; a union kind with an empty Description falls through to
             // other handlers, since the Description is the key into the union table.
-            return property.OnEnter != null && property.OnEnter.Info == SchemaKind.UnionType && !string.IsNullOrEmpty(property.OnEnter.Description);
+            return property.OnEnter != null && property.OnEnter.Info == SchemaKind.UnionType && !string.IsNullOrEmpty(property.OnEnter.FullReference);
         }
 
         /// <summary>
@@ -45,13 +45,13 @@ namespace TypeScriptGeneration
         {
             // Repeats the CanHandle precondition so a direct call without a prior CanHandle check
             // fails loudly instead of writing an empty type name.
-            if (property.OnEnter == null || string.IsNullOrEmpty(property.OnEnter.Description))
+            if (property.OnEnter == null || string.IsNullOrEmpty(property.OnEnter.FullReference))
             {
                 throw new InvalidOperationException($"Union property '{propertyName}' has no resolved type information.");
             }
 
             var typeInfo = property.OnEnter;
-            var unionTypeName = typeInfo.Description;
+            var unionTypeName = typeInfo.FullReference;
 
             // Check if this union type is being referenced
             if (unionTypes.ContainsKey(unionTypeName))

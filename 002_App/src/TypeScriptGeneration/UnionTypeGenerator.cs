@@ -96,9 +96,9 @@ internal class UnionTypeGenerator : ITemplateRenderer
                 // Entries with no description get no mapping, because ExtractionMapping is keyed
                 // by the description. When two entries share one, the later one overwrites the
                 // earlier.
-                if (!string.IsNullOrEmpty(unionType.Source.Description))
+                if (!string.IsNullOrEmpty(unionType.Source.FullReference))
                 {
-                    _serviceContext.ExtractionMapping[unionType.Source.Description] = (unionType.Name, unionTypeDefinition);
+                    _serviceContext.ExtractionMapping[unionType.Source.FullReference] = (unionType.Name, unionTypeDefinition);
                     
                     // Also add explicit mapping for type references
                     var mappingInfo = new UnionTypeDescriptor(unionType.Name, unionTypeDefinition, unionType.Source);

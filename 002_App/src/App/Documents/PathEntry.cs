@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace App.Documents {
     /// <summary>
     /// Describes one schema type: its names, its kind and the info for that kind; name and
-    /// description start empty, the enum values and the info objects start null.
+    /// full reference start empty, the enum values and the info objects start null.
     /// </summary>
     internal class PathEntry {
         public string Name {
@@ -15,12 +15,12 @@ namespace App.Documents {
             }
         }
 
-        public string Description {
+        public string FullReference {
             get {
-                return this.description;
+                return this.fullReference;
             }
             set {
-                this.description = value;
+                this.fullReference = value;
             }
         }
 
@@ -180,7 +180,7 @@ namespace App.Documents {
         }
 
         private string name = string.Empty;
-        private string description = string.Empty;
+        private string fullReference = string.Empty;
         private SchemaKind info;
         private ModelKind? enumKind;
         /// <summary>

@@ -277,7 +277,7 @@ internal class OperationBuilder : ISchemaListSource
 
                             PathEntry collectionEntry = new PathEntry();
                             collectionEntry.Name = simpleName;
-                            collectionEntry.Description = reference;
+                            collectionEntry.FullReference = reference;
                             collectionEntry.Info = SchemaKind.Object;
                             Document collectionDocument = new Document();
                             collectionDocument.Aliases = new List<string>()
@@ -306,7 +306,7 @@ internal class OperationBuilder : ISchemaListSource
                         {
                             PathEntry anyEntry = new PathEntry();
                             anyEntry.Name = simpleName;
-                            anyEntry.Description = reference;
+                            anyEntry.FullReference = reference;
                             anyEntry.Info = SchemaKind.Any;
                             this.registry.All()[reference] = anyEntry;
                             ParameterDetails details = new ParameterDetails();
@@ -479,7 +479,7 @@ internal class OperationBuilder : ISchemaListSource
         {
             PathEntry freeForm = new PathEntry();
             freeForm.Name = "FreeForm";
-            freeForm.Description = "#/freeform/any";
+            freeForm.FullReference = "#/freeform/any";
             freeForm.Info = SchemaKind.InlineObject;
             TreeNode node = new TreeNode();
             node.Parent = ServiceKind.Unknown;
@@ -496,7 +496,7 @@ internal class OperationBuilder : ISchemaListSource
             string syntheticName = this.BuildSyntheticName(path, operationType, context);
             PathEntry synthetic = new PathEntry();
             synthetic.Name = syntheticName;
-            synthetic.Description = "#/synthetic/" + syntheticName;
+            synthetic.FullReference = "#/synthetic/" + syntheticName;
             synthetic.Info = SchemaKind.InlineObject;
             TreeNode node = new TreeNode();
             node.Parent = ServiceKind.Unknown;
@@ -506,9 +506,9 @@ internal class OperationBuilder : ISchemaListSource
             synthetic.Scope = HttpMethodKind.Property;
             synthetic.IsUsed = true;
             // The synthetic entry is stored twice, once straight into All() and once through
-            // Register, both keyed by its "#/synthetic/" description.
-            this.registry.All()[synthetic.Description] = synthetic;
-            this.registry.Register(synthetic.Description, synthetic, (OpenApiSchema) null);
+            // Register, both keyed by its "#/synthetic/" full reference.
+            this.registry.All()[synthetic.FullReference] = synthetic;
+            this.registry.Register(synthetic.FullReference, synthetic, (OpenApiSchema) null);
             details.Name = syntheticName;
             details.DataType = synthetic;
         }
@@ -730,7 +730,7 @@ internal class OperationBuilder : ISchemaListSource
             typeName = "_" + typeName;
         arrayEntry = new PathEntry();
         arrayEntry.Name = typeName;
-        arrayEntry.Description = arrayName;
+        arrayEntry.FullReference = arrayName;
         arrayEntry.Info = SchemaKind.Array;
         arrayEntry.ArrayInfo = rule;
         arrayEntry.Scope = HttpMethodKind.Property;

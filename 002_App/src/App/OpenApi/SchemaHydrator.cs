@@ -125,11 +125,11 @@ namespace App.OpenApi
                 throw new InvalidOperationException("Object type '" + type.Name + "' has null ObjectInfo");
             }
             // An object registered with no sections, such as an array item, gets its properties
-            // filled from the source schema stored under its Description key. This only happens
+            // filled from the source schema stored under its FullReference key. This only happens
             // when that source actually has properties.
             if (type.ObjectInfo.Sections.Count == 0)
             {
-                OpenApiSchema source = _typeRegistry.Lookup(type.Description);
+                OpenApiSchema source = _typeRegistry.Lookup(type.FullReference);
                 if (source != null && source.Properties != null && source.Properties.Count > 0)
                 {
                     PopulateProperties(type, source);
@@ -492,7 +492,7 @@ namespace App.OpenApi
             return new PathEntry
             {
                 Name = GetExternalTypeName(reference),
-                Description = reference,
+                FullReference = reference,
                 Info = SchemaKind.External,
                 FreeFormInfo = new TreeNode
                 {
@@ -718,7 +718,7 @@ namespace App.OpenApi
 
         /// <summary>
         /// Scope is checked in this order: built-in primitives first, then a registry key in
-        /// components form, then a Description in components form. Both "#/components/schemas/" and
+        /// components form, then a FullReference in components form. Both "#/components/schemas/" and
         /// "components/schemas/" qualify. Anything else is inline.
         /// </summary>
         private HttpMethodKind DetermineScope(PathEntry type, string key)
@@ -734,9 +734,9 @@ namespace App.OpenApi
                     return HttpMethodKind.Component;
                 }
             }
-            if (!string.IsNullOrEmpty(type.Description))
+            if (!string.IsNullOrEmpty(type.FullReference))
             {
-                if (type.Description.StartsWith("#/components/schemas/") || type.Description.StartsWith("components/schemas/"))
+                if (type.FullReference.StartsWith("#/components/schemas/") || type.FullReference.StartsWith("components/schemas/"))
                 {
                     return HttpMethodKind.Component;
                 }
@@ -828,7 +828,7 @@ namespace App.OpenApi
             return new PathEntry
             {
                 Name = NameHelper.ToTypeName(name),
-                Description = name,
+                FullReference = name,
                 Info = SchemaKind.Array,
                 ArrayInfo = new ValidationRule
                 {
@@ -900,7 +900,7 @@ namespace App.OpenApi
             PathEntry inlineObject = new PathEntry
             {
                 Name = NameHelper.ToTypeName(name),
-                Description = name,
+                FullReference = name,
                 Info = SchemaKind.Object,
                 ObjectInfo = new Document
                 {

@@ -119,7 +119,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
                             var aliasDef = new PathEntry
                             {
                                 Name = NameHelper.Normalize(refName),
-                                Description = typeName,
+                                FullReference = typeName,
                                 Info = SchemaKind.TypeReference,
                                 ReferenceInfo = new ChoiceItem
                                 {
@@ -199,7 +199,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
                 var unionTypeDef = new PathEntry
                 {
                     Name = NameHelper.Normalize(typeName),
-                    Description = typeName,
+                    FullReference = typeName,
                     Info = SchemaKind.UnionType,
                     AliasInfo = rules
                 };
@@ -224,7 +224,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
         var def = new PathEntry
         {
             Name = NameHelper.Normalize(typeName),
-            Description = typeName,
+            FullReference = typeName,
             Info = SchemaKind.Union,
             UnionInfo = layout
         };
@@ -430,7 +430,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
         var def = new PathEntry
         {
             Name = NameHelper.Normalize(typeName),
-            Description = typeName,
+            FullReference = typeName,
             Info = SchemaKind.Interface,
             ObjectInfo = document
         };
@@ -517,7 +517,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
             var unionDef = new PathEntry
             {
                 Name = inlineUnionName,
-                Description = inlineUnionName,
+                FullReference = inlineUnionName,
                 Info = SchemaKind.Union,
                 UnionInfo = layout
             };
@@ -775,7 +775,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
         var def = new PathEntry
         {
             Name = NameHelper.Normalize(arrayTypeName),
-            Description = arrayTypeName,
+            FullReference = arrayTypeName,
             Info = SchemaKind.Array,
             ArrayInfo = rule
         };
@@ -830,7 +830,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
         var def = new PathEntry
         {
             Name = NameHelper.Normalize(typeName),
-            Description = typeName,
+            FullReference = typeName,
             Info = SchemaKind.Interface,
             ObjectInfo = document
         };
@@ -851,7 +851,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
         var def = new PathEntry
         {
             Name = typeName,
-            Description = typeName,
+            FullReference = typeName,
             Info = SchemaKind.Dictionary,
             DictionaryInfo = valueType
         };
@@ -939,7 +939,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
         var def = new PathEntry
         {
             Name = NameHelper.Normalize(typeName),
-            Description = typeName,
+            FullReference = typeName,
             Info = SchemaKind.Interface,
             ObjectInfo = document
         };

@@ -6,7 +6,7 @@ using Microsoft.OpenApi.Models;
 namespace App.OpenApi;
 
 /// <summary>
-/// Types are registered by full reference (Description), by short-name alias (Name), and by schema
+/// Types are registered by full reference (FullReference), by short-name alias (Name), and by schema
 /// content. Redirects send duplicate references on to the type that was registered first.
 /// </summary>
 internal class TypeRegistry : ISchemaRegistry {
@@ -30,7 +30,7 @@ internal class TypeRegistry : ISchemaRegistry {
         if (type == null)
             throw new ArgumentNullException(nameof(type));
 
-        if (string.IsNullOrEmpty(type.Description))
+        if (string.IsNullOrEmpty(type.FullReference))
             throw new ArgumentException($"Type must have FullReference set. Type with path '{path}' has empty FullReference.", nameof(type));
 
         // CRITICAL: Check if schema mapping already exists first (for conditional schemas)
@@ -38,11 +38,11 @@ internal class TypeRegistry : ISchemaRegistry {
         if (schema != null && _typesBySchema.TryGetValue(schema, out var existingTypeBySchema)) {
             // Schema already has a type - don't create duplicate
             // Create a redirect so the new full reference resolves to the existing type
-            if (type.Description != existingTypeBySchema.Description) {
+            if (type.FullReference != existingTypeBySchema.FullReference) {
                 // The incoming type is dropped and its reference is redirected to the existing
                 // one. A reference equal to the existing one gets no redirect, which would
                 // otherwise point at itself.
-                _pathRedirects[type.Description] = existingTypeBySchema.Description;
+                _pathRedirects[type.FullReference] = existingTypeBySchema.FullReference;
             }
             // Don't register - the existing type is already registered
             return;
@@ -51,7 +51,7 @@ internal class TypeRegistry : ISchemaRegistry {
         // CRITICAL: Always use FullReference as the type name for consistency
         // NEVER substitute with path - this breaks Phase 1 (Extract) vs Phase 2 (Emit) alignment
         // FullReference (e.g., "#/components/schemas/ApiResponse_1") is the stable, unique identifier
-        var typeName = type.Description;
+        var typeName = type.FullReference;
 
         // Register by the type's canonical name (usually FullReference)
         _typesByPath[typeName] = type;

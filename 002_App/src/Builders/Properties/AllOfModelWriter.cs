@@ -110,7 +110,7 @@ namespace Builders.Properties
             
             PathEntry entry = new PathEntry();
             entry.Name = typeName;
-            entry.Description = name;
+            entry.FullReference = name;
             entry.Info = SchemaKind.Object;
             entry.ObjectInfo = document;
             

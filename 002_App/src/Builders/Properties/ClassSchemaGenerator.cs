@@ -81,7 +81,7 @@ namespace Builders.Properties
             var typeRegistration = new PathEntry
             {
                 Name = interfaceName,
-                Description = schemaRef,
+                FullReference = schemaRef,
                 Info = SchemaKind.Object,
                 ObjectInfo = typeDetails,
             };

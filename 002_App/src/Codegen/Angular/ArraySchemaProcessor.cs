@@ -64,7 +64,7 @@ namespace Codegen.Angular
             var form = new PathEntry
             {
                 Name = NameHelper.ToTypeName(schemaName),
-                Description = schemaName,
+                FullReference = schemaName,
                 Info = SchemaKind.Array,
                 ArrayInfo = descriptor
             };
@@ -93,7 +93,7 @@ namespace Codegen.Angular
             var form = new PathEntry
             {
                 Name = NameHelper.ToTypeName(schemaName),
-                Description = schemaName,
+                FullReference = schemaName,
                 Info = SchemaKind.Array,
                 ArrayInfo = descriptor
             };
@@ -160,7 +160,7 @@ namespace Codegen.Angular
                     var objectEntry = new PathEntry
                     {
                         Name = NameHelper.ToTypeName(singularName),
-                        Description = singularName,
+                        FullReference = singularName,
                         Info = SchemaKind.Object,
                         ObjectInfo = new Document
                         {
@@ -195,7 +195,7 @@ namespace Codegen.Angular
                 var anyEntry = new PathEntry
                 {
                     Name = NameHelper.ToTypeName(anyTypeName),
-                    Description = anyTypeName,
+                    FullReference = anyTypeName,
                     Info = SchemaKind.Any,
                     FreeFormInfo = new TreeNode
                     {

@@ -51,7 +51,7 @@ namespace Codegen.Angular
 
             var serviceSchema = new PathEntry();
             serviceSchema.Name = NameHelper.GetNameFromReference(reference);
-            serviceSchema.Description = reference;
+            serviceSchema.FullReference = reference;
             serviceSchema.Info = SchemaKind.LightweightReference;
             serviceSchema.ReferenceInfo = schemaRef;
             // The entry is keyed by the path where the reference appears, not by its target, so

@@ -75,7 +75,7 @@ internal class EnumSchemaHandler : SimpleExtractor
         var modelToProcess = new PathEntry
         {
             Name = !string.IsNullOrEmpty(schema.Title) ? NameHelper.ToTypeReference("#/components/schemas/" + schema.Title) : NameHelper.ToTypeReference(key),
-            Description = key,
+            FullReference = key,
             Info = SchemaKind.StringEnum,
             EnumKind = ModelKind.String,
             EnumValues = values,
@@ -102,7 +102,7 @@ internal class EnumSchemaHandler : SimpleExtractor
         var modelToProcess = new PathEntry
         {
             Name = !string.IsNullOrEmpty(schema.Title) ? NameHelper.ToTypeReference("#/components/schemas/" + schema.Title) : NameHelper.ToTypeReference(key),
-            Description = key,
+            FullReference = key,
             Info = SchemaKind.StringEnum,
             EnumKind = ModelKind.Number,
             EnumValues = values,
@@ -132,7 +132,7 @@ internal class EnumSchemaHandler : SimpleExtractor
         var modelToProcess = new PathEntry
         {
             Name = !string.IsNullOrEmpty(schema.Title) ? NameHelper.ToTypeReference("#/components/schemas/" + schema.Title) : NameHelper.ToTypeReference(key),
-            Description = key,
+            FullReference = key,
             Info = SchemaKind.StringEnum,
             EnumKind = ModelKind.Number,
             EnumValues = values,
@@ -160,7 +160,7 @@ internal class EnumSchemaHandler : SimpleExtractor
         var modelToProcess = new PathEntry
         {
             Name = !string.IsNullOrEmpty(schema.Title) ? NameHelper.ToTypeReference("#/components/schemas/" + schema.Title) : NameHelper.ToTypeReference(key),
-            Description = key,
+            FullReference = key,
             Info = SchemaKind.StringEnum,
             EnumKind = ModelKind.Boolean,
             EnumValues = values,
@@ -208,7 +208,7 @@ internal class EnumSchemaHandler : SimpleExtractor
         var modelToProcess = new PathEntry
         {
             Name = !string.IsNullOrEmpty(schema.Title) ? NameHelper.ToTypeReference("#/components/schemas/" + schema.Title) : NameHelper.ToTypeReference(key),
-            Description = key,
+            FullReference = key,
             Info = SchemaKind.StringEnum,
             EnumKind = ModelKind.ConstObject,
             EnumValues = values,

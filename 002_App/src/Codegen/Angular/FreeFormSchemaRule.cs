@@ -74,7 +74,7 @@ namespace Codegen.Angular
 
             var ExtractedProperty = new PathEntry();
             ExtractedProperty.Name = NameHelper.GetTypeName(InputKey);
-            ExtractedProperty.Description = InputKey;
+            ExtractedProperty.FullReference = InputKey;
             ExtractedProperty.Info = SchemaKind.FreeFormObjectType;
             ExtractedProperty.FreeFormInfo = Property;
 

@@ -54,7 +54,7 @@ internal class PrimitiveSchemaRegistrar : Codegen.Core.IStartable
 
         var definition = new PathEntry();
         definition.Name = typeName;
-        definition.Description = typeName;
+        definition.FullReference = typeName;
         definition.Info = SchemaKind.Primitive;
 
         var metadata = new FieldOptions();
@@ -85,7 +85,7 @@ internal class PrimitiveSchemaRegistrar : Codegen.Core.IStartable
 
         var definition = new PathEntry();
         definition.Name = "object";
-        definition.Description = "object";
+        definition.FullReference = "object";
         definition.Info = SchemaKind.Generic;
 
         var genericMetadata = new TreeNode();
@@ -109,7 +109,7 @@ internal class PrimitiveSchemaRegistrar : Codegen.Core.IStartable
 
         var definition = new PathEntry();
         definition.Name = "dictionary";
-        definition.Description = "dictionary";
+        definition.FullReference = "dictionary";
         definition.Info = SchemaKind.Generic;
 
         var genericMetadata = new TreeNode();

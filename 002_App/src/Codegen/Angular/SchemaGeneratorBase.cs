@@ -548,7 +548,7 @@ namespace Codegen.Angular
                 var unionRegistration = new PathEntry
                 {
                     Name = NameHelper.SanitizeTypeName(candidateName),
-                    Description = candidateName,
+                    FullReference = candidateName,
                     Info = SchemaKind.Union,
                     UnionInfo = unionTypeDetails,
                     ParentTypeName = parentTypeName,
@@ -764,7 +764,7 @@ namespace Codegen.Angular
             var arrayRegistration = new PathEntry
             {
                 Name = NameHelper.SanitizeTypeName(arrayTypeName),
-                Description = arrayTypeName,
+                FullReference = arrayTypeName,
                 Info = SchemaKind.Array,
                 ArrayInfo = arrayTypeDetails,
             };
@@ -859,7 +859,7 @@ namespace Codegen.Angular
             var inlineTypeRegistration = new PathEntry
             {
                 Name = NameHelper.SanitizeTypeName(objectTypeName),
-                Description = objectTypeName,
+                FullReference = objectTypeName,
                 Info = SchemaKind.Object,
                 ObjectInfo = inlineTypeDetails,
             };
@@ -945,7 +945,7 @@ namespace Codegen.Angular
             var arrayRegistration = new PathEntry
             {
                 Name = NameHelper.SanitizeTypeName(arrayTypeName),
-                Description = arrayTypeName,
+                FullReference = arrayTypeName,
                 Info = SchemaKind.Array,
                 ArrayInfo = new ValidationRule
                 {

@@ -78,11 +78,11 @@ internal class SchemaResolver : ITypeSanitizer
 		}
 
 		// Resolve reference registry identities first
-		if ( !string.IsNullOrEmpty( schema.Description ) )
+		if ( !string.IsNullOrEmpty( schema.FullReference ) )
 		{
 			// A named reference that is not a schema node becomes a binding-only value, and one
 			// that is a schema node replaces the schema before the lookups below.
-			if ( componentsModel.NamedReferences.TryGetValue( schema.Description!, out IMetadataBag? registeredTarget ) )
+			if ( componentsModel.NamedReferences.TryGetValue( schema.FullReference!, out IMetadataBag? registeredTarget ) )
 			{
 				if ( registeredTarget is not PathEntry nodeTarget )
 				{

@@ -86,7 +86,7 @@ namespace Codegen.Angular
             document.Binding = BuildDiscriminator(schema);
             var definition = new PathEntry();
             definition.Name = definitionName;
-            definition.Description = name;
+            definition.FullReference = name;
             definition.Info = SchemaKind.Object;
             definition.ObjectInfo = document;
             typeRegistry.Register(name, definition, schema);
@@ -143,7 +143,7 @@ namespace Codegen.Angular
             document.Aliases = baseTypes;
             var definition = new PathEntry();
             definition.Name = definitionName;
-            definition.Description = name;
+            definition.FullReference = name;
             definition.Info = SchemaKind.Object;
             definition.ObjectInfo = document;
             typeRegistry.Register(name, definition, schema);
@@ -183,7 +183,7 @@ namespace Codegen.Angular
             }
             var definition = new PathEntry();
             definition.Name = NameHelper.ToTypeName(name);
-            definition.Description = name;
+            definition.FullReference = name;
             definition.Info = SchemaKind.Array;
             var rule = new ValidationRule();
             rule.Name = itemType;
@@ -526,7 +526,7 @@ namespace Codegen.Angular
             layout.Extra = schema.Default?.ToString();
             var definition = new PathEntry();
             definition.Name = NameHelper.ToTypeName(unionName);
-            definition.Description = unionName;
+            definition.FullReference = unionName;
             definition.Info = SchemaKind.UnionType;
             definition.UnionInfo = layout;
             definition.ParentTypeName = parentName;
@@ -783,7 +783,7 @@ namespace Codegen.Angular
             rule.DefaultValue = ConvertDefaultValue(schema.Default);
             var definition = new PathEntry();
             definition.Name = NameHelper.ToTypeName(name);
-            definition.Description = name;
+            definition.FullReference = name;
             definition.Info = SchemaKind.Array;
             definition.ArrayInfo = rule;
             typeRegistry.Register(name, definition, schema);
@@ -886,7 +886,7 @@ namespace Codegen.Angular
             document.Binding = BuildDiscriminator(schema);
             var definition = new PathEntry();
             definition.Name = NameHelper.ToTypeName(name);
-            definition.Description = name;
+            definition.FullReference = name;
             definition.Info = SchemaKind.Object;
             definition.ObjectInfo = document;
             typeRegistry.Register(name, definition, schema);

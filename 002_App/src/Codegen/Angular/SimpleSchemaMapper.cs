@@ -129,9 +129,9 @@ namespace Codegen.Angular
           PathEntry descriptor = new PathEntry();
           // Named by its type, like the built-in primitives that every primitive reader expects
           descriptor.Name = schema.Type;
-          // Description keeps the full original name while Name holds the type, so the
+          // FullReference keeps the full original name while Name holds the type, so the
           // original key stays recoverable.
-          descriptor.Description = name;
+          descriptor.FullReference = name;
           descriptor.Info = SchemaKind.Primitive;
           descriptor.PrimitiveInfo = options;
 
@@ -163,7 +163,7 @@ namespace Codegen.Angular
 
           PathEntry descriptor = new PathEntry();
           descriptor.Name = NameHelper.SimplifyName(name);
-          descriptor.Description = name;
+          descriptor.FullReference = name;
           descriptor.Info = SchemaKind.Alias;
           descriptor.AliasInfo = rules;
 

@@ -47,7 +47,7 @@ namespace Codegen.Angular
             // from the title when one is set, e.g. title "Code" names the type as if it were
             // "#/components/schemas/Code", and fall back to the key otherwise.
             ExtractedProperty.Name = InputKey.StartsWith("#/components/schemas/") ? NameHelper.GetTypeName(InputKey) : string.IsNullOrEmpty(InputSchema.Title) ? NameHelper.GetTypeName(InputKey) : NameHelper.GetTypeName($"#/components/schemas/{InputSchema.Title}");
-            ExtractedProperty.Description = InputKey;
+            ExtractedProperty.FullReference = InputKey;
             ExtractedProperty.Info = SchemaKind.NameEnumType;
             ExtractedProperty.DictionaryInfo = Property;
 

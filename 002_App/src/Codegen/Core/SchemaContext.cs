@@ -124,11 +124,11 @@ class SchemaContext
   {
     this.SetName(name);
     this.SetSchema(schema);
-    // The descriptor starts with the name in both Name and Description and no kind set. The base
+    // The descriptor starts with the name in both Name and FullReference and no kind set. The base
     // type handler fills the kind in later.
     PathEntry entry = new PathEntry();
     entry.Name = name;
-    entry.Description = name;
+    entry.FullReference = name;
     this.SetDescriptor(entry);
   }
 }
