@@ -487,21 +487,21 @@ internal class OperationModelBuilder(
                     // Use the wrapper's "value" property to access the underlying collection type
                     var valueProperty = wrapperType.ObjectInfo?.Sections?
                         .FirstOrDefault(kvp => kvp.Key == "value").Value;
-                    if (valueProperty?.IsReadOnly == true)
+                    if (valueProperty?.IsArray == true)
                     {
                         PathEntry? itemSchema = null;
-                        // An inline item schema (OnExit) takes precedence. Otherwise the first
+                        // An inline item schema (ItemType) takes precedence. Otherwise the first
                         // schema matching either the reference id or the bare name is used.
-                        if (valueProperty.OnExit is not null)
+                        if (valueProperty.ItemType is not null)
                         {
-                            itemSchema = valueProperty.OnExit;
+                            itemSchema = valueProperty.ItemType;
                         }
-                        else if (!string.IsNullOrEmpty(valueProperty.Prefix))
+                        else if (!string.IsNullOrEmpty(valueProperty.ItemTypeName))
                         {
-                            var itemReferenceId = $"#/components/schemas/{valueProperty.Prefix}";
+                            var itemReferenceId = $"#/components/schemas/{valueProperty.ItemTypeName}";
                             foreach (var schema in componentsModel.AllSchemas)
                             {
-                                if (schema.FullReference == itemReferenceId || schema.Name == valueProperty.Prefix)
+                                if (schema.FullReference == itemReferenceId || schema.Name == valueProperty.ItemTypeName)
                                 {
                                     itemSchema = schema;
                                     break;

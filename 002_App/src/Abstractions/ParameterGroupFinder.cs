@@ -181,7 +181,7 @@ namespace Abstractions
                     wrapper.ObjectInfo.Properties.TryGetValue(dataFieldName, out Section dataField))
                 {
                     // Check if it's a reference or array of references
-                    bool isReference = dataField.IsReadOnly;
+                    bool isReference = dataField.IsArray;
 
                     if (!isReference)
                     {
@@ -190,7 +190,7 @@ namespace Abstractions
                     }
 
                     // Extract the referenced type name
-                    string typeName = dataField.OnExit?.FullReference ?? dataField.Prefix;
+                    string typeName = dataField.ItemType?.FullReference ?? dataField.ItemTypeName;
 
                     if (string.IsNullOrEmpty(typeName))
                     {

@@ -70,7 +70,7 @@ namespace Abstractions
             {
                 if (!(RequiredNames?.Contains(Name) ?? false))
                 {
-                    return Schema?.IsExpanded ?? false;
+                    return Schema?.IsRequired ?? false;
                 }
                 return true;
             }
@@ -90,12 +90,12 @@ namespace Abstractions
         /// </summary>
         public bool IsDeprecated
         {
-            get { return Schema?.IsCollapsed ?? false; }
+            get { return Schema?.IsNullable ?? false; }
         }
 
         public bool IsReadOnly
         {
-            get { return Schema?.IsReadOnly ?? false; }
+            get { return Schema?.IsArray ?? false; }
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace Abstractions
         /// </summary>
         public bool IsWriteOnly
         {
-            get { return Schema?.IsVisible ?? false; }
+            get { return Schema?.IsDictionary ?? false; }
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ internal class AliasPropertyWriter : IAliasSchemaWriter
     {
         // Must stay in step with the guard in WriteAliasSchema, which throws for sections this
         // check rejects.
-        return section.OnEnter != null && section.OnEnter.Info == SchemaKind.Alias && !string.IsNullOrEmpty(section.OnEnter.FullReference);
+        return section.ResolvedType != null && section.ResolvedType.Info == SchemaKind.Alias && !string.IsNullOrEmpty(section.ResolvedType.FullReference);
     }
 
     public void WriteAliasSchema(
@@ -26,12 +26,12 @@ internal class AliasPropertyWriter : IAliasSchemaWriter
         IDictionary<string, IMetadataBag> aliasTypeReferences,
         HashSet<string> usedAliasTypes)
     {
-        if (section.OnEnter == null || string.IsNullOrEmpty(section.OnEnter.FullReference))
+        if (section.ResolvedType == null || string.IsNullOrEmpty(section.ResolvedType.FullReference))
         {
             throw new InvalidOperationException("Alias property '" + propertyName + "' has no resolved type information.");
         }
 
-        var aliasSchema = section.OnEnter;
+        var aliasSchema = section.ResolvedType;
         // Only registered aliases are added to usedAliasTypes; the fallback below writes the bare
         // schema name with no import.
         if (aliasTypes.ContainsKey(aliasSchema.FullReference))
@@ -42,7 +42,7 @@ internal class AliasPropertyWriter : IAliasSchemaWriter
                 var aliasReference = aliasTypeReferences[aliasType.Item1];
                 // Collapsed sections go through WriteCustomProperty with the nullable flag set to
                 // true.
-                if (section.IsCollapsed)
+                if (section.IsNullable)
                 {
                     TypeScriptTypeWriters.WriteCustomProperty(builder, propertyName, "$aliasType", true, expression => expression.SetPlaceholder("$aliasType", aliasReference), false);
                 }
@@ -51,7 +51,7 @@ internal class AliasPropertyWriter : IAliasSchemaWriter
                     builder.AddTemplatedProperty(propertyName, "$aliasType", expression => expression.SetPlaceholder("$aliasType", aliasReference));
                 }
             }
-            else if (section.IsCollapsed)
+            else if (section.IsNullable)
             {
                 TypeScriptTypeWriters.WriteCustomProperty(builder, propertyName, "$aliasType", true, expression => expression.SetPlaceholder("$aliasType", aliasType.Item1), false);
             }
@@ -65,7 +65,7 @@ internal class AliasPropertyWriter : IAliasSchemaWriter
 
         // A schema without a Name becomes the literal TypeScript type "unknown".
         var typeName = aliasSchema.Name ?? "unknown";
-        if (section.IsCollapsed)
+        if (section.IsNullable)
         {
             // A collapsed property is written as nullable, for example "Money | null".
             builder.AddNamedProperty(typeName + " | null", propertyName);

@@ -34,7 +34,7 @@ internal class ArrayPropertyWriter : IUnionSchemaWriter
     public bool IsUnionCandidate(Section section)
     {
         // Only the read-only flag decides whether this writer handles a section.
-        return section.IsReadOnly;
+        return section.IsArray;
     }
 
     public void WriteUnionSchema(
@@ -49,14 +49,14 @@ internal class ArrayPropertyWriter : IUnionSchemaWriter
         HashSet<string> usedAliasTypes,
         HashSet<string> usedDictionaryTypes)
     {
-        var itemType = section.OnExit;
+        var itemType = section.ItemType;
         if (itemType != null)
         {
             // Item type refers to a known model
             if (!string.IsNullOrEmpty(itemType.FullReference) && typeReferences.ContainsKey(itemType.FullReference))
             {
                 var reference = typeReferences[itemType.FullReference];
-                TypeScriptTypeWriters.WriteArrayReferenceProperty(builder, propertyName, reference, section.IsCollapsed, false);
+                TypeScriptTypeWriters.WriteArrayReferenceProperty(builder, propertyName, reference, section.IsNullable, false);
                 return;
             }
 
@@ -126,29 +126,29 @@ internal class ArrayPropertyWriter : IUnionSchemaWriter
                 // property.
                 if (primitiveType != null)
                 {
-                    TypeScriptTypeWriters.WriteArrayTypeProperty(builder, propertyName, primitiveType, section.IsCollapsed, false);
+                    TypeScriptTypeWriters.WriteArrayTypeProperty(builder, propertyName, primitiveType, section.IsNullable, false);
                     return;
                 }
             }
         }
         else
         {
-            // With no item schema, Prefix is the only hint: "dictionary" in any case gives
+            // With no item schema, ItemTypeName is the only hint: "dictionary" in any case gives
             // "Record<string, any>[]".
-            if (!string.IsNullOrEmpty(section.Prefix))
+            if (!string.IsNullOrEmpty(section.ItemTypeName))
             {
-                if (section.Prefix.Equals("dictionary", StringComparison.OrdinalIgnoreCase))
+                if (section.ItemTypeName.Equals("dictionary", StringComparison.OrdinalIgnoreCase))
                 {
                     builder.AddNamedProperty("Record<string, any>[]", propertyName);
                     return;
                 }
 
-                var mappedTypeName = mapPrimitiveTypeName(section.Prefix);
+                var mappedTypeName = mapPrimitiveTypeName(section.ItemTypeName);
                 builder.AddNamedProperty(mappedTypeName + "[]", propertyName);
                 return;
             }
 
-            // Throws instead of guessing a type when neither an item schema nor a Prefix is
+            // Throws instead of guessing a type when neither an item schema nor an ItemTypeName is
             // present.
             throw new InvalidOperationException("Array property '" + propertyName + "' has no item type information. This indicates incomplete type extraction from the OpenAPI schema.");
         }

@@ -52,7 +52,7 @@ internal class CircularReferenceChecker : IRequiredChecker
         {
             foreach (var section in schema.ObjectInfo.Sections)
             {
-                if (section.Value.OnEnter != null && IsCircular(section.Value.OnEnter, visited))
+                if (section.Value.ResolvedType != null && IsCircular(section.Value.ResolvedType, visited))
                     return true;
             }
         }

@@ -68,9 +68,9 @@ namespace TypeScriptGeneration
         /// <returns>True if the property represents a dictionary/map type; otherwise, false.</returns>
         public bool CanHandle(Section property)
         {
-            // Handling depends only on IsVisible; value-type data is checked later in
+            // Handling depends only on IsDictionary; value-type data is checked later in
             // WriteDictionaryProperty.
-            return property.IsVisible;
+            return property.IsDictionary;
         }
 
         /// <summary>
@@ -99,21 +99,21 @@ namespace TypeScriptGeneration
             HashSet<string> referencedDictionaryTypes)
         {
             // Try type-info-based resolution first
-            if (property.Validator != null)
+            if (property.DictionaryValueType != null)
             {
-                // Validator-based resolution takes priority; the Description string path runs only
-                // when Validator is null.
+                // DictionaryValueType-based resolution takes priority; the DictionaryValueTypeName
+                // string path runs only when DictionaryValueType is null.
                 this.ProcessDictionaryWithTypeInfo(output, propertyName, property, generatedTypes, unionTypes, aliasTypes, dictionaryTypeTable, referencedUnionTypes, referencedAliasTypes, referencedDictionaryTypes);
                 return;
             }
 
-            if (!string.IsNullOrEmpty(property.Description))
+            if (!string.IsNullOrEmpty(property.DictionaryValueTypeName))
             {
                 this.ProcessDictionaryWithStringValueType(output, propertyName, property);
                 return;
             }
 
-            // Thrown when there is neither a Validator nor a Description, so no dictionary is
+            // Thrown when there is neither a DictionaryValueType nor a DictionaryValueTypeName, so no dictionary is
             // written without a value type.
             throw new InvalidOperationException($"Dictionary property '{propertyName}' has no value type information. This indicates incomplete type extraction from the OpenAPI schema.");
         }
@@ -143,7 +143,7 @@ namespace TypeScriptGeneration
             HashSet<string> referencedAliasTypes,
             HashSet<string> referencedDictionaryTypes)
         {
-            var type = property.Validator;
+            var type = property.DictionaryValueType;
 
             // Handle inline dictionaries
             if (type.Info == SchemaKind.Dictionary)
@@ -259,7 +259,7 @@ namespace TypeScriptGeneration
         {
             // The legacy path maps the Description through the primitive-name delegate; only the
             // mapped value "dictionary" gets special handling.
-            var valueTypeName = this._mapPrimitiveTypeName(property.Description);
+            var valueTypeName = this._mapPrimitiveTypeName(property.DictionaryValueTypeName);
 
             // A "dictionary" value type becomes a nested record of any, for example Record<string,
             // Record<string, any>>.

@@ -62,7 +62,7 @@ namespace TypeScriptGeneration
         /// <returns>True if the property is marked as expandable; otherwise, false.</returns>
         public bool CanHandle(Section property)
         {
-            return property.IsHighlighted;
+            return property.IsExpandable;
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace TypeScriptGeneration
                 HashSet<string> referencedUnionTypes)
         {
             // Check if the expandable field has resolved type information
-            if (property.OnEnter != null)
+            if (property.ResolvedType != null)
             {
                 // Resolved type information wins over the plain name; a property with both is
                 // never written from its name.
@@ -102,7 +102,7 @@ namespace TypeScriptGeneration
                 return;
             }
 
-            // Reached only when OnEnter is null and Name is null or empty, so an expandable
+            // Reached only when ResolvedType is null and Name is null or empty, so an expandable
             // property always has at least one of them.
             throw new InvalidOperationException($"Expandable property '{propertyName}' has no type information.");
         }
@@ -126,7 +126,7 @@ namespace TypeScriptGeneration
             IDictionary<string, IMetadataBag> unionTypeReferences,
             HashSet<string> referencedUnionTypes)
         {
-            var typeInfo = property.OnEnter;
+            var typeInfo = property.ResolvedType;
 
             // Check if the expandable field resolved to a union type
             if (typeInfo.Info == SchemaKind.UnionType && !string.IsNullOrEmpty(typeInfo.FullReference) && unionTypes.ContainsKey(typeInfo.FullReference))

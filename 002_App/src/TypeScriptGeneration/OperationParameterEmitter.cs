@@ -94,7 +94,7 @@ namespace TypeScriptGeneration
                                             variableName = '\'' + property.Key + '\'';
                                         }
 
-                                        properties.AddProperty(propertyType, variableName, property.Value.IsCollapsed,
+                                        properties.AddProperty(propertyType, variableName, property.Value.IsNullable,
                                             false);
                                     }
 

@@ -211,19 +211,19 @@ namespace TypeScriptGeneration
         private void WriteProperty(IParameterRuleBuilder builder, string name, Section property, HashSet<string> required)
         {
             string propertyName = aliasResolver.ResolveAliasName(name);
-            // A field is optional unless it is listed as required or IsExpanded is set.
-            bool optional = !(required.Contains(name) || property.IsExpanded);
+            // A field is optional unless it is listed as required or IsRequired is set.
+            bool optional = !(required.Contains(name) || property.IsRequired);
 
-            // IsReadOnly selects the list branch; the checks inside run from most specific to most
+            // IsArray selects the list branch; the checks inside run from most specific to most
             // general, and the first match returns.
-            if (property.IsReadOnly)
+            if (property.IsArray)
             {
-                PathEntry items = property.OnExit;
+                PathEntry items = property.ItemType;
                 if (items != null)
                 {
                     if (!string.IsNullOrEmpty(items.FullReference) && components.TypeDefinitions.ContainsKey(items.FullReference))
                     {
-                        TypeScriptTypeWriters.WriteArrayReferenceProperty(builder, propertyName, components.TypeDefinitions[items.FullReference], property.IsCollapsed, optional);
+                        TypeScriptTypeWriters.WriteArrayReferenceProperty(builder, propertyName, components.TypeDefinitions[items.FullReference], property.IsNullable, optional);
                         return;
                     }
                     if (items.Info == SchemaKind.Union && !string.IsNullOrEmpty(items.FullReference) && components.UnionTypes.ContainsKey(items.FullReference))
@@ -258,7 +258,7 @@ namespace TypeScriptGeneration
                     // an array item.
                     if (items.Info == SchemaKind.Array || (items.Info == SchemaKind.Object && items.ArrayInfo != null))
                     {
-                        WriteArrayItemProperty(builder, propertyName, items, property.IsCollapsed, optional);
+                        WriteArrayItemProperty(builder, propertyName, items, property.IsNullable, optional);
                         return;
                     }
                     if (items.Info == SchemaKind.Primitive)
@@ -266,34 +266,34 @@ namespace TypeScriptGeneration
                         Type itemType = typeMapper.ResolveSchemaType(items);
                         if (itemType != null)
                         {
-                            TypeScriptTypeWriters.WriteArrayTypeProperty(builder, propertyName, itemType, property.IsCollapsed, optional);
+                            TypeScriptTypeWriters.WriteArrayTypeProperty(builder, propertyName, itemType, property.IsNullable, optional);
                             return;
                         }
                     }
                     // Free-form and untyped items (the generic "object") are written as object.
                     if (items.Info == SchemaKind.Any)
                     {
-                        TypeScriptTypeWriters.WriteArrayTypeProperty(builder, propertyName, typeof(object), property.IsCollapsed, optional);
+                        TypeScriptTypeWriters.WriteArrayTypeProperty(builder, propertyName, typeof(object), property.IsNullable, optional);
                         return;
                     }
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(property.Prefix))
+                    if (!string.IsNullOrEmpty(property.ItemTypeName))
                     {
                         // The "dictionary" prefix is compared without regard to case and gives a
                         // list of untyped records.
-                        if (property.Prefix.Equals("dictionary", StringComparison.OrdinalIgnoreCase))
+                        if (property.ItemTypeName.Equals("dictionary", StringComparison.OrdinalIgnoreCase))
                         {
                             builder.AddNamedProperty("Record<string, any>[]", propertyName, null, optional);
                             return;
                         }
-                        string itemTypeName = typeMapper.ToTypeScriptName(property.Prefix);
+                        string itemTypeName = typeMapper.ToTypeScriptName(property.ItemTypeName);
                         object resolvedItem = primitiveMapper.ResolveTypeReference(itemTypeName);
                         Type resolvedItemType = resolvedItem as Type;
                         if (resolvedItemType != null)
                         {
-                            TypeScriptTypeWriters.WriteArrayTypeProperty(builder, propertyName, resolvedItemType, property.IsCollapsed, optional);
+                            TypeScriptTypeWriters.WriteArrayTypeProperty(builder, propertyName, resolvedItemType, property.IsNullable, optional);
                             return;
                         }
                         string resolvedItemName = resolvedItem as string;
@@ -304,7 +304,7 @@ namespace TypeScriptGeneration
                         }
                         // When the prefix resolves to neither a Type nor a name, the list falls
                         // back to object items.
-                        TypeScriptTypeWriters.WriteArrayTypeProperty(builder, propertyName, typeof(object), property.IsCollapsed, optional);
+                        TypeScriptTypeWriters.WriteArrayTypeProperty(builder, propertyName, typeof(object), property.IsNullable, optional);
                         return;
                     }
                     // A list field without an item schema or a prefix cannot be written, so
@@ -314,16 +314,16 @@ namespace TypeScriptGeneration
                 return;
             }
 
-            // IsVisible selects the map branch; keys are always written as string.
-            if (property.IsVisible)
+            // IsDictionary selects the map branch; keys are always written as string.
+            if (property.IsDictionary)
             {
-                PathEntry values = property.Validator;
+                PathEntry values = property.DictionaryValueType;
                 if (values != null)
                 {
                     if (!string.IsNullOrEmpty(values.FullReference) && components.TypeDefinitions.ContainsKey(values.FullReference))
                     {
                         IMetadataBag valueDefinition = components.TypeDefinitions[values.FullReference];
-                        TypeScriptTypeWriters.WriteRecordReferenceProperty(builder, propertyName, typeof(string), valueDefinition, property.IsCollapsed, optional);
+                        TypeScriptTypeWriters.WriteRecordReferenceProperty(builder, propertyName, typeof(string), valueDefinition, property.IsNullable, optional);
                         return;
                     }
                     if (values.Info == SchemaKind.Union && !string.IsNullOrEmpty(values.FullReference) && components.UnionTypes.ContainsKey(values.FullReference))
@@ -351,7 +351,7 @@ namespace TypeScriptGeneration
                         Type valueType = typeMapper.ResolveSchemaType(values);
                         if (valueType != null)
                         {
-                            TypeScriptTypeWriters.WriteRecordTypeProperty(builder, propertyName, typeof(string), valueType, property.IsCollapsed, optional);
+                            TypeScriptTypeWriters.WriteRecordTypeProperty(builder, propertyName, typeof(string), valueType, property.IsNullable, optional);
                             return;
                         }
                     }
@@ -419,9 +419,9 @@ namespace TypeScriptGeneration
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(property.Description))
+                    if (!string.IsNullOrEmpty(property.DictionaryValueTypeName))
                     {
-                        string valueTypeName = typeMapper.ToTypeScriptName(property.Description);
+                        string valueTypeName = typeMapper.ToTypeScriptName(property.DictionaryValueTypeName);
                         builder.AddNamedProperty("Record<string, " + valueTypeName + ">", propertyName, null, optional);
                         return;
                     }
@@ -432,12 +432,12 @@ namespace TypeScriptGeneration
                 return;
             }
 
-            PathEntry reference = property.OnEnter;
+            PathEntry reference = property.ResolvedType;
             if (reference != null)
             {
-                // IsHighlighted fields can hold either the id string or the full type, so they are
+                // IsExpandable fields can hold either the id string or the full type, so they are
                 // written as "string | Type", plus the Deleted variant when one exists.
-                if (property.IsHighlighted)
+                if (property.IsExpandable)
                 {
                     if (reference.Info == SchemaKind.Union && !string.IsNullOrEmpty(reference.FullReference) && components.UnionTypes.ContainsKey(reference.FullReference))
                     {
@@ -480,13 +480,13 @@ namespace TypeScriptGeneration
                     // A generic reference is only resolved when the generic definition and every
                     // type argument are found; if any argument is missing the counts differ and
                     // the plain definition is used.
-                    if (property.IsDirty && property.Comment != null)
+                    if (property.IsGenericReference && property.GenericTypeId != null)
                     {
-                        if (property.Tags?.Count > 0)
+                        if (property.GenericArgumentIds?.Count > 0)
                         {
                             // Generic names and type arguments are looked up under the
                             // "#/components/schemas/" key prefix.
-                            string genericKey = "#/components/schemas/" + property.Comment;
+                            string genericKey = "#/components/schemas/" + property.GenericTypeId;
                             IMetadataBag genericBag;
                             if (components.TypeDefinitions.TryGetValue(genericKey, out genericBag))
                             {
@@ -494,7 +494,7 @@ namespace TypeScriptGeneration
                                 if (genericDefinition != null)
                                 {
                                     List<IMetadataBag> typeArguments = new List<IMetadataBag>();
-                                    foreach (string tag in property.Tags)
+                                    foreach (string tag in property.GenericArgumentIds)
                                     {
                                         string argumentKey = "#/components/schemas/" + tag;
                                         IMetadataBag typeArgument;
@@ -503,18 +503,18 @@ namespace TypeScriptGeneration
                                             typeArguments.Add(typeArgument);
                                         }
                                     }
-                                    if (typeArguments.Count == property.Tags.Count)
+                                    if (typeArguments.Count == property.GenericArgumentIds.Count)
                                     {
                                         Builders.Properties.ResolvedDefinition resolvedDefinition;
                                         schemaDefinition.ResolveDefinition(genericDefinition, typeArguments.ToArray(), out resolvedDefinition);
-                                        TypeScriptTypeWriters.WriteReferenceProperty(builder, propertyName, resolvedDefinition, property.IsCollapsed, optional);
+                                        TypeScriptTypeWriters.WriteReferenceProperty(builder, propertyName, resolvedDefinition, property.IsNullable, optional);
                                         return;
                                     }
                                 }
                             }
                         }
                     }
-                    TypeScriptTypeWriters.WriteReferenceProperty(builder, propertyName, definition, property.IsCollapsed, optional);
+                    TypeScriptTypeWriters.WriteReferenceProperty(builder, propertyName, definition, property.IsNullable, optional);
                     return;
                 }
 
@@ -525,7 +525,7 @@ namespace TypeScriptGeneration
                     if (!string.IsNullOrEmpty(reference.FullReference) && components.UnionTypes.ContainsKey(reference.FullReference))
                     {
                         var unionType = components.UnionTypes[reference.FullReference];
-                        TypeScriptTypeWriters.WriteCustomProperty(builder, propertyName, "$unionType", property.IsCollapsed, writer => BindType(writer, "$unionType", primitiveMapper.ResolveTypeReference(unionType.Item1)), optional);
+                        TypeScriptTypeWriters.WriteCustomProperty(builder, propertyName, "$unionType", property.IsNullable, writer => BindType(writer, "$unionType", primitiveMapper.ResolveTypeReference(unionType.Item1)), optional);
                         return;
                     }
                 }
@@ -534,13 +534,13 @@ namespace TypeScriptGeneration
                     if (reference.Info == SchemaKind.Alias && !string.IsNullOrEmpty(reference.FullReference) && components.AliasTypes.ContainsKey(reference.FullReference))
                     {
                         var aliasType = components.AliasTypes[reference.FullReference];
-                        TypeScriptTypeWriters.WriteCustomProperty(builder, propertyName, "$aliasType", property.IsCollapsed, writer => BindType(writer, "$aliasType", primitiveMapper.ResolveTypeReference(aliasType.Item1)), optional);
+                        TypeScriptTypeWriters.WriteCustomProperty(builder, propertyName, "$aliasType", property.IsNullable, writer => BindType(writer, "$aliasType", primitiveMapper.ResolveTypeReference(aliasType.Item1)), optional);
                         return;
                     }
                     if (reference.Info == SchemaKind.Dictionary && !string.IsNullOrEmpty(reference.FullReference) && components.DictionaryTypes.ContainsKey(reference.FullReference))
                     {
                         var dictionaryType = components.DictionaryTypes[reference.FullReference];
-                        TypeScriptTypeWriters.WriteCustomProperty(builder, propertyName, "$dictType", property.IsCollapsed, writer => BindType(writer, "$dictType", primitiveMapper.ResolveTypeReference(dictionaryType.Item1)), optional);
+                        TypeScriptTypeWriters.WriteCustomProperty(builder, propertyName, "$dictType", property.IsNullable, writer => BindType(writer, "$dictType", primitiveMapper.ResolveTypeReference(dictionaryType.Item1)), optional);
                         return;
                     }
                     if (reference.Info == SchemaKind.Primitive)
@@ -548,14 +548,14 @@ namespace TypeScriptGeneration
                         Type referenceType = typeMapper.ResolveSchemaType(reference);
                         if (referenceType != null)
                         {
-                            TypeScriptTypeWriters.WriteTypeProperty(builder, propertyName, referenceType, property.IsCollapsed, optional);
+                            TypeScriptTypeWriters.WriteTypeProperty(builder, propertyName, referenceType, property.IsNullable, optional);
                             return;
                         }
                     }
                     // Free-form and untyped schemas (the generic "object") are written as object.
                     if (reference.Info == SchemaKind.Any)
                     {
-                        TypeScriptTypeWriters.WriteTypeProperty(builder, propertyName, typeof(object), property.IsCollapsed, optional);
+                        TypeScriptTypeWriters.WriteTypeProperty(builder, propertyName, typeof(object), property.IsNullable, optional);
                         return;
                     }
                 }
@@ -565,7 +565,7 @@ namespace TypeScriptGeneration
                 // Without a reference schema, the field's type is taken from its Name.
                 if (!string.IsNullOrEmpty(property.Name))
                 {
-                    if (property.IsHighlighted)
+                    if (property.IsExpandable)
                     {
                         string tagName = nameFormatter.FormatTagName(property.Name);
                         if (components.UnionTypeDefinitions.ContainsKey(tagName))
@@ -595,7 +595,7 @@ namespace TypeScriptGeneration
                     }
                     string typeName = typeMapper.ToTypeScriptName(property.Name);
                     object resolvedType = primitiveMapper.ResolveTypeReference(typeName);
-                    TypeScriptTypeWriters.WriteCustomProperty(builder, propertyName, "$type", property.IsCollapsed, writer => BindType(writer, "$type", resolvedType), optional);
+                    TypeScriptTypeWriters.WriteCustomProperty(builder, propertyName, "$type", property.IsNullable, writer => BindType(writer, "$type", resolvedType), optional);
                     return;
                 }
                 // A field with neither a reference schema nor a name cannot be written, so
@@ -696,20 +696,20 @@ namespace TypeScriptGeneration
             PathEntry baseSchema = components.AllSchemas.FirstOrDefault(candidate => candidate.FullReference == baseName);
             if (baseSchema?.ObjectInfo?.Properties != null)
             {
-                // Fields that are generic, carry a Comment, or point to a grouped or polymorphic
+                // Fields that are generic, carry a GenericTypeId, or point to a grouped or polymorphic
                 // type make a parent special, which keeps all parents as interfaces.
-                return baseSchema.ObjectInfo.Properties.Values.Any(candidate => candidate.IsDirty || !string.IsNullOrEmpty(candidate.Comment) || IsGroupedReference(candidate));
+                return baseSchema.ObjectInfo.Properties.Values.Any(candidate => candidate.IsGenericReference || !string.IsNullOrEmpty(candidate.GenericTypeId) || IsGroupedReference(candidate));
             }
             return false;
         }
 
         private bool IsGroupedReference(Section property)
         {
-            if (property?.OnEnter == null)
+            if (property?.ResolvedType == null)
             {
                 return false;
             }
-            string referenceName = property.OnEnter.Name;
+            string referenceName = property.ResolvedType.Name;
             if (string.IsNullOrEmpty(referenceName))
             {
                 return false;
@@ -720,7 +720,7 @@ namespace TypeScriptGeneration
             {
                 return true;
             }
-            return !string.IsNullOrEmpty(property.OnEnter.FullReference) && components.PolymorphicTypes.ContainsKey(property.OnEnter.FullReference);
+            return !string.IsNullOrEmpty(property.ResolvedType.FullReference) && components.PolymorphicTypes.ContainsKey(property.ResolvedType.FullReference);
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace TypeScriptGeneration
         {
             // Only named unions qualify; a union kind with an empty Description falls through to
             // other handlers, since the Description is the key into the union table.
-            return property.OnEnter != null && property.OnEnter.Info == SchemaKind.UnionType && !string.IsNullOrEmpty(property.OnEnter.FullReference);
+            return property.ResolvedType != null && property.ResolvedType.Info == SchemaKind.UnionType && !string.IsNullOrEmpty(property.ResolvedType.FullReference);
         }
 
         /// <summary>
@@ -45,12 +45,12 @@ namespace TypeScriptGeneration
         {
             // Repeats the CanHandle precondition so a direct call without a prior CanHandle check
             // fails loudly instead of writing an empty type name.
-            if (property.OnEnter == null || string.IsNullOrEmpty(property.OnEnter.FullReference))
+            if (property.ResolvedType == null || string.IsNullOrEmpty(property.ResolvedType.FullReference))
             {
                 throw new InvalidOperationException($"Union property '{propertyName}' has no resolved type information.");
             }
 
-            var typeInfo = property.OnEnter;
+            var typeInfo = property.ResolvedType;
             var unionTypeName = typeInfo.FullReference;
 
             // Check if this union type is being referenced
@@ -66,7 +66,7 @@ namespace TypeScriptGeneration
                     // Collapsed properties go through WriteCustomProperty with the nullable flag
                     // set, so the written type can hold null; expanded ones use the plain
                     // template.
-                    if (property.IsCollapsed)
+                    if (property.IsNullable)
                     {
                         TypeScriptTypeWriters.WriteCustomProperty(output, propertyName, "$unionType", true, w => w.WriteProperty("$unionType", unionTypeOutput), false);
                     }
@@ -78,7 +78,7 @@ namespace TypeScriptGeneration
                 else
                 {
                     // Fallback: write with resolved union type name
-                    if (property.IsCollapsed)
+                    if (property.IsNullable)
                     {
                         // No generated output exists for this union, so the bare name is written
                         // with no resolver sources and nothing is imported for it.
@@ -99,7 +99,7 @@ namespace TypeScriptGeneration
                 var typeName = typeInfo.Name ?? "unknown";
                 // Unresolved unions still keep nullability for collapsed properties by appending "
                 // | null" to the raw name, for example "Shape | null".
-                if (property.IsCollapsed)
+                if (property.IsNullable)
                 {
                     output.AddNamedProperty(typeName + " | null", propertyName, null, false);
                 }

@@ -8,7 +8,8 @@ using System.Runtime.CompilerServices;
 namespace App.Documents
 {
 	/// <summary>
-	/// Every field starts at its default: bools false, strings, references and Tags null.
+	/// One property of an object schema. Every field starts at its default: bools false, strings,
+	/// references and GenericArgumentIds null.
 	/// </summary>
 	internal class Section
 	{
@@ -17,53 +18,48 @@ namespace App.Documents
 		private string name;
 
 		/// <summary>
-		/// IsExpanded and IsCollapsed are stored separately, so both can be true or both false at
-		/// once; nothing here keeps them opposite.
+		/// IsRequired and IsNullable are stored separately, so a property can be both or neither.
 		/// </summary>
-		private bool isExpanded;
+		private bool isRequired;
 
-		private bool isCollapsed;
+		private bool isNullable;
 
-		private bool isReadOnly;
+		private bool isArray;
 
-		private string prefix;
+		private string itemTypeName;
 
 		/// <summary>
-		/// Defaults to false, so a section is hidden unless a caller sets it.
+		/// Defaults to false, so a property is not a dictionary unless a caller sets it.
 		/// </summary>
-		private bool isVisible;
+		private bool isDictionary;
+
+		private string dictionaryValueTypeName;
+
+		private object defaultValue;
 
 		private string description;
 
-		/// <summary>
-		/// The field shares its name with the setter's implicit value parameter, so the accessors
-		/// must write this.value.
-		/// </summary>
-		private object value;
+		private string format;
 
-		private string header;
-
-		private string footer;
-
-		private bool isHighlighted;
+		private bool isExpandable;
 
 		/// <summary>
-		/// OnEnter, OnExit and Validator are independent and may each stay null.
+		/// ResolvedType, ItemType and DictionaryValueType are independent and may each stay null.
 		/// </summary>
-		private PathEntry onEnter;
+		private PathEntry resolvedType;
 
-		private PathEntry onExit;
+		private PathEntry itemType;
 
-		private PathEntry validator;
+		private PathEntry dictionaryValueType;
 
-		private bool isDirty;
+		private bool isGenericReference;
 
-		private string comment;
+		private string genericTypeId;
 
 		/// <summary>
-		/// Null until assigned; callers must create the list before adding tags.
+		/// Null until assigned; callers must create the list before adding ids.
 		/// </summary>
-		private List<string> tags;
+		private List<string> genericArgumentIds;
 
 		public string Name
 		{
@@ -77,63 +73,87 @@ namespace App.Documents
 			}
 		}
 
-		public bool IsExpanded
+		public bool IsRequired
 		{
 			get
 			{
-				return isExpanded;
+				return isRequired;
 			}
 			set
 			{
-				isExpanded = value;
+				isRequired = value;
 			}
 		}
 
-		public bool IsCollapsed
+		public bool IsNullable
 		{
 			get
 			{
-				return isCollapsed;
+				return isNullable;
 			}
 			set
 			{
-				isCollapsed = value;
+				isNullable = value;
 			}
 		}
 
-		public bool IsReadOnly
+		public bool IsArray
 		{
 			get
 			{
-				return isReadOnly;
+				return isArray;
 			}
 			set
 			{
-				isReadOnly = value;
+				isArray = value;
 			}
 		}
 
-		public string Prefix
+		public string ItemTypeName
 		{
 			get
 			{
-				return prefix;
+				return itemTypeName;
 			}
 			set
 			{
-				prefix = value;
+				itemTypeName = value;
 			}
 		}
 
-		public bool IsVisible
+		public bool IsDictionary
 		{
 			get
 			{
-				return isVisible;
+				return isDictionary;
 			}
 			set
 			{
-				isVisible = value;
+				isDictionary = value;
+			}
+		}
+
+		public string DictionaryValueTypeName
+		{
+			get
+			{
+				return dictionaryValueTypeName;
+			}
+			set
+			{
+				dictionaryValueTypeName = value;
+			}
+		}
+
+		public object DefaultValue
+		{
+			get
+			{
+				return this.defaultValue;
+			}
+			set
+			{
+				this.defaultValue = value;
 			}
 		}
 
@@ -149,123 +169,99 @@ namespace App.Documents
 			}
 		}
 
-		public object Value
+		public string Format
 		{
 			get
 			{
-				return this.value;
+				return format;
 			}
 			set
 			{
-				this.value = value;
+				format = value;
 			}
 		}
 
-		public string Header
+		public bool IsExpandable
 		{
 			get
 			{
-				return header;
+				return isExpandable;
 			}
 			set
 			{
-				header = value;
+				isExpandable = value;
 			}
 		}
 
-		public string Footer
+		public PathEntry ResolvedType
 		{
 			get
 			{
-				return footer;
+				return resolvedType;
 			}
 			set
 			{
-				footer = value;
+				resolvedType = value;
 			}
 		}
 
-		public bool IsHighlighted
+		public PathEntry ItemType
 		{
 			get
 			{
-				return isHighlighted;
+				return itemType;
 			}
 			set
 			{
-				isHighlighted = value;
+				itemType = value;
 			}
 		}
 
-		public PathEntry OnEnter
+		public PathEntry DictionaryValueType
 		{
 			get
 			{
-				return onEnter;
+				return dictionaryValueType;
 			}
 			set
 			{
-				onEnter = value;
+				dictionaryValueType = value;
 			}
 		}
 
-		public PathEntry OnExit
+		public bool IsGenericReference
 		{
 			get
 			{
-				return onExit;
+				return isGenericReference;
 			}
 			set
 			{
-				onExit = value;
+				isGenericReference = value;
 			}
 		}
 
-		public PathEntry Validator
+		public string GenericTypeId
 		{
 			get
 			{
-				return validator;
+				return genericTypeId;
 			}
 			set
 			{
-				validator = value;
+				genericTypeId = value;
 			}
 		}
 
-		public bool IsDirty
+		public List<string> GenericArgumentIds
 		{
 			get
 			{
-				return isDirty;
+				return genericArgumentIds;
 			}
 			set
 			{
-				isDirty = value;
-			}
-		}
-
-		public string Comment
-		{
-			get
-			{
-				return comment;
-			}
-			set
-			{
-				comment = value;
-			}
-		}
-
-		public List<string> Tags
-		{
-			get
-			{
-				return tags;
-			}
-			set
-			{
-				tags = value;
+				genericArgumentIds = value;
 			}
 		}
 		#endregion

@@ -286,9 +286,9 @@ internal class OperationBuilder : ISchemaListSource
                             };
                             Dictionary<string, Section> sections = new Dictionary<string, Section>();
                             Section valueSection = new Section();
-                            valueSection.IsReadOnly = true;
-                            valueSection.Prefix = itemName;
-                            valueSection.OnExit = itemEntry;
+                            valueSection.IsArray = true;
+                            valueSection.ItemTypeName = itemName;
+                            valueSection.ItemType = itemEntry;
                             valueSection.Name = itemName + "[]";
                             sections["value"] = valueSection;
                             collectionDocument.Sections = sections;
@@ -780,10 +780,10 @@ internal class OperationBuilder : ISchemaListSource
                 {
                     foreach (Section section in entry.ObjectInfo.Sections.Values)
                     {
-                        if (section.OnEnter != null)
-                            this.MarkUsed(section.OnEnter);
-                        if (section.OnExit != null)
-                            this.MarkUsed(section.OnExit);
+                        if (section.ResolvedType != null)
+                            this.MarkUsed(section.ResolvedType);
+                        if (section.ItemType != null)
+                            this.MarkUsed(section.ItemType);
                     }
                 }
 

@@ -143,29 +143,30 @@ namespace App.OpenApi
             {
                 string propertyName = entry.Key;
                 Section property = entry.Value;
-                // A Section is read three ways. IsReadOnly marks an array whose item type is held
-                // in Prefix. IsVisible marks a dictionary whose value type is held in Description.
+                // A Section is read three ways. IsArray marks an array whose item type is held
+                // in ItemTypeName. IsDictionary marks a dictionary whose value type is held in
+                // DictionaryValueTypeName.
                 // Otherwise Name holds the property's own type.
-                if (property.IsReadOnly)
+                if (property.IsArray)
                 {
                     // An array property with no recorded item type is treated as an array of
                     // "object".
-                    if (string.IsNullOrEmpty(property.Prefix))
+                    if (string.IsNullOrEmpty(property.ItemTypeName))
                     {
-                        property.Prefix = "object";
+                        property.ItemTypeName = "object";
                     }
-                    property.OnExit = ResolveType(property.Prefix);
-                    if (property.OnExit != null && !IsPrimitive(property.Prefix))
+                    property.ItemType = ResolveType(property.ItemTypeName);
+                    if (property.ItemType != null && !IsPrimitive(property.ItemTypeName))
                     {
                         // When the registry does not know the name, the KeyNotFoundException is
                         // swallowed and the name stays as written. This applies to every Resolve
                         // call in this class.
                         try
                         {
-                            string resolvedName = _typeRegistry.Resolve(property.Prefix);
-                            if (resolvedName != property.Prefix)
+                            string resolvedName = _typeRegistry.Resolve(property.ItemTypeName);
+                            if (resolvedName != property.ItemTypeName)
                             {
-                                property.Prefix = resolvedName;
+                                property.ItemTypeName = resolvedName;
                             }
                         }
                         catch (KeyNotFoundException)
@@ -173,21 +174,21 @@ namespace App.OpenApi
                         }
                     }
                 }
-                else if (property.IsVisible)
+                else if (property.IsDictionary)
                 {
-                    if (string.IsNullOrEmpty(property.Description))
+                    if (string.IsNullOrEmpty(property.DictionaryValueTypeName))
                     {
                         throw new InvalidOperationException("Dictionary property in object type '" + type.Name + "' has null or empty DictionaryValueTypeName");
                     }
-                    property.Validator = ResolveType(property.Description);
-                    if (!IsPrimitive(property.Description))
+                    property.DictionaryValueType = ResolveType(property.DictionaryValueTypeName);
+                    if (!IsPrimitive(property.DictionaryValueTypeName))
                     {
                         try
                         {
-                            string resolvedName = _typeRegistry.Resolve(property.Description);
-                            if (resolvedName != property.Description)
+                            string resolvedName = _typeRegistry.Resolve(property.DictionaryValueTypeName);
+                            if (resolvedName != property.DictionaryValueTypeName)
                             {
-                                property.Description = resolvedName;
+                                property.DictionaryValueTypeName = resolvedName;
                             }
                         }
                         catch (KeyNotFoundException)
@@ -201,10 +202,10 @@ namespace App.OpenApi
                     {
                         throw new InvalidOperationException("Property '" + propertyName + "' in object type '" + type.Name + "' has null or empty TypeName");
                     }
-                    property.OnEnter = ResolveType(property.Name);
-                    // OnEnter is null for the "array" and "dictionary" placeholders, and those
+                    property.ResolvedType = ResolveType(property.Name);
+                    // ResolvedType is null for the "array" and "dictionary" placeholders, and those
                     // names are not rewritten.
-                    if (property.OnEnter != null && !IsPrimitive(property.Name))
+                    if (property.ResolvedType != null && !IsPrimitive(property.Name))
                     {
                         try
                         {
@@ -587,8 +588,8 @@ namespace App.OpenApi
                     }
                     foreach (Section property in type.ObjectInfo.Sections.Values)
                     {
-                        // Only Name is checked here. An array item type in Prefix or a dictionary
-                        // value type in Description does not stop an object from being a leaf.
+                        // Only Name is checked here. An array item type in ItemTypeName or a
+                        // dictionary value type in DictionaryValueTypeName does not stop an object from being a leaf.
                         if (IsRegisteredType(property.Name, registeredNames))
                         {
                             return false;
@@ -661,16 +662,16 @@ namespace App.OpenApi
                             type.ObjectInfo.Sections[inherited.Key] = new Section
                             {
                                 Name = inherited.Value.Name,
-                                IsExpanded = inherited.Value.IsExpanded,
-                                IsCollapsed = inherited.Value.IsCollapsed,
-                                IsReadOnly = inherited.Value.IsReadOnly,
-                                Prefix = inherited.Value.Prefix,
-                                IsVisible = inherited.Value.IsVisible,
+                                IsRequired = inherited.Value.IsRequired,
+                                IsNullable = inherited.Value.IsNullable,
+                                IsArray = inherited.Value.IsArray,
+                                ItemTypeName = inherited.Value.ItemTypeName,
+                                IsDictionary = inherited.Value.IsDictionary,
+                                DictionaryValueTypeName = inherited.Value.DictionaryValueTypeName,
+                                DefaultValue = inherited.Value.DefaultValue,
                                 Description = inherited.Value.Description,
-                                Value = inherited.Value.Value,
-                                Header = inherited.Value.Header,
-                                Footer = inherited.Value.Footer,
-                                IsHighlighted = inherited.Value.IsHighlighted
+                                Format = inherited.Value.Format,
+                                IsExpandable = inherited.Value.IsExpandable
                             };
                         }
                     }
@@ -698,16 +699,16 @@ namespace App.OpenApi
                                 type.ObjectInfo.Sections[inherited.Key] = new Section
                                 {
                                     Name = inherited.Value.Name,
-                                    IsExpanded = inherited.Value.IsExpanded,
-                                    IsCollapsed = inherited.Value.IsCollapsed,
-                                    IsReadOnly = inherited.Value.IsReadOnly,
-                                    Prefix = inherited.Value.Prefix,
-                                    IsVisible = inherited.Value.IsVisible,
+                                    IsRequired = inherited.Value.IsRequired,
+                                    IsNullable = inherited.Value.IsNullable,
+                                    IsArray = inherited.Value.IsArray,
+                                    ItemTypeName = inherited.Value.ItemTypeName,
+                                    IsDictionary = inherited.Value.IsDictionary,
+                                    DictionaryValueTypeName = inherited.Value.DictionaryValueTypeName,
+                                    DefaultValue = inherited.Value.DefaultValue,
                                     Description = inherited.Value.Description,
-                                    Value = inherited.Value.Value,
-                                    Header = inherited.Value.Header,
-                                    Footer = inherited.Value.Footer,
-                                    IsHighlighted = inherited.Value.IsHighlighted
+                                    Format = inherited.Value.Format,
+                                    IsExpandable = inherited.Value.IsExpandable
                                 };
                             }
                         }
@@ -759,13 +760,13 @@ namespace App.OpenApi
                 Section property = new Section
                 {
                     Name = GetTypeName(entry.Value),
-                    IsExpanded = schema.Required?.Contains(entry.Key) ?? false,
-                    IsCollapsed = entry.Value.Nullable,
-                    Header = entry.Value.Description,
-                    IsReadOnly = entry.Value.Type == "array",
-                    IsVisible = entry.Value.Type == "object" && entry.Value.AdditionalProperties != null
+                    IsRequired = schema.Required?.Contains(entry.Key) ?? false,
+                    IsNullable = entry.Value.Nullable,
+                    Description = entry.Value.Description,
+                    IsArray = entry.Value.Type == "array",
+                    IsDictionary = entry.Value.Type == "object" && entry.Value.AdditionalProperties != null
                 };
-                if (property.IsReadOnly && entry.Value.Items != null)
+                if (property.IsArray && entry.Value.Items != null)
                 {
                     if (entry.Value.Items.Type == "array")
                     {
@@ -784,16 +785,16 @@ namespace App.OpenApi
                         {
                             _typeRegistry.Register(nestedName, nestedArray, entry.Value.Items);
                         }
-                        property.Prefix = nestedName;
+                        property.ItemTypeName = nestedName;
                     }
                     else
                     {
-                        property.Prefix = GetTypeName(entry.Value.Items);
+                        property.ItemTypeName = GetTypeName(entry.Value.Items);
                     }
                 }
-                if (property.IsVisible && entry.Value.AdditionalProperties != null)
+                if (property.IsDictionary && entry.Value.AdditionalProperties != null)
                 {
-                    property.Description = GetTypeName(entry.Value.AdditionalProperties);
+                    property.DictionaryValueTypeName = GetTypeName(entry.Value.AdditionalProperties);
                 }
                 type.ObjectInfo.Sections[entry.Key] = property;
             }

@@ -357,9 +357,9 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
                     properties[$"ref_{refId}"] = new Section
                     {
                         Name = refPath,
-                        IsExpanded = false,
-                        IsCollapsed = member.Nullable,
-                        Header = $"Reference to {refId} from {compositionKind} composition"
+                        IsRequired = false,
+                        IsNullable = member.Nullable,
+                        Description = $"Reference to {refId} from {compositionKind} composition"
                     };
                 }
             }
@@ -372,11 +372,11 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
                         var section = new Section
                         {
                             Name = ProcessTypeReference(prop.Value),
-                            IsExpanded = member.Required?.Contains(prop.Key) ?? false,
-                            IsCollapsed = prop.Value.Nullable,
-                            Header = prop.Value.Description,
-                            Footer = prop.Value.Format,
-                            Value = prop.Value.Default?.ToString()
+                            IsRequired = member.Required?.Contains(prop.Key) ?? false,
+                            IsNullable = prop.Value.Nullable,
+                            Description = prop.Value.Description,
+                            Format = prop.Value.Format,
+                            DefaultValue = prop.Value.Default?.ToString()
                         };
 
                         // When members share a property name, the first member's definition is
@@ -388,7 +388,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
 
                         // A property counts as required if any member that declares it marks it
                         // required, even when an earlier member supplied its definition.
-                        if (section.IsExpanded && !required.Contains(prop.Key))
+                        if (section.IsRequired && !required.Contains(prop.Key))
                         {
                             required.Add(prop.Key);
                         }
@@ -407,9 +407,9 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
                     properties[$"value_{primitiveType}"] = new Section
                     {
                         Name = primitiveType,
-                        IsExpanded = false,
-                        IsCollapsed = member.Nullable,
-                        Header = $"Primitive {primitiveType} from {compositionKind} composition"
+                        IsRequired = false,
+                        IsNullable = member.Nullable,
+                        Description = $"Primitive {primitiveType} from {compositionKind} composition"
                     };
                 }
             }
@@ -818,11 +818,11 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
                 document.Sections[prop.Key] = new Section
                 {
                     Name = ProcessTypeReference(prop.Value),
-                    IsExpanded = schema.Required?.Contains(prop.Key) ?? false,
-                    IsCollapsed = prop.Value.Nullable,
-                    Header = prop.Value.Description,
-                    Footer = prop.Value.Format,
-                    Value = prop.Value.Default?.ToString()
+                    IsRequired = schema.Required?.Contains(prop.Key) ?? false,
+                    IsNullable = prop.Value.Nullable,
+                    Description = prop.Value.Description,
+                    Format = prop.Value.Format,
+                    DefaultValue = prop.Value.Default?.ToString()
                 };
             }
         }
@@ -912,11 +912,11 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
                         properties[prop.Key] = new Section
                         {
                             Name = ProcessTypeReference(prop.Value),
-                            IsExpanded = allOfSchema.Required?.Contains(prop.Key) ?? false,
-                            IsCollapsed = prop.Value.Nullable,
-                            Header = prop.Value.Description,
-                            Footer = prop.Value.Format,
-                            Value = prop.Value.Default?.ToString()
+                            IsRequired = allOfSchema.Required?.Contains(prop.Key) ?? false,
+                            IsNullable = prop.Value.Nullable,
+                            Description = prop.Value.Description,
+                            Format = prop.Value.Format,
+                            DefaultValue = prop.Value.Default?.ToString()
                         };
 
                         if (allOfSchema.Required?.Contains(prop.Key) == true)

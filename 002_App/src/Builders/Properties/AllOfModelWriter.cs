@@ -76,11 +76,11 @@ namespace Builders.Properties
                             {
                                 properties[property.Key] = property.Value;
                             }
-                            else if (property.Value.IsExpanded)
+                            else if (property.Value.IsRequired)
                             {
                                 // A later duplicate can still turn on expansion, but it never
                                 // turns it off.
-                                properties[property.Key].IsExpanded = true;
+                                properties[property.Key].IsRequired = true;
                             }
                         }
                         // Required names are only collected from inline parts that have

@@ -67,13 +67,13 @@ class ObjectPropertiesHandler : IPropertyCollection
         var section = new Section();
         section.Name = this.GetTypeName(property.Value);
         // Expanded marks a required property. A missing Required list counts as not required.
-        section.IsExpanded =
+        section.IsRequired =
             context.GetSchema().Required?.Contains(property
                   .Key) ?? false;
-        section.IsCollapsed = property.Value.Nullable;
-        section.Header = property.Value.Description;
-        section.Footer = property.Value.Format;
-        section.Value = property.Value.Default;
+        section.IsNullable = property.Value.Nullable;
+        section.Description = property.Value.Description;
+        section.Format = property.Value.Format;
+        section.DefaultValue = property.Value.Default;
 
         // The indexer overwrites any earlier section stored under the same property key instead of
         // throwing.

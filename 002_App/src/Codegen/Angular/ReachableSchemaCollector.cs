@@ -149,20 +149,20 @@ internal class ReachableSchemaCollector : IClientBuilder
                 if (current.ObjectInfo?.Sections != null)
                     foreach (var variant in current.ObjectInfo.Sections.Values)
                     {
-                        if (variant.OnEnter != null && !usedSchemas.Contains(variant.OnEnter))
+                        if (variant.ResolvedType != null && !usedSchemas.Contains(variant.ResolvedType))
                         {
-                            paramQueue.Enqueue(variant.OnEnter);
-                            usedSchemas.Add(variant.OnEnter);
+                            paramQueue.Enqueue(variant.ResolvedType);
+                            usedSchemas.Add(variant.ResolvedType);
                         }
-                        if (variant.OnExit != null && !usedSchemas.Contains(variant.OnExit))
+                        if (variant.ItemType != null && !usedSchemas.Contains(variant.ItemType))
                         {
-                            paramQueue.Enqueue(variant.OnExit);
-                            usedSchemas.Add(variant.OnExit);
+                            paramQueue.Enqueue(variant.ItemType);
+                            usedSchemas.Add(variant.ItemType);
                         }
-                        if (variant.Validator != null && !usedSchemas.Contains(variant.Validator))
+                        if (variant.DictionaryValueType != null && !usedSchemas.Contains(variant.DictionaryValueType))
                         {
-                            paramQueue.Enqueue(variant.Validator);
-                            usedSchemas.Add(variant.Validator);
+                            paramQueue.Enqueue(variant.DictionaryValueType);
+                            usedSchemas.Add(variant.DictionaryValueType);
                         }
                     }
             }

@@ -97,20 +97,20 @@ namespace Codegen.Angular
 
                 var propertyDetail = new Section
                 {
-                    IsExpanded = isRequired,
-                    IsCollapsed = propertySchema.Nullable,
-                    IsHighlighted = supportsExpansion, // Set expansion support flag
-                    Value = ConvertDefaultValue(propertySchema.Default),
-                    Header = propertySchema.Description,
-                    Footer = propertySchema.Format
+                    IsRequired = isRequired,
+                    IsNullable = propertySchema.Nullable,
+                    IsExpandable = supportsExpansion, // Set expansion support flag
+                    DefaultValue = ConvertDefaultValue(propertySchema.Default),
+                    Description = propertySchema.Description,
+                    Format = propertySchema.Format
                 };
 
                 // Enhanced array handling - distinguish inline arrays from array references
                 if (propertySchema.Type == "array" && propertySchema.Reference == null)
                 {
                     // This is an INLINE array - flag it as array and clear the type name to prevent double brackets
-                    propertyDetail.IsReadOnly = true;
-                    // The name stays null so the template emits Prefix plus "[]" once; keeping a
+                    propertyDetail.IsArray = true;
+                    // The name stays null so the template emits ItemTypeName plus "[]" once; keeping a
                     // name here would produce a double bracket such as "Foo[][]".
                     propertyDetail.Name = null;
                     
@@ -130,32 +130,32 @@ namespace Codegen.Angular
                             // at most once.
                             try { TypeRegistry.Find(nestedArrayTypeName); }
                             catch (KeyNotFoundException) { TypeRegistry.Register(nestedArrayTypeName, nestedTypeDetails, propertySchema.Items); }
-                            propertyDetail.Prefix = nestedArrayTypeName; // Will become nestedArrayTypeName[]
+                            propertyDetail.ItemTypeName = nestedArrayTypeName; // Will become nestedArrayTypeName[]
                         }
                         else
                         {
                             // Set element type (array flag will add [] suffix in template)
                             if (string.IsNullOrEmpty(elementType))
                             {
-                                propertyDetail.Prefix = "object"; // Safe fallback
+                                propertyDetail.ItemTypeName = "object"; // Safe fallback
                             }
                             else
                             {
-                                propertyDetail.Prefix = elementType;
+                                propertyDetail.ItemTypeName = elementType;
                             }
                         }
                     }
                     else
                     {
-                        propertyDetail.Prefix = "object"; // Array without items schema
+                        propertyDetail.ItemTypeName = "object"; // Array without items schema
                     }
                     
                     // Final validation for inline arrays
-                    if (string.IsNullOrEmpty(propertyDetail.Prefix))
+                    if (string.IsNullOrEmpty(propertyDetail.ItemTypeName))
                     {
                         // This guarantees an inline array always has an element type, whichever
                         // branch ran above.
-                        propertyDetail.Prefix = "object";
+                        propertyDetail.ItemTypeName = "object";
                     }
                 }
                 else
@@ -192,12 +192,12 @@ namespace Codegen.Angular
                             // Generate multi-reference details
                             if (objectSchema != null && arraySchema != null)
                             {
-                                // Comment holds the object reference id and Tags holds the array
+                                // GenericTypeId holds the object reference id and GenericArgumentIds holds the array
                                 // item id; both are set only if both halves of the pattern were
                                 // found.
-                                propertyDetail.IsDirty = true;
-                                propertyDetail.Comment = objectSchema.Reference.Id;
-                                propertyDetail.Tags = new List<string> { arraySchema.Reference.Id };
+                                propertyDetail.IsGenericReference = true;
+                                propertyDetail.GenericTypeId = objectSchema.Reference.Id;
+                                propertyDetail.GenericArgumentIds = new List<string> { arraySchema.Reference.Id };
                             }
                         }
                     }
@@ -213,17 +213,17 @@ namespace Codegen.Angular
                         throw new InvalidOperationException($"Property '{propertyName}' in '{parentTypeName}' has null/empty TypeName. Could not determine property type from schema.");
                     }
 
-                    propertyDetail.IsReadOnly = false;
+                    propertyDetail.IsArray = false;
                     // These are reset explicitly because a Section reused after the inline-array
                     // branch must not keep the array flag or element prefix.
-                    propertyDetail.Prefix = null;
+                    propertyDetail.ItemTypeName = null;
 
                     // Handle array references (array types that reference other arrays)
                     if (propertySchema.Reference != null && propertySchema.Type == "array")
                     {
                         // A referenced array keeps its reference name as Name and is flagged as an
                         // array.
-                        propertyDetail.IsReadOnly = true;
+                        propertyDetail.IsArray = true;
                     }
                 }
 
@@ -234,23 +234,23 @@ namespace Codegen.Angular
                     propertySchema.AdditionalProperties != null && propertySchema.Properties == null && propertySchema.Reference == null)
                 {
                     // This is an object with additionalProperties (dictionary)
-                    propertyDetail.IsVisible = true;
+                    propertyDetail.IsDictionary = true;
                     // A dictionary keeps its value type in Description and a null Name, so the
                     // template builds the map type itself.
                     propertyDetail.Name = null; // Prevent double brackets for dictionaries
                     
                     // Store the dictionary value type for template generation
-                    propertyDetail.Description = GetPropertyTypeName(propertySchema.AdditionalProperties, propertyName + "Value", parentTypeName);
+                    propertyDetail.DictionaryValueTypeName = GetPropertyTypeName(propertySchema.AdditionalProperties, propertyName + "Value", parentTypeName);
                 }
                 else if (propertyDetail.Name == "dictionary")
                 {
                     // This is already recognized as a dictionary type
-                    propertyDetail.IsVisible = true;
+                    propertyDetail.IsDictionary = true;
 
                     // If additionalProperties exists, determine the dictionary value type
                     if (propertySchema.AdditionalProperties != null)
                     {
-                        propertyDetail.Description = GetPropertyTypeName(propertySchema.AdditionalProperties, propertyName + "Value", parentTypeName);
+                        propertyDetail.DictionaryValueTypeName = GetPropertyTypeName(propertySchema.AdditionalProperties, propertyName + "Value", parentTypeName);
                     }
                     else if (propertySchema.AllOf?.Count > 0)
                     {
@@ -259,27 +259,27 @@ namespace Codegen.Angular
                         {
                             if (allOfItem.AdditionalProperties != null)
                             {
-                                propertyDetail.Description = GetPropertyTypeName(allOfItem.AdditionalProperties, propertyName + "Value", parentTypeName);
+                                propertyDetail.DictionaryValueTypeName = GetPropertyTypeName(allOfItem.AdditionalProperties, propertyName + "Value", parentTypeName);
                                 break;
                             }
                         }
 
                         // Default to object if no specific type found
-                        if (string.IsNullOrEmpty(propertyDetail.Description))
+                        if (string.IsNullOrEmpty(propertyDetail.DictionaryValueTypeName))
                         {
-                            propertyDetail.Description = "object";
+                            propertyDetail.DictionaryValueTypeName = "object";
                         }
                     }
                     else
                     {
                         // Default to object if no specific type found
-                        propertyDetail.Description = "object";
+                        propertyDetail.DictionaryValueTypeName = "object";
                     }
                 }
                 else
                 {
-                    propertyDetail.IsVisible = false;
-                    propertyDetail.Description = null;
+                    propertyDetail.IsDictionary = false;
+                    propertyDetail.DictionaryValueTypeName = null;
                 }
 
                 // Indexing instead of Add means a repeated key overwrites the earlier entry rather

@@ -284,17 +284,17 @@ internal class SchemaResolver : ITypeSanitizer
 			// Every property is walked through each of its three linked schemas when present.
 			foreach ( Section propSchema in schema.ObjectInfo!.Properties!.Values )
 			{
-				if ( propSchema.OnEnter != null )
+				if ( propSchema.ResolvedType != null )
 				{
-					ResolveRecursive( propSchema.OnEnter!, visited );
+					ResolveRecursive( propSchema.ResolvedType!, visited );
 				}
-				if ( propSchema.OnExit != null )
+				if ( propSchema.ItemType != null )
 				{
-					ResolveRecursive( propSchema.OnExit!, visited );
+					ResolveRecursive( propSchema.ItemType!, visited );
 				}
-				if ( propSchema.Validator != null )
+				if ( propSchema.DictionaryValueType != null )
 				{
-					ResolveRecursive( propSchema.Validator!, visited );
+					ResolveRecursive( propSchema.DictionaryValueType!, visited );
 				}
 			}
 		}

@@ -195,7 +195,7 @@ namespace Codegen.Angular
             return definition;
         }
         /// <summary>
-        /// Builds one section per property. Array properties carry their element type in Prefix
+        /// Builds one section per property. Array properties carry their element type in ItemTypeName
         /// with a null Name; other properties carry Name. A Name that resolves empty throws.
         /// </summary>
         private Dictionary<string, Section> ExtractProperties(OpenApiSchema schema, string parentName = null, HashSet<string> expandableFields = null)
@@ -209,17 +209,17 @@ namespace Codegen.Angular
                 var isRequired = schema.Required?.Contains(propertyName) ?? false;
                 var isExpandable = expandableFields?.Contains(propertyName) ?? false;
                 var section = new Section();
-                section.IsExpanded = isRequired;
-                section.IsCollapsed = propertySchema.Nullable;
-                section.IsHighlighted = isExpandable;
-                section.Value = ConvertDefaultValue(propertySchema.Default);
-                section.Header = propertySchema.Description;
-                section.Footer = propertySchema.Format;
+                section.IsRequired = isRequired;
+                section.IsNullable = propertySchema.Nullable;
+                section.IsExpandable = isExpandable;
+                section.DefaultValue = ConvertDefaultValue(propertySchema.Default);
+                section.Description = propertySchema.Description;
+                section.Format = propertySchema.Format;
                 // Only inline arrays take this path. A referenced array keeps the reference as its
                 // Name and is still flagged read-only further down.
                 if (propertySchema.Type == "array" && propertySchema.Reference == null)
                 {
-                    section.IsReadOnly = true;
+                    section.IsArray = true;
                     section.Name = null;
                     if (propertySchema.Items != null)
                     {
@@ -240,28 +240,28 @@ namespace Codegen.Angular
                             {
                                 typeRegistry.Register(nestedName, nestedDefinition, propertySchema.Items);
                             }
-                            section.Prefix = nestedName;
+                            section.ItemTypeName = nestedName;
                         }
                         else if (itemType == "array")
                         {
-                            section.Prefix = "object";
+                            section.ItemTypeName = "object";
                         }
                         else if (string.IsNullOrEmpty(itemType))
                         {
-                            section.Prefix = "object";
+                            section.ItemTypeName = "object";
                         }
                         else
                         {
-                            section.Prefix = itemType;
+                            section.ItemTypeName = itemType;
                         }
                     }
                     else
                     {
-                        section.Prefix = "object";
+                        section.ItemTypeName = "object";
                     }
-                    if (string.IsNullOrEmpty(section.Prefix))
+                    if (string.IsNullOrEmpty(section.ItemTypeName))
                     {
-                        section.Prefix = "object";
+                        section.ItemTypeName = "object";
                     }
                 }
                 else
@@ -272,11 +272,11 @@ namespace Codegen.Angular
                     {
                         throw new InvalidOperationException($"Property '{propertyName}' in '{parentName}' has null/empty TypeName. Could not determine property type from schema.");
                     }
-                    section.IsReadOnly = false;
-                    section.Prefix = null;
+                    section.IsArray = false;
+                    section.ItemTypeName = null;
                     if (propertySchema.Reference != null && propertySchema.Type == "array")
                     {
-                        section.IsReadOnly = true;
+                        section.IsArray = true;
                     }
                 }
                 // A schema that is an object with additionalProperties, no properties and no
@@ -284,16 +284,16 @@ namespace Codegen.Angular
                 // cleared.
                 if (propertySchema.Type == "object" && propertySchema.AdditionalProperties != null && propertySchema.Properties == null && propertySchema.Reference == null)
                 {
-                    section.IsVisible = true;
+                    section.IsDictionary = true;
                     section.Name = null;
-                    section.Description = ExtractPropertyTypeName(propertySchema.AdditionalProperties, propertyName + "Value", parentName);
+                    section.DictionaryValueTypeName = ExtractPropertyTypeName(propertySchema.AdditionalProperties, propertyName + "Value", parentName);
                 }
                 else if (section.Name == "dictionary")
                 {
-                    section.IsVisible = true;
+                    section.IsDictionary = true;
                     if (propertySchema.AdditionalProperties != null)
                     {
-                        section.Description = ExtractPropertyTypeName(propertySchema.AdditionalProperties, propertyName + "Value", parentName);
+                        section.DictionaryValueTypeName = ExtractPropertyTypeName(propertySchema.AdditionalProperties, propertyName + "Value", parentName);
                     }
                     else if (propertySchema.AllOf?.Count > 0)
                     {
@@ -301,24 +301,24 @@ namespace Codegen.Angular
                         {
                             if (part.AdditionalProperties != null)
                             {
-                                section.Description = ExtractPropertyTypeName(part.AdditionalProperties, propertyName + "Value", parentName);
+                                section.DictionaryValueTypeName = ExtractPropertyTypeName(part.AdditionalProperties, propertyName + "Value", parentName);
                                 break;
                             }
                         }
-                        if (string.IsNullOrEmpty(section.Description))
+                        if (string.IsNullOrEmpty(section.DictionaryValueTypeName))
                         {
-                            section.Description = "object";
+                            section.DictionaryValueTypeName = "object";
                         }
                     }
                     else
                     {
-                        section.Description = "object";
+                        section.DictionaryValueTypeName = "object";
                     }
                 }
                 else
                 {
-                    section.IsVisible = false;
-                    section.Description = null;
+                    section.IsDictionary = false;
+                    section.DictionaryValueTypeName = null;
                 }
                 result[propertyName] = section;
             }
