@@ -31,19 +31,19 @@ namespace App.Documents
 		/// <summary>
 		/// Nullable so an unstated flag stays distinct from an explicit false.
 		/// </summary>
-		private bool? isActive;
+		private bool? additionalPropertiesAllowed;
 
-		private string label;
+		private string additionalPropertiesType;
 
-		private int? version;
+		private int? minProperties;
 
-		private int? priority;
+		private int? maxProperties;
 
-		private object payload;
+		private object defaultValue;
 
-		private bool isLocked;
+		private bool isNullable;
 
-		private DiscriminatorDefinition binding;
+		private DiscriminatorDefinition discriminator;
 
 		private List<string> aliases = new List<string>();
 
@@ -73,27 +73,27 @@ namespace App.Documents
 			}
 		}
 
-		public bool? IsActive
+		public bool? AdditionalPropertiesAllowed
 		{
 			get
 			{
-				return isActive;
+				return additionalPropertiesAllowed;
 			}
 			set
 			{
-				isActive = value;
+				additionalPropertiesAllowed = value;
 			}
 		}
 
-		public string Label
+		public string AdditionalPropertiesType
 		{
 			get
 			{
-				return label;
+				return additionalPropertiesType;
 			}
 			set
 			{
-				label = value;
+				additionalPropertiesType = value;
 			}
 		}
 
@@ -101,59 +101,59 @@ namespace App.Documents
 		{
 			get
 			{
-				return version;
+				return minProperties;
 			}
 			set
 			{
-				version = value;
+				minProperties = value;
 			}
 		}
 
-		public int? Priority
+		public int? MaxProperties
 		{
 			get
 			{
-				return priority;
+				return maxProperties;
 			}
 			set
 			{
-				priority = value;
+				maxProperties = value;
 			}
 		}
 
-		public object Payload
+		public object DefaultValue
 		{
 			get
 			{
-				return payload;
+				return defaultValue;
 			}
 			set
 			{
-				payload = value;
+				defaultValue = value;
 			}
 		}
 
-		public bool IsLocked
+		public bool IsNullable
 		{
 			get
 			{
-				return isLocked;
+				return isNullable;
 			}
 			set
 			{
-				isLocked = value;
+				isNullable = value;
 			}
 		}
 
-		public DiscriminatorDefinition Binding
+		public DiscriminatorDefinition Discriminator
 		{
 			get
 			{
-				return binding;
+				return discriminator;
 			}
 			set
 			{
-				binding = value;
+				discriminator = value;
 			}
 		}
 

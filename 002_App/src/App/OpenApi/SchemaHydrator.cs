@@ -907,7 +907,7 @@ namespace App.OpenApi
                 {
                     Sections = new Dictionary<string, Section>(),
                     Keys = new List<string>(),
-                    IsActive = false
+                    AdditionalPropertiesAllowed = false
                 }
             };
             _typeRegistry.Register(name, inlineObject, schema);

@@ -419,12 +419,12 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
         {
             Sections = properties,
             Keys = required,
-            IsLocked = isNullable,
-            Payload = schema.Default?.ToString(),
-            IsActive = schema.AdditionalPropertiesAllowed,
-            Label = GetAdditionalPropertiesTypeName(schema.AdditionalProperties),
+            IsNullable = isNullable,
+            DefaultValue = schema.Default?.ToString(),
+            AdditionalPropertiesAllowed = schema.AdditionalPropertiesAllowed,
+            AdditionalPropertiesType = GetAdditionalPropertiesTypeName(schema.AdditionalProperties),
             MinProperties = schema.MinProperties,
-            Priority = schema.MaxProperties
+            MaxProperties = schema.MaxProperties
         };
 
         var def = new PathEntry
@@ -804,11 +804,11 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
         {
             Sections = new Dictionary<string, Section>(),
             Keys = schema.Required?.ToList() ?? new List<string>(),
-            IsLocked = schema.Nullable,
-            IsActive = schema.AdditionalPropertiesAllowed,
-            Label = GetAdditionalPropertiesTypeName(schema.AdditionalProperties),
+            IsNullable = schema.Nullable,
+            AdditionalPropertiesAllowed = schema.AdditionalPropertiesAllowed,
+            AdditionalPropertiesType = GetAdditionalPropertiesTypeName(schema.AdditionalProperties),
             MinProperties = schema.MinProperties,
-            Priority = schema.MaxProperties
+            MaxProperties = schema.MaxProperties
         };
 
         if (schema.Properties != null)
@@ -933,7 +933,7 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
             Sections = properties,
             Keys = required,
             Aliases = allOfTypes,
-            IsLocked = schema.Nullable
+            IsNullable = schema.Nullable
         };
 
         var def = new PathEntry

@@ -98,13 +98,13 @@ namespace Builders.Properties
             var model = new Document();
             model.Sections = properties;
             model.Keys = required.ToList();
-            model.IsActive = ResolveAdditionalPropertiesFlag(schema);
-            model.Label = GetAdditionalPropertiesTypeName(schema);
+            model.AdditionalPropertiesAllowed = ResolveAdditionalPropertiesFlag(schema);
+            model.AdditionalPropertiesType = GetAdditionalPropertiesTypeName(schema);
             model.MinProperties = schema.MinProperties;
-            model.Priority = schema.MaxProperties;
-            model.Payload = ConvertDefaultValue(schema.Default);
-            model.IsLocked = schema.Nullable;
-            model.Binding = BuildDiscriminator(schema);
+            model.MaxProperties = schema.MaxProperties;
+            model.DefaultValue = ConvertDefaultValue(schema.Default);
+            model.IsNullable = schema.Nullable;
+            model.Discriminator = BuildDiscriminator(schema);
             model.Aliases = extends;
             Document document = model;
             

@@ -65,16 +65,16 @@ namespace Builders.Properties
                 Keys = schema.Required?.ToList() ?? new List<string>(),
 
                 // Additional properties support
-                IsActive = ResolveAdditionalPropertiesFlag(schema),
-                Label = GetAdditionalPropertiesTypeName(schema),
+                AdditionalPropertiesAllowed = ResolveAdditionalPropertiesFlag(schema),
+                AdditionalPropertiesType = GetAdditionalPropertiesTypeName(schema),
 
                 MinProperties = schema.MinProperties, // Add property count validation
-                Priority = schema.MaxProperties,
-                Payload = ConvertDefaultValue(schema.Default),
-                IsLocked = schema.Nullable,
+                MaxProperties = schema.MaxProperties,
+                DefaultValue = ConvertDefaultValue(schema.Default),
+                IsNullable = schema.Nullable,
 
                 // Discriminator support (for union type guards)
-                Binding = BuildDiscriminator(schema)
+                Discriminator = BuildDiscriminator(schema)
             };
             
             // Create type registration and add it to the registry

@@ -166,7 +166,7 @@ namespace Codegen.Angular
                         {
                             Sections = new Dictionary<string, Section>(),
                             Keys = new List<string>(),
-                            IsActive = false
+                            AdditionalPropertiesAllowed = false
                         }
                     };
 

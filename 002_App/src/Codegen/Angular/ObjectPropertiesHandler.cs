@@ -94,7 +94,7 @@ class ObjectPropertiesHandler : IPropertyCollection
     if (context.GetSchema().AdditionalProperties != null)
     {
       // Any non-null AdditionalProperties sets the flag. Its content is not inspected.
-      context.GetDescriptor().ObjectInfo.IsActive = true;
+      context.GetDescriptor().ObjectInfo.AdditionalPropertiesAllowed = true;
     }
 
     // Mark as processed

@@ -846,13 +846,13 @@ namespace Codegen.Angular
             {
                 Sections = BuildProperties(schema, objectTypeName, null),
                 Keys = schema.Required?.ToList() ?? new List<string>(),
-                IsActive = ResolveAdditionalPropertiesFlag(schema),
-                Label = GetAdditionalPropertiesTypeName(schema),
+                AdditionalPropertiesAllowed = ResolveAdditionalPropertiesFlag(schema),
+                AdditionalPropertiesType = GetAdditionalPropertiesTypeName(schema),
                 MinProperties = schema.MinProperties, // Add property count validation
-                Priority = schema.MaxProperties,
-                Payload = ConvertDefaultValue(schema.Default),
-                IsLocked = schema.Nullable,
-                Binding = BuildDiscriminator(schema)
+                MaxProperties = schema.MaxProperties,
+                DefaultValue = ConvertDefaultValue(schema.Default),
+                IsNullable = schema.Nullable,
+                Discriminator = BuildDiscriminator(schema)
             };
 
             // Create type registration for the inline object
