@@ -33,9 +33,9 @@ internal class CircularReferenceChecker : IRequiredChecker
         if (!visited.Add(schema.FullReference))
             return true;
 
-        if (schema.UnionInfo?.Rules != null)
+        if (schema.UnionInfo?.MemberTypes != null)
         {
-            foreach (var child in schema.UnionInfo.Rules)
+            foreach (var child in schema.UnionInfo.MemberTypes)
             {
                 if (IsCircular(child, visited))
                     return true;

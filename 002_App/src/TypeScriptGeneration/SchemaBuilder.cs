@@ -98,10 +98,11 @@ namespace TypeScriptGeneration
         {
             var source = node.Source;
 
-            // Rules take precedence; rows are used only when there are no rules, never both.
-            if (source.UnionInfo?.Rules?.Any() ?? false)
+            // MemberTypes take precedence; rows are used only when there are no member types, never
+            // both.
+            if (source.UnionInfo?.MemberTypes?.Any() ?? false)
             {
-                foreach (var rule in source.UnionInfo.Rules)
+                foreach (var rule in source.UnionInfo.MemberTypes)
                 {
                     if (rule == null)
                     {
@@ -161,9 +162,9 @@ namespace TypeScriptGeneration
                         rows.AddRange(schema.UnionInfo.Rows);
                     }
 
-                    if (schema.UnionInfo.Rules != null)
+                    if (schema.UnionInfo.MemberTypes != null)
                     {
-                        rules.AddRange(schema.UnionInfo.Rules);
+                        rules.AddRange(schema.UnionInfo.MemberTypes);
                     }
                 }
             }
@@ -179,7 +180,7 @@ namespace TypeScriptGeneration
             {
                 // Duplicates collapse by full reference, then name; an entry with neither gets a
                 // fresh GUID key, so it is never merged away.
-                first.UnionInfo.Rules = rules
+                first.UnionInfo.MemberTypes = rules
                     .GroupBy(rule => rule?.FullReference ?? rule?.Name ?? Guid.NewGuid().ToString())
                     .Select(group => group.First())
                     .ToList();

@@ -34,9 +34,9 @@ internal class TypeArgumentResolver : IDocumentFormatter
     public void AppendTypeArguments(PathEntry schema, List<string> arguments, Dictionary<string, object> placeholders)
     {
         // Union members take precedence. NamedTypes is read only when there are no union members.
-        if (schema.UnionInfo?.Rules != null && schema.UnionInfo.Rules.Any())
+        if (schema.UnionInfo?.MemberTypes != null && schema.UnionInfo.MemberTypes.Any())
         {
-            foreach (var member in schema.UnionInfo.Rules)
+            foreach (var member in schema.UnionInfo.MemberTypes)
             {
                 // Null members are skipped, so the argument list can be shorter than the member
                 // list.

@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 namespace App.Documents
 {
 	/// <summary>
-	/// Columns, Rows and Rules start empty, but a setter may replace any of them with null.
+	/// The union info of a schema. Columns, Rows and MemberTypes start empty, but a setter may replace any of them with null.
 	/// </summary>
 	internal class TableLayout
 	{
@@ -20,23 +20,20 @@ namespace App.Documents
 
 		private List<NamedTypeInfo> rows = new List<NamedTypeInfo>();
 
-		private List<PathEntry> rules = new List<PathEntry>();
+		private List<PathEntry> memberTypes = new List<PathEntry>();
 
-		/// <summary>
-		/// A nullable reference left null when no heading is given.
-		/// </summary>
-		private CompositionKind heading;
+		private CompositionKind compositionKind;
 
-		private bool isLocked;
+		private bool isNullable;
 
-		private string title;
+		private string description;
 
 		/// <summary>
 		/// Untyped slot; code reading it must cast to whatever type the writer stored.
 		/// </summary>
-		private object extra;
+		private object defaultValue;
 
-		private DiscriminatorDefinition binding;
+		private DiscriminatorDefinition discriminator;
 
 		public List<string> Columns
 		{
@@ -62,75 +59,75 @@ namespace App.Documents
 			}
 		}
 
-		public List<PathEntry> Rules
+		public List<PathEntry> MemberTypes
 		{
 			get
 			{
-				return rules;
+				return memberTypes;
 			}
 			set
 			{
-				rules = value;
+				memberTypes = value;
 			}
 		}
 
-		public CompositionKind Heading
+		public CompositionKind CompositionKind
 		{
 			get
 			{
-				return heading;
+				return compositionKind;
 			}
 			set
 			{
-				heading = value;
+				compositionKind = value;
 			}
 		}
 
-		public bool IsLocked
+		public bool IsNullable
 		{
 			get
 			{
-				return isLocked;
+				return isNullable;
 			}
 			set
 			{
-				isLocked = value;
+				isNullable = value;
 			}
 		}
 
-		public string Title
+		public string Description
 		{
 			get
 			{
-				return title;
+				return description;
 			}
 			set
 			{
-				title = value;
+				description = value;
 			}
 		}
 
-		public object Extra
+		public object DefaultValue
 		{
 			get
 			{
-				return extra;
+				return defaultValue;
 			}
 			set
 			{
-				extra = value;
+				defaultValue = value;
 			}
 		}
 
-		public DiscriminatorDefinition Binding
+		public DiscriminatorDefinition Discriminator
 		{
 			get
 			{
-				return binding;
+				return discriminator;
 			}
 			set
 			{
-				binding = value;
+				discriminator = value;
 			}
 		}
 

@@ -306,7 +306,7 @@ namespace App.OpenApi
                 if (string.IsNullOrEmpty(typeName))
                 {
                     resolvedNames.Add(typeName);
-                    type.UnionInfo.Rules.Add(null);
+                    type.UnionInfo.MemberTypes.Add(null);
                 }
                 else
                 {
@@ -332,7 +332,7 @@ namespace App.OpenApi
                         // the whole union.
                         PathEntry resolvedType = ResolveType(resolvedName);
                         resolvedNames.Add(resolvedName);
-                        type.UnionInfo.Rules.Add(resolvedType);
+                        type.UnionInfo.MemberTypes.Add(resolvedType);
                         type.UnionInfo.NamedTypes.Add(new NamedTypeInfo
                         {
                             Name = resolvedName,
@@ -343,7 +343,7 @@ namespace App.OpenApi
                     catch (KeyNotFoundException)
                     {
                         resolvedNames.Add(typeName);
-                        type.UnionInfo.Rules.Add(null);
+                        type.UnionInfo.MemberTypes.Add(null);
                         type.UnionInfo.NamedTypes.Add(new NamedTypeInfo
                         {
                             Name = typeName,

@@ -213,12 +213,12 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
         {
             Rows = variants,
             Columns = variantNames,
-            Rules = new List<PathEntry>(),
-            Heading = unionKind,
-            IsLocked = schema.Nullable,
-            Title = schema.Description,
-            Extra = schema.Default?.ToString(),
-            Binding = ConvertDiscriminator(schema)
+            MemberTypes = new List<PathEntry>(),
+            CompositionKind = unionKind,
+            IsNullable = schema.Nullable,
+            Description = schema.Description,
+            DefaultValue = schema.Default?.ToString(),
+            Discriminator = ConvertDiscriminator(schema)
         };
 
         var def = new PathEntry
@@ -509,9 +509,9 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
             {
                 Columns = unionTypes,
                 Rows = unionTypes.Select(t => new NamedTypeInfo { Description = t, Name = t, Type = null }).ToList(),
-                Rules = new List<PathEntry>(),
-                Heading = unionKind,
-                IsLocked = schema.Nullable
+                MemberTypes = new List<PathEntry>(),
+                CompositionKind = unionKind,
+                IsNullable = schema.Nullable
             };
 
             var unionDef = new PathEntry

@@ -182,9 +182,9 @@ internal class ReachableSchemaCollector : IClientBuilder
             // Union types dependencies
             if (current.Info == SchemaKind.Union)
             {
-                if (current.UnionInfo?.Rules != null)
+                if (current.UnionInfo?.MemberTypes != null)
                 {
-                    foreach (var prop in current.UnionInfo.Rules)
+                    foreach (var prop in current.UnionInfo.MemberTypes)
                     {
                         if (prop != null && !usedSchemas.Contains(prop))
                         {

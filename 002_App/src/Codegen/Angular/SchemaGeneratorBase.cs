@@ -538,11 +538,11 @@ namespace Codegen.Angular
                 var unionTypeDetails = new TableLayout
                 {
                     Columns = unionSchemaNames,
-                    Rules = new List<PathEntry>(),
-                    Heading = unionKind,
-                    IsLocked = schema.Nullable,
-                    Title = schema.Description,
-                    Extra = schema.Default?.ToString()
+                    MemberTypes = new List<PathEntry>(),
+                    CompositionKind = unionKind,
+                    IsNullable = schema.Nullable,
+                    Description = schema.Description,
+                    DefaultValue = schema.Default?.ToString()
                 };
 
                 var unionRegistration = new PathEntry

@@ -300,9 +300,9 @@ internal class SchemaResolver : ITypeSanitizer
 		}
 
 		// Process inheritance (allOf)
-		if ( schema.UnionInfo?.Rules != null )
+		if ( schema.UnionInfo?.MemberTypes != null )
 		{
-			foreach ( PathEntry allOfSchema in schema.UnionInfo!.Rules! )
+			foreach ( PathEntry allOfSchema in schema.UnionInfo!.MemberTypes! )
 			{
 				if ( allOfSchema != null )
 				{

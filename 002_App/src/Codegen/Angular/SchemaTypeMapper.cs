@@ -519,11 +519,11 @@ namespace Codegen.Angular
             var layout = new TableLayout();
             layout.Columns = memberNames;
             // The member entries start as an empty list, distinct from the member names.
-            layout.Rules = new List<PathEntry>();
-            layout.Heading = compositionKind;
-            layout.IsLocked = schema.Nullable;
-            layout.Title = schema.Description;
-            layout.Extra = schema.Default?.ToString();
+            layout.MemberTypes = new List<PathEntry>();
+            layout.CompositionKind = compositionKind;
+            layout.IsNullable = schema.Nullable;
+            layout.Description = schema.Description;
+            layout.DefaultValue = schema.Default?.ToString();
             var definition = new PathEntry();
             definition.Name = NameHelper.ToTypeName(unionName);
             definition.FullReference = unionName;
