@@ -351,7 +351,7 @@ internal class SchemaTypeGenerator
         // Only string, number, integer, boolean and any reach this method, so the Type branch is
         // the one normally taken.
         var typeName = GenerateTypeVariableName(arrayType.Name);
-        var itemType = arrayType.ArrayInfo.Name;
+        var itemType = arrayType.ArrayInfo.ItemTypeName;
         var resolvedType = ResolveSchemaTypeToTypeScriptType(itemType);
 
         if (resolvedType is Type elementType)
@@ -380,7 +380,7 @@ internal class SchemaTypeGenerator
         {
             return false;
         }
-        var itemType = typeInfo.ArrayInfo.Name;
+        var itemType = typeInfo.ArrayInfo.ItemTypeName;
         return IsPrimitiveType(itemType);
     }
 

@@ -617,9 +617,9 @@ namespace TypeScriptGeneration
             PathEntry nested = items.ArrayInfo.Condition;
             // A nested list given only by an item type name is written as Array of that resolved
             // type.
-            if (nested == null && !string.IsNullOrEmpty(items.ArrayInfo.Name))
+            if (nested == null && !string.IsNullOrEmpty(items.ArrayInfo.ItemTypeName))
             {
-                string itemTypeName = typeMapper.ToTypeScriptName(items.ArrayInfo.Name);
+                string itemTypeName = typeMapper.ToTypeScriptName(items.ArrayInfo.ItemTypeName);
                 object resolvedItem = primitiveMapper.ResolveTypeReference(itemTypeName);
                 builder.AddTemplatedProperty(name, "Array<$itemType>", writer => BindType(writer, "$itemType", resolvedItem), null, optional);
                 return;

@@ -7,25 +7,25 @@ using System.Runtime.CompilerServices;
 namespace App.Documents
 {
 	/// <summary>
-	/// Holds one rule's settings; nothing here checks that MinLength is at most MaxLength or that
-	/// lengths are non-negative.
+	/// The array info of a schema; nothing here checks that MinItems is at most MaxItems or that
+	/// the counts are non-negative.
 	/// </summary>
 	internal class ValidationRule
 	{
 		#region ValidationRule实现
 
-		private string name;
+		private string itemTypeName;
 
-		private bool isVisible;
+		private bool isNullable;
 
 		/// <summary>
 		/// Null means no lower limit was given, which differs from a limit of 0.
 		/// </summary>
-		private int? minLength;
+		private int? minItems;
 
-		private int? maxLength;
+		private int? maxItems;
 
-		private bool? isOptional;
+		private bool? uniqueItems;
 
 		private object defaultValue;
 
@@ -34,63 +34,63 @@ namespace App.Documents
 		/// </summary>
 		private PathEntry condition;
 
-		public string Name
+		public string ItemTypeName
 		{
 			get
 			{
-				return name;
+				return itemTypeName;
 			}
 			set
 			{
-				name = value;
+				itemTypeName = value;
 			}
 		}
 
-		public bool IsVisible
+		public bool IsNullable
 		{
 			get
 			{
-				return isVisible;
+				return isNullable;
 			}
 			set
 			{
-				isVisible = value;
+				isNullable = value;
 			}
 		}
 
-		public int? MinLength
+		public int? MinItems
 		{
 			get
 			{
-				return minLength;
+				return minItems;
 			}
 			set
 			{
-				minLength = value;
+				minItems = value;
 			}
 		}
 
-		public int? MaxLength
+		public int? MaxItems
 		{
 			get
 			{
-				return maxLength;
+				return maxItems;
 			}
 			set
 			{
-				maxLength = value;
+				maxItems = value;
 			}
 		}
 
-		public bool? IsOptional
+		public bool? UniqueItems
 		{
 			get
 			{
-				return isOptional;
+				return uniqueItems;
 			}
 			set
 			{
-				isOptional = value;
+				uniqueItems = value;
 			}
 		}
 

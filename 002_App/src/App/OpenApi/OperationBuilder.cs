@@ -548,11 +548,11 @@ internal class OperationBuilder : ISchemaListSource
                  details.Format = itemSchemaRef;
                  details.ItemType = itemDetails.DataType;
                  ValidationRule rule = new ValidationRule();
-                 rule.Name = itemSchemaRef;
-                 rule.IsVisible = schema.Nullable;
-                 rule.MinLength = schema.MinItems;
-                 rule.MaxLength = schema.MaxItems;
-                 rule.IsOptional = schema.UniqueItems;
+                 rule.ItemTypeName = itemSchemaRef;
+                 rule.IsNullable = schema.Nullable;
+                 rule.MinItems = schema.MinItems;
+                 rule.MaxItems = schema.MaxItems;
+                 rule.UniqueItems = schema.UniqueItems;
                  rule.Condition = itemDetails.DataType;
                  PathEntry arrayEntry = new PathEntry();
                  arrayEntry.Name = $"Array<{itemSchemaRef}>";
@@ -693,7 +693,7 @@ internal class OperationBuilder : ISchemaListSource
             try
             {
                 PathEntry existing = this.registry.Find(simpleName);
-                if (existing.Info == SchemaKind.Array && existing.ArrayInfo?.Name == itemName)
+                if (existing.Info == SchemaKind.Array && existing.ArrayInfo?.ItemTypeName == itemName)
                     return existing;
             }
             catch (KeyNotFoundException)
@@ -702,11 +702,11 @@ internal class OperationBuilder : ISchemaListSource
         }
 
         rule = new ValidationRule();
-        rule.Name = itemName;
-        rule.IsVisible = schema.Nullable;
-        rule.MinLength = schema.MinItems;
-        rule.MaxLength = schema.MaxItems;
-        rule.IsOptional = schema.UniqueItems;
+        rule.ItemTypeName = itemName;
+        rule.IsNullable = schema.Nullable;
+        rule.MinItems = schema.MinItems;
+        rule.MaxItems = schema.MaxItems;
+        rule.UniqueItems = schema.UniqueItems;
         itemEntry = null;
         if (this.IsPrimitive(itemName))
         {

@@ -229,19 +229,19 @@ namespace App.OpenApi
             {
                 throw new InvalidOperationException("Array type '" + type.Name + "' has null ArrayInfo");
             }
-            if (string.IsNullOrEmpty(type.ArrayInfo.Name))
+            if (string.IsNullOrEmpty(type.ArrayInfo.ItemTypeName))
             {
                 throw new InvalidOperationException("Array type '" + type.Name + "' has null or empty ItemTypeName");
             }
-            type.ArrayInfo.Condition = ResolveType(type.ArrayInfo.Name);
-            if (!IsPrimitive(type.ArrayInfo.Name))
+            type.ArrayInfo.Condition = ResolveType(type.ArrayInfo.ItemTypeName);
+            if (!IsPrimitive(type.ArrayInfo.ItemTypeName))
             {
                 try
                 {
-                    string resolvedName = _typeRegistry.Resolve(type.ArrayInfo.Name);
-                    if (resolvedName != type.ArrayInfo.Name)
+                    string resolvedName = _typeRegistry.Resolve(type.ArrayInfo.ItemTypeName);
+                    if (resolvedName != type.ArrayInfo.ItemTypeName)
                     {
-                        type.ArrayInfo.Name = resolvedName;
+                        type.ArrayInfo.ItemTypeName = resolvedName;
                     }
                 }
                 catch (KeyNotFoundException)
@@ -597,7 +597,7 @@ namespace App.OpenApi
                     }
                     return true;
                 case SchemaKind.Array:
-                    return !IsRegisteredType(type.ArrayInfo?.Name, registeredNames);
+                    return !IsRegisteredType(type.ArrayInfo?.ItemTypeName, registeredNames);
                 case SchemaKind.Reference:
                     return !IsRegisteredType(type.ReferenceInfo?.ReferenceString, registeredNames);
                 case SchemaKind.Union:
@@ -833,11 +833,11 @@ namespace App.OpenApi
                 Info = SchemaKind.Array,
                 ArrayInfo = new ValidationRule
                 {
-                    Name = itemTypeName,
-                    IsVisible = schema.Nullable,
-                    MinLength = schema.MinItems,
-                    MaxLength = schema.MaxItems,
-                    IsOptional = schema.UniqueItems
+                    ItemTypeName = itemTypeName,
+                    IsNullable = schema.Nullable,
+                    MinItems = schema.MinItems,
+                    MaxItems = schema.MaxItems,
+                    UniqueItems = schema.UniqueItems
                 }
             };
         }

@@ -764,11 +764,11 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
 
         var rule = new ValidationRule
         {
-            Name = itemType,
-            IsVisible = schema.Nullable,
-            MinLength = schema.MinItems,
-            MaxLength = schema.MaxItems,
-            IsOptional = schema.UniqueItems,
+            ItemTypeName = itemType,
+            IsNullable = schema.Nullable,
+            MinItems = schema.MinItems,
+            MaxItems = schema.MaxItems,
+            UniqueItems = schema.UniqueItems,
             DefaultValue = ProcessExtensions(schema.Default)
         };
 

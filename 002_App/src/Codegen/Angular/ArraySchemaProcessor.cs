@@ -53,11 +53,11 @@ namespace Codegen.Angular
         {
             var descriptor = new ValidationRule
             {
-                Name = schema.Items != null ? ExtractItemTypeName(schemaName, schema.Items) : null,
-                IsVisible = schema.Nullable,
-                MinLength = schema.MinItems,
-                MaxLength = schema.MaxItems,
-                IsOptional = schema.UniqueItems,
+                ItemTypeName = schema.Items != null ? ExtractItemTypeName(schemaName, schema.Items) : null,
+                IsNullable = schema.Nullable,
+                MinItems = schema.MinItems,
+                MaxItems = schema.MaxItems,
+                UniqueItems = schema.UniqueItems,
                 DefaultValue = ExtractDefault(schema.Default)
             };
 
@@ -82,11 +82,11 @@ namespace Codegen.Angular
 
             var descriptor = new ValidationRule
             {
-                Name = unionTypeName,  // Reference the generated union type
-                IsVisible = schema.Nullable,
-                MinLength = schema.MinItems,
-                MaxLength = schema.MaxItems,
-                IsOptional = schema.UniqueItems,
+                ItemTypeName = unionTypeName,  // Reference the generated union type
+                IsNullable = schema.Nullable,
+                MinItems = schema.MinItems,
+                MaxItems = schema.MaxItems,
+                UniqueItems = schema.UniqueItems,
                 DefaultValue = ExtractDefault(schema.Default)
             };
 

@@ -753,11 +753,11 @@ namespace Codegen.Angular
             // Create array type registration
             var arrayTypeDetails = new ValidationRule
             {
-                Name = itemTypeName,
-                IsVisible = arraySchema.Nullable,
-                MinLength = arraySchema.MinItems,
-                MaxLength = arraySchema.MaxItems,
-                IsOptional = arraySchema.UniqueItems,
+                ItemTypeName = itemTypeName,
+                IsNullable = arraySchema.Nullable,
+                MinItems = arraySchema.MinItems,
+                MaxItems = arraySchema.MaxItems,
+                UniqueItems = arraySchema.UniqueItems,
                 DefaultValue = ConvertDefaultValue(arraySchema.Default)
             };
 
@@ -949,11 +949,11 @@ namespace Codegen.Angular
                 Info = SchemaKind.Array,
                 ArrayInfo = new ValidationRule
                 {
-                    Name = itemTypeName,
-                    IsVisible = arraySchema.Nullable,
-                    MinLength = arraySchema.MinItems,
-                    MaxLength = arraySchema.MaxItems,
-                    IsOptional = arraySchema.UniqueItems
+                    ItemTypeName = itemTypeName,
+                    IsNullable = arraySchema.Nullable,
+                    MinItems = arraySchema.MinItems,
+                    MaxItems = arraySchema.MaxItems,
+                    UniqueItems = arraySchema.UniqueItems
                 }
             };
 

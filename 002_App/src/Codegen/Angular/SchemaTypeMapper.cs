@@ -186,11 +186,11 @@ namespace Codegen.Angular
             definition.FullReference = name;
             definition.Info = SchemaKind.Array;
             var rule = new ValidationRule();
-            rule.Name = itemType;
-            rule.IsVisible = schema.Nullable;
-            rule.MinLength = schema.MinItems;
-            rule.MaxLength = schema.MaxItems;
-            rule.IsOptional = schema.UniqueItems;
+            rule.ItemTypeName = itemType;
+            rule.IsNullable = schema.Nullable;
+            rule.MinItems = schema.MinItems;
+            rule.MaxItems = schema.MaxItems;
+            rule.UniqueItems = schema.UniqueItems;
             definition.ArrayInfo = rule;
             return definition;
         }
@@ -775,11 +775,11 @@ namespace Codegen.Angular
                 throw new InvalidOperationException($"Array type '{name}' has no items schema. Cannot determine array element type.");
             }
             var rule = new ValidationRule();
-            rule.Name = itemType;
-            rule.IsVisible = schema.Nullable;
-            rule.MinLength = schema.MinItems;
-            rule.MaxLength = schema.MaxItems;
-            rule.IsOptional = schema.UniqueItems;
+            rule.ItemTypeName = itemType;
+            rule.IsNullable = schema.Nullable;
+            rule.MinItems = schema.MinItems;
+            rule.MaxItems = schema.MaxItems;
+            rule.UniqueItems = schema.UniqueItems;
             rule.DefaultValue = ConvertDefaultValue(schema.Default);
             var definition = new PathEntry();
             definition.Name = NameHelper.ToTypeName(name);
