@@ -84,9 +84,9 @@ namespace TypeScriptGeneration
 
             ((IGenericBuilder<DeclarationSet>)ns).Configure(writer =>
             {
-                if (definition.AliasInfo != null && !string.IsNullOrEmpty(definition.AliasInfo.Pattern))
+                if (definition.AliasInfo != null && !string.IsNullOrEmpty(definition.AliasInfo.AliasedTypeName))
                 {
-                    var referenceName = definition.AliasInfo.Pattern;
+                    var referenceName = definition.AliasInfo.AliasedTypeName;
                     // A pattern starting with "#/" is treated as a reference path rather than a
                     // primitive type name.
                     if (referenceName.StartsWith("#/"))
@@ -138,7 +138,7 @@ namespace TypeScriptGeneration
 
             // Matching is case-insensitive; a null pattern goes to the default branch and yields
             // null before the suffix.
-            switch (schema.Pattern?.ToLowerInvariant())
+            switch (schema.AliasedTypeName?.ToLowerInvariant())
             {
                 case "string":
                     tsType = "string";
@@ -168,12 +168,12 @@ namespace TypeScriptGeneration
                     tsType = "never";
                     break;
                 default:
-                    tsType = schema.Pattern; // לשמור את המקור במקרה של סוג לא ידוע
+                    tsType = schema.AliasedTypeName; // לשמור את המקור במקרה של סוג לא ידוע
                     break;
             }
 
             // Handle nullable
-            if (schema.Required)
+            if (schema.IsNullable)
             {
                 tsType += " | null";
             }

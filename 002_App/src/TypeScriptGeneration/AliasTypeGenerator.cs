@@ -85,12 +85,12 @@ namespace TypeScriptGeneration
             {
                 // Runs when the section writer invokes it; with no pattern nothing is declared,
                 // yet the alias is still registered below.
-                if (schema.AliasInfo == null || string.IsNullOrEmpty(schema.AliasInfo.Pattern))
+                if (schema.AliasInfo == null || string.IsNullOrEmpty(schema.AliasInfo.AliasedTypeName))
                 {
                     return;
                 }
 
-                string reference = schema.AliasInfo.Pattern;
+                string reference = schema.AliasInfo.AliasedTypeName;
 
                 // A pattern starting with "#/" is a reference path, bound to the referenced schema
                 // if it is known.
@@ -146,7 +146,7 @@ namespace TypeScriptGeneration
         {
             // Known primitive names map case-insensitively; anything else passes through
             // unchanged.
-            var typeString = rules.Pattern?.ToLowerInvariant() switch
+            var typeString = rules.AliasedTypeName?.ToLowerInvariant() switch
             {
                 "string" => "string",
                 "number" => "number", 
@@ -157,12 +157,12 @@ namespace TypeScriptGeneration
                 "object" => "object",
                 "void" => "void",
                 "never" => "never",
-                _ => rules.Pattern
+                _ => rules.AliasedTypeName
             };
 
-            // A set Required flag makes the type nullable, for example "string" becomes "string |
+            // A set IsNullable flag makes the type nullable, for example "string" becomes "string |
             // null".
-            if (rules.Required)
+            if (rules.IsNullable)
             {
                 typeString += " | null";
             }

@@ -191,8 +191,8 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
             {
                 var rules = new ValidationRules
                 {
-                    Pattern = variantNames[0],
-                    Required = schema.Nullable,
+                    AliasedTypeName = variantNames[0],
+                    IsNullable = schema.Nullable,
                     Description = schema.Description
                 };
                 // Create a single-member union definition

@@ -147,16 +147,16 @@ namespace Codegen.Angular
           // Convert to an alias of the primitive type with preserved constraints
           ValidationRules rules = new ValidationRules();
           // A type mapping for the type and format names the primitive the alias stands for.
-          rules.Pattern = this.options.MappedTypeName(schema.Type, schema.Format) ?? schema.Type;
+          rules.AliasedTypeName = this.options.MappedTypeName(schema.Type, schema.Format) ?? schema.Type;
           rules.Format = schema.Format;
-          rules.Required = schema.Nullable;
+          rules.IsNullable = schema.Nullable;
           rules.MinLength = schema.MinLength;
           rules.MaxLength = schema.MaxLength;
-          rules.Title = schema.Pattern;
+          rules.Pattern = schema.Pattern;
           rules.Minimum = schema.Minimum;
           rules.Maximum = schema.Maximum;
-          rules.ReadOnly = schema.ExclusiveMinimum;
-          rules.WriteOnly = schema.ExclusiveMaximum;
+          rules.ExclusiveMinimum = schema.ExclusiveMinimum;
+          rules.ExclusiveMaximum = schema.ExclusiveMaximum;
           // The default is stored as a plain value rather than a Microsoft.OpenApi wrapper.
           rules.DefaultValue = this.ConvertDefaultValue(schema.Default);
           rules.Description = schema.Description;
