@@ -4,8 +4,7 @@ internal class ValidationRules
 {
     /// <summary>
     /// The alias info of a schema. Every constraint is optional: nullable members use null for
-    /// "not given", and IsNullable
-    /// defaults to false.
+    /// "not given", and IsNullable defaults to false.
     /// </summary>
     public string AliasedTypeName { get; set; }
     public string Format { get; set; }
