@@ -626,7 +626,7 @@ internal class OperationModelBuilder(
         {
             // An alias counts as non-declared only when its target is an enum. Other aliases fall
             // through to the remaining checks.
-            if (typeDefinition.Source?.ReferenceInfo?.Handler?.Info == SchemaKind.Enum)
+            if (typeDefinition.Source?.ReferenceInfo?.TargetType?.Info == SchemaKind.Enum)
             {
                 return false;
             }

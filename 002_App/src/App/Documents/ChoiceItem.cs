@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 namespace App.Documents
 {
 	/// <summary>
-	/// Holds one selectable entry; nothing stops several items in a set from having IsDefault true.
+	/// The reference info of a schema: the referenced path, its id and type, and the resolved target.
 	/// </summary>
 	internal class ChoiceItem
 	{
@@ -15,25 +15,25 @@ namespace App.Documents
 		private string code;
 
 		/// <summary>
-		/// Whatever TypeFlags holds, an unset Group keeps that type's default value.
+		/// Whatever TypeFlags holds, an unset ReferenceType keeps that type's default value.
 		/// </summary>
-		private TypeFlags group;
+		private TypeFlags referenceType;
 
-		private string label;
+		private string referenceId;
 
 		/// <summary>
-		/// Defaults to false, so a new item is disabled until a caller sets it.
+		/// Defaults to false, so a reference is local unless a caller sets it.
 		/// </summary>
-		private bool isEnabled;
+		private bool isExternal;
 
-		private string hint;
+		private string externalResource;
 
-		private bool isDefault;
+		private bool isNullable;
 
 		/// <summary>
-		/// Null until assigned, so an item may have no handler.
+		/// Null until assigned, so a reference may have no resolved target.
 		/// </summary>
-		private PathEntry handler;
+		private PathEntry targetType;
 
 		public string Code
 		{
@@ -47,75 +47,75 @@ namespace App.Documents
 			}
 		}
 
-		public TypeFlags Group
+		public TypeFlags ReferenceType
 		{
 			get
 			{
-				return group;
+				return referenceType;
 			}
 			set
 			{
-				group = value;
+				referenceType = value;
 			}
 		}
 
-		public string Label
+		public string ReferenceId
 		{
 			get
 			{
-				return label;
+				return referenceId;
 			}
 			set
 			{
-				label = value;
+				referenceId = value;
 			}
 		}
 
-		public bool IsEnabled
+		public bool IsExternal
 		{
 			get
 			{
-				return isEnabled;
+				return isExternal;
 			}
 			set
 			{
-				isEnabled = value;
+				isExternal = value;
 			}
 		}
 
-		public string Hint
+		public string ExternalResource
 		{
 			get
 			{
-				return hint;
+				return externalResource;
 			}
 			set
 			{
-				hint = value;
+				externalResource = value;
 			}
 		}
 
-		public bool IsDefault
+		public bool IsNullable
 		{
 			get
 			{
-				return isDefault;
+				return isNullable;
 			}
 			set
 			{
-				isDefault = value;
+				isNullable = value;
 			}
 		}
 
-		public PathEntry Handler
+		public PathEntry TargetType
 		{
 			get
 			{
-				return handler;
+				return targetType;
 			}
 			set
 			{
-				handler = value;
+				targetType = value;
 			}
 		}
 

@@ -793,8 +793,8 @@ internal class OperationBuilder : ISchemaListSource
                     this.MarkUsed(entry.ArrayInfo.Condition);
                 break;
             case SchemaKind.Any:
-                if (entry.ReferenceInfo?.Handler != null)
-                    this.MarkUsed(entry.ReferenceInfo.Handler);
+                if (entry.ReferenceInfo?.TargetType != null)
+                    this.MarkUsed(entry.ReferenceInfo.TargetType);
                 break;
         }
     }

@@ -264,7 +264,7 @@ namespace App.OpenApi
             {
                 throw new InvalidOperationException("Reference type '" + type.Name + "' has null or empty ReferenceString");
             }
-            type.ReferenceInfo.Handler = ResolveType(type.ReferenceInfo.ReferenceString);
+            type.ReferenceInfo.TargetType = ResolveType(type.ReferenceInfo.ReferenceString);
             if (!IsPrimitive(type.ReferenceInfo.ReferenceString))
             {
                 try

@@ -124,9 +124,9 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
                                 ReferenceInfo = new ChoiceItem
                                 {
                                     Code = refName,
-                                    Label = singleType.Reference.Id,
-                                    Group = TypeFlags.None,
-                                    IsDefault = schema.Nullable || singleType.Nullable
+                                    ReferenceId = singleType.Reference.Id,
+                                    ReferenceType = TypeFlags.None,
+                                    IsNullable = schema.Nullable || singleType.Nullable
                                 }
                             };
                             // The alias is registered under the union's own name, so references to

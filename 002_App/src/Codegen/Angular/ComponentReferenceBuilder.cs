@@ -41,13 +41,13 @@ namespace Codegen.Angular
 
             var schemaRef = new ChoiceItem();
             schemaRef.Code = componentPath;
-            schemaRef.Group = this.MapReferenceType(openApiRef.Type);
-            schemaRef.Label = openApiRef.Id;
+            schemaRef.ReferenceType = this.MapReferenceType(openApiRef.Type);
+            schemaRef.ReferenceId = openApiRef.Id;
             // Entries are marked by whether the path points outside this document, i.e. does not
             // start with "#/".
-            schemaRef.IsEnabled = this.IsExternalReference(componentPath);
-            schemaRef.Hint = this.GetExternalResource(componentPath);
-            schemaRef.IsDefault = schema.Nullable;
+            schemaRef.IsExternal = this.IsExternalReference(componentPath);
+            schemaRef.ExternalResource = this.GetExternalResource(componentPath);
+            schemaRef.IsNullable = schema.Nullable;
 
             var serviceSchema = new PathEntry();
             serviceSchema.Name = NameHelper.GetNameFromReference(reference);

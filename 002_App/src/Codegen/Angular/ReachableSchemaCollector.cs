@@ -208,10 +208,10 @@ internal class ReachableSchemaCollector : IClientBuilder
             // Intersection type dependencies
             if (current.Info == SchemaKind.Intersection)
             {
-                if (current.ReferenceInfo?.Handler != null && !usedSchemas.Contains(current.ReferenceInfo.Handler))
+                if (current.ReferenceInfo?.TargetType != null && !usedSchemas.Contains(current.ReferenceInfo.TargetType))
                 {
-                    paramQueue.Enqueue(current.ReferenceInfo.Handler);
-                    usedSchemas.Add(current.ReferenceInfo.Handler);
+                    paramQueue.Enqueue(current.ReferenceInfo.TargetType);
+                    usedSchemas.Add(current.ReferenceInfo.TargetType);
                 }
             }
         }

@@ -318,9 +318,9 @@ internal class SchemaResolver : ITypeSanitizer
 		}
 
 		// Process the referenced type
-		if ( schema.ReferenceInfo?.Handler != null )
+		if ( schema.ReferenceInfo?.TargetType != null )
 		{
-			ResolveRecursive( schema.ReferenceInfo!.Handler!, visited );
+			ResolveRecursive( schema.ReferenceInfo!.TargetType!, visited );
 		}
 	}
 }
