@@ -45,7 +45,7 @@ internal class CircularReferenceChecker : IRequiredChecker
         if (schema.ArrayInfo?.Condition != null && IsCircular(schema.ArrayInfo.Condition, visited))
             return true;
 
-        if (schema.DictionaryInfo?.ElementType != null && IsCircular(schema.DictionaryInfo.ElementType, visited))
+        if (schema.DictionaryInfo?.ValueType != null && IsCircular(schema.DictionaryInfo.ValueType, visited))
             return true;
 
         if (schema.ObjectInfo?.Sections != null)

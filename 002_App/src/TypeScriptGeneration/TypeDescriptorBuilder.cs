@@ -65,8 +65,8 @@ internal class TypeDescriptorBuilder : IAngularTypeMapper
             return new TypeDescriptor
             {
                 IsRecord = true,
-                ValueType = schema.DictionaryInfo.ElementType != null
-                    ? BuildDescriptor(schema.DictionaryInfo.ElementType, visited)
+                ValueType = schema.DictionaryInfo.ValueType != null
+                    ? BuildDescriptor(schema.DictionaryInfo.ValueType, visited)
                     : CreateObjectDescriptor(),
                 Kind = ContentKind.Record
             };

@@ -120,9 +120,9 @@ internal class UnionTypeGenerator : ITemplateRenderer
     public string ResolveTypeName(ParameterDefinition parameter, Dictionary<string, object> placeholders)
     {
         // A null parameter, a missing element type or a null descriptor all resolve to "unknown".
-        if (parameter?.ElementType != null)
+        if (parameter?.ValueType != null)
         {
-            var descriptor = _referenceTypeResolver.BuildDescriptor(parameter.ElementType);
+            var descriptor = _referenceTypeResolver.BuildDescriptor(parameter.ValueType);
             if (descriptor != null)
             {
                 return ResolveTypeName(descriptor, placeholders);

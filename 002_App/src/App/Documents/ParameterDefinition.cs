@@ -1,17 +1,17 @@
 namespace App.Documents;
 
 /// <summary>
-/// A single operation parameter; ElementType sits beside DataType for collection parameters.
+/// The dictionary info of a schema: its key and value type names and their resolved types.
 /// </summary>
 internal class ParameterDefinition
 {
-    public string Name { get; set; }
+    public string KeyTypeName { get; set; }
     public string Description { get; set; }
-    public bool IsRequired { get; set; }
+    public bool IsNullable { get; set; }
     public string Location { get; set; }
     public object DefaultValue { get; set; }
-    public PathEntry DataType { get; set; }
-    public PathEntry ElementType { get; set; }
+    public PathEntry KeyType { get; set; }
+    public PathEntry ValueType { get; set; }
 
     /// <summary>
     /// For a dictionary entry the value type's name, which the dictionary readers use under this

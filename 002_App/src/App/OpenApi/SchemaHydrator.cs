@@ -391,13 +391,13 @@ namespace App.OpenApi
             {
                 throw new InvalidOperationException("Dictionary type '" + type.Name + "' has null DictionaryInfo");
             }
-            if (!string.IsNullOrEmpty(type.DictionaryInfo.Name))
+            if (!string.IsNullOrEmpty(type.DictionaryInfo.KeyTypeName))
             {
-                type.DictionaryInfo.DataType = ResolveType(type.DictionaryInfo.Name);
+                type.DictionaryInfo.KeyType = ResolveType(type.DictionaryInfo.KeyTypeName);
             }
             if (!string.IsNullOrEmpty(type.DictionaryInfo.ValueTypeName))
             {
-                type.DictionaryInfo.ElementType = ResolveType(type.DictionaryInfo.ValueTypeName);
+                type.DictionaryInfo.ValueType = ResolveType(type.DictionaryInfo.ValueTypeName);
                 if (!IsPrimitive(type.DictionaryInfo.ValueTypeName))
                 {
                     try

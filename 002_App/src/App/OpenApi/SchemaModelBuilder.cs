@@ -842,9 +842,9 @@ internal class SchemaModelBuilder(ISchemaRegistry typeGraph, ISchemaTypeMapper n
     {
         var valueType = new ParameterDefinition
         {
-            Name = "string",
+            KeyTypeName = "string",
             Description = GetAdditionalPropertiesValueType(schema),
-            IsRequired = schema.Nullable,
+            IsNullable = schema.Nullable,
             Location = schema.Description
         };
 

@@ -198,10 +198,10 @@ internal class ReachableSchemaCollector : IClientBuilder
             // Iterable type dependencies
             if (current.Info == SchemaKind.Iterable)
             {
-                if (current.DictionaryInfo?.ElementType != null && !usedSchemas.Contains(current.DictionaryInfo.ElementType))
+                if (current.DictionaryInfo?.ValueType != null && !usedSchemas.Contains(current.DictionaryInfo.ValueType))
                 {
-                    paramQueue.Enqueue(current.DictionaryInfo.ElementType);
-                    usedSchemas.Add(current.DictionaryInfo.ElementType);
+                    paramQueue.Enqueue(current.DictionaryInfo.ValueType);
+                    usedSchemas.Add(current.DictionaryInfo.ValueType);
                 }
             }
 

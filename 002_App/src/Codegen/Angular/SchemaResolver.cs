@@ -148,9 +148,9 @@ internal class SchemaResolver : ITypeSanitizer
 					if ( schema.Info == SchemaKind.Dictionary )
 					{
 						// Generic map/dictionary references are dynamic.
-						if ( schema.DictionaryInfo?.ElementType != null )
+						if ( schema.DictionaryInfo?.ValueType != null )
 						{
-							ExtractedValue propertyImportedType = BuildSchema( schema.DictionaryInfo!.ElementType! );
+							ExtractedValue propertyImportedType = BuildSchema( schema.DictionaryInfo!.ValueType! );
 							dependency.SetBinding( propertyImportedType.GetBinding() );
 							dependency.SetClrType( propertyImportedType.GetClrType() );
 							dependency.SetName( propertyImportedType.GetName() );
@@ -312,9 +312,9 @@ internal class SchemaResolver : ITypeSanitizer
 		}
 
 		// Process item schemas for arrays
-		if ( schema.DictionaryInfo?.ElementType != null )
+		if ( schema.DictionaryInfo?.ValueType != null )
 		{
-			ResolveRecursive( schema.DictionaryInfo!.ElementType!, visited );
+			ResolveRecursive( schema.DictionaryInfo!.ValueType!, visited );
 		}
 
 		// Process the referenced type

@@ -37,9 +37,9 @@ namespace Codegen.Angular
         {
             var Property = new ParameterDefinition();
             // Extract ValueType and metadata
-            Property.Name = "string";
+            Property.KeyTypeName = "string";
             Property.Description = ResolveTargetSchemaReference(InputSchema);
-            Property.IsRequired = InputSchema.Nullable;
+            Property.IsNullable = InputSchema.Nullable;
             Property.Location = InputSchema.Description;
 
             var ExtractedProperty = new PathEntry();
