@@ -7,115 +7,115 @@ using System.Runtime.CompilerServices;
 namespace App.Documents
 {
 	/// <summary>
-	/// Parent is a ServiceKind value rather than a link to another TreeNode, so the parent cannot
-	/// be reached from a node.
+	/// The free-form info of a schema: its kind, nullability, default, description, title and
+	/// examples.
 	/// </summary>
 	internal class TreeNode
 	{
 		#region TreeNode实现
 
-		private ServiceKind parent;
+		private ServiceKind freeFormKind;
 
-		private bool isSelected;
+		private bool isNullable;
 
-		private object data;
+		private object defaultValue;
 
-		private string text;
+		private string description;
 
-		private string url;
+		private string title;
 
 		/// <summary>
 		/// Typed as object and null until assigned; entries are not required to be TreeNode
 		/// instances.
 		/// </summary>
-		private List<object> children;
+		private List<object> examples;
 
-		public ServiceKind Parent
+		public ServiceKind FreeFormKind
 		{
 			get
 			{
-				return parent;
+				return freeFormKind;
 			}
 			set
 			{
-				parent = value;
+				freeFormKind = value;
 			}
 		}
 
-		public bool IsSelected
+		public bool IsNullable
 		{
 			get
 			{
-				return isSelected;
+				return isNullable;
 			}
 			set
 			{
-				isSelected = value;
+				isNullable = value;
 			}
 		}
 
-		public object Data
+		public object DefaultValue
 		{
 			get
 			{
-				return data;
+				return defaultValue;
 			}
 			set
 			{
-				data = value;
+				defaultValue = value;
 			}
 		}
 
-		public string Text
+		public string Description
 		{
 			get
 			{
-				return text;
+				return description;
 			}
 			set
 			{
-				text = value;
+				description = value;
 			}
 		}
 
-		public string Url
+		public string Title
 		{
 			get
 			{
-				return url;
+				return title;
 			}
 			set
 			{
-				url = value;
+				title = value;
 			}
 		}
 
-		public List<object> Children
+		public List<object> Examples
 		{
 			get
 			{
-				return children;
+				return examples;
 			}
 			set
 			{
-				children = value;
+				examples = value;
 			}
 		}
 
 		/// <summary>
 		/// Defaults to false, so a new node starts collapsed and unselected.
 		/// </summary>
-		private bool isExpanded;
+		private bool useDirectValue;
 
-		public bool IsExpanded
+		public bool UseDirectValue
 		{
 			get
 			{
-				return isExpanded;
+				return useDirectValue;
 			}
 			set
 			{
-				isExpanded = value;
+				useDirectValue = value;
 			}
 		}
 		#endregion

@@ -482,9 +482,9 @@ internal class OperationBuilder : ISchemaListSource
             freeForm.FullReference = "#/freeform/any";
             freeForm.Info = SchemaKind.InlineObject;
             TreeNode node = new TreeNode();
-            node.Parent = ServiceKind.Unknown;
-            node.Text = "Any type allowed";
-            node.IsExpanded = true;
+            node.FreeFormKind = ServiceKind.Unknown;
+            node.Description = "Any type allowed";
+            node.UseDirectValue = true;
             freeForm.FreeFormInfo = node;
             freeForm.Scope = HttpMethodKind.Property;
             freeForm.IsUsed = true;
@@ -499,9 +499,9 @@ internal class OperationBuilder : ISchemaListSource
             synthetic.FullReference = "#/synthetic/" + syntheticName;
             synthetic.Info = SchemaKind.InlineObject;
             TreeNode node = new TreeNode();
-            node.Parent = ServiceKind.Unknown;
-            node.Text = "Schema not defined in OpenAPI specification";
-            node.IsExpanded = true;
+            node.FreeFormKind = ServiceKind.Unknown;
+            node.Description = "Schema not defined in OpenAPI specification";
+            node.UseDirectValue = true;
             synthetic.FreeFormInfo = node;
             synthetic.Scope = HttpMethodKind.Property;
             synthetic.IsUsed = true;

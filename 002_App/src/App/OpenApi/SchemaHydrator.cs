@@ -497,10 +497,10 @@ namespace App.OpenApi
                 Info = SchemaKind.External,
                 FreeFormInfo = new TreeNode
                 {
-                    Parent = ServiceKind.Unknown,
-                    Text = "External type from '" + reference + "' (file not available)",
-                    IsExpanded = true,
-                    IsSelected = false
+                    FreeFormKind = ServiceKind.Unknown,
+                    Description = "External type from '" + reference + "' (file not available)",
+                    UseDirectValue = true,
+                    IsNullable = false
                 },
                 Scope = HttpMethodKind.Inline,
                 IsUsed = true

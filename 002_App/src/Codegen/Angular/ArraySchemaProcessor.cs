@@ -199,10 +199,10 @@ namespace Codegen.Angular
                     Info = SchemaKind.Any,
                     FreeFormInfo = new TreeNode
                     {
-                        Parent = ServiceKind.Object,
-                        Text = "Array item with empty schema (any type allowed)",
-                        IsExpanded = true,
-                        IsSelected = false
+                        FreeFormKind = ServiceKind.Object,
+                        Description = "Array item with empty schema (any type allowed)",
+                        UseDirectValue = true,
+                        IsNullable = false
                     }
                 };
 

@@ -59,26 +59,26 @@ namespace Codegen.Angular
         /// Only the dictionary kind sets the direct-value flag to true; the other two kinds pass
         /// false.
         /// </summary>
-        void ExtractFreeFormObject(string InputKey, OpenApiSchema InputSchema, ServiceKind InputKind, bool InputUseDirectValue)
+        void ExtractFreeFormObject(string key, OpenApiSchema schema, ServiceKind kind, bool useDirectValue)
         {
-            var Property = new TreeNode();
+            var freeFormInfo = new TreeNode();
             // Extract common metadata and FreeFormObject-specific properties
-            Property.Parent = InputKind;
-            Property.IsSelected = InputSchema.Nullable;
+            freeFormInfo.FreeFormKind = kind;
+            freeFormInfo.IsNullable = schema.Nullable;
             // Default and example are stored as their string form, not as typed values.
-            Property.Data = ExtractDefaultValue(InputSchema.Default);
-            Property.Text = InputSchema.Description;
-            Property.Url = InputSchema.Title;
-            Property.Children = ExtractExampleArray(InputSchema.Example);
-            Property.IsExpanded = InputUseDirectValue;
+            freeFormInfo.DefaultValue = ExtractDefaultValue(schema.Default);
+            freeFormInfo.Description = schema.Description;
+            freeFormInfo.Title = schema.Title;
+            freeFormInfo.Examples = ExtractExampleArray(schema.Example);
+            freeFormInfo.UseDirectValue = useDirectValue;
 
-            var ExtractedProperty = new PathEntry();
-            ExtractedProperty.Name = NameHelper.GetTypeName(InputKey);
-            ExtractedProperty.FullReference = InputKey;
-            ExtractedProperty.Info = SchemaKind.FreeFormObjectType;
-            ExtractedProperty.FreeFormInfo = Property;
+            var entry = new PathEntry();
+            entry.Name = NameHelper.GetTypeName(key);
+            entry.FullReference = key;
+            entry.Info = SchemaKind.FreeFormObjectType;
+            entry.FreeFormInfo = freeFormInfo;
 
-            _schemaMappingContext.Register(InputKey, ExtractedProperty, InputSchema);
+            _schemaMappingContext.Register(key, entry, schema);
         }
 
         /// <summary>

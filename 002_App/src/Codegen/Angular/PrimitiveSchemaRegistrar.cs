@@ -89,9 +89,9 @@ internal class PrimitiveSchemaRegistrar : Codegen.Core.IStartable
         definition.Info = SchemaKind.Generic;
 
         var genericMetadata = new TreeNode();
-        genericMetadata.Parent = ServiceKind.None;
-        genericMetadata.IsSelected = false;
-        genericMetadata.Text = "Generic object type";
+        genericMetadata.FreeFormKind = ServiceKind.None;
+        genericMetadata.IsNullable = false;
+        genericMetadata.Description = "Generic object type";
         definition.FreeFormInfo = genericMetadata;
 
         _schemaManager.Register("object", definition, new OpenApiSchema { Type = "object" });
@@ -113,9 +113,9 @@ internal class PrimitiveSchemaRegistrar : Codegen.Core.IStartable
         definition.Info = SchemaKind.Generic;
 
         var genericMetadata = new TreeNode();
-        genericMetadata.Parent = ServiceKind.None;
-        genericMetadata.IsSelected = false;
-        genericMetadata.Text = "Dictionary/map type";
+        genericMetadata.FreeFormKind = ServiceKind.None;
+        genericMetadata.IsNullable = false;
+        genericMetadata.Description = "Dictionary/map type";
         definition.FreeFormInfo = genericMetadata;
 
         // The dictionary type shares the OpenAPI type "object" with the generic object type, so
