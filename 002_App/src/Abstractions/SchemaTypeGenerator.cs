@@ -13,7 +13,7 @@ namespace Abstractions;
 internal class SchemaTypeGenerator
 {
     /// <summary>
-    /// Reassigned nowhere in the shown code; every generated alias name is also added to its
+    /// Never reassigned; every generated alias name is also added to its
     /// DictionaryTypeNames so later lookups can see it.
     /// </summary>
     private ComponentsModel components;

@@ -96,7 +96,7 @@ namespace TypeScriptGeneration
                             // A reference already registered is written through a "$ref"
                             // placeholder bound to that registered type instead of a literal name.
                             var referencedType = registeredTypes[referenceName];
-                            // עבור סכמות ישירות שהן הפניות לטיפוסים אחרים, פשוט נשתמש בה ישירות
+                            // A schema that directly refers to another type uses that type as it is
                             ((IFluentTypes<DeclarationWriter>)writer).AddDefinition($"export type {typeName} = $ref;", e =>
                             {
                                 e.AddReference("$ref", referencedType);
@@ -110,13 +110,13 @@ namespace TypeScriptGeneration
                             ? this.ConvertToPascalCase(referenceName.Substring("#/components/schemas/".Length))
                             : this.ConvertToPascalCase(referenceName.Split('/').Last());
 
-                        // נגדיר טיפוס פשוט עם referenceName מנורמל
+                        // A plain alias of the normalized referenceName
                         var aliasDefinition = $"export type {typeName} = {refName};";
                         writer.AddTypeList(aliasDefinition);
                         return;
                     }
 
-                    // הגדרת alias ממופה של טיפוס בסיסי
+                    // A mapped alias of a basic type
                     var mappedType = this.MapSchemaToTypeScript(definition.AliasInfo);
                     var mappedDefinition = $"export type {typeName} = {mappedType};";
                     writer.AddTypeList(mappedDefinition);
@@ -168,7 +168,7 @@ namespace TypeScriptGeneration
                     tsType = "never";
                     break;
                 default:
-                    tsType = schema.AliasedTypeName; // לשמור את המקור במקרה של סוג לא ידוע
+                    tsType = schema.AliasedTypeName; // An unknown type keeps its original name
                     break;
             }
 

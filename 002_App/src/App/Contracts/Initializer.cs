@@ -5,8 +5,8 @@ using Codegen.Angular;
 namespace App.Contracts
 {
     /// <summary>
-    /// Registers the generator's services in the container; the shown code adds only the file
-    /// writer binding itself.
+    /// Registers the generator's services in the container; this class adds only the file writer
+    /// binding itself.
     /// </summary>
     internal static class Initializer
     {

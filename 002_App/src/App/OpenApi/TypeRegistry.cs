@@ -49,7 +49,7 @@ internal class TypeRegistry : ISchemaRegistry {
         }
 
         // CRITICAL: Always use FullReference as the type name for consistency
-        // NEVER substitute with path - this breaks Phase 1 (Extract) vs Phase 2 (Emit) alignment
+        // NEVER substitute with path - extraction and emission must name a type alike
         // FullReference (e.g., "#/components/schemas/ApiResponse_1") is the stable, unique identifier
         var typeName = type.FullReference;
 

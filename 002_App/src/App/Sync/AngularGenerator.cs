@@ -6,8 +6,7 @@ using System;
 namespace App.Sync
 {
     /// <summary>
-    /// Runs generation through the injected runner; the source string is stored but not read by the
-    /// shown members.
+    /// Runs generation through the injected runner; the source string is stored but not read.
     /// </summary>
     internal class AngularGenerator : IOpenApiAngularGenerator
     {

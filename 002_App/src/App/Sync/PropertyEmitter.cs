@@ -84,10 +84,10 @@ namespace App.Sync
 
             var propType = propertyInfo.PropertyType;
 
-            // The formatter shown here only lower-cases the first letter, so this is true only
+            // The property name formatter only lower-cases the first letter, so this is true only
             // when the property name itself ends with "?".
             var propertyNameEndsWithNullable = name.EndsWith("?");
-            var requiredPopertyIsAUsed = propertyPredicate.ShouldIncludeProperty(type, propertyInfo);
+            var isPropertyIncluded = propertyPredicate.ShouldIncludeProperty(type, propertyInfo);
             // SingleOrDefault throws if two mappings are equivalent to the same CLR type, so the
             // mapping table must hold each CLR type once.
             var knownType = BuiltInTypeMappings.GetMappings()
@@ -153,7 +153,7 @@ namespace App.Sync
                     stringBuilder.Append(createTypeScriptTypeFromType.ToTypeScriptName(genericType));
                     stringBuilder.Append(">;");
                 }
-                else if (propertyNameEndsWithNullable && requiredPopertyIsAUsed)
+                else if (propertyNameEndsWithNullable && isPropertyIncluded)
                 {
                     stringBuilder.Append(": Array<");
                     var genericType = propType.GenericTypeArguments.First();
@@ -174,13 +174,13 @@ namespace App.Sync
                     // An included property gets an empty array initialiser, e.g. " = new
                     // Array<string>();"; otherwise only a type is declared, with "!" when nothing
                     // else makes the field optional.
-                    var arrayIntializerAndDeclaration = requiredPopertyIsAUsed
+                    var arrayIntializerAndDeclaration = isPropertyIncluded
                         ? " = new Array<"
                         : propertyNameEndsWithNullable || IsRecord(type) ? ": Array<" : "!: Array<";
                     stringBuilder.Append(arrayIntializerAndDeclaration);
                     var genericType = propType.GenericTypeArguments.First();
                     stringBuilder.Append(createTypeScriptTypeFromType.ToTypeScriptName(genericType));
-                    stringBuilder.Append(requiredPopertyIsAUsed ? ">();" : ">;");
+                    stringBuilder.Append(isPropertyIncluded ? ">();" : ">;");
                 }
             }
             else if (propType.IsArray && propType.GetElementType() != null)
@@ -191,7 +191,7 @@ namespace App.Sync
                     stringBuilder.Append(createTypeScriptTypeFromType.ToTypeScriptName(propType.GetElementType()));
                     stringBuilder.Append(">;");
                 }
-                else if (propertyNameEndsWithNullable && requiredPopertyIsAUsed)
+                else if (propertyNameEndsWithNullable && isPropertyIncluded)
                 {
                     var elementType = propType.GetElementType();
                     stringBuilder.Append(": Array<");
@@ -208,13 +208,13 @@ namespace App.Sync
                 }
                 else
                 {
-                    var arrayIntializerAndDeclaration = requiredPopertyIsAUsed
+                    var arrayIntializerAndDeclaration = isPropertyIncluded
                         ? " = new Array<"
                         : propertyNameEndsWithNullable || IsRecord(type) ? ": Array<" : "!: Array<";
                     stringBuilder.Append(arrayIntializerAndDeclaration);
                     var genericType = propType.GetElementType();
                     stringBuilder.Append(createTypeScriptTypeFromType.ToTypeScriptName(genericType));
-                    stringBuilder.Append(requiredPopertyIsAUsed ? ">();" : ">;");
+                    stringBuilder.Append(isPropertyIncluded ? ">();" : ">;");
                 }
             }
             else if (propType.IsGenericType &&
@@ -229,7 +229,7 @@ namespace App.Sync
                 {
                     stringBuilder.Append($": Record<{dictType}>;");
                 }
-                else if (propertyNameEndsWithNullable && requiredPopertyIsAUsed)
+                else if (propertyNameEndsWithNullable && isPropertyIncluded)
                 {
                     // An included dictionary starts as an empty object literal; the doubled braces
                     // in the interpolated string produce "{}".
@@ -241,7 +241,7 @@ namespace App.Sync
                 }
                 else
                 {
-                    var arrayIntializerAndDeclaration = requiredPopertyIsAUsed
+                    var arrayIntializerAndDeclaration = isPropertyIncluded
                         ? $": Record<{dictType}> = {{}};"
                         : propertyNameEndsWithNullable || IsRecord(type)
                             ? $": Record<{dictType}>;"
@@ -266,11 +266,11 @@ namespace App.Sync
                     {
                         stringBuilder.Append(": " + typescriptType + ";");
                     }
-                    else if (propertyNameEndsWithNullable && requiredPopertyIsAUsed && !propType.IsEnum)
+                    else if (propertyNameEndsWithNullable && isPropertyIncluded && !propType.IsEnum)
                     {
                         stringBuilder.Append(": " + typescriptType + " = new " + typescriptType + "();");
                     }
-                    else if (propType.IsEnum || !requiredPopertyIsAUsed)
+                    else if (propType.IsEnum || !isPropertyIncluded)
                     {
                         var nonUsableDeclaration = propertyNameEndsWithNullable || IsRecord(type) ? "" : "!";
                         stringBuilder.Append(
@@ -290,7 +290,7 @@ namespace App.Sync
             {
                 // Types that are neither mapped, collections, dictionaries nor generated are
                 // constructed only when included and not optional.
-                var useInitializer = requiredPopertyIsAUsed && !propertyNameEndsWithNullable && !IsRecord(type);
+                var useInitializer = isPropertyIncluded && !propertyNameEndsWithNullable && !IsRecord(type);
                 var arrayIntializerAndDeclaration = useInitializer
                     ? " = new "
                     : propertyNameEndsWithNullable || IsRecord(type) ? ": " : "!: ";

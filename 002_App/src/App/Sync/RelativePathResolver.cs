@@ -53,7 +53,7 @@ namespace App.Sync
 
             var depth = new StringBuilder();
 
-            GenerateMovingUpDirsShit(currDepth, depth);
+            AppendParentDirectories(currDepth, depth);
 
             // Ensures exactly one "/" between the climb prefix and the target folder.
             var startsWithSeparator = folderpath.StartsWith(_directorySeparator) ? string.Empty : "/";
@@ -114,7 +114,7 @@ namespace App.Sync
 
             // Climbs only the levels below the shared prefix. Example: "a/b/c" to "a/d" shares 1,
             // climbs 2, giving "../..".
-            GenerateMovingUpDirsShit(currDepth - commonSuffix, builder);
+            AppendParentDirectories(currDepth - commonSuffix, builder);
 
             return builder.ToString();
         }
@@ -123,19 +123,19 @@ namespace App.Sync
         /// Builds "." for zero levels, ".." for one, and "../.." for two, with one extra "/.." per
         /// further level. No trailing "/" is added.
         /// </summary>
-        private static void GenerateMovingUpDirsShit(int currDepth, StringBuilder depth)
+        private static void AppendParentDirectories(int levels, StringBuilder builder)
         {
-            depth.Append(".");
+            builder.Append(".");
 
-            for (var i = 0; i < currDepth; i++)
+            for (var i = 0; i < levels; i++)
             {
                 if (i == 0)
                 {
-                    depth.Append(".");
+                    builder.Append(".");
                 }
                 else
                 {
-                    depth.Append("/..");
+                    builder.Append("/..");
                 }
             }
         }

@@ -36,13 +36,13 @@ internal class DocumentGenerator : IClientFactory
     /// <returns>Generated client document.</returns>
     public ApiDescription Generate(OpenApiDocument document)
     {
-        // Phase 0: Preprocess document before session creation
+        // Preprocess document before session creation
         _preprocessor.ExecutePipeline(document);
 
-        // Phase 1: Hydrate registered schemas
+        // Hydrate registered schemas
         _schemaCompresser.Hydrate();
 
-        // Phase 2: Collect operations and build document
+        // Collect operations and build document
         var operations = _schemaCollector.BuildOperations(document);
         // The registry passed here is the one filled by preprocessing, so schema filtering sees
         // every registered type.

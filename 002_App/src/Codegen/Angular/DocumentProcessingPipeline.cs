@@ -54,10 +54,10 @@ internal class DocumentProcessingPipeline : IDocumentCleaner
         // the registry untouched.
         if (document == null) throw new ArgumentNullException(nameof(document));
 
-        // Phase 1: Foundation types
+        // Foundation types
         _schemaInitializer.RegisterPrimitiveSchemas();
 
-        // Phase 2: Document processors, run in sequence
+        // Document processors, run in sequence
         _constInitializer.RegisterUnreferencedSchemas(document);
         _operationStatusInitializer.Visit(document);
         _operationResultInitializer.ExtractDocumentRequestBodies(document);
