@@ -13,19 +13,19 @@ internal class DocumentGenerator : IClientFactory
 {
     private readonly IDocumentCleaner _preprocessor;
     private readonly ISchemaRegistry _schemaManager;
-    private readonly App.Documents.IStartable _schemaCompresser;
-    private readonly ISchemaListSource _schemaCollector;
+    private readonly App.Documents.IStartable _schemaHydrator;
+    private readonly ISchemaListSource _operationBuilder;
     private readonly IClientBuilder _documentBuilder;
 
     /// <summary>
     /// Initializes a new instance of the DocumentGenerator class.
     /// </summary>
-    public DocumentGenerator(IDocumentCleaner preprocessor, ISchemaRegistry schemaManager, App.Documents.IStartable schemaCompresser, ISchemaListSource schemaCollector, IClientBuilder documentBuilder)
+    public DocumentGenerator(IDocumentCleaner preprocessor, ISchemaRegistry schemaManager, App.Documents.IStartable schemaHydrator, ISchemaListSource operationBuilder, IClientBuilder documentBuilder)
     {
         _preprocessor = preprocessor;
         _schemaManager = schemaManager;
-        _schemaCompresser = schemaCompresser;
-        _schemaCollector = schemaCollector;
+        _schemaHydrator = schemaHydrator;
+        _operationBuilder = operationBuilder;
         _documentBuilder = documentBuilder;
     }
 
@@ -40,14 +40,12 @@ internal class DocumentGenerator : IClientFactory
         _preprocessor.ExecutePipeline(document);
 
         // Hydrate registered schemas
-        _schemaCompresser.Hydrate();
+        _schemaHydrator.Hydrate();
 
         // Collect operations and build document
-        var operations = _schemaCollector.BuildOperations(document);
+        var operations = _operationBuilder.BuildOperations(document);
         // The registry passed here is the one filled by preprocessing, so schema filtering sees
         // every registered type.
-        var clientDocument = _documentBuilder.CollectSchemas(_schemaManager, operations);
-
-        return clientDocument;
+        return _documentBuilder.CollectSchemas(_schemaManager, operations);
     }
 }

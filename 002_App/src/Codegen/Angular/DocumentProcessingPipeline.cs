@@ -10,39 +10,39 @@ namespace Codegen.Angular;
 /// </summary>
 internal class DocumentProcessingPipeline : IDocumentCleaner
 {
-    private readonly Codegen.Core.IStartable _schemaInitializer;
-    private readonly IDocumentPostProcessor _constInitializer;
-    private readonly IDocumentWriter _operationStatusInitializer;
-    private readonly IDocumentReader _operationResultInitializer;
-    private readonly IDocumentLoader _operationFailureInitializer;
-    private readonly IDocumentValidator _routeParamsInitializer;
-    private readonly IDocumentProcessor _extendedPropertyCollector;
-    private readonly IDocumentNormalizer _webhooksProcessor;
-    private readonly IDocumentExporter _discriminatorProcessor;
-    private readonly IDocumentVisitor _inheritanceProcessor;
+    private readonly Codegen.Core.IStartable _primitiveSchemaRegistrar;
+    private readonly IDocumentPostProcessor _componentSchemaRegistrar;
+    private readonly IDocumentWriter _parameterSchemaVisitor;
+    private readonly IDocumentReader _requestBodySchemaExtractor;
+    private readonly IDocumentLoader _responseSchemaExtractor;
+    private readonly IDocumentValidator _headerSchemaCollector;
+    private readonly IDocumentProcessor _inlineSchemaExtractor;
+    private readonly IDocumentNormalizer _callbackSchemaProcessor;
+    private readonly IDocumentExporter _encodingHeaderWalker;
+    private readonly IDocumentVisitor _webhookSchemaExtractor;
 
     public DocumentProcessingPipeline(
-        Codegen.Core.IStartable schemaInitializer,
-        IDocumentPostProcessor constInitializer,
-        IDocumentWriter operationStatusInitializer,
-        IDocumentReader operationResultInitializer,
-        IDocumentLoader operationFailureInitializer,
-        IDocumentValidator routeParamsInitializer,
-        IDocumentProcessor extendedPropertyCollector,
-        IDocumentNormalizer webhooksProcessor,
-        IDocumentExporter discriminatorProcessor,
-        IDocumentVisitor inheritanceProcessor)
+        Codegen.Core.IStartable primitiveSchemaRegistrar,
+        IDocumentPostProcessor componentSchemaRegistrar,
+        IDocumentWriter parameterSchemaVisitor,
+        IDocumentReader requestBodySchemaExtractor,
+        IDocumentLoader responseSchemaExtractor,
+        IDocumentValidator headerSchemaCollector,
+        IDocumentProcessor inlineSchemaExtractor,
+        IDocumentNormalizer callbackSchemaProcessor,
+        IDocumentExporter encodingHeaderWalker,
+        IDocumentVisitor webhookSchemaExtractor)
     {
-        _schemaInitializer = schemaInitializer;
-        _constInitializer = constInitializer;
-        _operationStatusInitializer = operationStatusInitializer;
-        _operationResultInitializer = operationResultInitializer;
-        _operationFailureInitializer = operationFailureInitializer;
-        _routeParamsInitializer = routeParamsInitializer;
-        _extendedPropertyCollector = extendedPropertyCollector;
-        _webhooksProcessor = webhooksProcessor;
-        _discriminatorProcessor = discriminatorProcessor;
-        _inheritanceProcessor = inheritanceProcessor;
+        _primitiveSchemaRegistrar = primitiveSchemaRegistrar;
+        _componentSchemaRegistrar = componentSchemaRegistrar;
+        _parameterSchemaVisitor = parameterSchemaVisitor;
+        _requestBodySchemaExtractor = requestBodySchemaExtractor;
+        _responseSchemaExtractor = responseSchemaExtractor;
+        _headerSchemaCollector = headerSchemaCollector;
+        _inlineSchemaExtractor = inlineSchemaExtractor;
+        _callbackSchemaProcessor = callbackSchemaProcessor;
+        _encodingHeaderWalker = encodingHeaderWalker;
+        _webhookSchemaExtractor = webhookSchemaExtractor;
     }
 
     /// <summary>
@@ -55,19 +55,19 @@ internal class DocumentProcessingPipeline : IDocumentCleaner
         if (document == null) throw new ArgumentNullException(nameof(document));
 
         // Foundation types
-        _schemaInitializer.RegisterPrimitiveSchemas();
+        _primitiveSchemaRegistrar.RegisterPrimitiveSchemas();
 
         // Document processors, run in sequence
-        _constInitializer.RegisterUnreferencedSchemas(document);
-        _operationStatusInitializer.Visit(document);
-        _operationResultInitializer.ExtractDocumentRequestBodies(document);
-        _operationFailureInitializer.ExtractDocument(document);
-        _routeParamsInitializer.Collect(document);
-        _extendedPropertyCollector.ExtractDocument(document);
+        _componentSchemaRegistrar.RegisterUnreferencedSchemas(document);
+        _parameterSchemaVisitor.Visit(document);
+        _requestBodySchemaExtractor.ExtractDocumentRequestBodies(document);
+        _responseSchemaExtractor.ExtractDocument(document);
+        _headerSchemaCollector.Collect(document);
+        _inlineSchemaExtractor.ExtractDocument(document);
         // Callback schemas are given references only after the earlier passes have run and before
         // discriminators and inheritance are processed.
-        _webhooksProcessor.ProcessDocument(document);              // callbacks
-        _discriminatorProcessor.Process(document);
-        _inheritanceProcessor.ExtractFromDocument(document);
+        _callbackSchemaProcessor.ProcessDocument(document);              // callbacks
+        _encodingHeaderWalker.Process(document);
+        _webhookSchemaExtractor.ExtractFromDocument(document);
     }
 }
