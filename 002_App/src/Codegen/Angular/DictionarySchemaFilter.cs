@@ -9,14 +9,14 @@ namespace Codegen.Angular
     /// </summary>
     internal class DictionarySchemaFilter : IDocumentPostProcessor
     {
-        private readonly ISchemaWriter schemaRegistry;
-        private readonly ISchemaRegistry schemaService;
+        private readonly ISchemaWriter schemaWriter;
+        private readonly ISchemaRegistry schemaRegistry;
         private readonly System.Collections.Generic.Dictionary<string, string> alreadyReplacedReferences = new System.Collections.Generic.Dictionary<string, string>();
 
-        public DictionarySchemaFilter(ISchemaWriter schemaRegistry, ISchemaRegistry schemaService)
+        public DictionarySchemaFilter(ISchemaWriter schemaWriter, ISchemaRegistry schemaRegistry)
         {
+            this.schemaWriter = schemaWriter;
             this.schemaRegistry = schemaRegistry;
-            this.schemaService = schemaService;
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace Codegen.Angular
                         var reference = "#/components/schemas/" + schema.Key;
                         // Registered under the JSON-pointer form of its component path, e.g.
                         // "#/components/schemas/Pet".
-                        this.schemaRegistry.DispatchExtraction(reference, schema.Value);
+                        this.schemaWriter.DispatchExtraction(reference, schema.Value);
                     }
                 }
             }

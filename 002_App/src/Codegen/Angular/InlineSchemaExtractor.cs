@@ -8,13 +8,13 @@ namespace Codegen.Angular
     /// </summary>
     internal class InlineSchemaExtractor : IDocumentProcessor
     {
-        private readonly ISchemaWriter schemaRegistry;
-        private readonly ISchemaRegistry schemaService;
+        private readonly ISchemaWriter schemaWriter;
+        private readonly ISchemaRegistry schemaRegistry;
 
-        public InlineSchemaExtractor(ISchemaWriter schemaRegistry, ISchemaRegistry schemaService)
+        public InlineSchemaExtractor(ISchemaWriter schemaWriter, ISchemaRegistry schemaRegistry)
         {
+            this.schemaWriter = schemaWriter;
             this.schemaRegistry = schemaRegistry;
-            this.schemaService = schemaService;
         }
 
         public void ExtractDocument(OpenApiDocument document)
@@ -93,7 +93,7 @@ namespace Codegen.Angular
                             i);
                         // Registration happens before recursion, so a parent member is registered
                         // ahead of its own nested members.
-                        this.schemaRegistry.DispatchExtraction(subReference, subSchema);
+                        this.schemaWriter.DispatchExtraction(subReference, subSchema);
                         this.ProcessCompositionKeywords(subSchema, subReference);
                     }
                 }
@@ -111,7 +111,7 @@ namespace Codegen.Angular
                             "{0}/anyOf/{1}",
                             reference,
                             i);
-                        this.schemaRegistry.DispatchExtraction(subReference, subSchema);
+                        this.schemaWriter.DispatchExtraction(subReference, subSchema);
                         this.ProcessCompositionKeywords(subSchema, subReference);
                     }
                 }
@@ -123,7 +123,7 @@ namespace Codegen.Angular
                 // "not" holds one schema, so the path has no index, e.g.
                 // "#/components/schemas/Pet/not".
                 var subReference = reference + "/not";
-                this.schemaRegistry.DispatchExtraction(subReference, schema.Not);
+                this.schemaWriter.DispatchExtraction(subReference, schema.Not);
                 this.ProcessCompositionKeywords(schema.Not, subReference);
             }
         }

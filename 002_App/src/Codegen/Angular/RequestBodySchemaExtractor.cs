@@ -12,13 +12,13 @@ namespace Codegen.Angular
     /// </summary>
     internal class RequestBodySchemaExtractor : IDocumentReader
     {
-        private readonly ISchemaWriter schemaRegistry;
-        private readonly ISchemaRegistry schemaService;
+        private readonly ISchemaWriter schemaWriter;
+        private readonly ISchemaRegistry schemaRegistry;
 
-        public RequestBodySchemaExtractor(ISchemaWriter schemaRegistry, ISchemaRegistry schemaService)
+        public RequestBodySchemaExtractor(ISchemaWriter schemaWriter, ISchemaRegistry schemaRegistry)
         {
+            this.schemaWriter = schemaWriter;
             this.schemaRegistry = schemaRegistry;
-            this.schemaService = schemaService;
         }
 
         /// <summary>
@@ -112,11 +112,11 @@ namespace Codegen.Angular
                             {
                                 try
                                 {
-                                    this.schemaService.Find(mediaTypeObj.Schema.Title);
+                                    this.schemaRegistry.Find(mediaTypeObj.Schema.Title);
                                 }
                                 catch (KeyNotFoundException)
                                 {
-                                    this.schemaRegistry.DispatchExtraction(
+                                    this.schemaWriter.DispatchExtraction(
                                        mediaTypeObj.Schema.Title,
                                        mediaTypeObj.Schema);
                                 }
@@ -134,7 +134,7 @@ namespace Codegen.Angular
                                 // path.
                                 var encodedMediaType = mediaTypeKey.Replace("/", "~1");
                                 var mediaTypeReference = reference + "/content/" + encodedMediaType + "/schema";
-                                this.schemaRegistry.DispatchExtraction(
+                                this.schemaWriter.DispatchExtraction(
                                    mediaTypeReference,
                                    mediaTypeObj.Schema);
                             }

@@ -13,14 +13,14 @@ namespace Codegen.Angular
     /// </summary>
     internal class ResponseSchemaExtractor : IDocumentLoader
     {
-        private readonly ISchemaWriter schemaRegistry;
-        private readonly ISchemaRegistry schemaService;
+        private readonly ISchemaWriter schemaWriter;
+        private readonly ISchemaRegistry schemaRegistry;
         private readonly IReferenceNamer namingService;
 
-        public ResponseSchemaExtractor(ISchemaWriter schemaRegistry, ISchemaRegistry schemaService, IReferenceNamer namingService)
+        public ResponseSchemaExtractor(ISchemaWriter schemaWriter, ISchemaRegistry schemaRegistry, IReferenceNamer namingService)
         {
+            this.schemaWriter = schemaWriter;
             this.schemaRegistry = schemaRegistry;
-            this.schemaService = schemaService;
             this.namingService = namingService;
         }
 
@@ -117,11 +117,11 @@ namespace Codegen.Angular
                             {
                                 // Find is used only as an existence test; a KeyNotFoundException
                                 // means the title is free and the schema is registered under it.
-                                this.schemaService.Find(mediaTypeObj.Schema.Title);
+                                this.schemaRegistry.Find(mediaTypeObj.Schema.Title);
                             }
                             catch (KeyNotFoundException)
                             {
-                                this.schemaRegistry.DispatchExtraction(
+                                this.schemaWriter.DispatchExtraction(
                                    mediaTypeObj.Schema.Title,
                                    mediaTypeObj.Schema);
                             }
@@ -133,23 +133,23 @@ namespace Codegen.Angular
                             {
                                 try
                                 {
-                                    this.schemaService.Find(sourceTitle);
+                                    this.schemaRegistry.Find(sourceTitle);
                                 }
                                 catch (KeyNotFoundException)
                                 {
                                     // The title is written onto the schema before registering, so
                                     // later passes see it as already titled.
                                     mediaTypeObj.Schema.Title = sourceTitle;
-                                    this.schemaRegistry.DispatchExtraction(
+                                    this.schemaWriter.DispatchExtraction(
                                        sourceTitle,
                                        mediaTypeObj.Schema);
                                 }
 
                                 if (mediaTypeObj.Schema.Title != sourceTitle)
                                 {
-                                    var takenMediaType = mediaTypeKey.Replace("/", "~1");
-                                    this.schemaRegistry.DispatchExtraction(
-                                       reference + "/content/" + takenMediaType + "/schema",
+                                    var encodedMediaType = mediaTypeKey.Replace("/", "~1");
+                                    this.schemaWriter.DispatchExtraction(
+                                       reference + "/content/" + encodedMediaType + "/schema",
                                        mediaTypeObj.Schema);
                                 }
                             }
@@ -160,7 +160,7 @@ namespace Codegen.Angular
                                 // ".../responses/200/content/application~1json/schema".
                                 var encodedMediaType = mediaTypeKey.Replace("/", "~1");
                                 var mediaTypeReference = reference + "/content/" + encodedMediaType + "/schema";
-                                this.schemaRegistry.DispatchExtraction(
+                                this.schemaWriter.DispatchExtraction(
                                    mediaTypeReference,
                                    mediaTypeObj.Schema);
                             }
