@@ -921,27 +921,27 @@ namespace App.OpenApi
     internal class SchemaExtractionDispatcher : ISchemaWriter
     {
         private readonly ISchemaTypeMapper _typeMapper;
-        private readonly ISchemaAdder _adder;
-        private readonly ISchemaAttributor _attributor;
-        private readonly ISchemaAliasWriter _aliasWriter;
-        private readonly ISchemaCollector _collector;
-        private readonly SimpleExtractor _simpleExtractor;
-        private readonly IReferenceHandler _referenceHandler;
-        private readonly ISchemaValidator _validator;
-        private readonly ISchemaExporter _exporter;
+        private readonly ISchemaAdder _primitiveExtractor;
+        private readonly ISchemaAttributor _objectExtractor;
+        private readonly ISchemaAliasWriter _arrayExtractor;
+        private readonly ISchemaCollector _unionExtractor;
+        private readonly SimpleExtractor _enumExtractor;
+        private readonly IReferenceHandler _referenceExtractor;
+        private readonly ISchemaValidator _externalExtractor;
+        private readonly ISchemaExporter _dictionaryExtractor;
         private readonly ISchemaRegistry _registry;
 
-        public SchemaExtractionDispatcher(ISchemaTypeMapper typeMapper, ISchemaAdder adder, ISchemaAttributor attributor, ISchemaAliasWriter aliasWriter, ISchemaCollector collector, SimpleExtractor simpleExtractor, IReferenceHandler referenceHandler, ISchemaValidator validator, ISchemaExporter exporter, ISchemaRegistry registry)
+        public SchemaExtractionDispatcher(ISchemaTypeMapper typeMapper, ISchemaAdder primitiveExtractor, ISchemaAttributor objectExtractor, ISchemaAliasWriter arrayExtractor, ISchemaCollector unionExtractor, SimpleExtractor enumExtractor, IReferenceHandler referenceExtractor, ISchemaValidator externalExtractor, ISchemaExporter dictionaryExtractor, ISchemaRegistry registry)
         {
             _typeMapper = typeMapper;
-            _adder = adder;
-            _attributor = attributor;
-            _aliasWriter = aliasWriter;
-            _collector = collector;
-            _simpleExtractor = simpleExtractor;
-            _referenceHandler = referenceHandler;
-            _validator = validator;
-            _exporter = exporter;
+            _primitiveExtractor = primitiveExtractor;
+            _objectExtractor = objectExtractor;
+            _arrayExtractor = arrayExtractor;
+            _unionExtractor = unionExtractor;
+            _enumExtractor = enumExtractor;
+            _referenceExtractor = referenceExtractor;
+            _externalExtractor = externalExtractor;
+            _dictionaryExtractor = dictionaryExtractor;
             _registry = registry;
         }
 
@@ -951,29 +951,29 @@ namespace App.OpenApi
             switch (kind)
             {
                 case SchemaKind.Reference:
-                    _referenceHandler.RegisterReference(name, schema);
+                    _referenceExtractor.RegisterReference(name, schema);
                     break;
                 case SchemaKind.Array:
-                    _aliasWriter.ProcessArraySchema(name, schema);
+                    _arrayExtractor.ProcessArraySchema(name, schema);
                     break;
                 case SchemaKind.Union:
-                    _collector.EmitSchema(name, schema);
+                    _unionExtractor.EmitSchema(name, schema);
                     break;
                 case SchemaKind.Enum:
-                    _simpleExtractor.AssignSchema(name, schema);
+                    _enumExtractor.AssignSchema(name, schema);
                     break;
                 case SchemaKind.Primitive:
                 case SchemaKind.Literal:
-                    _adder.Map(name, schema);
+                    _primitiveExtractor.Map(name, schema);
                     break;
                 case SchemaKind.Dictionary:
-                    _exporter.Handle(name, schema);
+                    _dictionaryExtractor.Handle(name, schema);
                     break;
                 case SchemaKind.Object:
-                    _attributor.ProcessSchema(name, schema);
+                    _objectExtractor.ProcessSchema(name, schema);
                     break;
                 case SchemaKind.External:
-                    _validator.Handle(name, schema);
+                    _externalExtractor.Handle(name, schema);
                     break;
                 case SchemaKind.Unknown:
                     // Unknown is rejected by name here so the message can tell "no strategy
