@@ -18,7 +18,7 @@ namespace App.Documents
 
 		private object tag;
 
-		private bool isEnabled;
+		private bool isNullable;
 
 		/// <summary>
 		/// Nullable so that "not given" (null) stays distinct from an explicit zero bound.
@@ -70,15 +70,15 @@ namespace App.Documents
 			}
 		}
 
-		public bool IsEnabled
+		public bool IsNullable
 		{
 			get
 			{
-				return isEnabled;
+				return isNullable;
 			}
 			set
 			{
-				isEnabled = value;
+				isNullable = value;
 			}
 		}
 

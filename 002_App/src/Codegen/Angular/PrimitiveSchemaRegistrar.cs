@@ -62,7 +62,7 @@ internal class PrimitiveSchemaRegistrar : Codegen.Core.IStartable
         // "number" gets "double", and "null" gets a null title.
         metadata.Title = GetTypeScriptModelType(typeName);
         // Only the "null" primitive gets the enabled flag.
-        metadata.IsEnabled = typeName == "null";
+        metadata.IsNullable = typeName == "null";
         definition.PrimitiveInfo = metadata;
 
         var openApiSchema = new OpenApiSchema

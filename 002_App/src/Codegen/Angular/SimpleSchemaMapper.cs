@@ -40,11 +40,11 @@ namespace Codegen.Angular
           // a primitive that keeps only its nullability. Otherwise every constraint is copied over.
           if (this.ShouldInlineAsPrimitive(name, schema))
           {
-            this.InlineAsAlias(name, schema);
+            this.InlineAsPrimitive(name, schema);
           }
           else
           {
-            this.InlineAsPrimitive(name, schema);
+            this.InlineAsAlias(name, schema);
           }
       }
 
@@ -116,14 +116,14 @@ namespace Codegen.Angular
         /// <summary>
         /// Registers the schema as its inline primitive type that keeps only its nullability.
         /// </summary>
-        private void InlineAsAlias(System.String name, Microsoft.OpenApi.Models.OpenApiSchema schema)
+        private void InlineAsPrimitive(System.String name, Microsoft.OpenApi.Models.OpenApiSchema schema)
         {
           // Title and tag are cleared so the alias carries no label of its own. Only the
           // nullability flag is kept.
           FieldOptions options = new FieldOptions();
           options.Title = null;
           options.Tag = null;
-          options.IsEnabled = schema.Nullable;
+          options.IsNullable = schema.Nullable;
 
           // Create a new inline definition (not a reference)
           PathEntry descriptor = new PathEntry();
@@ -142,7 +142,7 @@ namespace Codegen.Angular
         /// <summary>
         /// Registers the schema as an inline primitive with its constraints preserved.
         /// </summary>
-        private void InlineAsPrimitive(System.String name, Microsoft.OpenApi.Models.OpenApiSchema schema)
+        private void InlineAsAlias(System.String name, Microsoft.OpenApi.Models.OpenApiSchema schema)
         {
           // Convert to an alias of the primitive type with preserved constraints
           ValidationRules rules = new ValidationRules();
