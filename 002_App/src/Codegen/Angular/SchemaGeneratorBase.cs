@@ -463,45 +463,36 @@ namespace Codegen.Angular
                 {
                     // A one-member oneOf or anyOf needs no union type; the member's own name is
                     // returned.
-                    var singleSchema = schemas[0];
-                    
-                    var referencedSchemaName = GenerateMemberName(singleSchema);
-                    
-                    return referencedSchemaName;
+                    return GenerateMemberName(schemas[0]);
                 }
                 
-                // Check for ObjectSchema + ArraySchema expansion pattern
+                // Check for the expandable-field pattern: a reference plus an empty object
                 if ((unionKind == CompositionKind.AnyOf || unionKind == CompositionKind.OneOf) && schemas.Count == 2)
                 {
-                    // Look for pattern: ObjectSchema + ArraySchema.Items expanded together
                     OpenApiSchema objectSchema = null;
-                    bool hasEmptyArraySchema = false;
+                    bool hasEmptyObject = false;
                     
                     // A referenced object plus a bare empty object (no properties, no
                     // additionalProperties) marks an expandable field, which resolves to the
                     // referenced type alone.
-                    foreach (var powerset in schemas)
+                    foreach (var member in schemas)
                     {
-                        if (powerset.Reference != null)
+                        if (member.Reference != null)
                         {
-                            // This is likely the ObjectSchema reference
-                            objectSchema = powerset;
+                            objectSchema = member;
                         }
-                        else if (powerset.Type == "object" && 
-                                 (powerset.Properties == null || powerset.Properties.Count == 0) &&
-                                 powerset.AdditionalProperties == null)
+                        else if (member.Type == "object" && 
+                                 (member.Properties == null || member.Properties.Count == 0) &&
+                                 member.AdditionalProperties == null)
                         {
-                            // This is likely the empty object schema for ArraySchema.Items
-                            hasEmptyArraySchema = true;
+                            hasEmptyObject = true;
                         }
                     }
                     
-                    if (objectSchema != null && hasEmptyArraySchema)
+                    if (objectSchema != null && hasEmptyObject)
                     {
-                        // This is the ObjectSchema + ArraySchema.Items pattern: use the referenced object type
-                        var expandableTypeName = objectSchema.Reference.ReferenceV3 ?? SchemaHelper.BuildComponentRef(objectSchema.Reference.Type, objectSchema.Reference.Id);
-                        
-                        return expandableTypeName;
+                        // The expandable field resolves to the referenced object type
+                        return objectSchema.Reference.ReferenceV3 ?? SchemaHelper.BuildComponentRef(objectSchema.Reference.Type, objectSchema.Reference.Id);
                     }
                 }
             }
@@ -570,34 +561,34 @@ namespace Codegen.Angular
         /// <returns>Generated union interface name</returns>
         private string GenerateUnionInterfaceName(OpenApiSchema schema, string propertyName = null, string parentTypeName = null)
         {
-            var compositionUnionMemberType = new List<string>();
-            System.Collections.Generic.IList<OpenApiSchema> compositionUnionDataTypes = null;
+            var memberNames = new List<string>();
+            System.Collections.Generic.IList<OpenApiSchema> members = null;
             string unionKind = "";
             if (schema.OneOf?.Count > 0)
             {
-                compositionUnionDataTypes = schema.OneOf;
+                members = schema.OneOf;
                 unionKind = "OneOf";
             }
             else if (schema.AnyOf?.Count > 0)
             {
-                compositionUnionDataTypes = schema.AnyOf;
+                members = schema.AnyOf;
                 unionKind = "AnyOf";
             }
             else if (schema.AllOf?.Count > 0)
             {
-                compositionUnionDataTypes = schema.AllOf;
+                members = schema.AllOf;
                 unionKind = "AllOf";
             }
 
-            if (compositionUnionDataTypes != null)
+            if (members != null)
             {
-                foreach (var unionDataType in compositionUnionDataTypes)
+                foreach (var member in members)
                 {
-                    var typeName = GenerateMemberName(unionDataType);
+                    var typeName = GenerateMemberName(member);
                     if (!string.IsNullOrEmpty(typeName))
                     {
-                        var splitTypeName = SchemaHelper.ToIdentifier(typeName);
-                        compositionUnionMemberType.Add(splitTypeName);
+                        var memberIdentifier = SchemaHelper.ToIdentifier(typeName);
+                        memberNames.Add(memberIdentifier);
                     }
                 }
             }
@@ -610,19 +601,19 @@ namespace Codegen.Angular
                 return SchemaHelper.ToIdentifier(propertyName) + unionKind;
             }
             
-            // Check if we have compositionUnionMemberType for GenerateUnion
-            if (compositionUnionMemberType != null && compositionUnionMemberType.Count > 0)
+            // Otherwise the name comes from the member names
+            if (memberNames != null && memberNames.Count > 0)
             {
                 // For two members, join them with Or
-                if (compositionUnionMemberType.Count == 2)
+                if (memberNames.Count == 2)
                 {
                     // Two members join as "AOrB"; three or more use the kind plus the first
                     // member, for example "AnyOf" + first.
-                    return compositionUnionMemberType[0] + "Or" + compositionUnionMemberType[1];
+                    return memberNames[0] + "Or" + memberNames[1];
                 }
-                else if (compositionUnionMemberType.Count > 2)
+                else if (memberNames.Count > 2)
                 {
-                    return unionKind + compositionUnionMemberType[0]; // Use first type as base
+                    return unionKind + memberNames[0]; // Use first type as base
                 }
             }
             
@@ -634,15 +625,15 @@ namespace Codegen.Angular
         /// <summary>
         /// Generates a member name for union member type names for union discovery
         /// </summary>
-        /// <param name="powerset">The schema to generate a member name for</param>
+        /// <param name="schema">The schema to generate a member name for</param>
         /// <returns>Generated member name</returns>
-        private string GenerateMemberName(OpenApiSchema powerset)
+        private string GenerateMemberName(OpenApiSchema schema)
         {
             
             // First, check if this schema is a reference
-            if (powerset.Reference != null)
+            if (schema.Reference != null)
             {
-                var referenceId = powerset.Reference.Id;
+                var referenceId = schema.Reference.Id;
                 if (!string.IsNullOrEmpty(referenceId))
                 {
                     // A reference gives a component path, so members line up with top-level
@@ -652,43 +643,43 @@ namespace Codegen.Angular
             }
 
             // Try to use dedicated schema types
-            if (!string.IsNullOrEmpty(powerset.Type) && IsDedicatedSchemaType(powerset.Type))
+            if (!string.IsNullOrEmpty(schema.Type) && IsPrimitiveType(schema.Type))
             {
-                return powerset.Type;
+                return schema.Type;
             }
             
             // For array types with context, create a scoped array type name
-            if (powerset.Type == "array" && powerset.Items != null)
+            if (schema.Type == "array" && schema.Items != null)
             {
                 // Inline array members are named after their element type, and an existing entry
                 // under that name is reused.
-                var elementTypeName = GetPropertyTypeName(powerset.Items);
-                var arrayTypeName = GenerateArrayTypeName(powerset, "InlineMember" + SchemaHelper.ToIdentifier(elementTypeName));
+                var elementTypeName = GetPropertyTypeName(schema.Items);
+                var arrayTypeName = GenerateArrayTypeName(schema, "InlineMember" + SchemaHelper.ToIdentifier(elementTypeName));
                 try { TypeRegistry.Find(arrayTypeName); }
-                catch (KeyNotFoundException) { CreateAndRegisterArrayType(arrayTypeName, powerset); }
+                catch (KeyNotFoundException) { CreateAndRegisterArrayType(arrayTypeName, schema); }
                 return arrayTypeName;
             }
             
             // For object types without explicit name, create anonymous type
-            if (powerset.Type == "object" || powerset.Properties?.Count > 0)
+            if (schema.Type == "object" || schema.Properties?.Count > 0)
             {
-                var objectTypeName = GenerateInlineObjectName(powerset, "UnionMember");
-                GenerateInlineObjectType(objectTypeName, powerset);
+                var objectTypeName = GenerateInlineObjectName(schema, "UnionMember");
+                GenerateInlineObjectType(objectTypeName, schema);
                 return objectTypeName;
             }
             
             // Handle nested unions
-            if (powerset.OneOf?.Count > 0 || powerset.AnyOf?.Count > 0 || powerset.AllOf?.Count > 0)
+            if (schema.OneOf?.Count > 0 || schema.AnyOf?.Count > 0 || schema.AllOf?.Count > 0)
             {
                 // Nested unions are named with the fixed context "NestedMember" and no parent.
-                return GenerateUnionTypeName(powerset, "NestedMember", null);
+                return GenerateUnionTypeName(schema, "NestedMember", null);
             }
             
             // Check for ambiguous schemas and return object type
-            if (powerset != null && 
-                powerset.Type == null && powerset.Reference == null && 
-                powerset.Properties == null &&
-                powerset.OneOf == null && powerset.AnyOf == null && powerset.AllOf == null)
+            if (schema != null && 
+                schema.Type == null && schema.Reference == null && 
+                schema.Properties == null &&
+                schema.OneOf == null && schema.AnyOf == null && schema.AllOf == null)
             {
                 // Ambiguous schema - return object type
                 return "object";
@@ -699,11 +690,11 @@ namespace Codegen.Angular
         }
         
         /// <summary>
-        /// Checks if a string represents a dedicated schema type (primitive)
+        /// Checks if a string names a primitive schema type
         /// </summary>
         /// <param name="typeString">The string to check</param>
         /// <returns>True if it's a primitive type</returns>
-        private bool IsDedicatedSchemaType(string typeString)
+        private bool IsPrimitiveType(string typeString)
         {
             return typeString == "string" || typeString == "number" || 
                    typeString == "integer" || typeString == "boolean";
