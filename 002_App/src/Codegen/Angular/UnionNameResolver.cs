@@ -38,37 +38,35 @@ namespace Codegen.Angular
 			{
 				return value;
 			}
-			string text;
 			if (!string.IsNullOrEmpty(entry.Name))
 			{
-				string text2 = nameFormatter.FormatTagName(entry.Name);
-				string text3 = nameFormatter.FormatSchemaName(text2);
+				string tagName = nameFormatter.FormatTagName(entry.Name);
+				string unionName = nameFormatter.FormatSchemaName(tagName);
 				// Stripping first keeps "PetOneOf" from becoming "PetOneOfUnion"; it gives
 				// "PetUnion".
-				text3 = StripUnionSuffix(text3);
-				if (!text3.EndsWith("Union"))
+				unionName = StripUnionSuffix(unionName);
+				if (!unionName.EndsWith(UnionSuffix))
 				{
-					text3 += "Union";
+					unionName += UnionSuffix;
 				}
-				unionNames[entry] = text3;
-				return text3;
+				unionNames[entry] = unionName;
+				return unionName;
 			}
 			// With no name, the union is named from up to three described rows joined by "Or",
 			// e.g. "CatOrDogUnion"; rows without a description are skipped.
 			if (entry.UnionInfo?.Rows?.Any() == true)
 			{
-				string text4 = string.Join("Or", entry.UnionInfo.Rows
+				string rowsName = string.Join("Or", entry.UnionInfo.Rows
 					.Where(row => !string.IsNullOrEmpty(row.Description))
 					.Take(3)
-					.Select(FormatMemberName)) + "Union";
-				unionNames[entry] = text4;
-				return text4;
+					.Select(FormatMemberName)) + UnionSuffix;
+				unionNames[entry] = rowsName;
+				return rowsName;
 			}
 			// Every unnamed entry without rows shares this name, so distinct unions can collide
 			// here.
-			text = "UnknownUnion";
-			unionNames[entry] = text;
-			return text;
+			unionNames[entry] = "UnknownUnion";
+			return "UnknownUnion";
 		}
 
 		/// <summary>
@@ -81,14 +79,14 @@ namespace Codegen.Angular
 			{
 				return null;
 			}
-			string text = nameFormatter.FormatTagName(entry.Name);
-			string text2 = nameFormatter.FormatSchemaName(text);
-			text2 = StripUnionSuffix(text2);
-			if (!text2.EndsWith("Union"))
+			string tagName = nameFormatter.FormatTagName(entry.Name);
+			string unionName = nameFormatter.FormatSchemaName(tagName);
+			unionName = StripUnionSuffix(unionName);
+			if (!unionName.EndsWith(UnionSuffix))
 			{
-				return text2 + "Union";
+				return unionName + UnionSuffix;
 			}
-			return text2;
+			return unionName;
 		}
 
 		public string ResolveUnionName(string s)
@@ -97,14 +95,14 @@ namespace Codegen.Angular
 			{
 				return null;
 			}
-			string text = nameFormatter.FormatTagName(s);
-			string text2 = nameFormatter.FormatSchemaName(text);
-			text2 = StripUnionSuffix(text2);
-			if (!text2.EndsWith("Union"))
+			string tagName = nameFormatter.FormatTagName(s);
+			string unionName = nameFormatter.FormatSchemaName(tagName);
+			unionName = StripUnionSuffix(unionName);
+			if (!unionName.EndsWith(UnionSuffix))
 			{
-				return text2 + "Union";
+				return unionName + UnionSuffix;
 			}
-			return text2;
+			return unionName;
 		}
 
 		public bool IsUnionType(string s)
@@ -113,7 +111,7 @@ namespace Codegen.Angular
 			{
 				return false;
 			}
-			if (s.EndsWith("Union"))
+			if (s.EndsWith(UnionSuffix))
 			{
 				return true;
 			}
@@ -132,12 +130,11 @@ namespace Codegen.Angular
 			{
 				return s;
 			}
-			string[] array = unionSuffixes;
-			foreach (string text in array)
+			foreach (string suffix in unionSuffixes)
 			{
-				if (s.EndsWith(text))
+				if (s.EndsWith(suffix))
 				{
-					return s.Substring(0, s.Length - text.Length);
+					return s.Substring(0, s.Length - suffix.Length);
 				}
 			}
 			return s;
@@ -157,7 +154,7 @@ namespace Codegen.Angular
 		{
 			if (mapper == null)
 			{
-				throw new ArgumentNullException("memberResolver");
+				throw new ArgumentNullException(nameof(mapper));
 			}
 			typeMapper = mapper;
 		}
@@ -166,11 +163,11 @@ namespace Codegen.Angular
 		{
 			if (definition == null)
 			{
-				throw new ArgumentNullException("definition");
+				throw new ArgumentNullException(nameof(definition));
 			}
 			if (entry == null)
 			{
-				throw new ArgumentNullException("extractedType");
+				throw new ArgumentNullException(nameof(entry));
 			}
 			// A null descriptor from the mapper gives the plain "unknown" expression instead of an
 			// error.
@@ -186,33 +183,33 @@ namespace Codegen.Angular
 		{
 			if (definition == null)
 			{
-				throw new ArgumentNullException("definition");
+				throw new ArgumentNullException(nameof(definition));
 			}
 			if (descriptor == null)
 			{
-				throw new ArgumentNullException("memberData");
+				throw new ArgumentNullException(nameof(descriptor));
 			}
 			Dictionary<string, object> dictionary = new Dictionary<string, object>();
-			string text = WriteTypeExpression(descriptor, dictionary);
+			string expression = WriteTypeExpression(descriptor, dictionary);
 			definition.Build(delegate(SchemaNodeVisitor visitor)
 			{
-				visitor.Configure(text, delegate(ExpressionWriter writer)
+				visitor.Configure(expression, delegate(ExpressionWriter writer)
 				{
 					// Values of any type other than the four matched here are skipped without
 					// being bound.
 					foreach (KeyValuePair<string, object> item in dictionary)
 					{
-						if (item.Value is IMetadataBag i)
+						if (item.Value is IMetadataBag bag)
 						{
-							writer.Bind(item.Key, i);
+							writer.Bind(item.Key, bag);
 						}
-						else if (item.Value is Type i2)
+						else if (item.Value is Type clrType)
 						{
-							writer.Bind(item.Key, i2);
+							writer.Bind(item.Key, clrType);
 						}
-						else if (item.Value is string i3)
+						else if (item.Value is string value)
 						{
-							writer.Bind(item.Key, i3);
+							writer.Bind(item.Key, value);
 						}
 						else if (item.Value is IServiceSource service)
 						{
@@ -240,34 +237,34 @@ namespace Codegen.Angular
 			{
 				// N is the dictionary size at this point, so keys stay unique as long as entries
 				// are only ever added, e.g. a first reference gets "$ref0" and the next "$ref1".
-				string text = $"$ref{dictionary.Count}";
-				dictionary[text] = descriptor.Descriptor;
-				return text;
+				string placeholder = $"$ref{dictionary.Count}";
+				dictionary[placeholder] = descriptor.Descriptor;
+				return placeholder;
 			}
 			case ContentKind.ClrType:
 			{
-				string text2 = $"$ref{dictionary.Count}";
-				dictionary[text2] = descriptor.ClrType;
-				return text2;
+				string placeholder = $"$ref{dictionary.Count}";
+				dictionary[placeholder] = descriptor.ClrType;
+				return placeholder;
 			}
 			case ContentKind.Array:
 			{
 				if (descriptor.ElementType != null)
 				{
-					string text4 = WriteTypeExpression(descriptor.ElementType, dictionary);
-					return "Array<" + text4 + ">";
+					string elementType = WriteTypeExpression(descriptor.ElementType, dictionary);
+					return "Array<" + elementType + ">";
 				}
 				// An array without an element type still binds a placeholder to object, e.g.
 				// "Array<$unknown0>", and uses up one index.
-				string text5 = $"$unknown{dictionary.Count}";
-				dictionary[text5] = typeof(object);
-				return "Array<" + text5 + ">";
+				string placeholder = $"$unknown{dictionary.Count}";
+				dictionary[placeholder] = typeof(object);
+				return "Array<" + placeholder + ">";
 			}
 			case ContentKind.Record:
 				if (descriptor.ValueType != null)
 				{
-					string text3 = WriteTypeExpression(descriptor.ValueType, dictionary);
-					return "Record<string, " + text3 + ">";
+					string valueType = WriteTypeExpression(descriptor.ValueType, dictionary);
+					return "Record<string, " + valueType + ">";
 				}
 				return "Record<string, unknown>";
 			// Primitive names are written as given, with no binding.
