@@ -15,8 +15,8 @@ namespace Builders.Properties
         }
 
         /// <summary>
-        /// Passes the required parameter count as max depth and the optional count as max name
-        /// length; with two required and one optional parameter these are 2 and 1.
+        /// Passes the required and the optional parameter counts; with two required and one
+        /// optional parameter these are 2 and 1.
         /// </summary>
         public string BuildOperationWithCounts(IOperation operation, InjectableBuilder options)
         {
@@ -25,8 +25,8 @@ namespace Builders.Properties
             // than throwing here.
             if (operation?.GetParameters() != null)
             {
-                parametersResult.SetMaxDepth(operation.GetParameters().Count(p => p.IsRequired()));
-                parametersResult.SetMaxNameLength(operation.GetParameters().Count(p => !p.IsRequired()));
+                parametersResult.SetRequiredParameterCount(operation.GetParameters().Count(p => p.IsRequired()));
+                parametersResult.SetOptionalParameterCount(operation.GetParameters().Count(p => !p.IsRequired()));
             }
             return base.BuildOperationComment(operation, options, parametersResult);
         }

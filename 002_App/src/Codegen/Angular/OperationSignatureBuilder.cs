@@ -31,7 +31,7 @@ namespace Codegen.Angular
 
             if (operation.GetParameters() == null || !operation.GetParameters().Any())
             {
-                paramInfo.SetClientName("");
+                paramInfo.SetParameterList("");
                 return ("", null, paramInfo);
             }
 
@@ -56,17 +56,17 @@ namespace Codegen.Angular
                 {
                     // In options mode the counters record a single argument, either required or
                     // optional, rather than counting each parameter.
-                    paramInfo.SetMaxDepth(1);
-                    paramInfo.SetMaxNameLength(0);
+                    paramInfo.SetRequiredParameterCount(1);
+                    paramInfo.SetOptionalParameterCount(0);
                 }
                 else
                 {
-                    paramInfo.SetMaxDepth(0);
-                    paramInfo.SetMaxNameLength(1);
+                    paramInfo.SetRequiredParameterCount(0);
+                    paramInfo.SetOptionalParameterCount(1);
                 }
 
                 paramInfo.SetUseOptionsPrefix(true);
-                paramInfo.ServiceTag = typeName;
+                paramInfo.OptionsTypeName = typeName;
 
                 paramInfo.SetParameters(parameters);
             }
@@ -82,7 +82,7 @@ namespace Codegen.Angular
                     BodyParameterHelper.EnsureTypeNameSet(details);
                     var declaration = GenerateParameterDeclaration(details, false, importedTypes);
                     typeDeclarations.Add(declaration);
-                    paramInfo.SetMaxDepth(paramInfo.GetMaxDepth() + 1);
+                    paramInfo.SetRequiredParameterCount(paramInfo.GetRequiredParameterCount() + 1);
                 }
 
                 foreach (var details in optionalParams)
@@ -90,17 +90,17 @@ namespace Codegen.Angular
                     BodyParameterHelper.EnsureTypeNameSet(details);
                     var declaration = GenerateParameterDeclaration(details, true, importedTypes);
                     typeDeclarations.Add(declaration);
-                    paramInfo.SetMaxNameLength(paramInfo.GetMaxNameLength() + 1);
+                    paramInfo.SetOptionalParameterCount(paramInfo.GetOptionalParameterCount() + 1);
                 }
             }
 
             // Flags parameters whose type name is a literal union string with no backing model or
             // system type.
-            paramInfo.SetIncludeOperations(operation.GetParameters().Any(p => !string.IsNullOrWhiteSpace(p.TypeName) && p.GetModelType() == null && p.GetSystemType() == null && p.TypeName.Contains(" | ")));
+            paramInfo.SetHasLiteralUnionParameters(operation.GetParameters().Any(p => !string.IsNullOrWhiteSpace(p.TypeName) && p.GetModelType() == null && p.GetSystemType() == null && p.TypeName.Contains(" | ")));
             var typeDeclaration = string.Join(", ", typeDeclarations);
-            paramInfo.SetClientName(typeDeclaration);
+            paramInfo.SetParameterList(typeDeclaration);
             paramInfo.Declarations = typeDeclarations;
-            paramInfo.SetExtraSettings(importedTypes);
+            paramInfo.SetImportedTypes(importedTypes);
             importTypes = null;
 
             // The import callback stays null when nothing needs importing, so callers must check
@@ -123,7 +123,7 @@ namespace Codegen.Angular
                 };
             }
 
-            return (paramInfo.GetClientName(), importTypes, paramInfo);
+            return (paramInfo.GetParameterList(), importTypes, paramInfo);
         }
 
         private string GenerateInlineOptionsType(string rawOperationName, List<IParameter> parameters, List<ExtraSetting> importedTypes)

@@ -23,7 +23,7 @@ internal static class OptionsConditionHelper
         }
 
         // A positive depth alone makes the object required.
-        if (parametersParseResult.GetMaxDepth() > 0)
+        if (parametersParseResult.GetRequiredParameterCount() > 0)
         {
             return true;
         }

@@ -4,22 +4,23 @@ using Abstractions;
 namespace Codegen.Core
 {
     /// <summary>
-    /// Mutable settings bag passed to the generators; collections start empty and strings empty,
-    /// except ServiceTag, which starts null.
+    /// The parsed parameters of one operation: their declarations, counts, imports and
+    /// options-object settings; collections start empty and strings empty, except
+    /// OptionsTypeName, which starts null.
     /// </summary>
     internal class ParametersParseResult
     {
-        private string clientName = "";
+        private string parameterList = "";
 
-        private List<ExtraSetting> extraSettings = new List<ExtraSetting>();
+        private List<ExtraSetting> importedTypes = new List<ExtraSetting>();
 
-        private bool includeOperations;
+        private bool hasLiteralUnionParameters;
 
         private bool includeModels;
 
-        private int maxDepth;
+        private int requiredParameterCount;
 
-        private int maxNameLength;
+        private int optionalParameterCount;
 
         /// <summary>
         /// When set, path arguments are read from an "options" object instead of separate
@@ -27,45 +28,45 @@ namespace Codegen.Core
         /// </summary>
         private bool useOptionsPrefix;
 
-        private string serviceTag;
+        private string optionsTypeName;
 
         private List<IParameter> parameters = new List<IParameter>();
 
-        public string GetClientName() => clientName;
+        public string GetParameterList() => parameterList;
 
-        public void SetClientName(string value) => clientName = value;
+        public void SetParameterList(string value) => parameterList = value;
 
-        public List<ExtraSetting> GetExtraSettings() => extraSettings;
+        public List<ExtraSetting> GetImportedTypes() => importedTypes;
 
         /// <summary>
         /// The list is stored as given, not copied, so later changes by the caller are seen here.
         /// </summary>
-        public void SetExtraSettings(List<ExtraSetting> value) => extraSettings = value;
+        public void SetImportedTypes(List<ExtraSetting> value) => importedTypes = value;
 
-        public bool GetIncludeOperations() => includeOperations;
+        public bool GetHasLiteralUnionParameters() => hasLiteralUnionParameters;
 
-        public void SetIncludeOperations(bool value) => includeOperations = value;
+        public void SetHasLiteralUnionParameters(bool value) => hasLiteralUnionParameters = value;
 
         public bool GetIncludeModels() => includeModels;
 
         public void SetIncludeModels(bool value) => includeModels = value;
 
-        public int GetMaxDepth() => maxDepth;
+        public int GetRequiredParameterCount() => requiredParameterCount;
 
-        public void SetMaxDepth(int value) => maxDepth = value;
+        public void SetRequiredParameterCount(int value) => requiredParameterCount = value;
 
-        public int GetMaxNameLength() => maxNameLength;
+        public int GetOptionalParameterCount() => optionalParameterCount;
 
-        public void SetMaxNameLength(int value) => maxNameLength = value;
+        public void SetOptionalParameterCount(int value) => optionalParameterCount = value;
 
         public bool GetUseOptionsPrefix() => useOptionsPrefix;
 
         public void SetUseOptionsPrefix(bool value) => useOptionsPrefix = value;
 
-        public string ServiceTag
+        public string OptionsTypeName
         {
-            get => serviceTag;
-            set => serviceTag = value;
+            get => optionsTypeName;
+            set => optionsTypeName = value;
         }
 
         public List<IParameter> GetParameters() => parameters;
@@ -73,7 +74,7 @@ namespace Codegen.Core
         public void SetParameters(List<IParameter> value) => parameters = value;
 
         /// <summary>
-        /// The parameter declarations that the client name joins, one per parameter, e.g.
+        /// The parameter declarations that the parameter list joins, one per parameter, e.g.
         /// "page?: number".
         /// </summary>
         public List<string> Declarations { get; set; } = new List<string>();
