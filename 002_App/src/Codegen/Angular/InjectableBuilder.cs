@@ -13,7 +13,7 @@ namespace Codegen.Angular
             // These defaults apply before any fluent call, so callers only override what differs.
             SetResponseWrapper("Observable");
             SetEnableStrictTypes(false);
-            SetModuleName("import { Observable } from 'rxjs';");
+            SetResponseWrapperImport("import { Observable } from 'rxjs';");
         }
 
         public bool Enabled { get; private set; }

@@ -42,7 +42,7 @@ namespace Codegen.Angular
             // When the indent size is positive and there are at least that many parameters,
             // everything is collapsed into one inline options object. A size of 0 or less always
             // keeps parameters inline.
-            if (options.GetIndentSize() > 0 && parameters.Count >= options.GetIndentSize())
+            if (options.GetOptionsThreshold() > 0 && parameters.Count >= options.GetOptionsThreshold())
             {
                 var typeName = GenerateInlineOptionsType(operation.GetRawOperationName(), parameters, importedTypes);
 

@@ -95,7 +95,7 @@ internal class ServiceClassWriter : IImportCollector
         // GetOptions() is dereferenced without a null check here, unlike WriteService and
         // WriteConstructor, so options must be present when parameter objects are requested.
         var (methodNameStr, _, parametersResult) = context.GetSignatureGenerator().BuildOperationSignature(operation, context.GetOptions());
-        if (context.GetOptions().GetIndentSize() > 0 && context.DocumentationGenerator != null)
+        if (context.GetOptions().GetOptionsThreshold() > 0 && context.DocumentationGenerator != null)
         {
             string paramObjCode = context.DocumentationGenerator.GetParamsCode(operation, parametersResult);
             if (!string.IsNullOrWhiteSpace(paramObjCode))

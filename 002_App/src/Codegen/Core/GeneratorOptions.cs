@@ -10,13 +10,13 @@ internal class GeneratorOptions
 {
     private bool _emitDocumentation;
     /// <summary>
-    /// Defaults to 4 when never set; SetIndentSize stores any value unchecked, including zero or
-    /// negative.
+    /// Defaults to 4 when never set; SetOptionsThreshold stores any value unchecked, including zero
+    /// or negative.
     /// </summary>
-    private int _indentSize = 4;
+    private int _optionsThreshold = 4;
     private string? _responseWrapper;
     private bool _enableStrictTypes;
-    private string? _moduleName;
+    private string? _responseWrapperImport;
 
     /// <summary>
     /// Defaults to "BASE_URL" until a caller replaces it.
@@ -35,14 +35,14 @@ internal class GeneratorOptions
         _emitDocumentation = value;
     }
 
-    public int GetIndentSize()
+    public int GetOptionsThreshold()
     {
-        return _indentSize;
+        return _optionsThreshold;
     }
 
-    public void SetIndentSize(int value)
+    public void SetOptionsThreshold(int value)
     {
-        _indentSize = value;
+        _optionsThreshold = value;
     }
 
     public string? GetResponseWrapper()
@@ -68,14 +68,14 @@ internal class GeneratorOptions
         _enableStrictTypes = value;
     }
 
-    public string? GetModuleName()
+    public string? GetResponseWrapperImport()
     {
-        return _moduleName;
+        return _responseWrapperImport;
     }
 
-    public void SetModuleName(string? value)
+    public void SetResponseWrapperImport(string? value)
     {
-        _moduleName = value;
+        _responseWrapperImport = value;
     }
 }
 #pragma warning restore CS1591

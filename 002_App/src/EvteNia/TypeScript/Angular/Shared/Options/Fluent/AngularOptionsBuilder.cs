@@ -31,7 +31,7 @@ namespace EvteNia.TypeScript.Angular.Shared.Options.Fluent
         /// </summary>
         public IAngularOptionsBuilder WithOptionsObjectThreshold(int threshold)
         {
-            _options.SetIndentSize(threshold);
+            _options.SetOptionsThreshold(threshold);
             return this;
         }
         public IAngularOptionsBuilder WithBaseUrlToken(string tokenName = "BASE_URL")
