@@ -8,16 +8,16 @@ namespace App.Contracts
     class FlaggedProperty
     {
         PropertyInfo info;
-        bool isEnabled;
+        bool isOptional;
         public System.Reflection.PropertyInfo Info
         {
             get { return info; }
             set { info = value; }
         }
-        public bool IsEnabled
+        public bool IsOptional
         {
-            get { return isEnabled; }
-            set { isEnabled = value; }
+            get { return isOptional; }
+            set { isOptional = value; }
         }
     }
 }

@@ -12,7 +12,7 @@ namespace App.Contracts
         PropertyInfo info;
         string name;
         List<IReplacement> items;
-        bool isActive;
+        bool isOptional;
         public System.Reflection.PropertyInfo Info
         {
             get { return info; }
@@ -28,10 +28,10 @@ namespace App.Contracts
             get { return items; }
             set { items = value; }
         }
-        public bool IsActive
+        public bool IsOptional
         {
-            get { return isActive; }
-            set { isActive = value; }
+            get { return isOptional; }
+            set { isOptional = value; }
         }
     }
 }

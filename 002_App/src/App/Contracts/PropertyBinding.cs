@@ -10,7 +10,7 @@ namespace App.Contracts
     {
         PropertyInfo info;
         string name;
-        bool isRequired;
+        bool isOptional;
         public System.Reflection.PropertyInfo Info
         {
             get { return info; }
@@ -21,10 +21,10 @@ namespace App.Contracts
             get { return name; }
             set { name = value; }
         }
-        public bool IsRequired
+        public bool IsOptional
         {
-            get { return isRequired; }
-            set { isRequired = value; }
+            get { return isOptional; }
+            set { isOptional = value; }
         }
     }
 }

@@ -1,36 +1,36 @@
 namespace App.Contracts
 {
     /// <summary>
-    /// Mutable pair of scan switches; both default to false.
+    /// Whether a produced file is written and whether it already existed; both default to false.
     /// </summary>
     internal class ScanFlags
     {
-        private bool recursive;
-        private bool verbose;
+        private bool fileExists;
+        private bool shouldWrite;
 
 
-        public bool Recursive
+        public bool FileExists
         {
             get
             {
-                return recursive;
+                return fileExists;
             }
             set
             {
-                recursive = value;
+                fileExists = value;
             }
         }
 
 
-        public bool Verbose
+        public bool ShouldWrite
         {
             get
             {
-                return verbose;
+                return shouldWrite;
             }
             set
             {
-                verbose = value;
+                shouldWrite = value;
             }
         }
     }

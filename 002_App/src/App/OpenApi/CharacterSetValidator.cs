@@ -28,8 +28,8 @@ namespace App.OpenApi
 
             return new ScanFlags
             {
-                Recursive = fileExists,
-                Verbose = isValid
+                FileExists = fileExists,
+                ShouldWrite = isValid
             };
         }
 

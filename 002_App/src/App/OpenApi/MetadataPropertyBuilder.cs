@@ -21,7 +21,7 @@ namespace App.OpenApi
             this.modelBuilder = modelBuilder;
         }
 
-        public IParameterRuleBuilder AddProperty(Type type, string propertyName, bool? required = null, bool isArray = false)
+        public IParameterRuleBuilder AddProperty(Type type, string propertyName, bool? required = null, bool isOptional = false)
         {
             // Uses the equivalent type from AllTypes when there is one, otherwise the given type.
             // More than one equivalent type makes SingleOrDefault throw.
@@ -32,7 +32,7 @@ namespace App.OpenApi
             modelBuilder.FlaggedProperties.Add(new FlaggedProperty
             {
                 Info = property,
-                IsEnabled = isArray,
+                IsOptional = isOptional,
             });
 
             // A null required leaves the resolution unset. Only true or false adds a Required or
@@ -71,10 +71,10 @@ namespace App.OpenApi
         /// <summary>
         /// The cast throws InvalidCastException unless type is a BindingContext.
         /// </summary>
-        public IParameterRuleBuilder AddProperty(IMetadataBag type, string propertyName, bool? required = null, bool isArray = false)
+        public IParameterRuleBuilder AddProperty(IMetadataBag type, string propertyName, bool? required = null, bool isOptional = false)
         {
             Type classType = ((BindingContext)type).GetTypeNode().ClassType;
-            return AddProperty(classType, propertyName, required, isArray);
+            return AddProperty(classType, propertyName, required, isOptional);
         }
 
         public IParameterRuleBuilder AddPropertyWithOption(IMetadataBag type, string propertyName, ResolutionMode mode)
@@ -87,10 +87,10 @@ namespace App.OpenApi
         /// Wraps the item type in List&lt;T&gt;. For example, int becomes List&lt;int&gt; before
         /// the usual lookup in AllTypes.
         /// </summary>
-        public IParameterRuleBuilder AddCollectionProperty(Type itemType, string propertyName, bool? required = null, bool isArray = false)
+        public IParameterRuleBuilder AddCollectionProperty(Type itemType, string propertyName, bool? required = null, bool isOptional = false)
         {
             Type listType = typeof(List<>).MakeGenericType(itemType);
-            AddProperty(listType, propertyName, required, isArray);
+            AddProperty(listType, propertyName, required, isOptional);
             return this;
         }
 
@@ -98,32 +98,32 @@ namespace App.OpenApi
         /// Builds Dictionary&lt;TKey,TValue&gt;. For example, string and int give
         /// Dictionary&lt;string,int&gt;.
         /// </summary>
-        public IParameterRuleBuilder AddDictionaryProperty(Type keyType, Type valueType, string propertyName, bool? required = null, bool isArray = false)
+        public IParameterRuleBuilder AddDictionaryProperty(Type keyType, Type valueType, string propertyName, bool? required = null, bool isOptional = false)
         {
             Type dictionaryType = typeof(Dictionary<,>).MakeGenericType(keyType, valueType);
-            AddProperty(dictionaryType, propertyName, required, isArray);
+            AddProperty(dictionaryType, propertyName, required, isOptional);
             return this;
         }
 
-        public IParameterRuleBuilder AddCollectionProperty(IMetadataBag itemType, string propertyName, bool? required = null, bool isArray = false)
+        public IParameterRuleBuilder AddCollectionProperty(IMetadataBag itemType, string propertyName, bool? required = null, bool isOptional = false)
         {
             Type classType = ((BindingContext)itemType).GetTypeNode().ClassType;
-            AddCollectionProperty(classType, propertyName, required, isArray);
+            AddCollectionProperty(classType, propertyName, required, isOptional);
             return this;
         }
 
-        public IParameterRuleBuilder AddDictionaryProperty(IMetadataBag keyType, IMetadataBag valueType, string propertyName, bool? required = null, bool isArray = false)
+        public IParameterRuleBuilder AddDictionaryProperty(IMetadataBag keyType, IMetadataBag valueType, string propertyName, bool? required = null, bool isOptional = false)
         {
             Type keyClassType = ((BindingContext)keyType).GetTypeNode().ClassType;
             Type valueClassType = ((BindingContext)valueType).GetTypeNode().ClassType;
-            AddDictionaryProperty(keyClassType, valueClassType, propertyName, required, isArray);
+            AddDictionaryProperty(keyClassType, valueClassType, propertyName, required, isOptional);
             return this;
         }
 
-        public IParameterRuleBuilder AddDictionaryProperty(Type keyType, IMetadataBag valueType, string propertyName, bool? required = null, bool isArray = false)
+        public IParameterRuleBuilder AddDictionaryProperty(Type keyType, IMetadataBag valueType, string propertyName, bool? required = null, bool isOptional = false)
         {
             Type valueClassType = ((BindingContext)valueType).GetTypeNode().ClassType;
-            AddDictionaryProperty(keyType, valueClassType, propertyName, required, isArray);
+            AddDictionaryProperty(keyType, valueClassType, propertyName, required, isOptional);
             return this;
         }
 
@@ -131,14 +131,14 @@ namespace App.OpenApi
         /// Refers to the property type by name only, so no Type has to exist yet. required is
         /// passed to the model as well as recorded as a resolution.
         /// </summary>
-        public IParameterRuleBuilder AddNamedProperty(string typeName, string propertyName, bool? required = null, bool isArray = false)
+        public IParameterRuleBuilder AddNamedProperty(string typeName, string propertyName, bool? required = null, bool isOptional = false)
         {
             var model = new ForeignKeyModel(modelBuilder.ClassType, propertyName, typeName, required);
             modelBuilder.BoundProperties.Add(new PropertyBinding
             {
                 Info = model,
                 Name = propertyName,
-                IsRequired = isArray,
+                IsOptional = isOptional,
             });
 
             if (required.HasValue)
@@ -154,7 +154,7 @@ namespace App.OpenApi
         }
 
         public IParameterRuleBuilder AddTemplatedProperty(string propertyName, string typeTemplate,
-            Action<ExpressionWriter> configure, bool? required = null, bool isArray = false)
+            Action<ExpressionWriter> configure, bool? required = null, bool isOptional = false)
         {
             // All three arguments are checked before the callback runs, so a bad call leaves the
             // metadata unchanged.
@@ -181,7 +181,7 @@ namespace App.OpenApi
                 Info = model,
                 Name = typeTemplate,
                 Items = usedPlaceholders,
-                IsActive = isArray,
+                IsOptional = isOptional,
             });
 
             if (required.HasValue)

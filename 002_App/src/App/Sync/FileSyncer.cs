@@ -39,13 +39,13 @@ namespace App.Sync
                 var generationAction = generationResult.DependencyInfo;
                 var fileName = generationResult.SourceFile;
 
-                // Only entries with Verbose set are written to disk. Recursive then decides
+                // Only entries with ShouldWrite set are written to disk. FileExists then decides
                 // whether the log says Updated or Created.
-                if (generationAction.Verbose)
+                if (generationAction.ShouldWrite)
                 {
                     generationRegistrarService.WriteAllText(fileName, generationResult.FullName);
 
-                    if (generationAction.Recursive)
+                    if (generationAction.FileExists)
                     {
                         generationLogger.LogInfo(string.Concat("Updated ", fileName), true);
                     }
@@ -85,10 +85,10 @@ namespace App.Sync
                 }
             }
 
-            // Created means written and not Recursive, and updated means written and Recursive.
+            // Created means written and not FileExists, and updated means written and FileExists.
             // Skipped entries count only toward the total.
-            var creationFilesCount = results.Count(pair => pair.DependencyInfo.Verbose && !pair.DependencyInfo.Recursive);
-            var updateFilesCount = results.Count(pair => pair.DependencyInfo.Verbose && pair.DependencyInfo.Recursive);
+            var creationFilesCount = results.Count(pair => pair.DependencyInfo.ShouldWrite && !pair.DependencyInfo.FileExists);
+            var updateFilesCount = results.Count(pair => pair.DependencyInfo.ShouldWrite && pair.DependencyInfo.FileExists);
 
             generationLogger.LogInfo($"Files are updated - {DateTime.Now}", false);
             generationLogger.LogInfo($"Total files: {results.Count}", false);
@@ -140,7 +140,7 @@ namespace App.Sync
         }
 
         /// <summary>
-        /// Barrels are always written; Recursive only tells the log whether the file existed.
+        /// Barrels are always written; FileExists only tells the log whether the file existed.
         /// </summary>
         private TypeDescriptor CreateBarrel(string fileName, List<string> exports)
         {
@@ -150,7 +150,7 @@ namespace App.Sync
             {
                 FullName = content,
                 SourceFile = fileName,
-                DependencyInfo = new ScanFlags { Verbose = true, Recursive = generationRegistrarService.FileExists(fileName) },
+                DependencyInfo = new ScanFlags { ShouldWrite = true, FileExists = generationRegistrarService.FileExists(fileName) },
             };
         }
 

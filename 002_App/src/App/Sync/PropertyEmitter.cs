@@ -71,7 +71,7 @@ namespace App.Sync
                 var flaggedProperty = wrappedType.Node.FlaggedProperties.FirstOrDefault(w => w.Info == propertyInfo);
                 if (flaggedProperty != null)
                 {
-                    propertyIsOptional = flaggedProperty.IsEnabled;
+                    propertyIsOptional = flaggedProperty.IsOptional;
                 }
             }
 
@@ -340,7 +340,7 @@ namespace App.Sync
                 if (binding != null)
                 {
                     // Here the binding's IsRequired flag is what makes the property optional.
-                    propertyIsOptional = binding.IsRequired;
+                    propertyIsOptional = binding.IsOptional;
                 }
             }
 
@@ -372,7 +372,7 @@ namespace App.Sync
                 if (mappedType != null)
                 {
                     // IsActive on the matching mapped type makes the collection property optional.
-                    propertyIsOptional = mappedType.IsActive;
+                    propertyIsOptional = mappedType.IsOptional;
                 }
             }
 
