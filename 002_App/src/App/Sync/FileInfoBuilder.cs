@@ -51,13 +51,13 @@ namespace App.Sync
 
             var descriptor = new TypeDescriptor();
 
-            descriptor.Name = modelGenerationPath;
-            // OutputName always gets ".ts", while Concat adds it only when missing.
-            descriptor.OutputName = modelFileName + ".ts";
-            descriptor.FullName = content;
+            descriptor.Folder = modelGenerationPath;
+            // FileName always gets ".ts", while Concat adds it only when missing.
+            descriptor.FileName = modelFileName + ".ts";
+            descriptor.Content = content;
             descriptor.ClrType = null;
-            descriptor.SourceFile = fileName;
-            descriptor.DependencyInfo = validation;
+            descriptor.FilePath = fileName;
+            descriptor.WriteStatus = validation;
             // Dependencies are read after generating content, because generation is what collects
             // them.
             descriptor.Dependencies = typeSelection.GetCollectedTypes().ToList();

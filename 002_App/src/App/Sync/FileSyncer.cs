@@ -36,14 +36,14 @@ namespace App.Sync
 
             foreach (var generationResult in results)
             {
-                var generationAction = generationResult.DependencyInfo;
-                var fileName = generationResult.SourceFile;
+                var generationAction = generationResult.WriteStatus;
+                var fileName = generationResult.FilePath;
 
                 // Only entries with ShouldWrite set are written to disk. FileExists then decides
                 // whether the log says Updated or Created.
                 if (generationAction.ShouldWrite)
                 {
-                    generationRegistrarService.WriteAllText(fileName, generationResult.FullName);
+                    generationRegistrarService.WriteAllText(fileName, generationResult.Content);
 
                     if (generationAction.FileExists)
                     {
@@ -77,7 +77,7 @@ namespace App.Sync
                 
                 // Paths of every produced file, including skipped ones, are handed to the cleaner
                 // for each folder.
-                var filesForGeneration = results.Select(pair => pair.SourceFile).ToList();
+                var filesForGeneration = results.Select(pair => pair.FilePath).ToList();
 
                 foreach (var outputFolder in foldersToClear)
                 {
@@ -87,8 +87,8 @@ namespace App.Sync
 
             // Created means written and not FileExists, and updated means written and FileExists.
             // Skipped entries count only toward the total.
-            var creationFilesCount = results.Count(pair => pair.DependencyInfo.ShouldWrite && !pair.DependencyInfo.FileExists);
-            var updateFilesCount = results.Count(pair => pair.DependencyInfo.ShouldWrite && pair.DependencyInfo.FileExists);
+            var creationFilesCount = results.Count(pair => pair.WriteStatus.ShouldWrite && !pair.WriteStatus.FileExists);
+            var updateFilesCount = results.Count(pair => pair.WriteStatus.ShouldWrite && pair.WriteStatus.FileExists);
 
             generationLogger.LogInfo($"Files are updated - {DateTime.Now}", false);
             generationLogger.LogInfo($"Total files: {results.Count}", false);
@@ -120,9 +120,9 @@ namespace App.Sync
             var barrels = new List<TypeDescriptor>();
             var rootExports = new List<string>();
 
-            foreach (var folder in results.GroupBy(result => Path.GetDirectoryName(result.SourceFile)))
+            foreach (var folder in results.GroupBy(result => Path.GetDirectoryName(result.FilePath)))
             {
-                var exports = folder.Select(result => "./" + Path.GetFileNameWithoutExtension(result.SourceFile)).ToList();
+                var exports = folder.Select(result => "./" + Path.GetFileNameWithoutExtension(result.FilePath)).ToList();
                 var relativeFolder = Path.GetRelativePath(root, folder.Key).Replace('\\', '/');
 
                 if (relativeFolder == ".")
@@ -148,9 +148,9 @@ namespace App.Sync
 
             return new TypeDescriptor
             {
-                FullName = content,
-                SourceFile = fileName,
-                DependencyInfo = new ScanFlags { ShouldWrite = true, FileExists = generationRegistrarService.FileExists(fileName) },
+                Content = content,
+                FilePath = fileName,
+                WriteStatus = new ScanFlags { ShouldWrite = true, FileExists = generationRegistrarService.FileExists(fileName) },
             };
         }
 

@@ -19,7 +19,7 @@ namespace App.Sync
             foreach (var result in generationResults)
             {
                 generationHistory.TypeMappings.Add(
-                    new GeneratedTypeMapping(result.ClrType, result.OutputName, result.Name, result.FullName));
+                    new GeneratedTypeMapping(result.ClrType, result.FileName, result.Folder, result.Content));
             }
 
             generationStatus.UpdateSuccessStatus();

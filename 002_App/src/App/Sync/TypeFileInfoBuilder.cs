@@ -65,13 +65,13 @@ namespace App.Sync
 
             TypeDescriptor c = new TypeDescriptor();
             
-            c.Name = modelFilePath;
-            c.OutputName = modelFileName;
-            c.FullName = content;
+            c.Folder = modelFilePath;
+            c.FileName = modelFileName;
+            c.Content = content;
             // The wrapped proxy is stored as its inner CLR type.
             c.ClrType = Unwrap(type);
-            c.SourceFile = targetFile;
-            c.DependencyInfo = validation;
+            c.FilePath = targetFile;
+            c.WriteStatus = validation;
             c.Dependencies = typeSelection.GetCollectedTypes().ToList();
 
             return c;

@@ -9,17 +9,17 @@ namespace App.Reflection.Proxies
     /// </summary>
     internal class TypeDescriptor
     {
-        public string Name { get; set; }
+        public string Folder { get; set; }
 
-        public string FullName { get; set; }
+        public string Content { get; set; }
 
-        public string OutputName { get; set; }
+        public string FileName { get; set; }
 
         public Type ClrType { get; set; }
 
-        public ScanFlags DependencyInfo { get; set; }
+        public ScanFlags WriteStatus { get; set; }
 
-        public string SourceFile { get; set; }
+        public string FilePath { get; set; }
 
         public IEnumerable<Type> Dependencies { get; set; }
     }
