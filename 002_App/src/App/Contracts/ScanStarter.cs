@@ -139,14 +139,14 @@ namespace App.Contracts
         }
 
         /// <summary>
-        /// Generates from an OpenAPI document file. The spec path goes into the OutputPath option,
+        /// Generates from an OpenAPI document file. The spec path goes into the SourceFilePath option,
         /// not the output folder, and the result flushes in batches.
         /// </summary>
         public static App.Sync.IBatchFlusher Scan(string specPath, string outputPath,
             System.Action<EvteNia.TypeScript.Options.Fluent.IOptions> configure = null)
         {
             App.Sync.GenerationOptions options = new App.Sync.GenerationOptions();
-            options.OutputPath = specPath;
+            options.SourceFilePath = specPath;
             options.OutputDirectory = new System.IO.DirectoryInfo(TrimTrailingSeparator(outputPath));
             options.Format = App.Reflection.Proxies.OutputCasing.CamelCase;
             options.Host = SourceKind.SpecFile;
@@ -163,7 +163,7 @@ namespace App.Contracts
             System.Action<EvteNia.TypeScript.Options.Fluent.IOptions> configure = null)
         {
             App.Sync.GenerationOptions options = new App.Sync.GenerationOptions();
-            options.OutputPath = specPath;
+            options.SourceFilePath = specPath;
             options.Host = SourceKind.SpecFile;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
             if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);

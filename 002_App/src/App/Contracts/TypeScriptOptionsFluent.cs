@@ -16,7 +16,7 @@ namespace App.Contracts
 
         global::System.Collections.Generic.List<global::System.Reflection.Assembly> Assemblies { get; set; }
 
-        string OutputPath { get; set; }
+        string SourceFilePath { get; set; }
 
         global::System.IO.DirectoryInfo OutputDirectory { get; set; }
 

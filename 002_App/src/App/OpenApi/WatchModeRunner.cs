@@ -6,7 +6,7 @@ using App.Reflection.Proxies;
 namespace App.OpenApi
 {
     /// <summary>
-    /// Waits until the file at OutputPath can be loaded, runs generation once, then runs it again
+    /// Waits until the file at SourceFilePath can be loaded, runs generation once, then runs it again
     /// after each change until the process exits.
     /// </summary>
     internal class WatchModeRunner : ISequenceCounter
@@ -52,9 +52,9 @@ namespace App.OpenApi
             {
                 try
                 {
-                    if (_fileSystem.FileExists(_options.OutputPath))
+                    if (_fileSystem.FileExists(_options.SourceFilePath))
                     {
-                        byte[] data = _fileSystem.ReadBytes(_options.OutputPath);
+                        byte[] data = _fileSystem.ReadBytes(_options.SourceFilePath);
                         // The bytes are loaded as an assembly and added to the options before any
                         // generation, because the generator needs that input.
                         _options.Assemblies.Add(_configurationParser.LoadAssembly(data));
@@ -84,7 +84,7 @@ namespace App.OpenApi
 
             // Watching starts only after a successful load, so changes made while waiting are not
             // seen as events.
-            _fileWatcher.Watch(_options.OutputPath);
+            _fileWatcher.Watch(_options.SourceFilePath);
             _fileWatcher.AddChanged(onChangeDetected);
             _applicationLifecycle.AddExitHandler(onWatchStopped);
 
@@ -98,7 +98,7 @@ namespace App.OpenApi
                 {
                     try
                     {
-                        if (_fileSystem.FileExists(_options.OutputPath))
+                        if (_fileSystem.FileExists(_options.SourceFilePath))
                         {
                             // The flag is cleared before the run, so a change during the run sets
                             // it again; a missing file or an exception leaves it set, so the next

@@ -30,7 +30,7 @@ namespace App.Sync
   public List<string> ExcludedTypeNames { get; set; } = new List<string>();
   public Func<Type, bool> TypeFilter { get; set; }
   public Func<Type, ConstructorInfo> ConstructorSelector { get; set; }
-  public string OutputPath { get; set; }
+  public string SourceFilePath { get; set; }
   public DirectoryInfo OutputDirectory { get; set; }
   /// <summary>
   /// Nullable so that "not set" can be told apart from an explicit true or false.

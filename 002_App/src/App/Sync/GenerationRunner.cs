@@ -46,7 +46,7 @@ namespace App.Sync
             {
                 // In assembly-file mode the loaded assembly replaces any configured assemblies, so
                 // TypeSource sees only that one. The path is read from OutputPath.
-                var assemblyBytes = fileStore.ReadBytes(options.OutputPath);
+                var assemblyBytes = fileStore.ReadBytes(options.SourceFilePath);
 
                 options.Assemblies.Clear();
                 options.Assemblies.Add(assemblyLoader.LoadAssembly(assemblyBytes));
