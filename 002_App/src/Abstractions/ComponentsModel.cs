@@ -144,31 +144,31 @@ internal class ComponentsModel
     /// <summary>
     /// The alias types file, or null when no alias was generated.
     /// </summary>
-    public IResolverSource PrimaryImport { get; private set; }
+    public IResolverSource AliasTypesFile { get; private set; }
 
     /// <summary>
     /// The dictionary types file, or null when no dictionary type was generated.
     /// </summary>
-    public IResolverSource SecondaryImport { get; private set; }
+    public IResolverSource DictionaryTypesFile { get; private set; }
 
     /// <summary>
     /// The union types file, or null when no union type was generated.
     /// </summary>
-    public IResolverSource AdditionalImport { get; private set; }
+    public IResolverSource UnionTypesFile { get; private set; }
 
-    public void AddIndex(IResolverSource aliasTypesFile)
+    public void SetAliasTypesFile(IResolverSource aliasTypesFile)
     {
-        PrimaryImport = aliasTypesFile;
+        AliasTypesFile = aliasTypesFile;
     }
 
-    public void Finalize(IResolverSource dictionaryTypesFile)
+    public void SetDictionaryTypesFile(IResolverSource dictionaryTypesFile)
     {
-        SecondaryImport = dictionaryTypesFile;
+        DictionaryTypesFile = dictionaryTypesFile;
     }
 
     public void RegisterUnionTypeFile(IResolverSource unionTypesFile)
     {
-        AdditionalImport = unionTypesFile;
+        UnionTypesFile = unionTypesFile;
     }
 
     /// <summary>

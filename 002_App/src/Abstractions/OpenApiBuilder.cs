@@ -20,11 +20,11 @@ internal abstract class OpenApiBuilder<T0 >
 
 	protected T0 Options { get; private set; }
 
-	protected IResolverSource? ModelTypes { get; private set; }
+	protected IResolverSource? UnionTypesFile { get; private set; }
 
-	protected IResolverSource? ServiceTypes { get; private set; }
+	protected IResolverSource? AliasTypesFile { get; private set; }
 
-	protected IResolverSource? OperationTypes { get; private set; }
+	protected IResolverSource? DictionaryTypesFile { get; private set; }
 
 	/// <summary>
 	/// Generates Angular Services based on OpenAPI specification.
@@ -173,56 +173,56 @@ internal abstract class OpenApiBuilder<T0 >
 
 		// Get schemas from the result
 		List<PathEntry> schemas = extractionResult.Paths();
-		SchemaTypeGenerator schemaRegistrationService = Container.Resolve<SchemaTypeGenerator>();
+		SchemaTypeGenerator dictionaryTypeGenerator = Container.Resolve<SchemaTypeGenerator>();
 		// Options that are not GeneratorOptions fall back to a default GeneratorOptions instance,
 		// so their settings are not seen by these generators.
-		GeneratorOptions serviceGenerationContext = Options as GeneratorOptions ?? new GeneratorOptions();
+		GeneratorOptions generatorOptions = Options as GeneratorOptions ?? new GeneratorOptions();
 
 		// Register DTOs
 		Container.Resolve<IModelCollector>().EmitExtractedTypes( Document, schemas );
 
-		// Register hierarchy
-		Container.Resolve<IAngularServiceWriter>().EmitSchemas( Document, schemas, serviceGenerationContext );
+		// Write the enums
+		Container.Resolve<IAngularServiceWriter>().EmitSchemas( Document, schemas, generatorOptions );
 
-		// Register model index
-		IServiceMethodBuilder modelIndexRegistrationService = Container.Resolve<IServiceMethodBuilder>();
-		// ServiceTypes must exist before GenerateUnionType, which receives it as an argument.
-		ServiceTypes = modelIndexRegistrationService.GenerateAliasTypes( Document, schemas );
-		ComponentRegistry.AddIndex( ServiceTypes );
+		// Generate the alias types
+		IServiceMethodBuilder aliasTypeGenerator = Container.Resolve<IServiceMethodBuilder>();
+		// AliasTypesFile must exist before GenerateUnionType, which receives it as an argument.
+		AliasTypesFile = aliasTypeGenerator.GenerateAliasTypes( Document, schemas );
+		ComponentRegistry.SetAliasTypesFile( AliasTypesFile );
 
-		// Register service index
-		OperationTypes = schemaRegistrationService.Build( Document, schemas, serviceGenerationContext );
+		// Generate the dictionary types
+		DictionaryTypesFile = dictionaryTypeGenerator.Build( Document, schemas, generatorOptions );
 
-		// Register Angular component templates
-		ITemplateRenderer componentRegistrationService = Container.Resolve<ITemplateRenderer>();
+		// Generate the union types
+		ITemplateRenderer unionTypeGenerator = Container.Resolve<ITemplateRenderer>();
 
 		// The two type files import each other, and the links are added only when both were
 		// produced.
-		ModelTypes = componentRegistrationService.GenerateUnionType(
+		UnionTypesFile = unionTypeGenerator.GenerateUnionType(
 			Document,
 			schemas,
-			serviceGenerationContext,
-			ServiceTypes );
+			generatorOptions,
+			AliasTypesFile );
 
 		// Cross-reference the generated type files
-		if ( ( OperationTypes != null ) && ( ModelTypes != null ) )
+		if ( ( DictionaryTypesFile != null ) && ( UnionTypesFile != null ) )
 		{
-			(( IGenericBuilder<DeclarationSet>)ModelTypes.Context).Configure( AddOperationTypesImport );
-			(( IGenericBuilder<DeclarationSet>)OperationTypes.Context).Configure( AddModelTypesImport );
+			(( IGenericBuilder<DeclarationSet>)UnionTypesFile.Context).Configure( AddDictionaryTypesImport );
+			(( IGenericBuilder<DeclarationSet>)DictionaryTypesFile.Context).Configure( AddUnionTypesImport );
 		}
 
 		// Dictionary values may name alias types
-		if ( ( OperationTypes != null ) && ( ServiceTypes != null ) )
+		if ( ( DictionaryTypesFile != null ) && ( AliasTypesFile != null ) )
 		{
-			(( IGenericBuilder<DeclarationSet>)OperationTypes.Context).Configure( callback => callback.AddImport( ServiceTypes ) );
+			(( IGenericBuilder<DeclarationSet>)DictionaryTypesFile.Context).Configure( callback => callback.AddImport( AliasTypesFile ) );
 		}
 
 		// Register the dictionary types
-		if ( OperationTypes != null )
+		if ( DictionaryTypesFile != null )
 		{
 			// Dictionary types are written from the registry filled by the Build call above, so
 			// this runs only when that call returned a result.
-			Container.Resolve<IDictionaryTypeWriter>().RegisterDictionaryTypes( schemaRegistrationService.Registry );
+			Container.Resolve<IDictionaryTypeWriter>().RegisterDictionaryTypes( dictionaryTypeGenerator.Registry );
 		}
 
 		// Start registered services
@@ -233,24 +233,24 @@ internal abstract class OpenApiBuilder<T0 >
 	}
 
 	/// <summary>
-	/// Registers small extra component.
+	/// Adds an import of the dictionary types file.
 	/// </summary>
-	private void AddOperationTypesImport( DeclarationWriter callback )
+	private void AddDictionaryTypesImport( DeclarationWriter callback )
 	{
 
-		// Runs when the model types file is configured and adds an import of the operation types
+		// Runs when the union types file is configured and adds an import of the dictionary types
 		// file.
-		callback.AddImport( OperationTypes );
+		callback.AddImport( DictionaryTypesFile );
 	}
 
 	/// <summary>
-	/// Registers small extra component.
+	/// Adds an import of the union types file.
 	/// </summary>
-	private void AddModelTypesImport( DeclarationWriter callback )
+	private void AddUnionTypesImport( DeclarationWriter callback )
 	{
 
-		// Runs when the operation types file is configured and adds an import of the model types
+		// Runs when the dictionary types file is configured and adds an import of the union types
 		// file.
-		callback.AddImport( ModelTypes );
+		callback.AddImport( UnionTypesFile );
 	}
 }

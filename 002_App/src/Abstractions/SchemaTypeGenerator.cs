@@ -100,9 +100,9 @@ internal class SchemaTypeGenerator
             this.dictionaryTypes[mapping.Key] = (mapping.Value.Item1, dictionaryModule!);
         }
 
-        // Finalize runs only after the registry points at the module, so anything reading the
+        // SetDictionaryTypesFile runs only after the registry points at the module, so anything reading the
         // registry during it sees the final module.
-        components.Finalize(dictionaryModule);
+        components.SetDictionaryTypesFile(dictionaryModule);
         return dictionaryModule;
     }
 

@@ -186,17 +186,17 @@ namespace TypeScriptGeneration
 
             selector.Configure((ISourceWriter writer) =>
             {
-                if (components.PrimaryImport != null)
+                if (components.AliasTypesFile != null)
                 {
-                    writer.AddImport(components.PrimaryImport);
+                    writer.AddImport(components.AliasTypesFile);
                 }
-                if (components.SecondaryImport != null)
+                if (components.DictionaryTypesFile != null)
                 {
-                    writer.AddImport(components.SecondaryImport);
+                    writer.AddImport(components.DictionaryTypesFile);
                 }
-                if (components.AdditionalImport != null)
+                if (components.UnionTypesFile != null)
                 {
-                    writer.AddImport(components.AdditionalImport);
+                    writer.AddImport(components.UnionTypesFile);
                 }
             });
             selector.Configure((IParameterRuleBuilder builder) =>

@@ -48,7 +48,7 @@ namespace App.Contracts
 		{
 			_annotator = new global::Codegen.Angular.TypeNameAnnotator();
 			global::Abstractions.SchemaTypeGenerator messageEmitterFactory = Container.Resolve<global::Abstractions.SchemaTypeGenerator>();
-			_registrar = new global::Codegen.Angular.ReferenceTemplateRegistrar(_annotator, messageEmitterFactory, ModelTypes, ServiceTypes, OperationTypes);
+			_registrar = new global::Codegen.Angular.ReferenceTemplateRegistrar(_annotator, messageEmitterFactory, UnionTypesFile, AliasTypesFile, DictionaryTypesFile);
 			Container.RegisterInstance<global::Codegen.Core.IPropertyFilter>(_registrar);
 			LoadOperations(document.Operations());
 		}

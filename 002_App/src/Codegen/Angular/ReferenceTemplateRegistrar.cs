@@ -11,19 +11,19 @@ namespace Codegen.Angular;
 internal class ReferenceTemplateRegistrar : IPropertyFilter
 {
 	/// <summary>
-	/// Layer types template path.
+	/// The union types file.
 	/// </summary>
-	private readonly IResolverSource? layersTypesTemplatePath;
+	private readonly IResolverSource? unionTypesFile;
 
 	/// <summary>
-	/// Context token label.
+	/// The alias types file.
 	/// </summary>
-	private readonly IResolverSource? contextTokenLabel;
+	private readonly IResolverSource? aliasTypesFile;
 
 	/// <summary>
-	/// Context label.
+	/// The dictionary types file.
 	/// </summary>
-	private readonly IResolverSource? contextLabel;
+	private readonly IResolverSource? dictionaryTypesFile;
 
 	/// <summary>
 	/// Template reference service instance.
@@ -38,15 +38,15 @@ internal class ReferenceTemplateRegistrar : IPropertyFilter
 	/// <summary>
 	/// Initializes a new instance of the <see cref="ReferenceTemplateRegistrar"/> class.
 	/// </summary>
-	public ReferenceTemplateRegistrar( ICommentWriter templateReferenceService, SchemaTypeGenerator dictionaryArrayRegistrationService, IResolverSource? layersTypesTemplatePath = null, IResolverSource? contextTokenLabel = null, IResolverSource? contextLabel = null )
+	public ReferenceTemplateRegistrar( ICommentWriter templateReferenceService, SchemaTypeGenerator dictionaryArrayRegistrationService, IResolverSource? unionTypesFile = null, IResolverSource? aliasTypesFile = null, IResolverSource? dictionaryTypesFile = null )
 	{
 		// The two services are required; the three import sources are optional and are skipped
 		// when null.
 		this.templateReferenceService = templateReferenceService ?? throw new ArgumentNullException( nameof( templateReferenceService ) );
 		this.dictionaryArrayRegistrationService = dictionaryArrayRegistrationService ?? throw new ArgumentNullException( nameof( dictionaryArrayRegistrationService ) );
-		this.layersTypesTemplatePath = layersTypesTemplatePath;
-		this.contextTokenLabel = contextTokenLabel;
-		this.contextLabel = contextLabel;
+		this.unionTypesFile = unionTypesFile;
+		this.aliasTypesFile = aliasTypesFile;
+		this.dictionaryTypesFile = dictionaryTypesFile;
 	}
 
 	/// <summary>
@@ -80,19 +80,19 @@ internal class ReferenceTemplateRegistrar : IPropertyFilter
 	public void Write( IOperation node, ISourceWriter source )
 	{
 		// Add references to Angular-specific templates
-		if ( layersTypesTemplatePath != null )
+		if ( unionTypesFile != null )
 		{
-			source.AddImport( layersTypesTemplatePath );
+			source.AddImport( unionTypesFile );
 		}
 
-		if ( contextTokenLabel != null )
+		if ( aliasTypesFile != null )
 		{
-			source.AddImport( contextTokenLabel );
+			source.AddImport( aliasTypesFile );
 		}
 
-		if ( contextLabel != null )
+		if ( dictionaryTypesFile != null )
 		{
-			source.AddImport( contextLabel );
+			source.AddImport( dictionaryTypesFile );
 		}
 	}
 }
