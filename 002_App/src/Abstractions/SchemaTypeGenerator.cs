@@ -100,8 +100,8 @@ internal class SchemaTypeGenerator
             this.dictionaryTypes[mapping.Key] = (mapping.Value.Item1, dictionaryModule!);
         }
 
-        // SetDictionaryTypesFile runs only after the registry points at the module, so anything reading the
-        // registry during it sees the final module.
+        // SetDictionaryTypesFile runs only after the registry points at the module, so anything
+        // reading the registry during it sees the final module.
         components.SetDictionaryTypesFile(dictionaryModule);
         return dictionaryModule;
     }
