@@ -116,41 +116,41 @@ namespace Abstractions
 
 		public SchemaKind GetKind()
 		{
-			// With no source the kind is Unknown, so every IsKind check below returns false.
+			// With no source the kind is Unknown, so every kind check below returns false.
 			return Source?.Info ?? SchemaKind.Unknown;
 		}
 
-		public bool IsKindEight()
+		public bool IsPrimitive()
 		{
 			return GetKind() == SchemaKind.Primitive;
 		}
 
-		public bool IsKindTwo()
+		public bool IsEnum()
 		{
 			return GetKind() == SchemaKind.Enum;
 		}
 
-		public bool IsKindThree()
+		public bool IsUnion()
 		{
 			return GetKind() == SchemaKind.Union;
 		}
 
-		public bool IsKindFive()
+		public bool IsDictionary()
 		{
 			return GetKind() == SchemaKind.Dictionary;
 		}
 
-		public bool IsKindNine()
+		public bool IsReference()
 		{
 			return GetKind() == SchemaKind.Reference;
 		}
 
-		public bool IsKindFour()
+		public bool IsArray()
 		{
 			return GetKind() == SchemaKind.Array;
 		}
 
-		public bool IsKindOne()
+		public bool IsObject()
 		{
 			return GetKind() == SchemaKind.Object;
 		}
