@@ -207,14 +207,14 @@ internal abstract class OpenApiBuilder<T0 >
 		// Cross-reference the generated type files
 		if ( ( DictionaryTypesFile != null ) && ( UnionTypesFile != null ) )
 		{
-			(( IGenericBuilder<DeclarationSet>)UnionTypesFile.Context).Configure( AddDictionaryTypesImport );
-			(( IGenericBuilder<DeclarationSet>)DictionaryTypesFile.Context).Configure( AddUnionTypesImport );
+			UnionTypesFile.Context.Configure( AddDictionaryTypesImport );
+			DictionaryTypesFile.Context.Configure( AddUnionTypesImport );
 		}
 
 		// Dictionary values may name alias types
 		if ( ( DictionaryTypesFile != null ) && ( AliasTypesFile != null ) )
 		{
-			(( IGenericBuilder<DeclarationSet>)DictionaryTypesFile.Context).Configure( callback => callback.AddImport( AliasTypesFile ) );
+			DictionaryTypesFile.Context.Configure( callback => callback.AddImport( AliasTypesFile ) );
 		}
 
 		// Register the dictionary types

@@ -527,7 +527,7 @@ internal class OperationModelBuilder(
                                     IsNeedAllowNulls = true,
                                     TypeName = openApiReturnType.Details.Location ?? string.Empty,
                                     ResolvedTypeName = null,
-                                    ResolvedTypeReference = (IMetadataBag)resolvedDefinition,
+                                    ResolvedTypeReference = resolvedDefinition,
                                     ResolvedClrType = null
                                 };
                                 return result;

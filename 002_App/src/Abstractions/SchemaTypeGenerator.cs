@@ -76,7 +76,7 @@ internal class SchemaTypeGenerator
         // module until the loop below rebuilds them.
         definition.AddFile("dictionary-types", declarations =>
         {
-            ((IGenericBuilder<DeclarationSet>)declarations).Configure(writer =>
+            declarations.Configure(writer =>
             {
                 // Generate Dictionary class types
                 foreach (var dictType in dictionaryClasses)
@@ -126,7 +126,7 @@ internal class SchemaTypeGenerator
         // Handle array types
         if (itemType == "array")
         {
-            ((IFluentTypes<DeclarationWriter>)writer).AddDefinition(
+            writer.AddDefinition(
                 "export type " + typeName + " = Record<string, Array<$itemType>>;",
                 expression => expression.SetPlaceholder("$itemType", typeof(object)));
             components.DictionaryTypeNames.Add(typeName);
@@ -139,7 +139,7 @@ internal class SchemaTypeGenerator
             if (resolvedType is Type valueType)
             {
                 // Item type is resolved to a primitive type
-                ((IFluentTypes<DeclarationWriter>)writer).AddDefinition(
+                writer.AddDefinition(
                     "export type " + typeName + " = Record<string, $valueType>;",
                     expression => expression.SetPlaceholder("$valueType", valueType));
                 components.DictionaryTypeNames.Add(typeName);
@@ -168,7 +168,7 @@ internal class SchemaTypeGenerator
                     // first one present decides the value type.
                     if (resolvedValue.GetBinding() != null)
                     {
-                        ((IFluentTypes<DeclarationWriter>)writer).AddDefinition(
+                        writer.AddDefinition(
                             "export type " + typeName + " = Record<string, $valueType>;",
                             expression => expression.SetPlaceholder("$valueType", resolvedValue.GetBinding()));
                     }
@@ -178,34 +178,34 @@ internal class SchemaTypeGenerator
                         var resolvedTypeScriptType = ResolveDictionaryItemType(resolvedValue.GetName());
                         if (resolvedTypeScriptType is Type csharpType)
                         {
-                            ((IFluentTypes<DeclarationWriter>)writer).AddDefinition(
+                            writer.AddDefinition(
                                 "export type " + typeName + " = Record<string, $valueType>;",
                                 expression => expression.SetPlaceholder("$valueType", csharpType));
                         }
                         else if (resolvedTypeScriptType is string typeString)
                         {
-                            ((IFluentTypes<DeclarationWriter>)writer).AddDefinition(
+                            writer.AddDefinition(
                                 "export type " + typeName + " = Record<string, $valueType>;",
                                 expression => expression.SetPlaceholder("$valueType", typeString));
                         }
                         else
                         {
                             // Unresolved - fallback to object
-                            ((IFluentTypes<DeclarationWriter>)writer).AddDefinition(
+                            writer.AddDefinition(
                                 "export type " + typeName + " = Record<string, $valueType>;",
                                 expression => expression.SetPlaceholder("$valueType", typeof(object)));
                         }
                     }
                     else if (resolvedValue.GetClrType() != null)
                     {
-                        ((IFluentTypes<DeclarationWriter>)writer).AddDefinition(
+                        writer.AddDefinition(
                             "export type " + typeName + " = Record<string, $valueType>;",
                             expression => expression.SetPlaceholder("$valueType", resolvedValue.GetClrType()));
                     }
                     else
                     {
                         // Generic fallback - use object
-                        ((IFluentTypes<DeclarationWriter>)writer).AddDefinition(
+                        writer.AddDefinition(
                             "export type " + typeName + " = Record<string, $valueType>;",
                             expression => expression.SetPlaceholder("$valueType", typeof(object)));
                     }
@@ -213,7 +213,7 @@ internal class SchemaTypeGenerator
                 else
                 {
                     // Generic object - use object as value type
-                    ((IFluentTypes<DeclarationWriter>)writer).AddDefinition(
+                    writer.AddDefinition(
                         "export type " + typeName + " = Record<string, $valueType>;",
                         expression => expression.SetPlaceholder("$valueType", typeof(object)));
                 }
@@ -356,7 +356,7 @@ internal class SchemaTypeGenerator
 
         if (resolvedType is Type elementType)
         {
-            ((IFluentTypes<DeclarationWriter>)writer).AddDefinition(
+            writer.AddDefinition(
                 "export type " + typeName + " = $itemType[];",
                 expression => expression.SetPlaceholder("$itemType", elementType));
             components.DictionaryTypeNames.Add(typeName);

@@ -82,7 +82,7 @@ namespace TypeScriptGeneration
                 return;
             }
 
-            ((IGenericBuilder<DeclarationSet>)ns).Configure(writer =>
+            ns.Configure(writer =>
             {
                 if (definition.AliasInfo != null && !string.IsNullOrEmpty(definition.AliasInfo.AliasedTypeName))
                 {
@@ -97,7 +97,7 @@ namespace TypeScriptGeneration
                             // placeholder bound to that registered type instead of a literal name.
                             var referencedType = registeredTypes[referenceName];
                             // A schema that directly refers to another type uses that type as it is
-                            ((IFluentTypes<DeclarationWriter>)writer).AddDefinition($"export type {typeName} = $ref;", e =>
+                            writer.AddDefinition($"export type {typeName} = $ref;", e =>
                             {
                                 e.AddReference("$ref", referencedType);
                             });

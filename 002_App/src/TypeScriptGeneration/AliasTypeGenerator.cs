@@ -81,7 +81,7 @@ namespace TypeScriptGeneration
                 return;
             }
 
-            ((IGenericBuilder<DeclarationSet>)declarations).Configure(writer => 
+            declarations.Configure(writer => 
             {
                 // Runs when the section writer invokes it; with no pattern nothing is declared,
                 // yet the alias is still registered below.
@@ -100,7 +100,7 @@ namespace TypeScriptGeneration
                     {
                         IMetadataBag referenced = _registrationData.SchemaReferences[reference];
                         string declaration = "export type " + typeName + " = $ref;";
-                        ((IFluentTypes<DeclarationWriter>)writer).AddDefinition(declaration, expression => expression.Bind("$ref", referenced));
+                        writer.AddDefinition(declaration, expression => expression.Bind("$ref", referenced));
                         _registrationData.AliasNames.Add(typeName);
                         return;
                     }

@@ -18,7 +18,7 @@ namespace TypeScriptGeneration
                     Abstractions.ServiceContainer();
             Builder().MappingsCallback = onResult;
             provider.Add<
-                App.Contracts.IEngineOptions>((object)
+                App.Contracts.IEngineOptions>(
                     Builder());
             App.Contracts.ServiceRegistry.RegisterServices(provider);
             // This registration comes after the default services, which suggests it is meant to

@@ -45,7 +45,7 @@ namespace TypeScriptGeneration
             var useNumericValues = definition.EnumKind == ModelKind.String || definition.EnumKind == ModelKind.Mixed;
 
             schema.CreateEnum(typeName, e => this.EmitEnumMembers(e, definition, useNumericValues), out EmittedClass emitted);
-            registeredTypes[definition.FullReference] = (IMetadataBag)emitted;
+            registeredTypes[definition.FullReference] = emitted;
         }
 
         private void EmitEnumMembers(IEnumSchema enumSchema, PathEntry definition, bool useNumericValues)
@@ -55,7 +55,7 @@ namespace TypeScriptGeneration
                 enumSchema.UseExplicitValues();
             }
 
-            ((IAccessorBuilder<IEnumSchema>)enumSchema).Configure(members => this.WriteMembers(members, enumSchema, definition));
+            enumSchema.Configure(members => this.WriteMembers(members, enumSchema, definition));
         }
 
         private void WriteMembers(IIndexedBuilder members, IEnumSchema enumSchema, PathEntry definition)

@@ -15,7 +15,7 @@ namespace TypeScriptGeneration
             Abstractions.ServiceContainer provider =
                 new Abstractions.ServiceContainer();
             provider.Add<
-                App.Contracts.IEngineOptions>((object)
+                App.Contracts.IEngineOptions>(
                     Builder());
             App.Contracts.ServiceRegistry.RegisterServices(provider);
             provider.Get<App.Reflection.Proxies.ISequenceCounter>()

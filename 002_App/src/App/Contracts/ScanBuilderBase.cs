@@ -19,7 +19,7 @@ namespace App.Contracts
             this.options = options;
             // Runs on every construction, so the most recently built runner's options replace any
             // provider set before.
-            BuiltInTypeMappings.SetProvider((IEngineOptions)options);
+            BuiltInTypeMappings.SetProvider(options);
         }
     }
 }

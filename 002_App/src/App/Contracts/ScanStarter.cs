@@ -15,7 +15,7 @@ namespace App.Contracts
         public static IResettable Scan(App.Reflection.Proxies.SchemaDefinition schema, string outputPath, System.Action<EvteNia.TypeScript.Options.Fluent.IOptions> configure = null)
         {
             App.Sync.GenerationOptions options = new App.Sync.GenerationOptions();
-            options.Handlers = new System.Collections.Generic.List<App.OpenApi.ModelBuilder>(){(App.OpenApi.ModelBuilder)(object)schema};
+            options.Handlers = new System.Collections.Generic.List<App.OpenApi.ModelBuilder>(){(App.OpenApi.ModelBuilder)schema};
             // A trailing separator is stripped first, so "out/" and "out" give the same
             // DirectoryInfo.
             options.OutputDirectory = new System.IO.DirectoryInfo(TrimTrailingSeparator(outputPath));
@@ -24,7 +24,7 @@ namespace App.Contracts
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
             // The caller's configure runs after the defaults, so it can override the casing,
             // output directory or source kind set above.
-            if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
+            if (configure != null) configure.Invoke(builder);
             return new App.Sync.ProviderBootstrap(options);
         }
 
@@ -35,10 +35,10 @@ namespace App.Contracts
         public static IOutParamSource Scan(App.Reflection.Proxies.SchemaDefinition schema, System.Action<EvteNia.TypeScript.Options.Fluent.IOptions> configure = null)
         {
             App.Sync.GenerationOptions options = new App.Sync.GenerationOptions();
-            options.Handlers = new System.Collections.Generic.List<App.OpenApi.ModelBuilder>(){(App.OpenApi.ModelBuilder)(object)schema};
+            options.Handlers = new System.Collections.Generic.List<App.OpenApi.ModelBuilder>(){(App.OpenApi.ModelBuilder)schema};
             options.Host = SourceKind.Schemas;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
-            if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
+            if (configure != null) configure.Invoke(builder);
             return new App.Sync.SyncRunner(options);
         }
 
@@ -54,7 +54,7 @@ namespace App.Contracts
             options.Format = App.Reflection.Proxies.OutputCasing.CamelCase;
             options.Host = SourceKind.Schemas;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
-            if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
+            if (configure != null) configure.Invoke(builder);
             return new App.Sync.ProviderBootstrap(options);
         }
 
@@ -67,7 +67,7 @@ namespace App.Contracts
             options.Handlers = models;
             options.Host = SourceKind.Schemas;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
-            if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
+            if (configure != null) configure.Invoke(builder);
             return new App.Sync.SyncRunner(options);
         }
 
@@ -84,7 +84,7 @@ namespace App.Contracts
             options.Format = App.Reflection.Proxies.OutputCasing.CamelCase;
             options.Host = SourceKind.Assemblies;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
-            if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
+            if (configure != null) configure.Invoke(builder);
             return new App.Sync.ProviderBootstrap(options);
         }
 
@@ -104,7 +104,7 @@ namespace App.Contracts
             options.Format = App.Reflection.Proxies.OutputCasing.CamelCase;
             options.Host = SourceKind.Assemblies;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
-            if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
+            if (configure != null) configure.Invoke(builder);
             return new App.Sync.ProviderBootstrap(options);
         }
 
@@ -115,7 +115,7 @@ namespace App.Contracts
             options.Assemblies = new System.Collections.Generic.List<System.Reflection.Assembly> {assembly};
             options.Host = SourceKind.Assemblies;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
-            if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
+            if (configure != null) configure.Invoke(builder);
             return new App.Sync.SyncRunner(options);
         }
 
@@ -134,7 +134,7 @@ namespace App.Contracts
             options.Assemblies = assemblyList;
             options.Host = SourceKind.Assemblies;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
-            if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
+            if (configure != null) configure.Invoke(builder);
             return new App.Sync.SyncRunner(options);
         }
 
@@ -151,7 +151,7 @@ namespace App.Contracts
             options.Format = App.Reflection.Proxies.OutputCasing.CamelCase;
             options.Host = SourceKind.SpecFile;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
-            if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
+            if (configure != null) configure.Invoke(builder);
             return new TypeScriptGeneration.ScanBuilder(options);
         }
 
@@ -166,7 +166,7 @@ namespace App.Contracts
             options.SourceFilePath = specPath;
             options.Host = SourceKind.SpecFile;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
-            if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
+            if (configure != null) configure.Invoke(builder);
             return new TypeScriptGeneration.CallbackScanBuilder(options);
         }
 
@@ -184,7 +184,7 @@ namespace App.Contracts
             options.Format = App.Reflection.Proxies.OutputCasing.CamelCase;
             options.Host = SourceKind.Types;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
-            if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
+            if (configure != null) configure.Invoke(builder);
             return new App.Sync.ProviderBootstrap(options);
         }
 
@@ -195,7 +195,7 @@ namespace App.Contracts
             options.Types = System.Linq.Enumerable.ToList(types);
             options.Host = SourceKind.Types;
             App.OpenApi.OptionsBuilder builder = new App.OpenApi.OptionsBuilder(options);
-            if (configure != null) configure.Invoke((EvteNia.TypeScript.Options.Fluent.IOptions)builder);
+            if (configure != null) configure.Invoke(builder);
             return new App.Sync.SyncRunner(options);
         }
 

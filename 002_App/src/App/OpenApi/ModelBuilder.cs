@@ -779,7 +779,7 @@ namespace App.OpenApi {
         }
 
         public IPathSelector SetPath(OutputCasing casing) {
-            file.Kind = new OutputCasing?(casing);
+            file.Kind = casing;
             return this;
         }
     }
@@ -792,7 +792,7 @@ namespace App.OpenApi {
         }
 
         public IIndexedBuilder AddValue(string name, int value) {
-            model.EnumValues.Add(name, new int?(value));
+            model.EnumValues.Add(name, value);
             return this;
         }
     }
@@ -817,7 +817,7 @@ namespace App.OpenApi {
         }
 
         public IGenericSelector SetPath(OutputCasing casing) {
-            model.Casing = new OutputCasing?(casing);
+            model.Casing = casing;
             return this;
         }
     }

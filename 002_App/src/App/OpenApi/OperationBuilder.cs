@@ -26,7 +26,7 @@ internal class OperationBuilder : ISchemaListSource
             return new List<OperationContext>();
 
         List<OperationContext> operations = new List<OperationContext>();
-        foreach (KeyValuePair<string, OpenApiPathItem> pathPair in (Dictionary<string, OpenApiPathItem>) document.Paths)
+        foreach (KeyValuePair<string, OpenApiPathItem> pathPair in document.Paths)
         {
             string path = pathPair.Key;
             OpenApiPathItem pathItem = pathPair.Value;
@@ -471,7 +471,7 @@ internal class OperationBuilder : ISchemaListSource
                 }
                 catch (KeyNotFoundException)
                 {
-                    details.DataType = (PathEntry) null;
+                    details.DataType = null;
                 }
             }
         }
@@ -508,7 +508,7 @@ internal class OperationBuilder : ISchemaListSource
             // The synthetic entry is stored twice, once straight into All() and once through
             // Register, both keyed by its "#/synthetic/" full reference.
             this.registry.All()[synthetic.FullReference] = synthetic;
-            this.registry.Register(synthetic.FullReference, synthetic, (OpenApiSchema) null);
+            this.registry.Register(synthetic.FullReference, synthetic, null);
             details.Name = syntheticName;
             details.DataType = synthetic;
         }

@@ -59,7 +59,7 @@ namespace App.Sync
             }
 
             var propertyRefs = (definition?.PropertyBindings ?? new List<PropertyBinding>())
-                .Select(w => new ElementMetadata(w.Name, (IEnumerable<Type>)null));
+                .Select(w => new ElementMetadata(w.Name, null));
 
             var allElements = elements
                 .Concat(propertyLines)

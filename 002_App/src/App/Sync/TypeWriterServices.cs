@@ -50,8 +50,8 @@ namespace App.Sync
                     // The lookbehinds skip a name that sits on the right side of a type alias, as
                     // in "type A = Name" or "type A = B | Name". A name counts as used only when
                     // followed by one of the listed characters, such as "Name(" or "Name;".
-                    string usagePattern = string.Format("(?<!type\\s+\\w+\\s*=\\s*)(?<!type\\s+\\w+\\s*=\\s*\\w+\\s*\\|\\s*)\\b{0}([\\\\w.]+|\\[|;|\\(|\\)|:|>)", (object)escapedName);
-                    string boundaryPattern = string.Format(wordPattern, (object)escapedName);
+                    string usagePattern = string.Format("(?<!type\\s+\\w+\\s*=\\s*)(?<!type\\s+\\w+\\s*=\\s*\\w+\\s*\\|\\s*)\\b{0}([\\\\w.]+|\\[|;|\\(|\\)|:|>)", escapedName);
+                    string boundaryPattern = string.Format(wordPattern, escapedName);
                     System.Text.RegularExpressions.Regex usageRegex = new System.Text.RegularExpressions.Regex(usagePattern);
                     System.Text.RegularExpressions.Regex wordRegex = new System.Text.RegularExpressions.Regex(boundaryPattern);
                     foreach (ElementMetadata element in elements)
@@ -70,12 +70,12 @@ namespace App.Sync
                                 names.Add(exportName);
                             }
                         }
-                        ScriptTypeList scriptList = (object)element as ScriptTypeList;
+                        ScriptTypeList scriptList = element as ScriptTypeList;
                         if (scriptList != null)
                         {
                             foreach (IReplacement replacement in scriptList.Items)
                             {
-                                TemplateConfig template = (object)replacement as TemplateConfig;
+                                TemplateConfig template = replacement as TemplateConfig;
                                 // Templates add the name only when the element's content contains
                                 // the template's placeholder. The Contains check keeps a name
                                 // already found by text matching from being added again.
@@ -147,7 +147,7 @@ namespace App.Sync
             ScriptTypeList scriptList = service.Builder;
             foreach (IReplacement replacement in scriptList.Items)
             {
-                TemplateConfig template = (object)replacement as TemplateConfig;
+                TemplateConfig template = replacement as TemplateConfig;
                 if (template != null && exportName == template.Template && !names.Contains(exportName))
                 {
                     System.Collections.Generic.List<IResolverSource> customFiles = template.CustomFiles;
@@ -266,7 +266,7 @@ namespace App.Sync
                 {
                     // The root type, when given, is left out of every group it would share a name
                     // with.
-                    System.Collections.Generic.List<System.Type> groupTypes = System.Linq.Enumerable.ToList<System.Type>(System.Linq.Enumerable.Where<System.Type>(System.Linq.Enumerable.ToList<System.Type>(System.Linq.Enumerable.Distinct<System.Type>(typeSelection.GetCollectedTypes(), new TypeEqualityComparer())), candidate => (rootType == (System.Type)null || !App.Reflection.Proxies.TypeExtensions.IsEquivalentTo(candidate, rootType)) && typeNamer.GetAliasedTypeName(candidate) == groupName));
+                    System.Collections.Generic.List<System.Type> groupTypes = System.Linq.Enumerable.ToList<System.Type>(System.Linq.Enumerable.Where<System.Type>(System.Linq.Enumerable.ToList<System.Type>(System.Linq.Enumerable.Distinct<System.Type>(typeSelection.GetCollectedTypes(), new TypeEqualityComparer())), candidate => (rootType == null || !App.Reflection.Proxies.TypeExtensions.IsEquivalentTo(candidate, rootType)) && typeNamer.GetAliasedTypeName(candidate) == groupName));
                     typeNamer.RegisterTypeGroup(groupTypes);
                 }
                 typeSelection.Clear();
@@ -283,7 +283,7 @@ namespace App.Sync
         /// </summary>
         public void ApplyConfigurations(System.Type type, TypeMetadata typeConfiguration, System.Collections.Generic.List<ScanOptions> scanOptions)
         {
-            if (type == (System.Type)null)
+            if (type == null)
             {
                 throw new System.ArgumentNullException("type");
             }
@@ -472,13 +472,13 @@ namespace App.Sync
                 // interfaces get 4, 5 and so on.
                 int index = type.IsGenericType ? type.GenericTypeArguments.Length + 1 : 1;
                 // A base type that appears in the built-in mapping table gets no "extends" clause.
-                if (type.BaseType != (System.Type)null && System.Linq.Enumerable.All<MappingEntry>(BuiltInTypeMappings.GetMappings(), mapping => mapping.ClrType != type.BaseType))
+                if (type.BaseType != null && System.Linq.Enumerable.All<MappingEntry>(BuiltInTypeMappings.GetMappings(), mapping => mapping.ClrType != type.BaseType))
                 {
                     this.AppendBaseType(type, builder, index);
                 }
                 // Interfaces already implemented by the base type are left out, because the base
                 // clause carries them.
-                System.Type[] baseInterfaces = type.BaseType != (System.Type)null ? type.BaseType.GetInterfaces() : new System.Type[0];
+                System.Type[] baseInterfaces = type.BaseType != null ? type.BaseType.GetInterfaces() : new System.Type[0];
                 System.Collections.Generic.List<System.Type> knownTypes = typeListProvider.GetGeneratedTypes();
                 System.Collections.Generic.List<System.Type> interfaces = System.Linq.Enumerable.ToList<System.Type>(System.Linq.Enumerable.Where<System.Type>(System.Linq.Enumerable.Where<System.Type>(System.Linq.Enumerable.Where<System.Type>(type.GetInterfaces(), candidate => !typePredicate.IsExcludedType(candidate)), candidate =>
                 {
@@ -506,7 +506,7 @@ namespace App.Sync
 
         private void AppendBaseType(System.Type type, System.Text.StringBuilder builder, int index)
         {
-            if (type.BaseType != (System.Type)null && System.Linq.Enumerable.All<MappingEntry>(BuiltInTypeMappings.GetMappings(), mapping => mapping.ClrType != type.BaseType) && !typePredicate.IsExcludedType(type.BaseType))
+            if (type.BaseType != null && System.Linq.Enumerable.All<MappingEntry>(BuiltInTypeMappings.GetMappings(), mapping => mapping.ClrType != type.BaseType) && !typePredicate.IsExcludedType(type.BaseType))
             {
                 builder.Append(" ");
                 builder.Append("extends ");
@@ -597,7 +597,7 @@ namespace App.Sync
             System.Collections.Generic.List<TypeNameParts> group = System.Linq.Enumerable.ToList<TypeNameParts>(System.Linq.Enumerable.Where<TypeNameParts>(entries, entry => entry.Namespace == reference.Namespace && entry.SimpleName == reference.SimpleName && entry.AssemblyName == reference.AssemblyName));
             int position = group.FindIndex(entry => App.Reflection.Proxies.TypeExtensions.IsEquivalentTo(entry.TargetType, type));
             bool hasSuffix = position > 0 && group.Count > 1;
-            string suffix = hasSuffix ? System.String.Format("-{0}", (object)position) : string.Empty;
+            string suffix = hasSuffix ? System.String.Format("-{0}", position) : string.Empty;
             if (!hasSuffix)
             {
                 return string.Empty;

@@ -230,6 +230,6 @@ internal class ReachableSchemaCollector : IClientBuilder
     {
         // The filter gets the operation through the IOperationContext interface, and an exception
         // it throws ends the whole build.
-        return _typeScriptOptions.OperationFilter.Invoke((IOperationContext)operation);
+        return _typeScriptOptions.OperationFilter.Invoke(operation);
     }
 }
