@@ -51,8 +51,7 @@ internal class OperationModelBuilder(
 
         foreach (var operation in operations)
         {
-            var methodModel = BuildOperation(operation);
-            methodModels.Add(methodModel);
+            methodModels.Add(BuildOperation(operation));
         }
 
         return methodModels;
@@ -95,7 +94,7 @@ internal class OperationModelBuilder(
         methodModel.Parameters = BuildParameters(operation.Parameters(), typeImports);
         
         // Request body taken from the body parameter
-        methodModel.RequestBody = BuildResponse(operation);
+        methodModel.RequestBody = BuildRequestBody(operation);
         
         // Convert response to model
         methodModel.Returns = BuildReturnModel(operation.Response(), typeImports, unionTypeImports, typeAliasImports);
@@ -130,7 +129,7 @@ internal class OperationModelBuilder(
             .ToList();
     }
 
-    private ResponseModel? BuildResponse(OperationContext operation)
+    private ResponseModel? BuildRequestBody(OperationContext operation)
     {
         var bodyParameter = operation.Parameters()?
             .FirstOrDefault(parameter => parameter.Location == ParamKind.Body);
@@ -194,14 +193,13 @@ internal class OperationModelBuilder(
             try
             {
                 var nestedTypeInfo = importBuilder.BuildSchema(schemaDefinition, tsTypeInfo);
-                var result = new IOperationReturn
+                return new IOperationReturn
                 {
                     ResolvedTypeTemplate = nestedTypeInfo,
                     IsNullable = openApiReturnType!.Details!.IsDeprecated,
                     IsNeedAllowNulls = true,
                     TypeName = openApiReturnType.Details.Location ?? string.Empty
                 };
-                return result;
             }
             catch (Exception ex)
             {
@@ -216,13 +214,12 @@ internal class OperationModelBuilder(
         // Handle void return type (no content)
         if (openApiReturnType is null || openApiReturnType.Details?.IsRequired == true)
         {
-            var result = new IOperationReturn
+            return new IOperationReturn
             {
                 ResolvedClrType = typeof(void),
                 IsNullable = false,
                 IsNeedAllowNulls = true
             };
-            return result;
         }
 
         // Prefer a union that is already registered under its schema name
@@ -239,14 +236,13 @@ internal class OperationModelBuilder(
             // Use the schema reference for imports, then type name for declaration
             typeReferences.Add(referenceTuple.Item2);
             unionTypeImports.Add(referenceTuple.Item1);
-            var result = new IOperationReturn
+            return new IOperationReturn
             {
                 ResolvedTypeName = referenceTuple.Item1,
                 IsNullable = openApiReturnType.Details.IsDeprecated,
                 IsNeedAllowNulls = true,
                 TypeName = openApiReturnType.Details.Location ?? string.Empty
             };
-            return result;
         }
 
         // Check if this is a union type response (from schema resolution)
@@ -460,7 +456,7 @@ internal class OperationModelBuilder(
                 ? string.Join(" | ", unionMemberTypeStrings)
                 : "unknown";
 
-            var resultUnion = new IOperationReturn
+            return new IOperationReturn
             {
                 ResolvedUnionMembers = unionMemberTypes,
                 ResolvedTypeName = unionTypeName,
@@ -468,8 +464,6 @@ internal class OperationModelBuilder(
                 IsNeedAllowNulls = true,
                 TypeName = openApiReturnType.Details.Location ?? string.Empty
             };
-
-            return resultUnion;
         }
 
         // Handle collection-wrapper responses named "*CollectionResponse" -> use the item schema of the "value" property
@@ -521,7 +515,7 @@ internal class OperationModelBuilder(
                                     new IMetadataBag[] { itemValue.GetBinding() },
                                     out var resolvedDefinition);
 
-                                var result = new IOperationReturn
+                                return new IOperationReturn
                                 {
                                     IsNullable = openApiReturnType.Details.IsDeprecated,
                                     IsNeedAllowNulls = true,
@@ -530,7 +524,6 @@ internal class OperationModelBuilder(
                                     ResolvedTypeReference = resolvedDefinition,
                                     ResolvedClrType = null
                                 };
-                                return result;
                             }
                         }
                     }
@@ -563,7 +556,7 @@ internal class OperationModelBuilder(
                 dataType = typeof(object);
                 typeName = null;
             }
-            var resultObject = new IOperationReturn
+            return new IOperationReturn
             {
                 IsNullable = openApiReturnType.Details!.IsDeprecated,
                 IsNeedAllowNulls = true,
@@ -572,11 +565,10 @@ internal class OperationModelBuilder(
                 ResolvedTypeReference = typeRef,
                 ResolvedClrType = dataType
             };
-            return resultObject;
         }
 
         // Handle resolved type
-        var namedResult = new IOperationReturn
+        return new IOperationReturn
         {
             IsNullable = openApiReturnType.Details!.IsDeprecated,
             IsNeedAllowNulls = true,
@@ -585,8 +577,6 @@ internal class OperationModelBuilder(
             ResolvedTypeReference = returnType.GetBinding(),
             ResolvedClrType = returnType.GetClrType()
         };
-        
-        return namedResult;
     }
 
     /// <summary>
@@ -715,8 +705,7 @@ internal class OperationModelBuilder(
         // Handle primitive types
         if (tsType.Info == SchemaKind.Primitive)
         {
-            var elementType = GetElementTypeFromItemType(tsType);
-            return (null, null, elementType, null);
+            return (null, null, GetElementTypeFromItemType(tsType), null);
         }
 
         // Handle simple types named by their format
@@ -1027,7 +1016,7 @@ internal class OperationModelBuilder(
     private ParamKind ConvertParameterLocation(ParamKind location)
     {
         // Unmapped locations, such as cookies or form data, are treated as query parameters.
-        var result = location switch
+        return location switch
         {
             ParamKind.Query => ParamKind.Query,
             ParamKind.Path => ParamKind.Path,
@@ -1035,6 +1024,5 @@ internal class OperationModelBuilder(
             ParamKind.Body => ParamKind.Body,
             _ => ParamKind.Query
         };
-        return result;
     }
 }

@@ -98,7 +98,7 @@ namespace App.Sync
             // that branch emits an initialiser instead of an optional mark.
             if (App.Contracts.TypeExtensions.IsNullableType(propType))
             {
-                if (!IsNullableKnownType(knownType) && !propertyIsOptional)
+                if (!IsInitializedDateType(knownType) && !propertyIsOptional)
                 {
                     stringBuilder.Append("?");
                 }
@@ -117,19 +117,19 @@ namespace App.Sync
 
             if (knownType != null)
             {
-                var isKnownTypeNullable = IsNullableKnownType(knownType);
+                var isInitializedDate = IsInitializedDateType(knownType);
                 // Interface members never get initialisers or "!", since TypeScript interfaces
                 // cannot hold either.
-                if (IsRecord(type))
+                if (IsInterfaceType(type))
                 {
                     stringBuilder.Append($": {knownType.TypeScriptName};");
                 }
-                else if (propertyNameEndsWithNullable && isKnownTypeNullable)
+                else if (propertyNameEndsWithNullable && isInitializedDate)
                 {
                     // skriver ut FromDate?: type = new type();
                     stringBuilder.Append($": {knownType.TypeScriptName} = new {knownType.TypeScriptName}();");
                 }
-                else if (isKnownTypeNullable)
+                else if (isInitializedDate)
                 {
                     // An included date type is always initialised, e.g. "fromDate = new Date();".
                     stringBuilder.Append($" = new {knownType.TypeScriptName}();");
@@ -138,13 +138,13 @@ namespace App.Sync
                 {
                     // "!" tells the TypeScript compiler the field is assigned elsewhere; it is
                     // dropped when the value may be null or the member is in an interface.
-                    var notInitializer = isNullable || propertyNameEndsWithNullable || IsRecord(type) ? "" : "!";
+                    var notInitializer = isNullable || propertyNameEndsWithNullable || IsInterfaceType(type) ? "" : "!";
                     stringBuilder.Append($"{notInitializer}: {knownType.TypeScriptName};");
                 }
             }
             else if (App.Contracts.TypeExtensions.IsCollectionType(propType))
             {
-                if (IsRecord(type) && propertyNameEndsWithNullable)
+                if (IsInterfaceType(type) && propertyNameEndsWithNullable)
                 {
                     stringBuilder.Append(": Array<");
                     // First() assumes a generic collection; a non-generic collection type would
@@ -162,7 +162,7 @@ namespace App.Sync
                     stringBuilder.Append(createTypeScriptTypeFromType.ToTypeScriptName(genericType));
                     stringBuilder.Append(">();");
                 }
-                else if (IsRecord(type))
+                else if (IsInterfaceType(type))
                 {
                     stringBuilder.Append(": Array<");
                     var genericType = propType.GenericTypeArguments.First();
@@ -176,7 +176,7 @@ namespace App.Sync
                     // else makes the field optional.
                     var arrayIntializerAndDeclaration = isPropertyIncluded
                         ? " = new Array<"
-                        : propertyNameEndsWithNullable || IsRecord(type) ? ": Array<" : "!: Array<";
+                        : propertyNameEndsWithNullable || IsInterfaceType(type) ? ": Array<" : "!: Array<";
                     stringBuilder.Append(arrayIntializerAndDeclaration);
                     var genericType = propType.GenericTypeArguments.First();
                     stringBuilder.Append(createTypeScriptTypeFromType.ToTypeScriptName(genericType));
@@ -185,7 +185,7 @@ namespace App.Sync
             }
             else if (propType.IsArray && propType.GetElementType() != null)
             {
-                if (IsRecord(type) && propertyNameEndsWithNullable)
+                if (IsInterfaceType(type) && propertyNameEndsWithNullable)
                 {
                     stringBuilder.Append(": Array<");
                     stringBuilder.Append(createTypeScriptTypeFromType.ToTypeScriptName(propType.GetElementType()));
@@ -200,7 +200,7 @@ namespace App.Sync
                     stringBuilder.Append(createTypeScriptTypeFromType.ToTypeScriptName(elementType));
                     stringBuilder.Append(">();");
                 }
-                else if (IsRecord(type))
+                else if (IsInterfaceType(type))
                 {
                     stringBuilder.Append(": Array<");
                     stringBuilder.Append(createTypeScriptTypeFromType.ToTypeScriptName(propType.GetElementType()));
@@ -210,7 +210,7 @@ namespace App.Sync
                 {
                     var arrayIntializerAndDeclaration = isPropertyIncluded
                         ? " = new Array<"
-                        : propertyNameEndsWithNullable || IsRecord(type) ? ": Array<" : "!: Array<";
+                        : propertyNameEndsWithNullable || IsInterfaceType(type) ? ": Array<" : "!: Array<";
                     stringBuilder.Append(arrayIntializerAndDeclaration);
                     var genericType = propType.GetElementType();
                     stringBuilder.Append(createTypeScriptTypeFromType.ToTypeScriptName(genericType));
@@ -225,7 +225,7 @@ namespace App.Sync
                 var dictType = string.Join(", ",
                     genericArguments.Select(createTypeScriptTypeFromType.ToTypeScriptName));
 
-                if (IsRecord(type) && propertyNameEndsWithNullable)
+                if (IsInterfaceType(type) && propertyNameEndsWithNullable)
                 {
                     stringBuilder.Append($": Record<{dictType}>;");
                 }
@@ -235,7 +235,7 @@ namespace App.Sync
                     // in the interpolated string produce "{}".
                     stringBuilder.Append($": Record<{dictType}> = {{}};");
                 }
-                else if (IsRecord(type))
+                else if (IsInterfaceType(type))
                 {
                     stringBuilder.Append($": Record<{dictType}>;");
                 }
@@ -243,7 +243,7 @@ namespace App.Sync
                 {
                     var arrayIntializerAndDeclaration = isPropertyIncluded
                         ? $": Record<{dictType}> = {{}};"
-                        : propertyNameEndsWithNullable || IsRecord(type)
+                        : propertyNameEndsWithNullable || IsInterfaceType(type)
                             ? $": Record<{dictType}>;"
                             : $"!: Record<{dictType}>;";
                     stringBuilder.Append(arrayIntializerAndDeclaration);
@@ -262,7 +262,7 @@ namespace App.Sync
                 else
                 {
                     var typescriptType = createTypeScriptTypeFromType.ToTypeScriptName(propType);
-                    if (IsRecord(type) && propertyNameEndsWithNullable)
+                    if (IsInterfaceType(type) && propertyNameEndsWithNullable)
                     {
                         stringBuilder.Append(": " + typescriptType + ";");
                     }
@@ -272,11 +272,11 @@ namespace App.Sync
                     }
                     else if (propType.IsEnum || !isPropertyIncluded)
                     {
-                        var nonUsableDeclaration = propertyNameEndsWithNullable || IsRecord(type) ? "" : "!";
+                        var nonUsableDeclaration = propertyNameEndsWithNullable || IsInterfaceType(type) ? "" : "!";
                         stringBuilder.Append(
                             $"{nonUsableDeclaration}: {typescriptType};");
                     }
-                    else if (IsRecord(type))
+                    else if (IsInterfaceType(type))
                     {
                         stringBuilder.Append(": " + typescriptType + ";");
                     }
@@ -290,10 +290,10 @@ namespace App.Sync
             {
                 // Types that are neither mapped, collections, dictionaries nor generated are
                 // constructed only when included and not optional.
-                var useInitializer = isPropertyIncluded && !propertyNameEndsWithNullable && !IsRecord(type);
+                var useInitializer = isPropertyIncluded && !propertyNameEndsWithNullable && !IsInterfaceType(type);
                 var arrayIntializerAndDeclaration = useInitializer
                     ? " = new "
-                    : propertyNameEndsWithNullable || IsRecord(type) ? ": " : "!: ";
+                    : propertyNameEndsWithNullable || IsInterfaceType(type) ? ": " : "!: ";
                 stringBuilder.Append(arrayIntializerAndDeclaration);
                 stringBuilder.Append(createTypeScriptTypeFromType.ToTypeScriptName(propType));
                 stringBuilder.Append(useInitializer ? "();" : ";");
@@ -306,7 +306,7 @@ namespace App.Sync
         /// Only date mappings whose CLR type the predicate includes count as needing an
         /// initialiser; null means no mapping.
         /// </summary>
-        private bool IsNullableKnownType(MappingEntry knownType)
+        private bool IsInitializedDateType(MappingEntry knownType)
         {
             return knownType != null && knownType.IsDate && propertyPredicate.ShouldIncludeType(knownType.ClrType);
         }
@@ -315,7 +315,7 @@ namespace App.Sync
         /// Interfaces are treated as TypeScript interfaces; a type that throws
         /// NotSupportedException for IsInterface counts as a class.
         /// </summary>
-        private static bool IsRecord(Type type)
+        private static bool IsInterfaceType(Type type)
         {
             try
             {
@@ -331,7 +331,7 @@ namespace App.Sync
         {
             var name = createTypeScriptPropertyNameFromPropertyGenerator.FormatPropertyName(type, propertyInfo);
             var indentation = createClassHeaderGenerator.GetIndentation(type);
-            var isRecord = IsRecord(type);
+            var isRecord = IsInterfaceType(type);
 
             var propertyIsOptional = false;
             if (type is WrappedType wrappedType && wrappedType.Node != null)
@@ -363,7 +363,7 @@ namespace App.Sync
         {
             var name = createTypeScriptPropertyNameFromPropertyGenerator.FormatPropertyName(type, propertyInfo);
             var indentation = createClassHeaderGenerator.GetIndentation(type);
-            var isRecord = IsRecord(type);
+            var isRecord = IsInterfaceType(type);
 
             var propertyIsOptional = false;
             if (type is WrappedType wrappedType && wrappedType.Node != null)
