@@ -49,7 +49,7 @@ namespace TypeScriptGeneration
         {
             string className = _formatter.FormatTagName(type.Name);
             // String and unknown-typed enums are written with string values; integer enums are not.
-            bool isNullable = type.EnumKind == ModelKind.String || type.EnumKind == ModelKind.Unknown;
+            bool useStringValues = type.EnumKind == ModelKind.String || type.EnumKind == ModelKind.Unknown;
 
             // Enums are written beside the other models.
             EmittedClass enumClass = null;
@@ -57,7 +57,7 @@ namespace TypeScriptGeneration
                 className,
                 delegate(IEnumSchema enumSchema)
                 {
-                    WriteEnumMembers(enumSchema, type, isNullable);
+                    WriteEnumMembers(enumSchema, type, useStringValues);
                 },
                 out enumClass));
 
@@ -65,9 +65,9 @@ namespace TypeScriptGeneration
             _context.GetExtractedValue(type).SetBinding(enumClass);
         }
 
-        private void WriteEnumMembers(IEnumSchema enumSchema, PathEntry type, bool isNullable)
+        private void WriteEnumMembers(IEnumSchema enumSchema, PathEntry type, bool useStringValues)
         {
-            if (isNullable)
+            if (useStringValues)
             {
                 enumSchema.UseExplicitValues();
             }

@@ -42,15 +42,15 @@ namespace TypeScriptGeneration
         {
             var typeName = this.NormalizeTypeName(definition.Name);
             // Explicit values are requested for String and Mixed locations.
-            var useNumericValues = definition.EnumKind == ModelKind.String || definition.EnumKind == ModelKind.Mixed;
+            var useExplicitValues = definition.EnumKind == ModelKind.String || definition.EnumKind == ModelKind.Mixed;
 
-            schema.CreateEnum(typeName, e => this.EmitEnumMembers(e, definition, useNumericValues), out EmittedClass emitted);
+            schema.CreateEnum(typeName, e => this.EmitEnumMembers(e, definition, useExplicitValues), out EmittedClass emitted);
             registeredTypes[definition.FullReference] = emitted;
         }
 
-        private void EmitEnumMembers(IEnumSchema enumSchema, PathEntry definition, bool useNumericValues)
+        private void EmitEnumMembers(IEnumSchema enumSchema, PathEntry definition, bool useExplicitValues)
         {
-            if (useNumericValues)
+            if (useExplicitValues)
             {
                 enumSchema.UseExplicitValues();
             }
