@@ -4,7 +4,7 @@ namespace Abstractions;
 internal interface IModelFileWriter
 {
     /// <summary>
-    /// Emits one operation for a single parameter group.
+    /// Emits the generic wrapper interface for a single parameter group.
     /// </summary>
-    void EmitOperation(global::App.Reflection.Proxies.SchemaDefinition definition, global::App.Documents.PathEntry entry, global::Abstractions.ParameterGroupFinder.ParameterGroup group, global::Codegen.Core.GeneratorOptions options);
+    void EmitGroupInterface(global::App.Reflection.Proxies.SchemaDefinition definition, global::App.Documents.PathEntry entry, global::Abstractions.ParameterGroupFinder.ParameterGroup group, global::Codegen.Core.GeneratorOptions options);
 }

@@ -200,7 +200,7 @@ namespace Abstractions
 
                     wrapperDetails.Add(new ParameterGroupFinder.GroupMember
                                            {
-                                               SchemaName = wrapper.Name, DiscriminatorValue = typeName, Schema = wrapper
+                                               SchemaName = wrapper.Name, DataTypeName = typeName, Schema = wrapper
                                            });
                 }
             }
@@ -216,7 +216,7 @@ namespace Abstractions
                 TypeName = commonParent.Name,
                 Members = wrapperDetails,
                 PropertyName = dataFieldName,
-                HasRequiredFlag = true
+                HasTypedDataField = true
             };
         }
 
@@ -239,14 +239,14 @@ namespace Abstractions
 
             public string PropertyName { get; set; }
 
-            public bool HasRequiredFlag { get; set; }
+            public bool HasTypedDataField { get; set; }
         }
 
         internal class GroupMember
         {
             public string SchemaName { get; set; }
 
-            public string DiscriminatorValue { get; set; }
+            public string DataTypeName { get; set; }
 
             public PathEntry Schema { get; set; }
         }

@@ -21,7 +21,7 @@ namespace TypeScriptGeneration
         private readonly ParameterGroupFinder _groupFinder;
         private readonly IFileWriter _fileWriter;
         private readonly ISchemaRegistrar _schemaRegistrar;
-        private readonly IModelFileWriter _operationEmitter;
+        private readonly IModelFileWriter _groupInterfaceEmitter;
 
         public ExtractedTypeEmitter(
             INameFormatter formatter,
@@ -30,7 +30,7 @@ namespace TypeScriptGeneration
             ParameterGroupFinder groupFinder,
             IFileWriter fileWriter,
             ISchemaRegistrar schemaRegistrar,
-            IModelFileWriter operationEmitter)
+            IModelFileWriter groupInterfaceEmitter)
         {
             _formatter = formatter;
             _context = context;
@@ -38,7 +38,7 @@ namespace TypeScriptGeneration
             _groupFinder = groupFinder;
             _fileWriter = fileWriter;
             _schemaRegistrar = schemaRegistrar;
-            _operationEmitter = operationEmitter;
+            _groupInterfaceEmitter = groupInterfaceEmitter;
         }
 
         public void EmitExtractedTypes(SchemaDefinition definition, System.Collections.Generic.List<PathEntry> extractedTypes)
@@ -80,14 +80,14 @@ namespace TypeScriptGeneration
                 return;
             }
 
-            ParameterGroupFinder.ParameterGroup detectResponseStructure =
+            ParameterGroupFinder.ParameterGroup group =
                 _groupFinder.FindGroup(type, _context.ParameterGroups);
             // The group's parent schema becomes the generic interface; its wrappers are handled by
             // the next check.
-            if (detectResponseStructure != null && type.Name == detectResponseStructure.TypeName)
+            if (group != null && type.Name == group.TypeName)
             {
                 // This is a response structure, generate the base TypeScript interface first
-                _operationEmitter.EmitOperation(definition, type, detectResponseStructure,
+                _groupInterfaceEmitter.EmitGroupInterface(definition, type, group,
                     options);
 
                 return;
@@ -95,7 +95,7 @@ namespace TypeScriptGeneration
 
             // A wrapper member gets no interface of its own; only its source is recorded, so
             // references to it can resolve through the generic parent.
-            if (detectResponseStructure != null && detectResponseStructure.Members.Any(x => x.SchemaName == type.Name))
+            if (group != null && group.Members.Any(x => x.SchemaName == type.Name))
             {
                 _context.SourceTypes[type.FullReference] = type;
                 return;

@@ -28,8 +28,8 @@ namespace TypeScriptGeneration
         /// Registers the result under type.FullReference in GroupDefinitions, GeneratedTypes and
         /// SourceTypes, so a later EmitType call for the same schema returns early.
         /// </summary>
-        public void EmitOperation(SchemaDefinition definition, PathEntry type,
-            ParameterGroupFinder.ParameterGroup globalResponse, GeneratorOptions angularOptions)
+        public void EmitGroupInterface(SchemaDefinition definition, PathEntry type,
+            ParameterGroupFinder.ParameterGroup group, GeneratorOptions angularOptions)
         {
             string name = _formatter.FormatTagName(type.Name);
             Builders.Properties.SchemaDefinition value;
@@ -39,8 +39,8 @@ namespace TypeScriptGeneration
                     => {
                         // A group with a data field makes T the element type of a list property
                         // under that name; otherwise T is declared with no binding.
-                        if (globalResponse.HasRequiredFlag &&
-                            !string.IsNullOrEmpty(globalResponse.PropertyName))
+                        if (group.HasTypedDataField &&
+                            !string.IsNullOrEmpty(group.PropertyName))
                         {
                             node.Configure(
                                 delegate(IRuleBuilder rules)
@@ -48,7 +48,7 @@ namespace TypeScriptGeneration
                                     rules.MapNamedType("T",
                                         delegate(IValueBuilder valueBuilder)
                                         {
-                                            valueBuilder.AddListProperty(globalResponse.PropertyName, null);
+                                            valueBuilder.AddListProperty(group.PropertyName, null);
                                         });
                                 });
                         }
@@ -74,7 +74,7 @@ namespace TypeScriptGeneration
                                                  string, Section> property in
                                              type.ObjectInfo.Properties.Where(x =>
                                                  x.Key !=
-                                                 globalResponse.PropertyName)) // Skip the response type, it's already handled
+                                                 group.PropertyName)) // Skip the response type, it's already handled
                                     {
                                         System.Type propertyType =
                                             this
@@ -99,11 +99,11 @@ namespace TypeScriptGeneration
                                     }
 
                                     // Add the response data field only if no typed response
-                                    if (!globalResponse.HasRequiredFlag &&
-                                        !string.IsNullOrEmpty(globalResponse.PropertyName))
+                                    if (!group.HasTypedDataField &&
+                                        !string.IsNullOrEmpty(group.PropertyName))
                                     {
                                         properties.AddProperty(typeof(object),
-                                            globalResponse.PropertyName, null, false);
+                                            group.PropertyName, null, false);
                                     }
                                 });
                         }

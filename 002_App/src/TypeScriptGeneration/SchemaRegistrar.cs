@@ -49,13 +49,13 @@ namespace TypeScriptGeneration
 
                 foreach (var member in group.Members)
                 {
-                    if (string.IsNullOrEmpty(member.DiscriminatorValue))
+                    if (string.IsNullOrEmpty(member.DataTypeName))
                     {
                         continue;
                     }
 
                     IMetadataBag baseType;
-                    if (_components.TypeMetadata.TryGetValue(member.DiscriminatorValue, out var metadata))
+                    if (_components.TypeMetadata.TryGetValue(member.DataTypeName, out var metadata))
                     {
                         baseType = metadata;
                     }
@@ -63,7 +63,7 @@ namespace TypeScriptGeneration
                     {
                         // Unknown discriminators that are not primitive type names are dropped
                         // without registration.
-                        if (!Abstractions.SchemaTypeMapper.IsPrimitiveTypeName(member.DiscriminatorValue))
+                        if (!Abstractions.SchemaTypeMapper.IsPrimitiveTypeName(member.DataTypeName))
                         {
                             continue;
                         }

@@ -48,7 +48,7 @@ namespace TypeScriptGeneration
                 ParameterGroupFinder.GroupMember member = group.Members.First(candidate => candidate.SchemaName == schema.Name);
                 // A primitive discriminator value means this schema cannot extend its parents as
                 // interfaces, so all their fields are merged in directly instead.
-                if (!string.IsNullOrEmpty(member.DiscriminatorValue) && Abstractions.SchemaTypeMapper.IsPrimitiveTypeName(member.DiscriminatorValue))
+                if (!string.IsNullOrEmpty(member.DataTypeName) && Abstractions.SchemaTypeMapper.IsPrimitiveTypeName(member.DataTypeName))
                 {
                     mergeAllBaseTypes = true;
                 }
