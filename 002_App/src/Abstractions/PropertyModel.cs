@@ -113,7 +113,7 @@ namespace Abstractions
         /// </summary>
         public static PropertyModel Create(IParameterRuleBuilder definition, string name, Section schema, HashSet<string> requiredNames, ComponentsModel registration, IAliasResolver naming)
         {
-            string typeName = naming.ResolveAliasName(name);
+            string typeName = naming.QuotePropertyName(name);
             return new PropertyModel
             {
                 Definition = definition,

@@ -69,8 +69,8 @@ namespace Abstractions
 
 	internal interface IAliasResolver
 	{
-		string ResolveAliasName(string value);
-		bool IsAliasName(string value);
+		string QuotePropertyName(string value);
+		bool NeedsQuotes(string value);
 	}
 
 	/// <summary>

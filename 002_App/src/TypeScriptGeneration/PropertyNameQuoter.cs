@@ -13,13 +13,13 @@ namespace TypeScriptGeneration
             '?', '#', '%', '^', '&', '=', '|', '<', '>', ',', ';', '\'', '"', '`', '~'
         };
 
-        public string ResolveAliasName(string name)
+        public string QuotePropertyName(string name)
         {
             if (string.IsNullOrEmpty(name))
                 return name;
 
             // Names that are not valid identifiers are written as quoted property keys
-            if (IsAliasName(name) || name.Contains("."))
+            if (NeedsQuotes(name) || name.Contains("."))
             {
                 // A dotted name such as "a.b" becomes "'a.b'"; the name is wrapped without
                 // escaping any quote inside it.
@@ -29,7 +29,7 @@ namespace TypeScriptGeneration
             return name;
         }
 
-        public bool IsAliasName(string name)
+        public bool NeedsQuotes(string name)
         {
             // True when the name holds any listed symbol or starts with a digit.
             return name.IndexOfAny(SpecialCharacters) >= 0 ||

@@ -17,13 +17,13 @@ namespace TypeScriptGeneration
         private readonly ITemplateRenderer templateRenderer;
         private readonly SchemaDefinition schemaDefinition;
         private readonly INameSanitizer nameSanitizer;
-        private readonly IAliasResolver aliasResolver;
+        private readonly IAliasResolver propertyNameQuoter;
         private readonly ITypeMapper typeMapper;
         private readonly IPrimitiveMapper primitiveMapper;
         private readonly ITypeResolver typeResolver;
         private readonly IParameterBuilder parameterBuilder;
 
-        public TypeScriptSchemaWriter(ParameterGroupFinder groupFinder, INameFormatter nameFormatter, ComponentsModel components, ITemplateRenderer templateRenderer, SchemaDefinition schemaDefinition, INameSanitizer nameSanitizer, IAliasResolver aliasResolver, ITypeMapper typeMapper, IPrimitiveMapper primitiveMapper, ITypeResolver typeResolver, IParameterBuilder parameterBuilder)
+        public TypeScriptSchemaWriter(ParameterGroupFinder groupFinder, INameFormatter nameFormatter, ComponentsModel components, ITemplateRenderer templateRenderer, SchemaDefinition schemaDefinition, INameSanitizer nameSanitizer, IAliasResolver propertyNameQuoter, ITypeMapper typeMapper, IPrimitiveMapper primitiveMapper, ITypeResolver typeResolver, IParameterBuilder parameterBuilder)
         {
             this.groupFinder = groupFinder;
             this.nameFormatter = nameFormatter;
@@ -31,7 +31,7 @@ namespace TypeScriptGeneration
             this.templateRenderer = templateRenderer;
             this.schemaDefinition = schemaDefinition;
             this.nameSanitizer = nameSanitizer;
-            this.aliasResolver = aliasResolver;
+            this.propertyNameQuoter = propertyNameQuoter;
             this.typeMapper = typeMapper;
             this.primitiveMapper = primitiveMapper;
             this.typeResolver = typeResolver;
@@ -210,7 +210,7 @@ namespace TypeScriptGeneration
 
         private void WriteProperty(IParameterRuleBuilder builder, string name, Section property, HashSet<string> required)
         {
-            string propertyName = aliasResolver.ResolveAliasName(name);
+            string propertyName = propertyNameQuoter.QuotePropertyName(name);
             // A field is optional unless it is listed as required or IsRequired is set.
             bool optional = !(required.Contains(name) || property.IsRequired);
 
