@@ -67,8 +67,8 @@ namespace Codegen.Core
         void Dispatch(App.Reflection.Proxies.ISourceWriter writer, IOperation operation, Codegen.Angular.InjectableBuilder builder, IPropertyFilter filter);
         string Describe(IOperation operation, Codegen.Angular.InjectableBuilder builder);
         string Render(IOperation operation, Codegen.Angular.InjectableBuilder builder);
-        string Serialize(IOperation operation, Codegen.Angular.InjectableBuilder builder);
-        string Encode(IOperation operation, Codegen.Angular.InjectableBuilder builder);
-        string Decode(IOperation operation, Codegen.Angular.InjectableBuilder builder);
+        string BuildBody(IOperation operation, Codegen.Angular.InjectableBuilder builder);
+        string BuildParameterList(IOperation operation, Codegen.Angular.InjectableBuilder builder);
+        string BuildReturnType(IOperation operation, Codegen.Angular.InjectableBuilder builder);
     }
 }

@@ -84,7 +84,7 @@ internal class ServiceMethodGenerator : IServiceGenerator
     /// <summary>
     /// The method body: the query record, then the return of the HTTP call.
     /// </summary>
-    public string Serialize(IOperation operation, InjectableBuilder builder)
+    public string BuildBody(IOperation operation, InjectableBuilder builder)
     {
         var (_, _, parametersResult) = signatureBuilder.BuildOperationSignature(operation, builder);
         return requestGenerator.GenerateRequestWithParameters(operation, builder, parametersResult);
@@ -93,7 +93,7 @@ internal class ServiceMethodGenerator : IServiceGenerator
     /// <summary>
     /// The typed parameter list, e.g. "id: number, page?: number".
     /// </summary>
-    public string Encode(IOperation operation, InjectableBuilder builder)
+    public string BuildParameterList(IOperation operation, InjectableBuilder builder)
     {
         var (parameters, _, _) = signatureBuilder.BuildOperationSignature(operation, builder);
         return parameters;
@@ -103,7 +103,7 @@ internal class ServiceMethodGenerator : IServiceGenerator
     /// The declared return type, e.g. "Observable&lt;Pet&gt;"; with error handling on, errors
     /// may yield null, so "| null" is added.
     /// </summary>
-    public string Decode(IOperation operation, InjectableBuilder builder)
+    public string BuildReturnType(IOperation operation, InjectableBuilder builder)
     {
         var returnType = returnTypeResolver.ResolveReturnType(operation);
         if (builder.WritesResource(operation))
@@ -142,7 +142,7 @@ internal class ServiceMethodGenerator : IServiceGenerator
             return method.ToString();
         }
 
-        method.AppendLine($"{name}({parameters}): {Decode(operation, builder)} {{");
+        method.AppendLine($"{name}({parameters}): {BuildReturnType(operation, builder)} {{");
 
         // The body is indented one level; blank lines are dropped.
         var body = requestGenerator.GenerateRequestWithParameters(operation, builder, parametersResult);
@@ -192,7 +192,7 @@ internal class ServiceMethodGenerator : IServiceGenerator
             ? $", {{ parse: value => this.transformDates(value as {returnType}) }}"
             : "";
 
-        method.AppendLine($"{name}({string.Join(", ", signals)}): {Decode(operation, builder)} {{");
+        method.AppendLine($"{name}({string.Join(", ", signals)}): {BuildReturnType(operation, builder)} {{");
         method.AppendLine($"  const request = ({parameters}) => {{");
         var body = requestGenerator.GenerateRequestWithParameters(operation, builder, parametersResult);
         foreach (var line in body.Split('\n').Select(l => l.TrimEnd()).Where(l => l.Length > 0))
