@@ -10,8 +10,8 @@ namespace TypeScriptGeneration
         /// Each call builds a new service provider, so no state is kept between runs. The callback
         /// is stored on the options before the options are registered.
         /// </summary>
-        public void ProcessBatch(
-            System.Action<App.Contracts.TypeMappingSet> onResult, int batchSize = 1000)
+        public void Watch(
+            System.Action<App.Contracts.TypeMappingSet> onResult, int millisecondsDelay = 1000)
         {
             Abstractions.ServiceContainer
                 provider = new
@@ -28,7 +28,7 @@ namespace TypeScriptGeneration
                 App.Sync.ResultPublisher>();
             provider.Get<App.Reflection.Proxies
                 .ISequenceCounter>()
-                .Run(batchSize);
+                .Run(millisecondsDelay);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace TypeScriptGeneration
         /// Runs generation with the default services over a new provider and writes output. The
         /// batch size defaults to 1000.
         /// </summary>
-        public void FlushBatch(int batchSize = 1000)
+        public void Watch(int millisecondsDelay = 1000)
         {
             Abstractions.ServiceContainer provider =
                 new Abstractions.ServiceContainer();
@@ -19,7 +19,7 @@ namespace TypeScriptGeneration
                     Builder());
             App.Contracts.ServiceRegistry.RegisterServices(provider);
             provider.Get<App.Reflection.Proxies.ISequenceCounter>()
-                .Run(batchSize);
+                .Run(millisecondsDelay);
         }
     }
 }

@@ -1,18 +1,19 @@
 namespace App.Sync
 {
 	/// <summary>
-	/// Runs a batch configured by the callback, capped at the given message count.
+	/// Runs watch mode, handing each result to the callback and polling every given number of
+	/// milliseconds.
 	/// </summary>
 	internal interface IBatchProcessor : global::App.Contracts.IOutParamSource
 	{
-		void ProcessBatch(global::System.Action<global::App.Contracts.TypeMappingSet> configure, int messageMaxCount = 1000);
+		void Watch(global::System.Action<global::App.Contracts.TypeMappingSet> onResult, int millisecondsDelay = 1000);
 	}
 
 	/// <summary>
-	/// Flushes up to the given count of pending messages; also resettable.
+	/// Runs watch mode, polling every given number of milliseconds; also resettable.
 	/// </summary>
 	internal interface IBatchFlusher : global::App.Contracts.IResettable
 	{
-		void FlushBatch(int messageMaxCount = 1000);
+		void Watch(int millisecondsDelay = 1000);
 	}
 }
