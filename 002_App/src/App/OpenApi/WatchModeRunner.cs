@@ -17,7 +17,7 @@ namespace App.OpenApi
         private readonly INotifier _fileWatcher;
         private readonly IEngineOptions _options;
         private readonly IStartable _generationExecutor;
-        private readonly IAssemblyLoader _configurationParser;
+        private readonly IAssemblyLoader _assemblyLoader;
 
         public WatchModeRunner(IEventSource applicationLifecycle,
                   IOutputWriter notifier,
@@ -25,7 +25,7 @@ namespace App.OpenApi
                   INotifier fileWatcher,
                   IEngineOptions options,
                   IStartable generationExecutor,
-                  IAssemblyLoader configurationParser)
+                  IAssemblyLoader assemblyLoader)
         {
             _applicationLifecycle = applicationLifecycle;
             _notifier = notifier;
@@ -33,14 +33,14 @@ namespace App.OpenApi
             _fileWatcher = fileWatcher;
             _options = options;
             _generationExecutor = generationExecutor;
-            _configurationParser = configurationParser;
+            _assemblyLoader = assemblyLoader;
         }
 
         public void Run(int millisecondsDelay)
         {
             _notifier.LogInfo("Watch mode enabled.", false);
 
-            bool configLoaded = false;
+            bool assemblyLoaded = false;
             // Both messages are built once up front; with a delay of 500 the text reads "Retry in
             // 500 ms."
             string loadErrorMessage = $"Could not load file. Retry in {millisecondsDelay} ms.";
@@ -48,7 +48,7 @@ namespace App.OpenApi
 
             // This loop only ends on a successful load, so a file that never appears or never
             // loads blocks here forever.
-            while (!configLoaded)
+            while (!assemblyLoaded)
             {
                 try
                 {
@@ -57,9 +57,9 @@ namespace App.OpenApi
                         byte[] data = _fileSystem.ReadBytes(_options.SourceFilePath);
                         // The bytes are loaded as an assembly and added to the options before any
                         // generation, because the generator needs that input.
-                        _options.Assemblies.Add(_configurationParser.LoadAssembly(data));
+                        _options.Assemblies.Add(_assemblyLoader.LoadAssembly(data));
 
-                        configLoaded = true;
+                        assemblyLoaded = true;
                     }
                     else
                     {

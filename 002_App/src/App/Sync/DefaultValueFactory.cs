@@ -14,18 +14,18 @@ namespace App.Sync
     internal class DefaultValueFactory : ITypeCache
     {
         private readonly IInstanceFactory _instanceCreator;
-        private readonly IInstanceProvider _valueTypeDetector;
-        private readonly IParameterProvider _mostlySetConstructorResolver;
+        private readonly IInstanceProvider _sampleValueProvider;
+        private readonly IParameterProvider _parameterProvider;
 
         private readonly Dictionary<Type, object> _objects = new Dictionary<Type, object>();
 
         private readonly HashSet<Type> _inProgress = new HashSet<Type>();
 
-        public DefaultValueFactory(IInstanceFactory instanceCreator, IInstanceProvider valueTypeDetector, IParameterProvider mostlySetConstructorResolver)
+        public DefaultValueFactory(IInstanceFactory instanceCreator, IInstanceProvider sampleValueProvider, IParameterProvider parameterProvider)
         {
             _instanceCreator = instanceCreator;
-            _valueTypeDetector = valueTypeDetector;
-            _mostlySetConstructorResolver = mostlySetConstructorResolver;
+            _sampleValueProvider = sampleValueProvider;
+            _parameterProvider = parameterProvider;
         }
 
         public object Resolve(Type type, bool byPassInterface)
@@ -34,7 +34,7 @@ namespace App.Sync
 
             // Used values are reset once per top-level request, after all nested constructions, so
             // values stay distinct within one object graph.
-            _valueTypeDetector.ResetUsedValues();
+            _sampleValueProvider.ResetUsedValues();
 
             return construct;
         }
@@ -62,10 +62,10 @@ namespace App.Sync
                         return !byPassInterface ? 1 : 0;
                     }
 
-                    return _valueTypeDetector.CreateDefaultValue(wrappedType.Inner, byPassInterface);
+                    return _sampleValueProvider.CreateDefaultValue(wrappedType.Inner, byPassInterface);
                 }
 
-                return _valueTypeDetector.CreateDefaultValue(concreteType, byPassInterface);
+                return _sampleValueProvider.CreateDefaultValue(concreteType, byPassInterface);
             }
 
             // Past this point only mapped and enum types have produced values, so byPassInterface
@@ -111,7 +111,7 @@ namespace App.Sync
             // Parameters are built recursively, reusing cached instances; a type already under
             // construction further up resolves to null since caching happens only after
             // construction.
-            var constructorParameters = _mostlySetConstructorResolver.GetConstructorParameters(concreteType);
+            var constructorParameters = _parameterProvider.GetConstructorParameters(concreteType);
             if (!constructorParameters.Any())
             {
                 return Instantiate(concreteType, null);

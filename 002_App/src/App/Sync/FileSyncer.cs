@@ -8,8 +8,8 @@ using App.Reflection.Proxies;
 namespace App.Sync
 {
     internal class FileSyncer(
-        ICompletionNotifier generationStatus, IStringSequenceFilter generationCleaner, 
-        IFileStore generationRegistrarService, IOutputWriter generationLogger,
+        ICompletionNotifier timer, IStringSequenceFilter generationCleaner, 
+        IFileStore fileStore, IOutputWriter generationLogger,
         IEngineOptions generationParameters) : IMemberConsumer
     {
         /// <summary>
@@ -20,7 +20,7 @@ namespace App.Sync
         {            
             if (generationParameters.OutputDirectory != null)
             {
-                generationRegistrarService.CreateDirectory(generationParameters.OutputDirectory.FullName);
+                fileStore.CreateDirectory(generationParameters.OutputDirectory.FullName);
             }
             
             // Materialized once because the results are enumerated again for cleanup and for the
@@ -43,7 +43,7 @@ namespace App.Sync
                 // whether the log says Updated or Created.
                 if (generationAction.ShouldWrite)
                 {
-                    generationRegistrarService.WriteAllText(fileName, generationResult.Content);
+                    fileStore.WriteAllText(fileName, generationResult.Content);
 
                     if (generationAction.FileExists)
                     {
@@ -107,7 +107,7 @@ namespace App.Sync
                 generationLogger.LogInfo($"Deleted files: {deletedFilesCount}", false);
             }
 
-            generationStatus.UpdateSuccessStatus();
+            timer.UpdateSuccessStatus();
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace App.Sync
             {
                 Content = content,
                 FilePath = fileName,
-                WriteStatus = new ScanFlags { ShouldWrite = true, FileExists = generationRegistrarService.FileExists(fileName) },
+                WriteStatus = new ScanFlags { ShouldWrite = true, FileExists = fileStore.FileExists(fileName) },
             };
         }
 

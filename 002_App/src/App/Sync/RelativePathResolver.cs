@@ -75,12 +75,12 @@ namespace App.Sync
         private static string GenerateDestinationPath(string currFolder, string folderpath)
         {
             var builder = new StringBuilder();
-            var commonSuffix = GetCommonHierarchyLength(currFolder, folderpath);
+            var commonPrefixLength = GetCommonHierarchyLength(currFolder, folderpath);
 
             var destPath = folderpath
                 .Split(DirectorySeparator)
                 .Where(x => !string.IsNullOrEmpty(x))
-                .Skip(commonSuffix)
+                .Skip(commonPrefixLength)
                 .ToList();
             
             builder.Append("/");
@@ -108,13 +108,13 @@ namespace App.Sync
             }
 
             var currDepth = currFilepath.Split(DirectorySeparator).Where(x => !string.IsNullOrEmpty(x)).Count();
-            var commonSuffix = GetCommonHierarchyLength(currFilepath, folderpath);
+            var commonPrefixLength = GetCommonHierarchyLength(currFilepath, folderpath);
 
             var builder = new StringBuilder();
 
             // Climbs only the levels below the shared prefix. Example: "a/b/c" to "a/d" shares 1,
             // climbs 2, giving "../..".
-            AppendParentDirectories(currDepth - commonSuffix, builder);
+            AppendParentDirectories(currDepth - commonPrefixLength, builder);
 
             return builder.ToString();
         }

@@ -53,7 +53,7 @@ namespace App.Sync
                         x => type.Namespace != null && Regex.Match(type.Namespace, x.Name).Success)
                     || _config.Exports.Any(
                         x => Regex.Match(RemoveGeneric(type.Name), x.Name).Success)
-                    || IsPublicType(type)).ToList();
+                    || MatchesAnyFilter(type)).ToList();
 
             // The filter list runs after the regex selection, so it can still drop types that a
             // pattern matched.
@@ -72,7 +72,7 @@ namespace App.Sync
 
             // Runs on the generated list only, so the nullable wrappers it appends never reach the
             // returned selection.
-            AddMissingTypes(_generateTypes);
+            AddNullableEnumTypes(_generateTypes);
             // Every alias shares the same list instance, so later additions to selectedTypes are
             // visible to them.
             _config.Aliases.ForEach(x => x.Types(selectedTypes));
@@ -86,7 +86,7 @@ namespace App.Sync
         /// Filters see the inner type of a WrappedType, so they test the real type and not the
         /// wrapper.
         /// </summary>
-        private bool IsPublicType(Type type)
+        private bool MatchesAnyFilter(Type type)
         {
             var wrappedType = type as WrappedType;
             var extendedType = wrappedType != null ? wrappedType.Inner : type;
@@ -121,16 +121,16 @@ namespace App.Sync
             return name.Substring(0, indexOfTick);
         }
 
-        private void AddMissingTypes(List<Type> typeList)
+        private void AddNullableEnumTypes(List<Type> typeList)
         {
-            var generics = new List<Type>();
+            var nullableEnumTypes = new List<Type>();
             // For each enum, adds its Nullable form; types that already are Nullable are added
             // unchanged.
             foreach (var type in typeList.Where(x => x.IsEnum))
             {
                 if (Nullable.GetUnderlyingType(type) != null)
                 {
-                    generics.Add(type);
+                    nullableEnumTypes.Add(type);
                     continue;
                 }
 
@@ -139,22 +139,22 @@ namespace App.Sync
                 // in the first handler, marked non-nullable with an empty name.
                 if (_config.Handlers.Any())
                 {
-                    var openSchema = _config.Handlers.First();
-                    var customType = new WrappedType(closedType);
-                    var schemaType = new TypeMetadata(openSchema.Models, customType);
-                    schemaType.Set(string.Empty);
-                    schemaType.SetNullable(false);
-                    customType.Node = schemaType;
-                    openSchema.Models.Add(schemaType);
-                    generics.Add(customType);
+                    var firstHandler = _config.Handlers.First();
+                    var wrappedType = new WrappedType(closedType);
+                    var metadata = new TypeMetadata(firstHandler.Models, wrappedType);
+                    metadata.Set(string.Empty);
+                    metadata.SetNullable(false);
+                    wrappedType.Node = metadata;
+                    firstHandler.Models.Add(metadata);
+                    nullableEnumTypes.Add(wrappedType);
                     continue;
                 }
 
-                generics.Add(closedType);
+                nullableEnumTypes.Add(closedType);
             }
 
             // Added after the loop because adding to typeList while enumerating it would throw.
-            typeList?.AddRange(generics);
+            typeList?.AddRange(nullableEnumTypes);
         }
     }
 }
