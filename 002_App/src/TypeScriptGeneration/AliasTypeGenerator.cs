@@ -34,23 +34,23 @@ namespace TypeScriptGeneration
 
             var aliasTypes = extractedTypes.Where(schema => schema.Info == SchemaKind.Alias).ToList();
 
-            DeclarationSet typeDefinitionInFactory = null;
+            DeclarationSet declarations = null;
 
-            IResolverSource typeStatementInType = null;
+            IResolverSource aliasFile = null;
 
             // The section is created only when there is at least one alias, so with none the
             // method returns null.
             if (aliasTypes.Any())
             {
-                definition.AddFile("alias-types", declarations => { typeDefinitionInFactory = declarations; }, out typeStatementInType);
+                definition.AddFile("alias-types", fileDeclarations => { declarations = fileDeclarations; }, out aliasFile);
 
                 foreach (var aliasType in aliasTypes)
                 {
-                    GenerateAliasType(typeDefinitionInFactory, aliasType, typeStatementInType);
+                    GenerateAliasType(declarations, aliasType, aliasFile);
                 }
             }
 
-            return typeStatementInType;
+            return aliasFile;
         }
 
         /// <summary>
@@ -72,11 +72,11 @@ namespace TypeScriptGeneration
             {
                 _registrationData.AliasDefinitions[schema.FullReference] = (typeName, source);
 
-                var dictionaryIdentifier = _registrationData.Enqueue(schema);
+                var pendingValue = _registrationData.Enqueue(schema);
 
-                dictionaryIdentifier.SetName(typeName);
+                pendingValue.SetName(typeName);
 
-                dictionaryIdentifier.SetArgument(source);
+                pendingValue.SetArgument(source);
                 
                 return;
             }

@@ -10,11 +10,11 @@ namespace TypeScriptGeneration
     /// </summary>
     internal class DictionaryTypeRegistrar : IDictionaryTypeWriter
     {
-        private ComponentsModel _ra;
+        private ComponentsModel _components;
 
-        public DictionaryTypeRegistrar(ComponentsModel ra)
+        public DictionaryTypeRegistrar(ComponentsModel components)
         {
-            _ra = ra;
+            _components = components;
         }
         
         public void RegisterDictionaryTypes(IReadOnlyDictionary<string, ValueTuple<string, IResolverSource>> dictionaryTypes)
@@ -23,7 +23,7 @@ namespace TypeScriptGeneration
             {
                 // Indexer assignment, so a repeated key replaces the earlier entry rather than
                 // throwing.
-                _ra.DictionaryDefinitions[entry.Key] = entry.Value;
+                _components.DictionaryDefinitions[entry.Key] = entry.Value;
             }
         }
     }

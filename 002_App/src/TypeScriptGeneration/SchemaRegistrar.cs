@@ -104,9 +104,9 @@ namespace TypeScriptGeneration
                 typeName,
                 options,
                 selector => _components.Selectors[schema.FullReference] = selector,
-                out var method);
+                out var generatedInterface);
 
-            _components.TypeMetadata[schema.FullReference] = method;
+            _components.TypeMetadata[schema.FullReference] = generatedInterface;
             _components.SchemasByName[schema.FullReference] = schema;
         }
     }

@@ -10,11 +10,11 @@ namespace TypeScriptGeneration
     /// </summary>
     internal class TypeResolver : IPrimitiveMapper
     {
-        private readonly ComponentsModel _ra;
+        private readonly ComponentsModel _components;
 
-        public TypeResolver(ComponentsModel registrationData)
+        public TypeResolver(ComponentsModel components)
         {
-            _ra = registrationData ?? throw new ArgumentNullException(nameof(registrationData));
+            _components = components ?? throw new ArgumentNullException(nameof(components));
         }
         
         /// <summary>
@@ -117,18 +117,18 @@ namespace TypeScriptGeneration
             if (string.IsNullOrEmpty(typeName))
                 return false;
 
-            if (_ra.ModelNames.Contains(typeName))
+            if (_components.ModelNames.Contains(typeName))
                 return true;
 
-            if (_ra.AliasNames.Contains(typeName))
+            if (_components.AliasNames.Contains(typeName))
                 return true;
 
-            if (_ra.DictionaryNames.Contains(typeName))
+            if (_components.DictionaryNames.Contains(typeName))
                 return true;
 
             // A schema reference also counts when its last path segment in Pascal case equals the
             // name, for example "#/components/schemas/user_info" matches "UserInfo".
-            if (_ra.SchemaReferences.Keys.Any(key =>
+            if (_components.SchemaReferences.Keys.Any(key =>
             {
                 var parts = key.Split('/');
 

@@ -13,11 +13,11 @@ namespace TypeScriptGeneration
     /// </summary>
     internal class TypeScriptEmitter : IResponseWriter
     {
-        private readonly IDocumentFormatter _documentFormatter;
+        private readonly IDocumentFormatter _typeArgumentResolver;
 
-        public TypeScriptEmitter(IDocumentFormatter documentFormatter)
+        public TypeScriptEmitter(IDocumentFormatter typeArgumentResolver)
         {
-            _documentFormatter = documentFormatter;
+            _typeArgumentResolver = typeArgumentResolver;
         }
 
         public bool EmitTypeAlias(DeclarationWriter writer, TypeNode node)
@@ -136,17 +136,17 @@ namespace TypeScriptGeneration
             writer.AddTypeList("// Circular reference detected in " + node.Name);
 
             var parts = new List<string>();
-            var circularTypes = new Dictionary<string, object>();
-            _documentFormatter.AppendTypeArguments(node.Source, parts, circularTypes);
+            var placeholders = new Dictionary<string, object>();
+            _typeArgumentResolver.AppendTypeArguments(node.Source, parts, placeholders);
 
             if (parts.Any())
             {
                 var union = string.Join(" | ", parts);
                 var declaration = "export type " + node.Name + " = " + union + ";";
 
-                if (circularTypes.Any())
+                if (placeholders.Any())
                 {
-                    writer.AddDefinition(declaration, expression => WriteReferenceTypes(expression, circularTypes));
+                    writer.AddDefinition(declaration, expression => WriteReferenceTypes(expression, placeholders));
                 }
                 else
                 {

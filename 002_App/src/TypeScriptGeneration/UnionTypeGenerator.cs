@@ -14,21 +14,21 @@ namespace TypeScriptGeneration;
 /// </summary>
 internal class UnionTypeGenerator : ITemplateRenderer
 {
-    private readonly ComponentsModel _serviceContext;
+    private readonly ComponentsModel _components;
     private readonly IInterfaceBuilder _detectionService;
-    private readonly IResponseWriter _interfaceFactory;
-    private readonly IAngularTypeMapper _referenceTypeResolver;
+    private readonly IResponseWriter _typeAliasWriter;
+    private readonly IAngularTypeMapper _descriptorBuilder;
 
     public UnionTypeGenerator(
-        ComponentsModel serviceContext,
+        ComponentsModel components,
         IInterfaceBuilder detectionService,
-        IResponseWriter interfaceFactory,
-        IAngularTypeMapper referenceTypeResolver)
+        IResponseWriter typeAliasWriter,
+        IAngularTypeMapper descriptorBuilder)
     {
-        _serviceContext = serviceContext;
+        _components = components;
         _detectionService = detectionService;
-        _interfaceFactory = interfaceFactory;
-        _referenceTypeResolver = referenceTypeResolver;
+        _typeAliasWriter = typeAliasWriter;
+        _descriptorBuilder = descriptorBuilder;
     }
 
     /// <summary>
@@ -47,7 +47,7 @@ internal class UnionTypeGenerator : ITemplateRenderer
             throw new ArgumentNullException(nameof(extractedTypes));
 
         // Add extracted types to context
-        _serviceContext.SchemaRegistry.AddRange(extractedTypes);
+        _components.SchemaRegistry.AddRange(extractedTypes);
         
         // Detect union types using service layer
         var detectionResult = _detectionService.BuildSchema(extractedTypes);
@@ -58,7 +58,7 @@ internal class UnionTypeGenerator : ITemplateRenderer
 
         // Set only through the out parameter of AddFile; when it stays null, the loop below
         // registers nothing and the null is still passed to RegisterUnionTypeFile.
-        IResolverSource? unionTypeDefinition = null;
+        IResolverSource? unionTypesFile = null;
 
         definition.AddFile("union-types", declarations =>
         {
@@ -72,7 +72,7 @@ internal class UnionTypeGenerator : ITemplateRenderer
             detectionResult.Modifiers.Remove(ParamKind.UnionTypes);
 
             // Helper types are emitted before the aliases, so they come first in the file.
-            _interfaceFactory.EmitHelperTypes(declarations, detectionResult);
+            _typeAliasWriter.EmitHelperTypes(declarations, detectionResult);
 
             declarations.Configure(writer =>
             {
@@ -80,16 +80,16 @@ internal class UnionTypeGenerator : ITemplateRenderer
                 {
                     // Only aliases the writer reports as emitted are recorded in
                     // GeneratedUnionTypes, so a skipped entry is never treated as generated.
-                    if (_interfaceFactory.EmitTypeAlias(writer, unionType))
+                    if (_typeAliasWriter.EmitTypeAlias(writer, unionType))
                     {
-                        _serviceContext.GeneratedUnionTypes.Add(unionType.Name);
+                        _components.GeneratedUnionTypes.Add(unionType.Name);
                     }
                 }
             });
-        }, out unionTypeDefinition);
+        }, out unionTypesFile);
         
         // After creating union types, register their members in the extraction mapping for circular reference resolution
-        if (unionTypeDefinition != null)
+        if (unionTypesFile != null)
         {
             foreach (var unionType in detectionResult.Entries)
             {
@@ -98,20 +98,20 @@ internal class UnionTypeGenerator : ITemplateRenderer
                 // earlier.
                 if (!string.IsNullOrEmpty(unionType.Source.FullReference))
                 {
-                    _serviceContext.ExtractionMapping[unionType.Source.FullReference] = (unionType.Name, unionTypeDefinition);
+                    _components.ExtractionMapping[unionType.Source.FullReference] = (unionType.Name, unionTypesFile);
                     
                     // Also add explicit mapping for type references
-                    var mappingInfo = new UnionTypeDescriptor(unionType.Name, unionTypeDefinition, unionType.Source);
+                    var mappingInfo = new UnionTypeDescriptor(unionType.Name, unionTypesFile, unionType.Source);
                     // Keyed by the union name, so a later entry with the same name replaces the
                     // earlier descriptor.
-                    _serviceContext.TypeMapping[unionType.Name] = mappingInfo;
+                    _components.TypeMapping[unionType.Name] = mappingInfo;
                 }
             }
         }
 
-        _serviceContext.RegisterUnionTypeFile(unionTypeDefinition);
+        _components.RegisterUnionTypeFile(unionTypesFile);
         
-        return unionTypeDefinition;
+        return unionTypesFile;
     }
 
     /// <summary>
@@ -122,7 +122,7 @@ internal class UnionTypeGenerator : ITemplateRenderer
         // A null parameter, a missing element type or a null descriptor all resolve to "unknown".
         if (parameter?.ValueType != null)
         {
-            var descriptor = _referenceTypeResolver.BuildDescriptor(parameter.ValueType);
+            var descriptor = _descriptorBuilder.BuildDescriptor(parameter.ValueType);
             if (descriptor != null)
             {
                 return ResolveTypeName(descriptor, placeholders);
@@ -139,7 +139,7 @@ internal class UnionTypeGenerator : ITemplateRenderer
     {
         if (rule?.Condition != null)
         {
-            var descriptor = _referenceTypeResolver.BuildDescriptor(rule.Condition);
+            var descriptor = _descriptorBuilder.BuildDescriptor(rule.Condition);
             if (descriptor != null)
             {
                 return ResolveTypeName(descriptor, placeholders);
