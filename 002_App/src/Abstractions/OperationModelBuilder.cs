@@ -162,8 +162,8 @@ internal class OperationModelBuilder(
         // Handle nested arrays/dictionaries FIRST (before checking tsType)
         var tsTypeInfo = openApiReturnType?.Details?.DataType;
         // A response array whose items are a reference comes as the item entry with the array
-        // flag (IsNullable) set; it is wrapped as an array of that item for the branch below.
-        if (openApiReturnType?.Details?.IsNullable == true && tsTypeInfo is not null && tsTypeInfo.Info != SchemaKind.Array)
+        // flag (IsArray) set; it is wrapped as an array of that item for the branch below.
+        if (openApiReturnType?.Details?.IsArray == true && tsTypeInfo is not null && tsTypeInfo.Info != SchemaKind.Array)
         {
             // A union item keeps its registered name, as a union response does below.
             if (tsTypeInfo.Info == SchemaKind.Union && !string.IsNullOrEmpty(tsTypeInfo.FullReference) &&
@@ -174,9 +174,9 @@ internal class OperationModelBuilder(
                 return new IOperationReturn
                 {
                     ResolvedTypeName = "Array<" + itemUnion.Item1 + ">",
-                    IsNullable = openApiReturnType.Details.IsDeprecated,
+                    IsNullable = openApiReturnType.Details.IsNullable,
                     IsNeedAllowNulls = true,
-                    TypeName = openApiReturnType.Details.Location ?? string.Empty
+                    TypeName = openApiReturnType.Details.Description ?? string.Empty
                 };
             }
             tsTypeInfo = new PathEntry { Info = SchemaKind.Array, ArrayInfo = new ValidationRule { Condition = tsTypeInfo } };
@@ -196,9 +196,9 @@ internal class OperationModelBuilder(
                 return new IOperationReturn
                 {
                     ResolvedTypeTemplate = nestedTypeInfo,
-                    IsNullable = openApiReturnType!.Details!.IsDeprecated,
+                    IsNullable = openApiReturnType!.Details!.IsNullable,
                     IsNeedAllowNulls = true,
-                    TypeName = openApiReturnType.Details.Location ?? string.Empty
+                    TypeName = openApiReturnType.Details.Description ?? string.Empty
                 };
             }
             catch (Exception ex)
@@ -212,7 +212,7 @@ internal class OperationModelBuilder(
         }
 
         // Handle void return type (no content)
-        if (openApiReturnType is null || openApiReturnType.Details?.IsRequired == true)
+        if (openApiReturnType is null || openApiReturnType.Details?.IsEmpty == true)
         {
             return new IOperationReturn
             {
@@ -239,9 +239,9 @@ internal class OperationModelBuilder(
             return new IOperationReturn
             {
                 ResolvedTypeName = referenceTuple.Item1,
-                IsNullable = openApiReturnType.Details.IsDeprecated,
+                IsNullable = openApiReturnType.Details.IsNullable,
                 IsNeedAllowNulls = true,
-                TypeName = openApiReturnType.Details.Location ?? string.Empty
+                TypeName = openApiReturnType.Details.Description ?? string.Empty
             };
         }
 
@@ -460,9 +460,9 @@ internal class OperationModelBuilder(
             {
                 ResolvedUnionMembers = unionMemberTypes,
                 ResolvedTypeName = unionTypeName,
-                IsNullable = openApiReturnType.Details.IsDeprecated,
+                IsNullable = openApiReturnType.Details.IsNullable,
                 IsNeedAllowNulls = true,
-                TypeName = openApiReturnType.Details.Location ?? string.Empty
+                TypeName = openApiReturnType.Details.Description ?? string.Empty
             };
         }
 
@@ -517,9 +517,9 @@ internal class OperationModelBuilder(
 
                                 return new IOperationReturn
                                 {
-                                    IsNullable = openApiReturnType.Details.IsDeprecated,
+                                    IsNullable = openApiReturnType.Details.IsNullable,
                                     IsNeedAllowNulls = true,
-                                    TypeName = openApiReturnType.Details.Location ?? string.Empty,
+                                    TypeName = openApiReturnType.Details.Description ?? string.Empty,
                                     ResolvedTypeName = null,
                                     ResolvedTypeReference = resolvedDefinition,
                                     ResolvedClrType = null
@@ -558,9 +558,9 @@ internal class OperationModelBuilder(
             }
             return new IOperationReturn
             {
-                IsNullable = openApiReturnType.Details!.IsDeprecated,
+                IsNullable = openApiReturnType.Details!.IsNullable,
                 IsNeedAllowNulls = true,
-                TypeName = openApiReturnType.Details.Location ?? string.Empty,
+                TypeName = openApiReturnType.Details.Description ?? string.Empty,
                 ResolvedTypeName = typeName ?? string.Empty,
                 ResolvedTypeReference = typeRef,
                 ResolvedClrType = dataType
@@ -570,9 +570,9 @@ internal class OperationModelBuilder(
         // Handle resolved type
         return new IOperationReturn
         {
-            IsNullable = openApiReturnType.Details!.IsDeprecated,
+            IsNullable = openApiReturnType.Details!.IsNullable,
             IsNeedAllowNulls = true,
-            TypeName = openApiReturnType.Details.Location ?? string.Empty,
+            TypeName = openApiReturnType.Details.Description ?? string.Empty,
             ResolvedTypeName = returnType.GetName() ?? string.Empty,
             ResolvedTypeReference = returnType.GetBinding(),
             ResolvedClrType = returnType.GetClrType()
@@ -628,7 +628,7 @@ internal class OperationModelBuilder(
             return false;
         }
 
-        if (details?.IsNullable == true)
+        if (details?.IsArray == true)
         {
             return false;
         }
@@ -709,12 +709,12 @@ internal class OperationModelBuilder(
         }
 
         // Handle simple types named by their format
-        if (returnType.IsNullable && !string.IsNullOrEmpty(returnType.Format))
+        if (returnType.IsArray && !string.IsNullOrEmpty(returnType.ItemTypeName))
         {
-            // Only nullable details with a Format reach this switch. "number" and "integer" both
-            // map to int. Unrecognised formats try the item type, then return the format text
-            // itself as the type name.
-            Type? dataType = returnType.Format switch
+            // Only array details with an ItemTypeName reach this switch. "number" and "integer"
+            // both map to int. Unrecognised names try the item type, then return the name itself
+            // as the type name.
+            Type? dataType = returnType.ItemTypeName switch
             {
                 "string" => typeof(string),
                 "number" or "integer" => typeof(int), // Use int as default numeric type
@@ -733,7 +733,7 @@ internal class OperationModelBuilder(
                 return (null, itemValue.GetBinding(), null, itemValue.GetArgument());
             }
 
-            return (returnType.Format, null, null, null);
+            return (returnType.ItemTypeName, null, null, null);
         }
 
         // Default to object
@@ -814,8 +814,8 @@ internal class OperationModelBuilder(
                 Location = ConvertParameterLocation(parameter.Location),
                 Required = parameter.IsRequired,
                 Description = parameter.Description ?? string.Empty,
-                IsNullable = parameter.ReturnTypeAndSchema?.IsNullable ?? false,
-                IsDeprecated = parameter.ReturnTypeAndSchema?.IsDeprecated ?? false,
+                IsNullable = parameter.ReturnTypeAndSchema?.IsArray ?? false,
+                IsDeprecated = parameter.ReturnTypeAndSchema?.IsNullable ?? false,
                 Type = typeName ?? string.Empty,
                 TypeStructure = typeRef,
                 ClrType = dataType,
@@ -830,8 +830,8 @@ internal class OperationModelBuilder(
             Location = ConvertParameterLocation(parameter.Location),
             Required = parameter.IsRequired,
             Description = parameter.Description ?? string.Empty,
-            IsNullable = parameter.ReturnTypeAndSchema?.IsNullable ?? false,
-            IsDeprecated = parameter.ReturnTypeAndSchema?.IsDeprecated ?? false,
+            IsNullable = parameter.ReturnTypeAndSchema?.IsArray ?? false,
+            IsDeprecated = parameter.ReturnTypeAndSchema?.IsNullable ?? false,
             Type = typeInfo.GetName() ?? string.Empty,
             TypeStructure = typeInfo.GetBinding(),
             ClrType = typeInfo.GetClrType(),

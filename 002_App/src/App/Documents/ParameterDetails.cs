@@ -3,16 +3,17 @@ using Microsoft.OpenApi.Models;
 namespace App.Documents;
 
 /// <summary>
-/// Name and Location default to empty strings rather than null.
+/// The resolved type details of a parameter or response. Name and Description default to empty
+/// strings rather than null.
 /// </summary>
 internal class ParameterDetails
 {
     public PathEntry DataType { get; set; }
     public string Name { get; set; } = "";
-    public bool IsRequired { get; set; }
+    public bool IsEmpty { get; set; }
+    public bool IsArray { get; set; }
     public bool IsNullable { get; set; }
-    public bool IsDeprecated { get; set; }
-    public string Location { get; set; } = "";
+    public string Description { get; set; } = "";
     public OpenApiSchema Schema { get; set; }
     public OperationParameters Parameters { get; set; }
 
@@ -21,6 +22,6 @@ internal class ParameterDetails
     /// </summary>
     public bool HasParameters => Parameters != null && Parameters.HasEntries;
 
-    public string Format { get; set; }
+    public string ItemTypeName { get; set; }
     public PathEntry ItemType { get; set; }
 }

@@ -249,7 +249,7 @@ internal class OperationBuilder : ISchemaListSource
                         ParameterDetails details = new ParameterDetails();
                         details.DataType = entry;
                         details.Name = entry.Name;
-                        details.IsRequired = false;
+                        details.IsEmpty = false;
                         holder.Details = details;
                         MarkUsed(entry);
                     }
@@ -299,7 +299,7 @@ internal class OperationBuilder : ISchemaListSource
                             ParameterDetails details = new ParameterDetails();
                             details.DataType = collectionEntry;
                             details.Name = simpleName;
-                            details.IsRequired = false;
+                            details.IsEmpty = false;
                             holder.Details = details;
                         }
                         else
@@ -312,7 +312,7 @@ internal class OperationBuilder : ISchemaListSource
                             ParameterDetails details = new ParameterDetails();
                             details.DataType = anyEntry;
                             details.Name = simpleName;
-                            details.IsRequired = false;
+                            details.IsEmpty = false;
                             holder.Details = details;
                             MarkUsed(anyEntry);
                         }
@@ -321,21 +321,21 @@ internal class OperationBuilder : ISchemaListSource
                 else
                 {
                     ParameterDetails empty = new ParameterDetails();
-                    empty.IsRequired = true;
+                    empty.IsEmpty = true;
                     holder.Details = empty;
                 }
             }
             else
             {
                 ParameterDetails empty = new ParameterDetails();
-                empty.IsRequired = true;
+                empty.IsEmpty = true;
                 holder.Details = empty;
             }
         }
         else
         {
             ParameterDetails empty = new ParameterDetails();
-            empty.IsRequired = true;
+            empty.IsEmpty = true;
             holder.Details = empty;
         }
 
@@ -347,16 +347,16 @@ internal class OperationBuilder : ISchemaListSource
         if (schema == null)
         {
             ParameterDetails empty = new ParameterDetails();
-            empty.IsRequired = true;
+            empty.IsEmpty = true;
             return empty;
         }
 
         ParameterDetails details = new ParameterDetails();
         details.Schema = schema;
-        details.Location = schema.Description ?? "";
-        // Nullable is copied into IsDeprecated here; IsNullable is set separately below for array
+        details.Description = schema.Description ?? "";
+        // Nullable is copied into IsNullable here; IsArray is set separately below for array
         // results.
-        details.IsDeprecated = schema.Nullable;
+        details.IsNullable = schema.Nullable;
         PathEntry entry;
         // Request and response arrays whose items are a reference resolve straight to the item
         // entry and return early, so they never get a named array type; parameters and nested
@@ -366,14 +366,14 @@ internal class OperationBuilder : ISchemaListSource
         {
             if (schema.Type == "array" && schema.Items?.Reference != null)
             {
-                details.IsNullable = true;
+                details.IsArray = true;
                 string itemReference = schema.Items.Reference.ReferenceV3;
                 try
                 {
                     PathEntry itemEntry = this.registry.Find(itemReference);
                     details.DataType = itemEntry;
                     details.Name = itemEntry.Name;
-                    details.Format = itemEntry.Name;
+                    details.ItemTypeName = itemEntry.Name;
                     details.ItemType = itemEntry;
                     MarkUsed(itemEntry);
                 }
@@ -384,7 +384,7 @@ internal class OperationBuilder : ISchemaListSource
                     // unset.
                     string itemName = itemReference.StartsWith("#/components/schemas/") ? itemReference.Substring("#/components/schemas/".Length) : itemReference;
                     details.Name = itemName;
-                    details.Format = itemName;
+                    details.ItemTypeName = itemName;
                 }
 
                 return details;
@@ -435,10 +435,10 @@ internal class OperationBuilder : ISchemaListSource
             details.Name = entry.Name;
             if (entry.Info == SchemaKind.Array)
             {
-                details.IsNullable = true;
+                details.IsArray = true;
                 if (entry.ArrayInfo != null && entry.ArrayInfo.Condition != null)
                 {
-                    details.Format = entry.ArrayInfo.Condition.Name;
+                    details.ItemTypeName = entry.ArrayInfo.Condition.Name;
                     details.ItemType = entry.ArrayInfo.Condition;
                 }
             }
@@ -515,7 +515,7 @@ internal class OperationBuilder : ISchemaListSource
 
         if (schema.Type == "array" && entry == null)
         {
-            details.IsNullable = true;
+            details.IsArray = true;
             // Throws rather than guessing an element type when an array has no items schema.
             if (schema.Items == null)
                 throw new InvalidOperationException($"Array at path '{path}/{context}' has no items schema. Arrays must specify the type of their items in OpenAPI schema.");
@@ -531,7 +531,7 @@ internal class OperationBuilder : ISchemaListSource
             // evaluates every operand.
             if ((isParameter && this.IsPrimitive(itemSchemaRef)) | isParameter | isProperty | isResponseProperty)
             {
-                details.Format = itemSchemaRef;
+                details.ItemTypeName = itemSchemaRef;
                 details.ItemType = itemDetails.DataType ?? this.FindPrimitive(itemSchemaRef);
             }
             // From here itemSchemaRef is the full reference path rather than the resolved name, so
@@ -545,7 +545,7 @@ internal class OperationBuilder : ISchemaListSource
             // entry instead of a named registry type.
             if (mappedArrayName == null)
             {
-                 details.Format = itemSchemaRef;
+                 details.ItemTypeName = itemSchemaRef;
                  details.ItemType = itemDetails.DataType;
                  ValidationRule rule = new ValidationRule();
                  rule.ItemTypeName = itemSchemaRef;
@@ -570,7 +570,7 @@ internal class OperationBuilder : ISchemaListSource
             }
         }
         else if (entry != null && entry.Info == SchemaKind.Array)
-            details.IsNullable = true;
+            details.IsArray = true;
 
         return details;
     }

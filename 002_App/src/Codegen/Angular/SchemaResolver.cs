@@ -38,7 +38,7 @@ internal class SchemaResolver : ITypeSanitizer
 		ExtractedValue resolvedType = BuildSchema( schemaType.DataType );
 
 		// honor heritage typing
-		if ( schemaType.IsNullable && schemaType.ItemType != null )
+		if ( schemaType.IsArray && schemaType.ItemType != null )
 		{
 			ExtractedValue parentType = BuildSchema( schemaType.ItemType );
 			ExtractedValue combinedType = new() { Source = schemaType.DataType };
