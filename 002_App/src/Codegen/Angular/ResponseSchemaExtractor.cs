@@ -144,19 +144,12 @@ namespace Codegen.Angular
                                        sourceTitle,
                                        mediaTypeObj.Schema);
                                 }
-
-                                if (mediaTypeObj.Schema.Title != sourceTitle)
-                                {
-                                    var encodedMediaType = mediaTypeKey.Replace("/", "~1");
-                                    this.schemaWriter.DispatchExtraction(
-                                       reference + "/content/" + encodedMediaType + "/schema",
-                                       mediaTypeObj.Schema);
-                                }
                             }
-                            else
+
+                            if (string.IsNullOrEmpty(sourceTitle) || mediaTypeObj.Schema.Title != sourceTitle)
                             {
-                                // Without a derivable title the schema is registered under its
-                                // full pointer, e.g.
+                                // Without a derivable title, or when another schema holds it, the
+                                // schema is registered under its full pointer, e.g.
                                 // ".../responses/200/content/application~1json/schema".
                                 var encodedMediaType = mediaTypeKey.Replace("/", "~1");
                                 var mediaTypeReference = reference + "/content/" + encodedMediaType + "/schema";
