@@ -656,7 +656,7 @@ namespace Codegen.Angular
                 var elementTypeName = GetPropertyTypeName(schema.Items);
                 var arrayTypeName = GenerateArrayTypeName(schema, "InlineMember" + SchemaHelper.ToIdentifier(elementTypeName));
                 try { TypeRegistry.Find(arrayTypeName); }
-                catch (KeyNotFoundException) { CreateAndRegisterArrayType(arrayTypeName, schema); }
+                catch (KeyNotFoundException) { CreateAndRegisterArrayType(arrayTypeName, schema, elementTypeName); }
                 return arrayTypeName;
             }
             
@@ -724,23 +724,10 @@ namespace Codegen.Angular
         /// </summary>
         /// <param name="arrayTypeName">The scoped array type name</param>
         /// <param name="arraySchema">The array schema</param>
-        private void CreateAndRegisterArrayType(string arrayTypeName, OpenApiSchema arraySchema)
+        /// <param name="itemTypeName">The type name its caller resolved for the items, with no
+        /// property or parent context, so an inline array item gets default scoped names</param>
+        private void CreateAndRegisterArrayType(string arrayTypeName, OpenApiSchema arraySchema, string itemTypeName)
         {
-            // Get the type name of the array items
-            string itemTypeName;
-            
-            if (arraySchema.Items != null)
-            {
-                // Items are resolved with no property or parent context, so an inline array item
-                // gets default scoped names.
-                itemTypeName = GetPropertyTypeName(arraySchema.Items);
-            }
-            else
-            {
-                // Throw exception for invalid schema
-                throw new InvalidOperationException($"Array type '{arrayTypeName}' has no items schema. Cannot determine array element type.");
-            }
-            
             // Create array type registration
             var arrayTypeDetails = new ValidationRule
             {

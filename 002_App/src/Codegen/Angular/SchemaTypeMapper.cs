@@ -614,7 +614,7 @@ namespace Codegen.Angular
                 }
                 catch (KeyNotFoundException)
                 {
-                    RegisterArrayDefinition(arrayName, schema);
+                    RegisterArrayDefinition(arrayName, schema, elementTypeName);
                 }
                 return arrayName;
             }
@@ -763,17 +763,8 @@ namespace Codegen.Angular
             var identifier = schemaUtility.ToIdentifier(baseName);
             return identifier + "Array";
         }
-        void RegisterArrayDefinition(string name, OpenApiSchema schema)
+        void RegisterArrayDefinition(string name, OpenApiSchema schema, string itemType)
         {
-            string itemType;
-            if (schema.Items != null)
-            {
-                itemType = ExtractPropertyTypeName(schema.Items);
-            }
-            else
-            {
-                throw new InvalidOperationException($"Array type '{name}' has no items schema. Cannot determine array element type.");
-            }
             var rule = new ValidationRule();
             rule.ItemTypeName = itemType;
             rule.IsNullable = schema.Nullable;
