@@ -230,6 +230,7 @@ public class DefaultGenerationTests
         var person = files["models/person.ts"];
         Assert.Contains("    address?: AddressWithstreet;\n    parts?: Array<PartsItemWithname>;\n    born?: Date | null;\n    day?: Date | null;\n"
             + "    shapes?: ShapeUnion[];\n    notes?: { [key: string]: PersonNotesValueArrayType };", person);
+        Assert.Contains("    extra?: unknown | null;\n    extras?: unknown[] | null;", person);
         Assert.Contains("    name?: string;", files["models/parts-item-withname.ts"]);
         Assert.Contains("    address?: AddressWithvatNumber;", files["models/company.ts"]);
         Assert.Contains("    vatNumber?: string;\n    country?: string;", files["models/address-withvat-number.ts"]);

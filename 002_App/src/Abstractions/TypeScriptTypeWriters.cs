@@ -57,8 +57,7 @@ internal static class TypeScriptTypeWriters
             return;
         }
 
-        var propertyType = ApplyNullable(ToTypeScriptName(type), true);
-        builder.AddNamedProperty(propertyType, name, null, optional);
+        builder.AddTemplatedProperty(name, "$type | null", writer => writer.Bind("$type", type), null, optional);
     }
 
     public static void WriteCustomProperty(IParameterRuleBuilder builder, string name, string type, bool nullable, Action<ExpressionWriter> configure, bool optional = false)
@@ -89,8 +88,7 @@ internal static class TypeScriptTypeWriters
         }
 
         // For example, for int with nullable this gives "number[] | null".
-        var propertyType = ApplyNullable(ToTypeScriptName(itemType) + "[]", true);
-        builder.AddNamedProperty(propertyType, name, null, optional);
+        builder.AddTemplatedProperty(name, "$itemType[] | null", writer => writer.Bind("$itemType", itemType), null, optional);
     }
 
     public static void WriteRecordReferenceProperty(IParameterRuleBuilder builder, string name, Type keyType, IMetadataBag valueType, bool nullable, bool optional = false)
@@ -113,33 +111,7 @@ internal static class TypeScriptTypeWriters
             return;
         }
 
-        // Only the value type is converted. keyType is not used on the nullable path.
-        var valueTypeName = ToTypeScriptName(valueType);
-        var propertyType = ApplyNullable("Record<string, " + valueTypeName + ">", true);
-        builder.AddNamedProperty(propertyType, name, null, optional);
-    }
-
-    /// <summary>
-    /// Maps a CLR type to its TypeScript type name
-    /// </summary>
-    private static string ToTypeScriptName(Type type)
-    {
-        if (type == typeof(string))
-            return "string";
-
-        if (type == typeof(int) || type == typeof(long) || type == typeof(float) || type == typeof(double) || type == typeof(decimal))
-            return "number";
-
-        if (type == typeof(bool))
-            return "boolean";
-
-        if (type == typeof(System.Numerics.BigInteger))
-            return "bigint";
-
-        if (type == typeof(DateTime))
-            return "Date";
-
-        // Any CLR type not listed here, including bool?, is written as "any".
-        return "any";
+        // Only the value type is bound. keyType is not used on the nullable path.
+        builder.AddTemplatedProperty(name, "Record<string, $valueType> | null", writer => writer.Bind("$valueType", valueType), null, optional);
     }
 }
