@@ -248,6 +248,8 @@ public class DefaultGenerationTests
         var unions = files["union-types.ts"];
         Assert.Contains("export type ListsUnion = Array<string> | Array<number>;", unions);
         Assert.Contains("export type GroupsUnion = Array<Square> | Array<Circle>;", unions);
+        Assert.Contains("    lists?: CompanyListsUnion;", files["models/company.ts"]);
+        Assert.Contains("export type CompanyListsUnion = Square | Circle;", unions);
         Assert.DoesNotContain("Circular reference", unions);
         Assert.Contains("export interface Sized extends Circle {\n    side?: string;", files["models/sized.ts"]);
 

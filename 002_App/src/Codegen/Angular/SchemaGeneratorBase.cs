@@ -503,9 +503,13 @@ namespace Codegen.Angular
             // Check if this union interface already exists to reuse it
             try
             {
-                TypeRegistry.Find(candidateName);
-                // Reuse is by name only; a second union with the same name but other members gets
-                // the first one's definition.
+                var registered = TypeRegistry.Find(candidateName);
+                // Reuse needs the same members as well: a property union named like one of other
+                // members, from another parent, is named after its parent too.
+                if (!string.IsNullOrEmpty(propertyName) && !string.IsNullOrEmpty(parentTypeName) && registered.UnionInfo?.Columns?.SequenceEqual(schemas.Select(GenerateMemberName).Where(name => !string.IsNullOrEmpty(name))) == false)
+                {
+                    return GenerateUnionTypeName(schema, parentTypeName + SchemaHelper.ToPascalCase(propertyName), parentTypeName);
+                }
                 return candidateName; // Reuse existing union interface for structural equivalence
             }
             catch (KeyNotFoundException)

@@ -495,13 +495,17 @@ namespace Codegen.Angular
                     }
                 }
             }
-            // The name is derived from the property name when one exists, so two unions with the
-            // same property name and composition kind share one registration, and the first one
-            // wins.
+            // The name is derived from the property name when one exists; a union of other
+            // members under a taken property name, from another parent, is named after its
+            // parent too.
             var unionName = BuildUnionTypeName(schema, propertyName, parentName);
             try
             {
-                typeRegistry.Find(unionName);
+                var registered = typeRegistry.Find(unionName);
+                if (!string.IsNullOrEmpty(propertyName) && !string.IsNullOrEmpty(parentName) && registered.UnionInfo?.Columns?.SequenceEqual(members.Select(ResolveUnionMemberName).Where(name => !string.IsNullOrEmpty(name))) == false)
+                {
+                    return RegisterUnionType(schema, parentName + schemaUtility.ToPascalCase(propertyName), parentName);
+                }
                 return unionName;
             }
             catch (KeyNotFoundException)
