@@ -537,7 +537,7 @@ namespace Codegen.Angular
                     CompositionKind = unionKind,
                     IsNullable = schema.Nullable,
                     Description = schema.Description,
-                    DefaultValue = schema.Default?.ToString()
+                    DefaultValue = ConvertDefaultValue(schema.Default)
                 };
 
                 var unionRegistration = new PathEntry
@@ -956,12 +956,21 @@ namespace Codegen.Angular
             // For OpenApiObject, return it directly so templates can extract the value
             if (defaultValue is Microsoft.OpenApi.Any.OpenApiObject openApiObject)
             {
-                // An object default is passed through unconverted, and every other value goes
-                // through ToString.
+                // An object default is passed through unconverted, a primitive gives its value,
+                // and every other value goes through ToString.
                 return openApiObject; // Template will handle extracting .Value from this
             }
 
-            return defaultValue.ToString();
+            return defaultValue switch
+            {
+                Microsoft.OpenApi.Any.OpenApiString value => value.Value,
+                Microsoft.OpenApi.Any.OpenApiInteger value => value.Value,
+                Microsoft.OpenApi.Any.OpenApiLong value => value.Value,
+                Microsoft.OpenApi.Any.OpenApiFloat value => value.Value,
+                Microsoft.OpenApi.Any.OpenApiDouble value => value.Value,
+                Microsoft.OpenApi.Any.OpenApiBoolean value => value.Value,
+                _ => defaultValue.ToString()
+            };
         }
 
         /// <summary>

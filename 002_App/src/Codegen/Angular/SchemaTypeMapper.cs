@@ -527,7 +527,7 @@ namespace Codegen.Angular
             layout.CompositionKind = compositionKind;
             layout.IsNullable = schema.Nullable;
             layout.Description = schema.Description;
-            layout.DefaultValue = schema.Default?.ToString();
+            layout.DefaultValue = ConvertDefaultValue(schema.Default);
             var definition = new PathEntry();
             definition.Name = NameHelper.ToTypeName(unionName);
             definition.FullReference = unionName;
@@ -743,8 +743,8 @@ namespace Codegen.Angular
             return ExtractPropertyTypeName(schema.AdditionalProperties);
         }
         /// <summary>
-        /// Object defaults are kept as structured values. All other defaults are flattened to
-        /// strings through ToString.
+        /// Object defaults are kept as structured values and primitives give their value. All
+        /// other defaults are flattened to strings through ToString.
         /// </summary>
         object ConvertDefaultValue(IOpenApiAny value)
         {
@@ -756,7 +756,16 @@ namespace Codegen.Angular
             {
                 return objectValue;
             }
-            return value?.ToString();
+            return value switch
+            {
+                OpenApiString primitive => primitive.Value,
+                OpenApiInteger primitive => primitive.Value,
+                OpenApiLong primitive => primitive.Value,
+                OpenApiFloat primitive => primitive.Value,
+                OpenApiDouble primitive => primitive.Value,
+                OpenApiBoolean primitive => primitive.Value,
+                _ => value.ToString()
+            };
         }
         string BuildArrayTypeName(OpenApiSchema schema, string baseName = null)
         {
