@@ -86,8 +86,7 @@ namespace TypeScriptGeneration
                              components.EnumDefinitions.ContainsKey(itemSchema.FullReference);
                     bool isAliased = !string.IsNullOrEmpty(itemSchema.FullReference) && 
                              components.AliasDefinitions.ContainsKey(itemSchema.FullReference);
-                    // IsObject is set from the Enum kind here, not from an object kind.
-                    bool isObject = itemSchema.Info == SchemaKind.Enum;
+                    bool isObject = itemSchema.Info == SchemaKind.Object;
 
                     return new AnalysisResult
                     {

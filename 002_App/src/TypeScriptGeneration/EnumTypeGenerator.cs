@@ -168,8 +168,8 @@ namespace TypeScriptGeneration
 
         /// <summary>
         /// Empty input gives "Empty"; surrounding quotes are trimmed, other symbols become
-        /// underscores, and a leading digit gets a "_" so "1st" ends up "1st" after PascalCase
-        /// drops the empty part.
+        /// underscores, and a name that starts with a digit after PascalCase gets a "_", so
+        /// "1st" ends up "_1st".
         /// </summary>
         private string FormatMemberName(string value)
         {
@@ -181,11 +181,12 @@ namespace TypeScriptGeneration
             // A value made only of quote characters is empty after trimming.
             if (cleaned.Length == 0)
                 return "Empty";
+            cleaned = ConvertToPascalCase(cleaned);
             if (char.IsDigit(cleaned[0]))
             {
                 cleaned = "_" + cleaned;
             }
-            return ConvertToPascalCase(cleaned);
+            return cleaned;
         }
 
         /// <summary>

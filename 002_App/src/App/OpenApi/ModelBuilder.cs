@@ -41,6 +41,7 @@ namespace App.OpenApi {
             if (builder != null) {
                 builder(new DefaultEntityConfigurator(metadata));
             }
+            model = new BindingContext(metadata);
             return this;
         }
 

@@ -113,8 +113,7 @@ internal class ReachableSchemaCollector : IClientBuilder
                     usedSchemas.Add(schema);
                 }
             }
-            // Only parameters and the body seed the walk. Types that appear only in responses are
-            // not reached from here.
+            // The parameters, the request body among them, seed the walk as the response does.
             foreach (var param in operation.Parameters())
             {
                 if (param.ReturnTypeAndSchema?.DataType != null)
